@@ -1,0 +1,281 @@
+namespace GarveNo
+{
+    using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.Graphics;
+    using System;
+    using System.Collections.Generic;
+
+    public class Image
+    {
+        private const int bitsBufferSize = 0x61a80;
+        public List<Texture2D> lmTexture = new List<Texture2D>();
+        public int index;
+        private int handleX;
+        private int handleY;
+        private Vector2 mvHandle;
+        public frameCollision[] maFrames;
+        private bool animated;
+        private int frameCount;
+        public int frameCountX;
+        private int frameCountY;
+        internal string name;
+        public bool Collidable;
+        private static int[] bitsBuffer = new int[0x61a80];
+
+        public Image(int width, int height, bool handleCentred, int frames)
+        {
+            if (frames < 1)
+                frames = 1;
+
+            Color[] data = new Color[width * frames * height];
+            for (int i = 0; i < (width * frames * height); i++)
+                data[i] = Color.White;
+
+            for (int i = 0; i < frames; i++)
+            {
+                this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width * frames, height));
+                this.lmTexture[i].SetData(data);
+            }
+
+            this.CentreHandle(handleCentred);
+            if (frames > 1)
+                this.createMultipleFrames(frames, null, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
+            else
+            {
+                Point[] hull = null;
+                this.createSingleFrame(ref hull);
+            }
+
+            this.name = "";
+            return;
+        }
+
+        public Image(Texture2D texture, bool handleCentred)
+        {
+            Point[] hull = null;
+            this.lmTexture.Add(texture);
+            this.CentreHandle(handleCentred);
+            this.createSingleFrame(ref hull);
+            this.name = "Image from Texture";
+            return;
+        }
+
+        public Image(int width, int height, Color[] pixels, Point[] hull, bool handleCentred)
+        {
+            this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
+            this.lmTexture[0].SetData(pixels, 0, width * height, SetDataOptions.None);
+            this.CentreHandle(handleCentred);
+            this.createSingleFrame(ref hull);
+        }
+
+        public Image(int width, int height, Color[] pixels, Point[] hull, bool handleCentred, int frameWidth, int frameHeight, int first, int count)
+        {
+            Texture2D textured = new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height);
+            textured.SetData(pixels);
+            Color[] datas = this.splitTexturePage(textured, frameWidth, frameHeight, count);
+            this.createAnimated(ref datas, frameWidth, frameHeight, count, handleCentred, hull, new Point(width, height));
+        }
+
+        public Image(string fileName, bool handleCentred)
+        {
+            Point[] hull = null;
+            this.lmTexture.Add(BliXNA.gmContent.Load<Texture2D>(fileName));
+            this.CentreHandle(handleCentred);
+            this.createSingleFrame(ref hull);
+            this.name = fileName;
+        }
+
+        public Image(string fileName, bool handleCentred, int width, int height, int first, int count)
+        {
+            Texture2D textured = BliXNA.gmContent.Load<Texture2D>(fileName);
+            if (textured.Format != SurfaceFormat.Color)
+                throw new Exception("Animated texture must be of SurfaceFormat.Color");
+            Color[] datas = this.splitTexturePage(textured, width, height, count);
+            this.createAnimated(ref datas, width, height, count, handleCentred, null, new Point(textured.Width, textured.Height));
+            this.name = fileName;
+        }
+
+        private Color[] splitTexturePage(Texture2D texturePage, int width, int height, int count)
+        {
+            int num = width * height;
+            Rectangle destinationRectangle = new Rectangle(0, 0, width, height);
+            Color[] data = new Color[texturePage.Width * texturePage.Height];
+            int num2 = texturePage.Width / width;
+            for (int i = 0; i < count; i++)
+            {
+                destinationRectangle.X = (i % num2) * destinationRectangle.Width;
+                destinationRectangle.Y = (i / num2) * destinationRectangle.Height;
+                texturePage.GetData(0, destinationRectangle, data, i * num, num);
+            }
+            texturePage.Dispose();
+            return data;
+        }
+
+        private void createAnimated(ref Color[] pixels, int width, int height, int count, bool handleCentred, Point[] hull, Point originalSize)
+        {
+            int num = width * height;
+            for (int i = 0; i < count; i++)
+            {
+                this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
+                this.lmTexture[i].SetData(pixels, i * num, num, SetDataOptions.None);
+            }
+            this.animated = true;
+            this.frameCount = count;
+            this.frameCountX = originalSize.X / width;
+            this.frameCountY = originalSize.Y / height;
+            this.CentreHandle(handleCentred);
+            this.createMultipleFrames(count, hull, originalSize);
+        }
+
+        public Image(Image pImage)
+        {
+            int width = pImage.lmTexture[0].Width;
+            int height = pImage.lmTexture[0].Height;
+            uint[] data = new uint[width * height];
+            for (int i = 0; i < pImage.lmTexture.Count; i++)
+            {
+                pImage.lmTexture[i].GetData(data);
+                this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
+                this.lmTexture[i].SetData(data);
+            }
+            this.handleX = pImage.handleX;
+            this.handleY = pImage.handleY;
+            this.maFrames = new frameCollision[pImage.maFrames.Length];
+            int num3 = 0;
+            foreach (frameCollision e in pImage.maFrames)
+            {
+                this.maFrames[num3] = new frameCollision(e);
+                num3++;
+            }
+            this.animated = pImage.animated;
+            this.frameCount = pImage.frameCount;
+            this.name = pImage.name + "_copy";
+        }
+
+        private void createSingleFrame(ref Point[] hull)
+        {
+            if (hull != null)
+            {
+                int length = this.lmTexture[0].Width * this.lmTexture[0].Height;
+                this.lmTexture[0].GetData(bitsBuffer, 0, length);
+                this.maFrames = new frameCollision[1];
+                this.maFrames[0] = new frameCollision(0, ref bitsBuffer, this.lmTexture[0].Width, this.lmTexture[0].Height, ref hull, 1, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
+                this.Collidable = true;
+            }
+            else if ((this.lmTexture[0].Format == SurfaceFormat.Color) && Graphics.AutoMakeCollision)
+            {
+                int num2 = this.lmTexture[0].Width * this.lmTexture[0].Height;
+                this.lmTexture[0].GetData(bitsBuffer, 0, num2);
+                this.maFrames = new frameCollision[1];
+                Point[] hull2 = null;
+                this.maFrames[0] = new frameCollision(0, ref bitsBuffer, this.lmTexture[0].Width, this.lmTexture[0].Height, ref hull2, 1, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
+                this.Collidable = true;
+            }
+        }
+        private void createMultipleFrames(int frameCount, Point[] hull, Point originalSize)
+        {
+            Point[] hull2;
+            if (hull != null)
+            {
+                this.maFrames = new frameCollision[frameCount];
+                for (int i = 0; i < frameCount; i++)
+                {
+                    int[] bits = new int[this.lmTexture[i].Width * this.lmTexture[i].Height];
+                    this.lmTexture[i].GetData(bits);
+                    this.maFrames[i] = new frameCollision(i, ref bits, this.lmTexture[i].Width, this.lmTexture[i].Height, ref hull, this.frameCountX, originalSize);
+                    this.Collidable = true;
+                }
+            }
+            else if ((this.lmTexture[0].Format == SurfaceFormat.Color) && Graphics.AutoMakeCollision)
+            {
+                this.maFrames = new frameCollision[frameCount];
+                for (int j = 0; j < frameCount; j++)
+                {
+                    int[] numArray2 = new int[this.lmTexture[j].Width * this.lmTexture[j].Height];
+                    this.lmTexture[j].GetData(numArray2);
+                    hull2 = null;
+                    this.maFrames[j] = new frameCollision(j, ref numArray2, this.lmTexture[j].Width, this.lmTexture[j].Height, ref hull2, this.frameCountX, originalSize);
+                    this.Collidable = true;
+                }
+            }
+        }
+
+        public int Width
+        {
+            get
+            {
+                return this.lmTexture[0].Width;
+            }
+        }
+
+        public int Height
+        {
+            get
+            {
+                return this.lmTexture[0].Height;
+            }
+        }
+
+        public int HandleX
+        {
+            get
+            {
+                return this.handleX;
+            }
+            set
+            {
+                this.handleX = value;
+            }
+        }
+
+        public int HandleY
+        {
+            get
+            {
+                return this.handleY;
+            }
+            set
+            {
+                this.handleY = value;
+            }
+        }
+
+        public Vector2 HandleAsVector
+        {
+            get
+            {
+                this.mvHandle.X = this.handleX;
+                this.mvHandle.Y = this.handleY;
+                return this.mvHandle;
+            }
+        }
+
+        public bool Animated
+        {
+            get
+            {
+                return this.animated;
+            }
+        }
+
+        public void CentreHandle(bool enable)
+        {
+            if (enable)
+            {
+                this.handleX = (int)(this.lmTexture[0].Width / 2d);
+                this.handleY = (int)(this.lmTexture[0].Height / 2d);
+            }
+            else
+            {
+                this.handleX = 0;
+                this.handleY = 0;
+            }
+        }
+
+        public void Dispose()
+        {
+            for (int i = 0; i < this.lmTexture.Count; i++)
+                this.lmTexture[i].Dispose();
+        }
+    }
+}

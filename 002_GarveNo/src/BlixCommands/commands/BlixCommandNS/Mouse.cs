@@ -1,0 +1,197 @@
+using Microsoft.Xna.Framework.Input;
+using System;
+
+namespace GarveNo
+{
+    /// <summary>
+    /// BlixCommands dos mouse. Comandos podem ser colocados direto para ficar mais rápido
+    /// </summary>
+    public static class Mouse
+    {
+        static MouseState mouseState;
+        static Microsoft.Xna.Framework.Vector3 gvMousePosition;
+        static Microsoft.Xna.Framework.Vector3 gvMousePositionCache;
+
+        static bool gbMouseStartFrame;
+        /// <summary>
+        /// Inicializa o mouse.
+        /// </summary>
+        internal static void Init()
+        {
+            ShowPointer();
+            gbMouseStartFrame = true;
+
+        }
+        internal static void updateMouse()
+        {
+            mouseState = Microsoft.Xna.Framework.Input.Mouse.GetState();
+
+            if (gbMouseStartFrame)
+            {
+                gbMouseStartFrame = false;
+                gvMousePositionCache.X=mouseState.X;
+                gvMousePositionCache.Y=mouseState.Y;
+            }else
+            {
+                gvMousePositionCache = gvMousePosition;
+            }
+            gvMousePosition.X = mouseState.X;
+            gvMousePosition.Y = mouseState.Y;
+            gvMousePosition.Z = mouseState.ScrollWheelValue;
+        }
+
+        /// <summary>
+        /// Esconde o cursor do mouse
+        /// </summary>
+        public static void HidePointer()
+        {
+            BliXNA.gmGame.IsMouseVisible = false;
+        }
+        /// <summary>
+        /// Mostra o cursor do mouse
+        /// </summary>
+        public static void ShowPointer()
+        {
+            BliXNA.gmGame.IsMouseVisible = true;
+        }
+        /// <summary>
+        /// Posição X do mouse na tela
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int X()
+        {
+            return X(false);
+        }
+        /// <summary>
+        /// Posição X do mouse na tela/mundo
+        /// </summary>
+        /// <param name="global">Indica se deseja o valor global</param>
+        /// <returns>Valor</returns>
+        public static int X(bool global)
+        {
+            int vsPosX=0;
+            
+
+            return vsPosX;
+        }
+        /// <summary>
+        /// Posição Y do mouse na tela
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int Y()
+        {
+            return Y(false);
+        }
+        /// <summary>
+        /// Posição Y do mouse na tela/mundo
+        /// </summary>
+        /// <param name="global">Indica se deseja o valor global</param>
+        /// <returns>Valor</returns>
+        public static int Y(bool global)
+        {
+            int vsPosY=0;
+            return vsPosY;
+        }
+        /// <summary>
+        /// Scroll do mouse, para cima e para baixo
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int Z()
+        {
+            int scroll=0;
+                      
+            return scroll;
+        }
+        
+      
+        /// <summary>
+        /// Velocidade da mudança de posição na coordenada X
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int XSpeed()
+        {
+            int vsPosXSpeed=0;
+            return vsPosXSpeed;
+        }
+        /// <summary>
+        /// Velocidade da mudança de posição na coordenada Y
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int YSpeed()
+        {
+            int vsPosYSpeed=0;
+            return vsPosYSpeed;
+        }
+        /// <summary>
+        /// Velocidade da mudança de posição na dimensão Z
+        /// </summary>
+        /// <returns>Valor</returns>
+        public static int ZSpeed()
+        {
+            int vsZSpeed=0;
+            return vsZSpeed;
+        }
+        /// <summary>
+        /// Coloca o cursor do mouse em uma posição da tela
+        /// </summary>
+        /// <param name="x">Posição X</param>
+        /// <param name="y">Posição Y</param>
+        public static void Move(int x, int y)
+        {
+            MoveMouse(x, y, false);
+        }
+        /// <summary>
+        /// Coloca o cursor do mouse em uma posição do jogo ou da tela
+        /// </summary>
+        /// <param name="x">Posição X</param>
+        /// <param name="y">Posição Y</param>
+        /// <param name="global">Indica se é em jogo ou na tela</param>
+        public static void MoveMouse(int x, int y, bool global)
+        {
+            updateMouse();
+            
+            Microsoft.Xna.Framework.Input.Mouse.SetPosition(x, y);
+          
+
+
+        }
+        /// <summary>
+        /// Retorna true ou false caso o botão esteja pressionado
+        /// </summary>
+        /// <param name="button">botão - 1 - esquerdo / 2 - direito / 3 - do meio</param>
+        /// <returns>Valor booleano</returns>
+        public static bool Down(int button)
+        {
+            bool down=false;
+            
+            switch (button)
+            {
+                case 1:
+                    down = Convert.ToBoolean(mouseState.LeftButton);
+                    break;
+                case 2:
+                    down = Convert.ToBoolean(mouseState.RightButton);
+                    break;
+                case 3:
+                    down = Convert.ToBoolean(mouseState.MiddleButton);
+                    break;
+
+            }
+
+            return down;
+
+        }   
+        /// <summary>
+        /// Retorna true ou false caso o botão tenha sido precionado agora
+        /// </summary>
+        /// <param name="button">botão - 1 - esquerdo / 2 - direito / 3 - do meio</param>
+        /// <returns>Valor booleano</returns>
+        public static bool Hit(int button)
+        {
+            bool hit=false;
+           
+            return hit;
+
+        }
+    }
+}

@@ -1,0 +1,156 @@
+using System;
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
+using System.Collections;
+
+// Debug class.
+namespace GarveNo
+{
+    public class Debug
+    {
+        private static ArrayList debugLineList = new ArrayList();
+        private static ArrayList debugTextList = new ArrayList();
+
+        /// <summary>
+        /// Draws debug text onto the screen.
+        /// </summary>
+        /// <param name="x">Screen X location to draw text</param>
+        /// <param name="y">Screen Y location to draw text</param>
+        /// <param name="txt">The string to draw</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        public static void Text(int x, int y, string txt, Boolean noClear)
+        {
+            Text(x, y, txt, noClear, Color.White);
+        }
+
+        public static void Text(int x, int y, string txt, Boolean noClear, Color color)
+        {
+        }
+
+        /// <summary>
+        /// Draws 3d line onto the screen.
+        /// </summary>
+        /// <param name="lineStart">World vector for line to start drawing from</param>
+        /// <param name="lineEnd">World vector for line to end drawing</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        public static void Line3D(Vector3 lineStart, Vector3 lineEnd, Boolean noClear)
+        {
+            Line3D(lineStart, lineEnd, noClear, Color.White);
+        }
+
+        public static void Line3D(Vector3 lineStart, Vector3 lineEnd, Boolean noClear, Color color)
+        {
+            BliXNA.activeCamera.get2Dprojection(lineStart, Graphics.gmGraphics.GraphicsDevice);
+            BliXNA.activeCamera.get2Dprojection(lineEnd, Graphics.gmGraphics.GraphicsDevice);
+        }
+
+        /// <summary>
+        /// Draws a point onto the screen.
+        /// </summary>
+        /// <param name="position">Position to draw point</param>
+        /// <param name="size">Size of screen 'point' to draw</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        public static void Point3D(Vector3 position, int size, Boolean noClear)
+        {
+            Point3D(position, size, noClear, Color.White);
+        }
+
+        /// <summary>
+        /// Draws a point onto the screen.
+        /// </summary>
+        /// <param name="position">Position to draw point</param>
+        /// <param name="size">Size of screen 'point' to draw</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        /// <param name="color">Color to draw point</param>
+        public static void Point3D(Vector3 position, int size, Boolean noClear, Color color)
+        {
+            BliXNA.activeCamera.get2Dprojection(position, Graphics.gmGraphics.GraphicsDevice);
+        }
+
+        /// <summary>
+        /// Renders a vector with (1,0,0) being the x-axis, etc.
+        /// </summary>
+        /// <param name="wvStart">Starting position of the vector</param>
+        /// <param name="lvVector">direction / length of the vector</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        public static void Vector3D(Vector3 wvStart, Vector3 lvVector, Boolean noClear)
+        {
+            Vector3D(wvStart, lvVector, noClear, Color.White);
+        }
+
+        /// <summary>
+        /// Renders a vector with (1,0,0) being the x-axis, etc.
+        /// </summary>
+        /// <param name="wvStart">Starting position of the vector</param>
+        /// <param name="lvVector">direction / length of the vector</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        /// <param name="color">Color to draw vector</param>
+        public static void Vector3D(Vector3 wvStart, Vector3 lvVector, Boolean noClear, Color color)
+        {
+            BliXNA.activeCamera.get2Dprojection(wvStart, Graphics.gmGraphics.GraphicsDevice);
+            lvVector = lvVector + wvStart;
+            BliXNA.activeCamera.get2Dprojection(lvVector, Graphics.gmGraphics.GraphicsDevice);
+        }
+
+        /// <summary>
+        /// Draws a plane in 3d space.
+        /// </summary>
+        /// <param name="origin">Location of plane</param>
+        /// <param name="normal">Normal of plane</param>
+        /// <param name="size">Size of plane</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        public static void Plane3D(Vector3 origin, Vector3 normal, float size, Boolean noClear)
+        {
+            Plane3D(origin, normal, size, noClear, Color.White);
+        }
+
+        /// <summary>
+        /// Draws a plane in 3d space.
+        /// </summary>
+        /// <param name="origin">Location of plane</param>
+        /// <param name="normal">Normal of plane</param>
+        /// <param name="size">Size of plane</param>
+        /// <param name="noClear">Whether to clear the buffer or not</param>
+        /// <param name="color">Color to draw vector</param>
+        public static void Plane3D(Vector3 origin, Vector3 normal, float size, Boolean noClear, Color color)
+        {
+            
+            if (Vector3.Zero != normal)
+            {
+
+                normal = Vector3.Normalize(normal);
+            }
+
+            Vector3 perpVector = new Vector3(normal.Y - normal.Z, normal.Z - normal.X, normal.X - normal.Y);
+            perpVector.Normalize();
+
+            Vector3 newVector = Vector3.Cross(perpVector, normal);
+
+            Vector3 newVectorNorm = newVector;
+            newVectorNorm.Normalize();
+
+            // Multiply each edge point by the size of the plane
+            Vector3 vertexA = ((-perpVector - newVectorNorm) * size) + origin;
+            Vector3 vertexB = ((-perpVector + newVectorNorm) * size) + origin;
+            Vector3 vertexC = ((perpVector + newVectorNorm) * size) + origin;
+            Vector3 vertexD = ((perpVector - newVectorNorm) * size) + origin;
+
+            BliXNA.activeCamera.get2Dprojection(vertexA, Graphics.gmGraphics.GraphicsDevice);
+            BliXNA.activeCamera.get2Dprojection(vertexB, Graphics.gmGraphics.GraphicsDevice);
+            BliXNA.activeCamera.get2Dprojection(vertexC, Graphics.gmGraphics.GraphicsDevice);
+            BliXNA.activeCamera.get2Dprojection(vertexD, Graphics.gmGraphics.GraphicsDevice);
+            
+            //draw normals as well
+            BliXNA.activeCamera.get2Dprojection(vertexD + normal, Graphics.gmGraphics.GraphicsDevice);
+        }
+
+        public static void drawDebug()
+        {
+        }
+        public static void clearDebug()
+        {
+            debugTextList.Clear();
+            debugLineList.Clear();
+        }
+    }
+}

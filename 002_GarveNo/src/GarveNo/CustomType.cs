@@ -1,0 +1,64 @@
+namespace GarveNo
+{
+    using System.Collections.Generic;
+
+    public class CustomType
+    {
+        public LinkedList<object> list = new LinkedList<object>();
+        public Stack<CustomObject> garbageCollection = new Stack<CustomObject>();
+        public Queue<object> deferredNew = new Queue<object>();
+
+        public CustomType()
+        {
+        }
+
+        public object New(object t, bool deferred)
+        {
+            if (deferred == true)
+                deferredNew.Enqueue(t);
+            else
+                list.AddLast(t);
+                
+            return t;
+        }
+
+        public object First()
+        {
+            if (list.Count == 0)
+            {
+                return null;
+            }
+            return list.First.Value;
+        }
+
+        public object Last()
+        {
+            if (list.Count == 0)
+            {
+                return null;
+            }
+            return list.Last.Value;
+        }
+
+        public void DeleteEach()
+        {
+            list.Clear();
+        }
+
+        public void Update()
+        {
+            while (garbageCollection.Count > 0)
+            {
+                CustomObject g = garbageCollection.Pop();
+                g.customType.list.Remove(g.currentNode);
+            }
+
+            while (deferredNew.Count > 0)
+            {
+                CustomObject o = (CustomObject)deferredNew.Dequeue();
+                list.AddLast(o);
+                o.currentNode = list.Last;
+            }
+        }
+    }
+}

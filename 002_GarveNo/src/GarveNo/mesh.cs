@@ -1,0 +1,647 @@
+namespace GarveNo
+{
+    using System;
+    using System.Collections;
+    using System.Collections.Generic;
+    using Microsoft.Xna.Framework;
+    using Microsoft.Xna.Framework.Graphics;
+
+    public class mesh
+    {
+        public Model model;
+        public List<VertexPositionNormalTexture> maVertexArray = new List<VertexPositionNormalTexture>();
+        public ArrayList maSurfaceList = new ArrayList();
+        public ushort surfaceCount;
+        
+        private bool needBufferRebuild = true;
+        private bool needBufferUpdate;
+        private int vertexOffset;
+        private GraphicsDevice device;
+        internal List<entity> entities = new List<entity>();
+        
+        // Bounding Volume
+        public BoundingVolume boundingVolume;
+
+        public mesh(GraphicsDevice device)
+        {
+            // Dummy mesh entity
+            entity meshEntity =
+                new entity(
+                    Vector3.Zero,
+                    Vector3.Zero,
+                    new Vector3(1,1,1),
+                    BliXNA.entityClasses.Mesh
+                );
+            meshEntity.mesh = this;
+            meshEntity.renderable = true;
+            this.entities.Add(meshEntity);
+
+            // Bounding Volume
+            this.boundingVolume = new BoundingVolume(this);
+
+            this.device = device;
+        }
+
+        public mesh(GraphicsDevice device, Model model)
+        {
+            // Dummy mesh entity
+            entity meshEntity =
+                new entity(
+                    Vector3.Zero,
+                    Vector3.Zero,
+                    new Vector3(1,1,1),
+                    BliXNA.entityClasses.Mesh
+                );
+            this.entities.Add(meshEntity);
+
+            this.meshMerge(device, model);
+        }
+
+        public mesh(GraphicsDevice device, string file)
+        {
+            // Dummy mesh entity
+            entity meshEntity =
+                new entity(
+                    Vector3.Zero,
+                    Vector3.Zero,
+                    new Vector3(1,1,1),
+                    BliXNA.entityClasses.Mesh
+                );
+            this.entities.Add(meshEntity);
+
+            Model model = BliXNA.gmContent.Load<Model>(file);
+            this.meshMerge(device, model);
+        }
+
+        public mesh(
+            GraphicsDevice device,
+            Model model,
+            Vector3 position,
+            Vector3 rotationInRads,
+            Vector3 scale)
+        {
+            // Dummy mesh entity                    
+            entity meshEntity =
+                new entity(
+                    position,
+                    rotationInRads,
+                    scale,
+                    BliXNA.entityClasses.Mesh
+                );
+            this.entities.Add(meshEntity);
+            
+            this.meshMerge(device, model);
+        }
+
+		public mesh(GraphicsDevice device, ModelMesh pModel){
+	        // Dummy mesh entity
+	        entity meshEntity =
+	            new entity(
+	                Vector3.Zero,
+	                Vector3.Zero,
+	                new Vector3(1,1,1),
+	                BliXNA.entityClasses.Mesh
+	            );
+            meshEntity.renderable = true;
+            meshEntity.mesh = this;
+	        this.entities.Add(meshEntity);
+	        
+		    this.boundingVolume = new BoundingVolume(this);  
+		    
+		    this.device = device;
+			int startVertex = 0;
+			meshExtractFromModel(pModel, Matrix.Identity, ref startVertex, meshEntity);
+		}
+        
+        public mesh(mesh originalMesh)
+        {
+            // Dummy mesh entity
+            entity meshEntity =
+                new entity(
+                    Vector3.Zero,
+                    Vector3.Zero,
+                    new Vector3(1,1,1),
+                    BliXNA.entityClasses.Mesh
+                );
+            this.model = originalMesh.model;
+            meshEntity.renderable = true;
+            this.entities.Add(meshEntity);
+
+            this.device = originalMesh.device;
+            this.maSurfaceList = originalMesh.maSurfaceList;
+            this.surfaceCount = originalMesh.surfaceCount;
+            this.boundingVolume = originalMesh.boundingVolume;
+
+            foreach (VertexPositionNormalTexture vertex in originalMesh.maVertexArray)
+            {
+                this.maVertexArray.Add(vertex);
+            }
+
+            this.needBufferRebuild = true;
+        }
+        
+        private void meshMerge(GraphicsDevice device, Model pModel)
+        {
+            entity meshEntity = this.entities[this.entities.Count - 1];
+
+            this.model = pModel;
+            meshEntity.renderable = true;
+            
+			meshEntity.mesh = this;
+			
+			this.boundingVolume = new BoundingVolume(this);  
+		    this.device = device;
+			Matrix[] transforms = new Matrix[this.model.Bones.Count];
+			this.model.CopyAbsoluteBoneTransformsTo(transforms);
+			BoundingSphere pBoundingSphere = new BoundingSphere();
+			int startVertex = 0;
+			foreach (ModelMesh pMesh in this.model.Meshes){
+				BoundingSphere thisBS = pMesh.BoundingSphere;
+            	BoundingSphere transformedBS = meshEntity.TransformBoundingSphere(thisBS, transforms[pMesh.ParentBone.Index]);
+                pBoundingSphere = BoundingSphere.CreateMerged(pBoundingSphere, transformedBS);
+                meshEntity.BoundingSphere = pBoundingSphere;
+                this.meshExtractFromModel(pMesh, this.getAbsoluteTransform(pMesh.ParentBone), ref startVertex, meshEntity);
+			}
+        }
+        
+        private void meshExtractFromModel(ModelMesh pModel, Matrix matrix, ref int startVertex, entity entity)
+        {
+        	int indexOnMesh = 0;
+            byte[] pVertexArray = new byte[pModel.VertexBuffer.SizeInBytes];
+            pModel.VertexBuffer.GetData(pVertexArray);
+
+            int[] pIndexShortArray2;
+            if (pModel.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
+            {
+                short[] pIndexShortArray = new short[pModel.IndexBuffer.SizeInBytes / 2];
+                pModel.IndexBuffer.GetData(pIndexShortArray);
+
+                pIndexShortArray2 = new int[pModel.IndexBuffer.SizeInBytes / 2];
+                pIndexShortArray.CopyTo(pIndexShortArray2, 0);
+            }
+            else // 32-bit
+            {
+                pIndexShortArray2 = new int[pModel.IndexBuffer.SizeInBytes / 4];
+                pModel.IndexBuffer.GetData(pIndexShortArray2); 
+            }
+			
+			int i = 0;
+			int vertexCount = 0;
+            foreach (ModelMeshPart part in pModel.MeshParts)
+            {
+                
+                VertexDeclaration decl = part.VertexDeclaration;
+                
+                int stride = part.VertexStride;
+                int numElements = decl.GetVertexElements().Length;
+                surface newsurface = this.addSurface();
+                Surface.assignSurfaceID(newsurface);
+
+                newsurface.setSurfaceProperties(part.Effect as BasicEffect, device);
+
+                for (int vertexIndex = 0; vertexIndex < part.NumVertices; vertexIndex++)
+                {
+                    Vector3 position = Vector3.Zero;
+                    Vector3 normal = Vector3.Zero;
+                    Color vertexColor = Color.White;
+                    Vector2 textureCoordinate = Vector2.Zero;
+
+
+                    // -------------------
+                    // Get all the properties of the vertex.
+                    // Loads position, normal, color, and tex coord.
+                    for (int elementIndex = 0; elementIndex < numElements; elementIndex++)
+                    { 
+                        VertexElementFormat format = decl.GetVertexElements()[elementIndex].VertexElementFormat;
+                    	VertexElementUsage usage = decl.GetVertexElements()[elementIndex].VertexElementUsage;
+                        object value = convertBytesToDataType(format, ref i, pVertexArray);
+                        switch (usage)
+                        {
+                            case VertexElementUsage.Binormal:
+                                break;
+                            case VertexElementUsage.BlendIndices:
+                                break;
+                            case VertexElementUsage.BlendWeight:
+                                break;
+                            case VertexElementUsage.Color:
+                                vertexColor = (Color)value;
+                                break;
+                            case VertexElementUsage.Normal:
+                                normal = (Vector3)value;
+                                break;
+                            case VertexElementUsage.Position:
+                                position = Vector3.Transform((Vector3)value, matrix);
+                                break;
+                            case VertexElementUsage.PointSize:
+                                break;
+                            case VertexElementUsage.Tangent:
+                                break;
+                            case VertexElementUsage.TextureCoordinate:
+                                textureCoordinate = (Vector2)value;
+                                break;
+                        }
+                    }
+                    
+					indexOnMesh = newsurface.addVertex(position,textureCoordinate);
+                    newsurface.setNormal(indexOnMesh, normal);
+
+					// Increment...
+					vertexCount ++;
+                }
+
+				// Indices...
+                int startIndex = part.StartIndex;
+                newsurface.baseVertex = part.BaseVertex + startVertex;
+                BliXNA.DebugLog("Start index = " + startIndex);
+                
+    			// Start at the specified index.
+    			for (int k = startIndex; k < startIndex + part.PrimitiveCount * 3; k += 3) {
+    			    //triangle 1
+    			    int lIndex1 = pIndexShortArray2[k];
+    			    int lIndex2 = pIndexShortArray2[k + 1];
+    			    int lIndex3 = pIndexShortArray2[k + 2];
+    			    
+    			    newsurface.addTriangle(
+    			        lIndex1,
+    			        lIndex2,
+    			        lIndex3
+    			    );
+    			}
+            }
+            
+            entity.meshRender.SetData(device, maVertexArray.ToArray());
+            entity.meshRender.dynVertBuffer.ContentLost += this.dynVertBuffer_ContentLost;
+            this.needBufferRebuild = false;
+            
+            startVertex += vertexCount;
+        }
+
+        private static object convertBytesToDataType(
+            VertexElementFormat vertexFormat,
+            ref int i,
+            byte[] pVertexArray)
+        {
+            object value = 0;
+            switch (vertexFormat)
+            {
+                case (VertexElementFormat.Vector3):
+                    float x = convertByteToFloat(ref i, pVertexArray);
+                    float y = convertByteToFloat(ref i, pVertexArray);
+                    float z = convertByteToFloat(ref i, pVertexArray);
+                    value = new Vector3(x, y, z);
+
+                    break;
+                case (VertexElementFormat.Vector2):
+                    float u = convertByteToFloat(ref i, pVertexArray);
+                    float v = convertByteToFloat(ref i, pVertexArray);
+                    value = new Vector2(u, v);
+
+                    break;
+                case (VertexElementFormat.Color):
+                    float r = convertByteToFloat(ref i, pVertexArray);
+                    float g = convertByteToFloat(ref i, pVertexArray);
+                    float b = convertByteToFloat(ref i, pVertexArray);
+                    value = new Color(r, g, b);
+
+                    break;
+            }
+            return value;
+        }
+
+        private static float convertByteToFloat(ref int i, byte[] pVertexArray)
+        {
+            int sizeOfFloat = 4;
+            byte[] floatByte = new byte[sizeOfFloat];
+
+            for (int j = 0; j < sizeOfFloat; j++)
+            {
+                floatByte[j] = pVertexArray[i + j];
+            }
+
+            i += sizeOfFloat;
+
+            return BitConverter.ToSingle(floatByte, 0);
+        }
+
+        private static int GetVertexElementSize(VertexDeclaration decl, int elementIndex)
+        {
+            int retval = 0;
+
+            var elements = decl.GetVertexElements();
+            if (elements.Length > elementIndex)
+            {
+                VertexElement e1 = elements[elementIndex];
+
+                int nextElement = -1;
+                if (elements.Length > elementIndex + 1)
+                {
+                    VertexElement e2 = elements[elementIndex + 1];
+                    if (e2.Stream == e1.Stream)
+                    {
+                        nextElement = elementIndex + 1;
+                    }
+                }
+
+                if (nextElement != -1)
+                {
+                    retval = elements[nextElement].Offset - e1.Offset;
+                }
+                else
+                {
+                    retval = decl.GetVertexStrideSize(e1.Stream) - e1.Offset;
+                }
+            }
+
+            return retval;
+        }
+        
+        internal void AddEntity(entity entity)
+        {
+            this.entities.Add(entity);
+            entity.meshRender.SetData(device, maVertexArray.ToArray());
+        }
+
+        internal entity LastEntity
+        {
+            get
+            {
+                return this.entities[this.entities.Count - 1];
+            }
+        }
+
+        private Matrix getAbsoluteTransform(ModelBone bone)
+        {
+            if (bone == null)
+            {
+                return Matrix.Identity;
+            }
+            return bone.Transform * getAbsoluteTransform(bone.Parent);
+        }
+
+        internal void drawAllSurfaces(camera camera, GraphicsDevice device, entity entity){
+	        bool gbFullBright = Convert.ToBoolean(entity.FXFlags & 1);
+            if (needBufferRebuild){
+                foreach(entity meshEntity in entities)
+                {
+                    meshRender entityRender = meshEntity.meshRender;
+
+                    if (entityRender.dynVertBuffer != null)
+                        entityRender.dynVertBuffer.Dispose();
+                    
+	                entityRender.dynVertBuffer = new DynamicVertexBuffer(
+	                                                    device,
+	                                                    typeof(VertexPositionNormalTexture),
+	                                                    maVertexArray.Count,
+	                                                    BufferUsage.WriteOnly
+	                );
+	                entityRender.dynVertBuffer.ContentLost += this.dynVertBuffer_ContentLost;
+                }
+	            needBufferRebuild = false;
+	            needBufferUpdate = true;
+	        }
+	        
+			if (needBufferUpdate){
+                foreach (entity meshEntity in entities)
+                {
+                    meshRender entityRender = meshEntity.meshRender;
+                    entityRender.dynVertBuffer.SetData(maVertexArray.ToArray());
+                }
+				needBufferUpdate = false;
+			}
+			
+			List<surface> transparentSurfaces = new List<surface>();
+            foreach (surface surface in maSurfaceList){
+	            // Check surface alpha...
+	            if (surface.containsAlpha){
+	                transparentSurfaces.Add(surface);
+	            }else{
+	                drawSurface(surface, camera, gbFullBright, entity);
+	            }
+			}
+
+			// Render any transparent surfaces after
+			if (transparentSurfaces.Count > 0){	
+				foreach (surface surface in transparentSurfaces){
+                    drawSurface(surface, camera, gbFullBright, entity);
+                }
+			}
+        }
+        
+        private void drawSurface(
+            surface surface,
+            camera camera,
+            bool pbFullBright,
+            entity entity)
+        {
+            BasicEffect effect = surface.basicEffect;
+            Effect worldEffect = surface.effect;
+
+			if (surface.texture != null){
+				if (surface.texture.ClampU){
+					device.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
+				}else{
+					device.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
+				}
+				if (surface.texture.ClampV){
+					device.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
+				}else{
+					device.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+				}
+			}
+			
+			if (pbFullBright){
+				effect.LightingEnabled = false;
+				effect.AmbientLightColor = Color.White.ToVector3();
+                worldEffect.Parameters["xFullBright"].SetValue(pbFullBright);
+			}else{
+                Graphics.renderLightsBasic(effect);
+
+                Light.passToShader(worldEffect);
+                Graphics.renderFog(effect, camera);
+			}
+			
+			effect.World = (entity.Matrix);
+			effect.View = camera.View;
+			effect.Projection = camera.ProjectionMatrix;
+			worldEffect.Parameters["xWorld"].SetValue(entity.Matrix);
+            worldEffect.Parameters["xView"].SetValue(camera.View);
+            worldEffect.Parameters["xProjection"].SetValue(camera.ProjectionMatrix);
+            worldEffect.Parameters["xCameraPos"].SetValue(camera.PositionGlobal);
+			
+            surface.draw(entity);
+        }
+
+        private void dynVertBuffer_ContentLost(object sender, EventArgs e)
+        {
+            this.needBufferRebuild = true;
+            foreach (surface surface in this.maSurfaceList)
+                surface.needIndexRebuild = true;
+        }
+
+        public int addVertex(Vector3 position, Vector2 textureCoords)
+        {
+            VertexPositionNormalTexture vertex = new VertexPositionNormalTexture(position, Vector3.Zero, textureCoords);
+            
+            this.maVertexArray.Add(vertex);
+            
+            this.boundingVolume.needsUpdating = true;
+            
+            vertexOffset ++ ;
+            
+            return (this.maVertexArray.Count-1);
+        }
+
+        public surface addSurface()
+        {
+            surface surface = new surface(Graphics.gmGraphics.GraphicsDevice, this, null, this.vertexOffset);
+            maSurfaceList.Add(surface);
+            surface.indexOnMesh = maSurfaceList.Count;
+            this.surfaceCount = (ushort) this.maSurfaceList.Count;
+            return surface;
+        }
+
+        public Vector3 getVertexPosition(int index)
+        {
+            return this.maVertexArray[index].Position;
+        }
+
+        public void setVertexPosition(int index, Vector3 position)
+        {
+            VertexPositionNormalTexture tmpVertex = this.maVertexArray[index];
+            tmpVertex.Position = position;
+            this.maVertexArray[index] = tmpVertex;
+            this.boundingVolume.needsUpdating = true;
+            this.needBufferUpdate = true;
+        }
+
+        public Vector3 getNormal(int index)
+        {
+            return this.maVertexArray[index].Normal;
+        }
+
+        public void setNormal(int index, Vector3 normal)
+        {
+            VertexPositionNormalTexture tmpVertex = this.maVertexArray[index];
+            tmpVertex.Normal = normal;
+            this.maVertexArray[index] = tmpVertex;
+            this.needBufferUpdate = true;
+        }
+
+        public int SurfaceCount
+        {
+            get { return this.surfaceCount; }
+        }
+        
+        public void reverseNormals()
+        {
+            foreach (surface srf in this.maSurfaceList)
+            {
+                srf.reverseNormals();
+            }
+        }
+        
+        public void setAllNormals()
+        {
+            foreach (surface srf in this.maSurfaceList)
+            {
+                int vertexOnMeshCount = srf.vertexCount;
+                Vector3[] triangleNormal = new Vector3[srf.triangleCount];
+                int[] vertexUsage = new int[vertexOnMeshCount];
+			    int[,] triangleIndex = new int[vertexOnMeshCount,64];
+                Vector3 tmpVertex1 = Vector3.Zero;
+			    Vector3 tmpVertex2 = Vector3.Zero;
+			    Vector3 tmpVertex3 = Vector3.Zero;
+			        
+			    // First, count the vertex usage and save it for later.
+			    // Then, save all triangles that use a vertex and save it in 2D form.
+			    // *vertexUsage* denotes which row in *triangleIndex* needs to be filled.
+			    int q;
+			    ushort i;
+			    for (i = 0; i <= srf.triangleCount-1; i++){
+					q = srf.getTriangleIndex(i,0);
+					int j = vertexUsage[q];
+					triangleIndex[q,j] = i;
+					vertexUsage[q] = j + 1;
+					
+					q = srf.getTriangleIndex(i,1); 
+					j = vertexUsage[q];
+					triangleIndex[q,j] = i;
+					vertexUsage[q] = j + 1;
+				
+					q = srf.getTriangleIndex(i,2); 
+					j = vertexUsage[q];
+					triangleIndex[q,j] = i;
+					vertexUsage[q] = j + 1;	
+
+			        tmpVertex1 = this.getVertexPosition(srf.getTriangleIndex(i,0));
+			        tmpVertex2 = this.getVertexPosition(srf.getTriangleIndex(i,1));
+			        tmpVertex3 = this.getVertexPosition(srf.getTriangleIndex(i,2));
+			        Vector3 edge1 = tmpVertex1 - tmpVertex2;
+			        Vector3 edge2 = tmpVertex2 - tmpVertex3;
+			        Vector3 tmpNormal = Vector3.Cross(edge2, edge1);
+			        triangleNormal[i] = tmpNormal;	
+				}
+			    
+			    int loc2;
+			    // Test the "usage"
+			    for (int j = 0; j <= vertexOnMeshCount-1; j++){
+					int vertexUsageMax = vertexUsage[j];
+					Vector3 vsum = Vector3.Zero;
+					
+					for (loc2 = 0; loc2 <= vertexUsageMax-1; loc2 ++){
+						int facei = triangleIndex[j, loc2];
+						vsum += triangleNormal[facei];
+					}
+					
+					vsum.Normalize();
+			        this.setNormal(j, vsum);
+			    }
+            }
+        }
+        
+        public void textureMesh(texture lTexture)
+        {
+            foreach (surface tempSurface in maSurfaceList)
+            {
+                tempSurface.setTexture(lTexture);
+            }
+        }
+
+        public void paintMesh(brush brush)
+        {
+            foreach (surface tempBrush in maSurfaceList)
+            {
+                tempBrush.paintSurface(brush);
+            }
+        }
+
+        public void Scale(Vector3 scale, entity entity)
+        {
+            for (int i = 0; i < this.maVertexArray.Count; i++)
+            {
+                VertexPositionNormalTexture vertexPNT = this.maVertexArray[i];
+                vertexPNT.Position = vertexPNT.Position * scale;
+                this.maVertexArray[i] = vertexPNT;
+            }
+
+            this.needBufferUpdate = true;
+
+            this.boundingVolume.scale(scale);
+            entity.boundingSphereNeedsUpdate = true;
+        }
+
+        public int triangleCount
+        {
+            get
+            {
+                int tmpCount = 0;
+                foreach (surface tmpSurf in this.maSurfaceList)
+                {
+                    tmpCount += tmpSurf.triangleCount;
+                }
+
+                return tmpCount;
+            }
+        }
+    }
+}
