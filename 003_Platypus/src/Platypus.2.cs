@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GarveNo;
 using System.Xml.Serialization;
@@ -71,7 +70,7 @@ namespace Platypus
                 {
                     if (mtmp.infront == 0)
                     {
-                        renvevikDrawImage(moon_im[mtmp.sprite], (int)mtmp.x, (int)mtmp.y);
+                        mikeDrawImage(moon_im[mtmp.sprite], (int)mtmp.x, (int)mtmp.y);
                     }
                 }
                 if (Variables.Level == 5)
@@ -137,10 +136,10 @@ namespace Platypus
                         #region smalleruptobigplane
                         if (t11 == 8 && Variables.Level >= 10 && Variables.Level < 15 && etmp.sprite == 2)
                         {
-                            renvevikDrawImage(smoke_im[counta / 7 % 5 + 1], (int)etmp.x + 296, bigplane);
+                            mikeDrawImage(smoke_im[counta / 7 % 5 + 1], (int)etmp.x + 296, bigplane);
                             foreach (boulder bomd in boulder_List.list)
                             {
-                                renvevikDrawImage(boulder_im[bomd.sprite], (int)bomd.x, (int)(bomd.y+vertscroll*layeryoff[8]));
+                                mikeDrawImage(boulder_im[bomd.sprite], (int)bomd.x, (int)(bomd.y+vertscroll*layeryoff[8]));
                             }
 
                     
@@ -152,7 +151,7 @@ namespace Platypus
 #region drawSpriteAfter
                         if (hill_im[etmp.sprite, t11] != 0)
                         {
-            renvevikDrawImage(hill_im[etmp.sprite,t11],(int)etmp.x,(int)(layery[t11]+vertscroll*layeryoff[t11]));          }
+            mikeDrawImage(hill_im[etmp.sprite,t11],(int)etmp.x,(int)(layery[t11]+vertscroll*layeryoff[t11]));          }
                         #endregion
 
 		bghill_active[etmp.sprite,t11]=1;
@@ -166,7 +165,7 @@ namespace Platypus
 				ramp=(int)(-(counta*layerxoff[t11]*1.7f%GarveNo.Graphics.ImageWidth(smok_im[t11])+wideScreenOffset()));
 				while (ramp<960+wideScreenOffset()) 
 				{					
-					renvevikDrawImage(smok_im[t11],ramp,(int)(270+vertscroll*layeryoff[t11]*1.2f-260*layeryoff[t11]));
+					mikeDrawImage(smok_im[t11],ramp,(int)(270+vertscroll*layeryoff[t11]*1.2f-260*layeryoff[t11]));
 					ramp=ramp+GarveNo.Graphics.ImageWidth(smok_im[t11]);
 				}
 			}
@@ -178,7 +177,7 @@ namespace Platypus
                 {
                     if (mtmp.infront == 1)
                     {
-                        renvevikDrawImage(moon_im[mtmp.sprite], (int)mtmp.x, (int)mtmp.y);
+                        mikeDrawImage(moon_im[mtmp.sprite], (int)mtmp.x, (int)mtmp.y);
                     }
                 }
                 }
@@ -194,14 +193,14 @@ namespace Platypus
 						lcounter=-(int)wateroff[sl*2-1];
 						while (lcounter<xRes) 
 						{
-							renvevikDrawImage(water_im[sl],lcounter,t);
+							mikeDrawImage(water_im[sl],lcounter,t);
 							lcounter=lcounter+GarveNo.Graphics.ImageWidth(water_im[sl]);						
 						}
 						t=(int)(layery[sl]+20+vertscroll*layeryoff[sl]*1.15f+cost[((counta+sl*80+bigsquid)*2)%360]*3);
 						lcounter=-(int)wateroff[sl*2];
 						while (lcounter<xRes) 
 						{
-							renvevikDrawImage(water_im[sl],lcounter,t);
+							mikeDrawImage(water_im[sl],lcounter,t);
 							lcounter=lcounter+GarveNo.Graphics.ImageWidth(water_im[sl]);						
 						}
 					}
@@ -218,10 +217,10 @@ namespace Platypus
 						GarveNo.Graphics.Viewport((int)wtmp.x,(int)(wtmp.y+vertscroll*layeryoff[3]),saythatsall,480-(wtmp.y+vertscroll));
 						for (t=(int)(wtmp.y+vertscroll*layeryoff[3]-89+wtmp.offs); t<=490; t=t+say_mission_over) 
 						{
-							renvevikDrawImage(waterfall2_im,(int)wtmp.x,t);					
+							mikeDrawImage(waterfall2_im,(int)wtmp.x,t);					
 						}
 						GarveNo.Graphics.Viewport(0,0,xRes,yRes);
-						renvevikDrawImage(waterfall2_top_im,(int)wtmp.x,(int)(wtmp.y+vertscroll*layeryoff[3]-2));
+						mikeDrawImage(waterfall2_top_im,(int)wtmp.x,(int)(wtmp.y+vertscroll*layeryoff[3]-2));
 				}
 			}
 			#endregion
@@ -229,7 +228,7 @@ namespace Platypus
             foreach (smoke_ring stmp in smoke_ring_List.list)
 			 {
 				 if (stmp.layer==t11 && t11!=1) {
-                     renvevikDrawImage(Smoke_ring_im[stmp.sprite], (int)stmp.x, (int)(stmp.y + vertscroll * layeryoff[t11]), stmp.frame);
+                     mikeDrawImage(Smoke_ring_im[stmp.sprite], (int)stmp.x, (int)(stmp.y + vertscroll * layeryoff[t11]), stmp.frame);
 				 }
 
 
@@ -240,7 +239,7 @@ namespace Platypus
 			{
                 foreach (mBlimp blim in blimp_List.list)
 				{
-                    renvevikDrawImage(blimpBackPlate_im, blim.x - 4, (int)(blim.y + vertscroll * layeryoff[t11])-2);
+                    mikeDrawImage(blimpBackPlate_im, blim.x - 4, (int)(blim.y + vertscroll * layeryoff[t11])-2);
                     GarveNo.Graphics.SetColor(160, 160, 140);
                     ramp = blim.x - 24;
 					if (ramp>0) 
@@ -259,7 +258,7 @@ namespace Platypus
 							}
 						}
 					}
-                    renvevikDrawImage(blimp_im, blim.x, (int)(blim.y + vertscroll * layeryoff[t11]));
+                    mikeDrawImage(blimp_im, blim.x, (int)(blim.y + vertscroll * layeryoff[t11]));
 				}
             }
             #endregion
@@ -274,17 +273,17 @@ namespace Platypus
                     }
                     if (ltmp.off == 0)
                     {
-                        renvevikDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11]), ltmp.frame);
+                        mikeDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11]), ltmp.frame);
                     }
                     else
                     {
                         if (ltmp.@typeof == 4)
                         {
-                            renvevikDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11] * 2.4f), ltmp.frame);
+                            mikeDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11] * 2.4f), ltmp.frame);
                         }
                         else
                         {
-                            renvevikDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11] * 1.2f), ltmp.frame);
+                            mikeDrawImage(back_im[ltmp.sprite], (int)ltmp.x, (int)(ltmp.y + vertscroll * layeryoff[t11] * 1.2f), ltmp.frame);
                         }
                     }
                     GarveNo.Graphics.Viewport(0, 0, xRes, yRes);
@@ -329,12 +328,12 @@ if (wire_slam==0)
 }
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-20+vertscroll*layeryoff[t11]*2.4f),(int)mtmp.x,(int)(mtmp.y-50+vertscroll*layeryoff[7]*1.2f));
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-20+vertscroll*layeryoff[t11]*2.4f),(int)mtmp.x,(int)(mtmp.y-47+vertscroll*layeryoff[7]*1.2f));
-                        renvevikDrawImage(back_im[ltmp.sprite], (int)((ltmp.x - 320) * 1.3f) + 320, (int)((ltmp.y - 7 + vertscroll * layeryoff[t11] * 2.4f - 270) * 1.3f + 273));
-                        renvevikDrawImage(back_im[ltmp.sprite], (int)((ltmp.x-320)*1.3f+320), (int)((ltmp.y-7+vertscroll*layeryoff[t11]*2.4f-270f)*1.3f+290));
+                        mikeDrawImage(back_im[ltmp.sprite], (int)((ltmp.x - 320) * 1.3f) + 320, (int)((ltmp.y - 7 + vertscroll * layeryoff[t11] * 2.4f - 270) * 1.3f + 273));
+                        mikeDrawImage(back_im[ltmp.sprite], (int)((ltmp.x-320)*1.3f+320), (int)((ltmp.y-7+vertscroll*layeryoff[t11]*2.4f-270f)*1.3f+290));
 					}
 					if (ltmp.sprite==skip_if_no_special && ltmp.mx>-1) 
 					{
-						renvevikDrawImage(big_wake_im,(int)ltmp.x-back_bomb,(int)(ltmp.y+vertscroll*layeryoff[ltmp.layer]+38),rander);
+						mikeDrawImage(big_wake_im,(int)ltmp.x-back_bomb,(int)(ltmp.y+vertscroll*layeryoff[ltmp.layer]+38),rander);
 					}
 				}
 			}	
@@ -344,7 +343,7 @@ if (wire_slam==0)
 			{
 				foreach (bird btmp in bird_List.list)
 				{
-						renvevikDrawImage(bird_im,(int)btmp.x,(int)(btmp.y+vertscroll*layeryoff[t11]),btmp.frame/4);
+						mikeDrawImage(bird_im,(int)btmp.x,(int)(btmp.y+vertscroll*layeryoff[t11]),btmp.frame/4);
 				}
 			}
 #endregion
@@ -355,7 +354,7 @@ if (wire_slam==0)
         {
             GarveNo.Sound.StopChannel(musicchannel);
 
-            renvevikFreeSound(musicfile);
+            mikeFreeSound(musicfile);
             musicfile = music_highScore;
             GarveNo.Sound.Loop(musicfile);
             musicchannel = GarveNo.Sound.Play(musicfile);
@@ -639,30 +638,30 @@ if (wire_slam==0)
                     renvevikDrawBlock(skystrip_im, uu, (i - 7) * sayenjoy, i); 
                 }
             }
-            renvevikDrawImage(moon_im[4], 400, big_green_un_hits);
+            mikeDrawImage(moon_im[4], 400, big_green_un_hits);
             foreach (title_cloud ctmp in title_cloud_List.list)
             {
                 if (ctmp.sprite == 3)
                 {
-                    renvevikDrawImage(moon_im[ctmp.sprite], (int)ctmp.x, (int)ctmp.y);
+                    mikeDrawImage(moon_im[ctmp.sprite], (int)ctmp.x, (int)ctmp.y);
                 }
                 if (ctmp.sprite < 3)
                 {
-                    renvevikDrawImage(title_balloon_im[playah], (int)ctmp.x, (int)ctmp.y, ctmp.sprite);
+                    mikeDrawImage(title_balloon_im[playah], (int)ctmp.x, (int)ctmp.y, ctmp.sprite);
                 }
             }
 			for (int qy=0; qy<=xRes; qy=qy+set_ray) 
 			{
 				for (i=29; i<=154; i=i+sayenjoy) 
 				{
-					renvevikDrawImage(stipple_im,qy,i);
+					mikeDrawImage(stipple_im,qy,i);
 				}
 			}
 
 			for (i=xRes/2-256; i<=xRes/2+288; i=i+set_ray) 
 			{
-				renvevikDrawImage(stipple_im,i,414);
-				renvevikDrawImage(stipple_im,i,446);
+				mikeDrawImage(stipple_im,i,414);
+				mikeDrawImage(stipple_im,i,446);
 			}
 			stip=1-stip;
 			GarveNo.Graphics.SetColor(0,0,0);
@@ -677,13 +676,13 @@ if (wire_slam==0)
 							{
 								for (int qs=1; qs<=11; qs++) 
 								{
-									if (qb<gunmount) renvevikDrawImage(font_im[1,1],xRes/2-220+qs*36,160+qr*36,qb);
+									if (qb<gunmount) mikeDrawImage(font_im[1,1],xRes/2-220+qs*36,160+qr*36,qb);
 									qb=qb+1;
 								}
 							}
-							renvevikDrawImage(delend_im,xRes/2+125,321);
+							mikeDrawImage(delend_im,xRes/2+125,321);
 							drawletters();
-							renvevikDrawImage(selector_box_im,selx-2,sely-1);
+							mikeDrawImage(selector_box_im,selx-2,sely-1);
 
 	}
 

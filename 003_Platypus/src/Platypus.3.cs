@@ -22,90 +22,90 @@ namespace Platypus
 					for (i = 1; i <= 4; i++)
 					{
 						name = "gfx/pylon"+i.ToString();
-						back_im[i] = mikeLoadImage(name);
+						back_im[i] = renvevikLoadImage(name);
 						GarveNo.Graphics.HandleImage(back_im[i],
 							GarveNo.Graphics.ImageWidth(back_im[i]) / 2,
 							GarveNo.Graphics.ImageHeight(back_im[i]));
 					}
-					back_im[6] = mikeLoadImage("gfx/pylon bit");
+					back_im[6] = renvevikLoadImage("gfx/pylon bit");
 					GarveNo.Graphics.HandleImage(back_im[6],
 						GarveNo.Graphics.ImageWidth(back_im[6]) / 2,
 													 0);
 
 					GarveNo.Graphics.AutoMidHandle(false);
-					waterfall_im = mikeLoadImage("gfx/waterfall");
+					waterfall_im = renvevikLoadImage("gfx/waterfall");
 
-					waterfall_top_im = mikeLoadImage("gfx/waterfall top");
+					waterfall_top_im = renvevikLoadImage("gfx/waterfall top");
 
-					waterfall2_im = mikeLoadImage("gfx/waterfall 2");
+					waterfall2_im = renvevikLoadImage("gfx/waterfall 2");
 
-					waterfall2_top_im = mikeLoadImage("gfx/waterfall top 2");
+					waterfall2_top_im = renvevikLoadImage("gfx/waterfall top 2");
 					GarveNo.Graphics.AutoMidHandle(true);
 
 
 					break;
 				case 2:
-					back_im[9] = mikeLoadImage("gfx/back balloon 1");
+					back_im[9] = renvevikLoadImage("gfx/back balloon 1");
 					GarveNo.Graphics.MaskImage(back_im[9], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[9]);
-					back_im[10] = mikeLoadImage("gfx/back balloon 2");
+					back_im[10] = renvevikLoadImage("gfx/back balloon 2");
 					GarveNo.Graphics.MaskImage(back_im[10], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[10]);
-					back_im[11] = mikeLoadImage("gfx/back balloon 3");
+					back_im[11] = renvevikLoadImage("gfx/back balloon 3");
 					GarveNo.Graphics.MaskImage(back_im[11], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[11]);
-					back_im[12] = mikeLoadImage("gfx/back balloon 4");
+					back_im[12] = renvevikLoadImage("gfx/back balloon 4");
 					GarveNo.Graphics.MaskImage(back_im[12], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[12]);
-					back_im[8] = mikeLoadImage("gfx/distant island");
+					back_im[8] = renvevikLoadImage("gfx/distant island");
 					GarveNo.Graphics.MaskImage(back_im[8], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[8]);
-					back_im[13] = mikeLoadImage("gfx/boss 2 background");
+					back_im[13] = renvevikLoadImage("gfx/boss 2 background");
 					GarveNo.Graphics.MaskImage(back_im[13], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[13]);
-					moon_im[4] = mikeLoadImage("gfx/big planet");
+					moon_im[4] = renvevikLoadImage("gfx/big planet");
 					GarveNo.Graphics.MidHandle(moon_im[4]);
-					frayed_body_im = mikeLoadImage("gfx/frayed body");
+					frayed_body_im = renvevikLoadImage("gfx/frayed body");
 					GarveNo.Graphics.MidHandle(frayed_body_im);
 					GarveNo.Graphics.MaskImage(frayed_body_im, 248, 248, 248);
 
-					frayed_body2_im = mikeLoadImage("gfx/frayed body 2");
+					frayed_body2_im = renvevikLoadImage("gfx/frayed body 2");
 					GarveNo.Graphics.MidHandle(frayed_body2_im);
 					GarveNo.Graphics.MaskImage(frayed_body2_im, 248, 248, 248);
 
-					homer1_im = mikeLoadImage("gfx/homer1");
+					homer1_im = renvevikLoadImage("gfx/homer1");
 					GarveNo.Graphics.MidHandle(homer1_im);
 
 					GarveNo.Graphics.MaskImage(homer1_im, 248, 248, 248);
-					homer2_im = mikeLoadImage("gfx/homer2");
+					homer2_im = renvevikLoadImage("gfx/homer2");
 					GarveNo.Graphics.MidHandle(homer2_im);
 					GarveNo.Graphics.MaskImage(homer2_im, 248, 248, 248);
 
-					arm1_im = mikeLoadImage("gfx/arm 1");
+					arm1_im = renvevikLoadImage("gfx/arm 1");
 					GarveNo.Graphics.MaskImage(arm1_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(arm1_im);
 
-					arm2_im = mikeLoadImage("gfx/arm 2");
+					arm2_im = renvevikLoadImage("gfx/arm 2");
 					GarveNo.Graphics.MaskImage(arm2_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(arm2_im);
 
-					bomb_balloon_im = mikeLoadImage("gfx/bomb balloon");
+					bomb_balloon_im = renvevikLoadImage("gfx/bomb balloon");
 					GarveNo.Graphics.MaskImage(bomb_balloon_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(bomb_balloon_im);
 
-					balloon_bomb_im = mikeLoadImage("gfx/balloon bomb");
+					balloon_bomb_im = renvevikLoadImage("gfx/balloon bomb");
 					GarveNo.Graphics.MaskImage(balloon_bomb_im, 0, 0, 248);
 					GarveNo.Graphics.MidHandle(balloon_bomb_im);
 
-					bomb_tye_im = mikeLoadImage("gfx/end string");
+					bomb_tye_im = renvevikLoadImage("gfx/end string");
 					GarveNo.Graphics.MaskImage(bomb_tye_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(bomb_tye_im);
 
-					bomb_rope_im = mikeLoadImage("gfx/bomb rope");
+					bomb_rope_im = renvevikLoadImage("gfx/bomb rope");
 					GarveNo.Graphics.MaskImage(bomb_rope_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(bomb_rope_im);
 
-					back_im[7] = mikeLoadAnimImage("gfx/distant boat", 89, 28, 0, 3);
+					back_im[7] = renvevikLoadAnimImage("gfx/distant boat", 89, 28, 0, 3);
 					GarveNo.Graphics.MaskImage(back_im[7], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[7]);
 					break;
@@ -113,7 +113,7 @@ namespace Platypus
 					for (i = 1; i <= 5; i++)
 					{
 						name = "gfx/smoke " + i.ToString();
-						smoke_im[i] = mikeLoadImage(name);
+						smoke_im[i] = renvevikLoadImage(name);
 						if (i == 5)
 						{
 							GarveNo.Graphics.HandleImage(smoke_im[i],
@@ -133,97 +133,97 @@ namespace Platypus
 						{
 							name = ("gfx/rock " + i.ToString()+ "-" + j.ToString());
 							int k = 13 + (j - 3) * 3 + i;
-							back_im[k] = mikeLoadImage(name);
+							back_im[k] = renvevikLoadImage(name);
 							GarveNo.Graphics.MidHandle(back_im[k]);
 							GarveNo.Graphics.MaskImage(back_im[k], 248, 248, 248);
 						}
 					}
 
-					back_im[29] = mikeLoadAnimImage("gfx/splash 1", 148, 200, 0, 4);
+					back_im[29] = renvevikLoadAnimImage("gfx/splash 1", 148, 200, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[29], eruption, 200);
 
-					back_im[saucer] = mikeLoadAnimImage("gfx/splash 3",laser_squid, 113, 0, 4);
+					back_im[saucer] = renvevikLoadAnimImage("gfx/splash 3",laser_squid, 113, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[saucer], ray, 113);
 
-					back_im[saythatsall] = mikeLoadAnimImage("gfx/splash 4", give_bonus_credit, last_boss, 0, 4);
+					back_im[saythatsall] = renvevikLoadAnimImage("gfx/splash 4", give_bonus_credit, last_boss, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[saythatsall], saythatsall, last_boss);
 
-					back_im[sayenjoy] = mikeLoadAnimImage("gfx/splash 5",47, set_ray, 0, 4);
+					back_im[sayenjoy] = renvevikLoadAnimImage("gfx/splash 5",47, set_ray, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[sayenjoy], 23, set_ray);
 
-					back_im[33] = mikeLoadAnimImage("gfx/splash 6",pylons, tanks_n_building, 0, 4);
+					back_im[33] = renvevikLoadAnimImage("gfx/splash 6",pylons, tanks_n_building, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[33], 17, tanks_n_building);
 
-					back_im[back_redbigun] = mikeLoadAnimImage("gfx/splash 7",26, pylons, 0, 4);
+					back_im[back_redbigun] = renvevikLoadAnimImage("gfx/splash 7",26, pylons, 0, 4);
 					GarveNo.Graphics.HandleImage(back_im[back_redbigun], 13, pylons);
 
-					back_im[pylons] = mikeLoadAnimImage("gfx/parrot", special_for_no_explode, 37, 0, 5);
+					back_im[pylons] = renvevikLoadAnimImage("gfx/parrot", special_for_no_explode, 37, 0, 5);
 					GarveNo.Graphics.MidHandle(back_im[pylons]);
 
-					back_im[36] = mikeLoadAnimImage("gfx/parrot2", 24, 20, 0, 5);
+					back_im[36] = renvevikLoadAnimImage("gfx/parrot2", 24, 20, 0, 5);
 					GarveNo.Graphics.MidHandle(back_im[36]);
 
 					for (i = 1; i <= 7; i++)
 					{
 						name = "gfx/drip " + i.ToString();
-						back_im[36 + i] = mikeLoadImage(name);
+						back_im[36 + i] = renvevikLoadImage(name);
 						GarveNo.Graphics.MidHandle(back_im[36 + i]);
 					}
 
-					back_im[special_for_no_explode] = mikeLoadAnimImage("gfx/little splash", 29, 39, 0, 4);
+					back_im[special_for_no_explode] = renvevikLoadAnimImage("gfx/little splash", 29, 39, 0, 4);
 					GarveNo.Graphics.MidHandle(back_im[special_for_no_explode]);
 
-					back_im[skip_if_no_special] = mikeLoadImage("gfx/cargo boat");
+					back_im[skip_if_no_special] = renvevikLoadImage("gfx/cargo boat");
 					GarveNo.Graphics.MaskImage(back_im[skip_if_no_special], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(back_im[skip_if_no_special]);
 
-					wake_im = mikeLoadAnimImage("gfx/boat wake", 198, 13, 0, 4);
+					wake_im = renvevikLoadAnimImage("gfx/boat wake", 198, 13, 0, 4);
 					GarveNo.Graphics.MidHandle(wake_im);
 
-					big_wake_im = mikeLoadAnimImage("gfx/boat wake 2", 396, 13, 0, 4);
+					big_wake_im = renvevikLoadAnimImage("gfx/boat wake 2", 396, 13, 0, 4);
 					GarveNo.Graphics.MidHandle(big_wake_im);
 
-					bigger_wake_im = mikeLoadAnimImage("gfx/boat wake 3", 640, 13, 0, 4);
+					bigger_wake_im = renvevikLoadAnimImage("gfx/boat wake 3", 640, 13, 0, 4);
 					GarveNo.Graphics.MidHandle(bigger_wake_im);
 
-					launcher_im = mikeLoadAnimImage("gfx/missile launcher", 37, 40, 0, 2);
+					launcher_im = renvevikLoadAnimImage("gfx/missile launcher", 37, 40, 0, 2);
 					GarveNo.Graphics.MaskImage(launcher_im, 248, 248, 248);
 					GarveNo.Graphics.MidHandle(launcher_im);
 
-					moon_im[5] = mikeLoadImage("gfx/cloud3-16");
+					moon_im[5] = renvevikLoadImage("gfx/cloud3-16");
 					GarveNo.Graphics.MidHandle(moon_im[5]);
-					moon_im[6] = mikeLoadImage("gfx/cloud4-16");
+					moon_im[6] = renvevikLoadImage("gfx/cloud4-16");
 					GarveNo.Graphics.MidHandle(moon_im[6]);
-					moon_im[7] = mikeLoadImage("gfx/cloud5-16");
+					moon_im[7] = renvevikLoadImage("gfx/cloud5-16");
 					GarveNo.Graphics.MidHandle(moon_im[7]);
-					moon_im[8] = mikeLoadImage("gfx/dirty sea-16");
+					moon_im[8] = renvevikLoadImage("gfx/dirty sea-16");
 					GarveNo.Graphics.MidHandle(moon_im[8]);
-					moon_im[9] = mikeLoadImage("gfx/dirty sea cont-16");
+					moon_im[9] = renvevikLoadImage("gfx/dirty sea cont-16");
 					GarveNo.Graphics.MidHandle(moon_im[9]);
 
 					for (i = 1; i <= 3; i++)
 					{
 						name = "gfx/water " + i.ToString();
-						water_im[i] = mikeLoadImage(name);
+						water_im[i] = renvevikLoadImage(name);
 						GarveNo.Graphics.HandleImage(water_im[i],
 							0,
 							GarveNo.Graphics.ImageHeight(water_im[i]));
 					}
 
-					water_spray_im = mikeLoadAnimImage("gfx/water spray", 65, 20, 0, 4);
+					water_spray_im = renvevikLoadAnimImage("gfx/water spray", 65, 20, 0, 4);
 					GarveNo.Graphics.MidHandle(water_spray_im);
 
 					GarveNo.Graphics.AutoMidHandle(false);
-					sub_back_im = mikeLoadImage("gfx/level 3 boss back");
+					sub_back_im = renvevikLoadImage("gfx/level 3 boss back");
 					GarveNo.Graphics.MaskImage(sub_back_im, 248, 248, 248);
 					GarveNo.Graphics.AutoMidHandle(true);
 					break;
 				case 4:
 					GarveNo.Graphics.AutoMidHandle(false);
-					last_boss_hatch_im = mikeLoadAnimImage("gfx/last boss hatch", 104, 113, 0, 6);
+					last_boss_hatch_im = renvevikLoadAnimImage("gfx/last boss hatch", 104, 113, 0, 6);
 					GarveNo.Graphics.MaskImage(last_boss_hatch_im, 248, 248, 248);
-					lightning_im = mikeLoadAnimImage("gfx/lightning", 854, 43, 0, 10);
-					enemy_lightning_im = mikeLoadAnimImage("gfx/enemy lightning", 700, 43, 0, 10);
+					lightning_im = renvevikLoadAnimImage("gfx/lightning", 854, 43, 0, 10);
+					enemy_lightning_im = renvevikLoadAnimImage("gfx/enemy lightning", 700, 43, 0, 10);
 					GarveNo.Graphics.AutoMidHandle(true);
 					break;
 			}

@@ -5,11 +5,9 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Net;
 using Microsoft.Xna.Framework.Storage;
 using GarveNo;
-using GarveNo.Joy;
-using GarveNo.DataConversion;
+using static GarveNo.Joy;
 using System.Threading;
 
 namespace Platypus
@@ -52,7 +50,7 @@ namespace Platypus
 		short screenHeightOffset = 40;
 
 		//Screen Settings
-		DisplaySettings displaySetting = DisplaySettings.eNormalMode;
+		DisplaySettings displaySetting = DisplaySettings.Unselected;
 
 		const int titleSafeX =	10;
 		const int titleSafeY =	20;
@@ -176,14 +174,14 @@ namespace Platypus
 
 
 		//Rumble effect for players deaths
-		RumbleStyle rumbleStyle_playerDeath = new RumbleStyle(.0f, 1.0f, 0.3f, .01f, 1.5f, 0, 0, 0);
+		RumbleStyle rumbleStyle_playerDeath = new RumbleStyle();
 		//Rumble effect for volcano eruptions, bigger than just an explosion.
-		RumbleStyle rumbleStyle_volcanoErupt = new RumbleStyle(0.6f, 0.0f, 0.8f, 0.1f, 1.8f, 0.0f, 0.0f, 0.0f);
+		RumbleStyle rumbleStyle_volcanoErupt = new RumbleStyle();
 		//Rumble effect for explosions, mainly used for Enemies exploding.
-		RumbleStyle rumbleStyle_medExplosion = new RumbleStyle(0.1f, 0.4f, 0.5f, .01f, 0.5f, 0f, 0.6f, 0f, false);
+		RumbleStyle rumbleStyle_medExplosion = new RumbleStyle();
 
 		//Big explostion effect, used for now on radar collapse.
-		RumbleStyle rumbleStyle_bigExplosion = new RumbleStyle(0.3f, 0.6f, 0.8f, 0.1f, 2.0f, 0.0f, 0.0f, 0.0f);
+		RumbleStyle rumbleStyle_bigExplosion = new RumbleStyle();
 
 		int xde = titleSafeX + 24;
 		int[] highScoreEnter_player = new int[GameSettings.gi_MAX_PLAYERS];   //current player when entering highscores.
@@ -304,10 +302,10 @@ namespace Platypus
 
 		int[,,] matrix = new int[16, 16, GameSettings.gi_MAX_PLAYERS];
 
-		CustomType pic_shard_List = new CustomType("shardLD");
+		CustomType pic_shard_List = new CustomType();
 
 		//cloud trail for boss 2
-		CustomType title_cloud_List = new CustomType("titleBalloonLD");
+		CustomType title_cloud_List = new CustomType();
 
 
 		//animation file_config for baddies begins here

@@ -85,50 +85,50 @@ namespace Platypus
             updatedigits();
             updateletters();
 
-            foreach (explosion e in explosion_List)
+            foreach (explosion e in explosion_List.list)
                 explosion_active[e.frame]++;
             for (lp = 1; lp <= 60; lp++)
                 if ((explosion_active[lp] > 0) && (explosion_loaded[lp] == 0))
                     load_explosion(lp);
 
-            foreach (enemy e in enemy_List)
+            foreach (enemy e in enemy_List.list)
                 enemy_active[e.sprite]++;
 
             switch(carload)
             {
                 case 1:
-                    tray_im = mikeLoadImage("gfx/tray");
+                    tray_im = renvevikLoadImage("gfx/tray");
                     Graphics.MidHandle(tray_im);
                     Graphics.MaskImage(tray_im, 248, 248, 248);
                     break;
                 case 2:
-                    cartop_im[0] = mikeLoadAnimImage("gfx/transport top", 208, 100, 0, 4);
+                    cartop_im[0] = renvevikLoadAnimImage("gfx/transport top", 208, 100, 0, 4);
                     Graphics.HandleImage(cartop_im[0], Graphics.ImageWidth(cartop_im[0]) / 2, Graphics.ImageHeight(cartop_im[0]));
                     Graphics.MaskImage(cartop_im[0], 248, 248, 248);
                     break;
                 case 3:
-                    cartop_im[1] = mikeLoadAnimImage("gfx/war top", 209, 60, 0, 4);
+                    cartop_im[1] = renvevikLoadAnimImage("gfx/war top", 209, 60, 0, 4);
                     Graphics.HandleImage(cartop_im[1], Graphics.ImageWidth(cartop_im[1]) / 2, Graphics.ImageHeight(cartop_im[1]));
                     Graphics.MaskImage(cartop_im[1], 248, 248, 248);
                     break;
                 case 4:
-                    cartop_im[2] = mikeLoadAnimImage("gfx/front car", 304, 121, 0, 4);
+                    cartop_im[2] = renvevikLoadAnimImage("gfx/front car", 304, 121, 0, 4);
                     Graphics.HandleImage(cartop_im[2], Graphics.ImageWidth(cartop_im[2]) / 2 - 22, Graphics.ImageHeight(cartop_im[2]) - 60);
                     Graphics.MaskImage(cartop_im[2], 248, 248, 248);
                     break;
                 case 5:
-                    suspension_im = mikeLoadAnimImage("gfx/suspension", 89, 77, 0, 4);
+                    suspension_im = renvevikLoadAnimImage("gfx/suspension", 89, 77, 0, 4);
                     Graphics.MidHandle(suspension_im);
                     Graphics.MaskImage(suspension_im, 248, 248, 248);
-                    miss_im = mikeLoadAnimImage("gfx/missile hatch", 87, 93, 0, 5);
+                    miss_im = renvevikLoadAnimImage("gfx/missile hatch", 87, 93, 0, 5);
                     Graphics.HandleImage(miss_im, Graphics.ImageWidth(miss_im) / 2 + 1, Graphics.ImageHeight(miss_im) / 2);
                     Graphics.MaskImage(miss_im, 248, 248, 248);
                     break;
                 case 6:
-                    wheel_im = mikeLoadAnimImage("gfx/wheel", 80, 81, 0, 4);
+                    wheel_im = renvevikLoadAnimImage("gfx/wheel", 80, 81, 0, 4);
                     Graphics.MidHandle(wheel_im);
                     Graphics.MaskImage(wheel_im, 248, 248, 248);
-                    big_gun_im = mikeLoadAnimImage("gfx/big gun", 72, 37, 0, 4);
+                    big_gun_im = renvevikLoadAnimImage("gfx/big gun", 72, 37, 0, 4);
                     Graphics.HandleImage(big_gun_im, 41, 18);
                     Graphics.MaskImage(big_gun_im, 248, 248, 248);
                     break;
@@ -360,7 +360,7 @@ namespace Platypus
                 skyrise = -skyrise;
             skyoffset += skyrise;
 
-            foreach (hill h in hill_List)
+            foreach (hill h in hill_List.list)
             {
                 h.x = h.x - layerxoff[h.layer] / 4;
                 if ((h.layer == 8) && (Variables.Level >= 10) && (Variables.Level < 15) && (h.sprite == 2))
@@ -466,7 +466,7 @@ namespace Platypus
         {
             back_element a, b, c;
             int n;
-            foreach (back_element h in back_element_List)
+            foreach (back_element h in back_element_List.list)
             {
                 switch (h.@typeof)
                 {

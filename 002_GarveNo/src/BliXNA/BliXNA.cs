@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Input;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Audio;
 using System.Linq;
 using System.Text;
@@ -14,7 +13,7 @@ using System.Reflection;
 
 namespace GarveNo
 {
-	public class BliXNA : Game
+	public class BliXNA
 	{
 
 		public void InitBliXNA (Game thisGame, string contentFolder)
@@ -38,7 +37,7 @@ namespace GarveNo
 			gmGame.IsFixedTimeStep = false;
 
 			Joy.Init ();
-			gsCurrentDir = StorageContainer.TitleLocation;
+			gsCurrentDir = AppContext.BaseDirectory.TrimEnd (Path.DirectorySeparatorChar);
 
 			debugLogDelete ();
 
@@ -456,7 +455,7 @@ namespace GarveNo
 		{
 			bool Success = true;
 
-			path = path.Replace ("/", @"\");
+			path = path.Replace ('\\', '/').Replace ('/', Path.DirectorySeparatorChar);
 
 			string newPath = gsCurrentDir;
 
@@ -465,7 +464,7 @@ namespace GarveNo
 				newPath = path;
 			} else {
 				// relative path
-				while (path.Length >= 3 && path.Substring (0, 3) == @"..\") {
+				while (path.Length >= 3 && path.Substring (0, 3) == ".." + Path.DirectorySeparatorChar) {
 					newPath = parentFolder (newPath);
 					path = path.Substring (3);			
 				}
@@ -492,7 +491,7 @@ namespace GarveNo
 		{
 			bool Success = true;		
 
-			path = path.Replace ("/", @"\");
+			path = path.Replace ('\\', '/').Replace ('/', Path.DirectorySeparatorChar);
 
 			{
 				string newPath = gsContentPathExtension;
@@ -502,19 +501,19 @@ namespace GarveNo
 					newPath = path;
 				} else if (path.Length > 3) {
 					// relative path
-					while (path.Length >= 3 && path.Substring (0, 3) == @"..\") {
+					while (path.Length >= 3 && path.Substring (0, 3) == ".." + Path.DirectorySeparatorChar) {
 						newPath = parentFolder (newPath);
 						path = path.Substring (3);			
 					}
 
 					newPath = Path.Combine (newPath, path);
 
-				} else if (path == @"..\") {
+				} else if (path == ".." + Path.DirectorySeparatorChar) {
 					newPath = "";
 				}
 
 				if (newPath != "") {
-					if (Directory.Exists (gmContent.RootDirectory + "\\" + newPath)) {
+					if (Directory.Exists (gmContent.RootDirectory + Path.DirectorySeparatorChar + newPath)) {
 						gsContentPathExtension = newPath;
 					} else {
 						Success = false;
@@ -531,10 +530,10 @@ namespace GarveNo
 		{
 			string retStr = "";
 
-			string[] arr = currentPath.Split (new char[] { '\\' });
+			string[] arr = currentPath.Split (new char[] { Path.DirectorySeparatorChar });
 
 			for (int i = 0; i < arr.Length - 1; i++) {
-				retStr += arr [i] + "\\";
+				retStr += arr [i] + Path.DirectorySeparatorChar;
 			}	
 			return retStr;
 		}
@@ -548,7 +547,7 @@ namespace GarveNo
 		{
 			string folder = gsContentPathExtension;
 			if (folder != "") {
-				folder += "\\";
+				folder += Path.DirectorySeparatorChar;
 			}
 			return folder;
 		}
@@ -610,7 +609,7 @@ namespace GarveNo
 		static void fileOpenWithContentPath (ref string filename, bool fromContentFolder)
 		{
 			if (fromContentFolder) {
-				filename = "Content\\" + contentPathAdd () + filename;
+				filename = "Content" + Path.DirectorySeparatorChar + contentPathAdd () + filename;
 			}
 		}
 
@@ -662,7 +661,6 @@ namespace GarveNo
 				(byte)file.fileStream.ReadByte () 
 			};
 
-			b = b.Reverse ().ToArray ();
 			return BitConverter.ToInt32 (b, 0);
 		}
 
@@ -685,7 +683,6 @@ namespace GarveNo
 				(byte)file.fileStream.ReadByte () 
 			};
 
-			b = b.Reverse ().ToArray ();
 			return BitConverter.ToInt16 (b, 0);
 		}
 
@@ -708,7 +705,6 @@ namespace GarveNo
 				(byte)file.fileStream.ReadByte () 
 			};
 
-			intBytes = intBytes.Reverse ().ToArray ();
 			int strLength = BitConverter.ToInt32 (intBytes, 0);
 
 			string str = "";

@@ -47,7 +47,7 @@ namespace GarveNo
 
             // Create out vertex declaration
             this.device = device;
-            vertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
+            vertexDeclaration = VertexPositionNormalTexture.VertexDeclaration;
 
             // Create the vertex and index buffers
             vertices = createVertices();
@@ -55,7 +55,7 @@ namespace GarveNo
             createBuffer(device, vertices, vertexIndices);
 
             // Clone the terrain model effect, so we could apply some changes
-            effect = Graphics.gmModelShader.Clone(device);
+            effect = Graphics.gmModelShader.Clone();
             
             setShading(false);
         }
@@ -135,11 +135,11 @@ namespace GarveNo
         internal void createBuffer(GraphicsDevice device, VertexPositionNormalTexture[] vertices, uint[] indices)
         {
             // set up the VertexBuffer using the array of VertexPositionNormalTextures
-            terrainVertexBuffer = new VertexBuffer(device, VertexPositionNormalTexture.SizeInBytes * vertices.Length, BufferUsage.WriteOnly);
+            terrainVertexBuffer = new VertexBuffer(device, vertexDeclaration, vertices.Length, BufferUsage.WriteOnly);
             terrainVertexBuffer.SetData<VertexPositionNormalTexture>(vertices);
 
             // set up the IndexBuffer using the array of ints.
-            terrainIndexBuffer = new IndexBuffer(device, typeof(Int32), indices.Length, BufferUsage.WriteOnly);
+            terrainIndexBuffer = new IndexBuffer(device, IndexElementSize.ThirtyTwoBits, indices.Length, BufferUsage.WriteOnly);
             terrainIndexBuffer.SetData<uint>(indices);
         }
 
@@ -355,11 +355,9 @@ namespace GarveNo
         internal void draw(camera camera, entity entity)
         {
             // Set some default rendering states
-            device.RenderState.DepthBufferWriteEnable = true;
-            device.RenderState.AlphaTestEnable = false;
-            device.RenderState.AlphaBlendEnable = false;
-            device.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
-            device.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+            device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
+            device.BlendState = BlendState.Opaque;
+            device.SamplerStates[0] = SamplerState.LinearWrap;
 
             // Upload new data to the buffer if we modified the terrain or normals
             if (terrainModified)
@@ -381,11 +379,11 @@ namespace GarveNo
 
             if (Alpha < 1.0f)
             {
-                device.RenderState.AlphaBlendEnable = true;
+                device.BlendState = BlendState.NonPremultiplied;
             }
             else
             {
-                device.RenderState.AlphaBlendEnable = false;
+                device.BlendState = BlendState.Opaque;
             }
 
             effect.Parameters["xWorld"].SetValue(entity.Matrix);
@@ -408,22 +406,18 @@ namespace GarveNo
                 effect.Parameters["xTextureScale"].SetValue(texture.Scale);
             }
 
-            effect.Begin();
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
 
 
                 // Draw the triangle
-                device.Vertices[0].SetSource(terrainVertexBuffer, 0, VertexPositionNormalTexture.SizeInBytes);
+                device.SetVertexBuffer(terrainVertexBuffer);
                 device.Indices = terrainIndexBuffer;
-                device.VertexDeclaration = vertexDeclaration;
 
                 device.DrawIndexedPrimitives(PrimitiveType.TriangleStrip, 0, 0, width*depth, 0, (width * 2 * (depth - 1) - 2));
 
-                pass.End();
             }
-            effect.End();
         }
         internal uint TriangleCount
         {

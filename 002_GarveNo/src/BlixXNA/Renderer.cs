@@ -296,6 +296,7 @@ namespace GarveNo
             this.graphicsDevice = graphicsDevice;
             this.pointSize = pointSize;
             this.blendMode = blendMode;
+            this.pointStart = pointOffset;
         }
         #endregion
 
@@ -364,17 +365,11 @@ namespace GarveNo
         {
             if (pointCount > 0)
             {
-                graphicsDevice.VertexDeclaration = Graphics.PrimitivesVertexDeclaration;
-                graphicsDevice.RenderState.PointSize = pointSize;
-
-                Graphics.PrimitivesBasicEffect.Begin();
                 foreach (EffectPass pass in Graphics.PrimitivesBasicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     graphicsDevice.DrawUserPrimitives(PrimitiveType.PointList, vertexData, pointStart, pointCount);
-                    pass.End();
                 }
-                Graphics.PrimitivesBasicEffect.End();
 
                 pointCount = 0;
                 pointOffset = 0;
@@ -480,17 +475,11 @@ namespace GarveNo
 
             if (vertexCount > 0)
             {
-                graphicsDevice.VertexDeclaration = Graphics.PrimitivesVertexDeclaration;
-
-                Graphics.PrimitivesBasicEffect.Begin();
-
                 foreach (EffectPass pass in Graphics.PrimitivesBasicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     graphicsDevice.DrawUserPrimitives(PrimitiveType.LineList, vertexData, lineStart * 2, lineCount);
-                    pass.End();
                 }
-                Graphics.PrimitivesBasicEffect.End();
                 lineCount = 0;
                 
                 // Prepare for the next set of lines.
@@ -588,18 +577,13 @@ namespace GarveNo
         {
             if (polyCount  > 0)
             {
-                graphicsDevice.VertexDeclaration = Graphics.PrimitivesVertexDeclaration;
-                graphicsDevice.RenderState.FillMode = FillMode.Solid;
-
-                Graphics.PrimitivesBasicEffect.Begin();
+                graphicsDevice.RasterizerState = RasterizerState.CullNone;
 
                 foreach (EffectPass pass in Graphics.PrimitivesBasicEffect.CurrentTechnique.Passes)
                 {
-                    pass.Begin();
+                    pass.Apply();
                     graphicsDevice.DrawUserPrimitives(PrimitiveType.TriangleList, vertexData, polyStart * 3, polyCount);
-                    pass.End();
                 }
-                Graphics.PrimitivesBasicEffect.End();
                 polyCount = 0;
 
                 //already incremented in add

@@ -6,7 +6,7 @@ namespace GarveNo {
     {
         public static int Create()
         {
-            return Brush.Create(Microsoft.Xna.Framework.Graphics.Color.Black);
+            return Brush.Create(Microsoft.Xna.Framework.Color.Black);
         }
         
         public static int Create(float red, float green, float blue)

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Xna.Framework;
-using Microsoft.Xna.Framework.Storage;
 using Microsoft.Xna.Framework.Graphics;
 using System.IO;
 using PackedImageContent;
@@ -16,7 +15,7 @@ namespace GarveNo
 
         public static GraphicsDeviceManager gmGraphics;
         public static Viewport gmViewPort;
-        internal static Effect gmModelShader;
+        internal static Effect gmModelShader { get { return BliXNA.gmContent.Load<Effect>(@"Shaders\modelShader"); } } //Loaded when the 3D code first uses it, so a 2D program needs no shader.
 
         internal static int giScreenWidth;
         internal static int giScreenHeight;
@@ -71,6 +70,9 @@ namespace GarveNo
         private static Point[] hullCache;
         private static string nameCache;
         private static Matrix spriteDrawMatrix = Matrix.Identity;
+        private static BlendState multiplyBlendState = new BlendState { ColorSourceBlend = Blend.DestinationColor, AlphaSourceBlend = Blend.DestinationColor, ColorDestinationBlend = Blend.Zero, AlphaDestinationBlend = Blend.Zero };
+        private static BlendState overlayBlendState = new BlendState { ColorSourceBlend = Blend.DestinationColor, AlphaSourceBlend = Blend.DestinationColor, ColorDestinationBlend = Blend.SourceColor, AlphaDestinationBlend = Blend.SourceColor };
+        private static RasterizerState wireFrameRasterizerState = new RasterizerState { FillMode = FillMode.WireFrame };
         public static Matrix DrawMatrix
         {
             get { return spriteDrawMatrix; }
@@ -136,7 +138,7 @@ namespace GarveNo
             GraphicsDevice device = graphics.GraphicsDevice;
             gmSpriteBatch = new SpriteBatch(device);
 
-            PrimitivesBasicEffect = new BasicEffect(device, null);
+            PrimitivesBasicEffect = new BasicEffect(device);
             PrimitivesBasicEffect.VertexColorEnabled = true;
             PrimitivesBasicEffect.Projection =
                 Matrix.CreateOrthographicOffCenter(0, device.Viewport.Width,
@@ -144,14 +146,9 @@ namespace GarveNo
             PrimitivesBasicEffect.View = Matrix.Identity;
             PrimitivesBasicEffect.World = Matrix.Identity;
 
-            PrimitivesVertexDeclaration = new VertexDeclaration(
-                device,
-                VertexPositionColor.VertexElements);
+            PrimitivesVertexDeclaration = VertexPositionColor.VertexDeclaration;
 
-            Mouse.WindowHandle = BliXNA.gmGame.Window.Handle; //I think I need the window handle to allow the mouse to move the mouse position outside the window and update for the UI.
-
-            //Load the model shader.
-            gmModelShader = BliXNA.gmContent.Load<Effect>(@"Shaders\modelShader");
+            Microsoft.Xna.Framework.Input.Mouse.WindowHandle = BliXNA.gmGame.Window.Handle; //I think I need the window handle to allow the mouse to move the mouse position outside the window and update for the UI.
 
             gmViewPort = graphics.GraphicsDevice.Viewport;
 
@@ -194,15 +191,15 @@ namespace GarveNo
             switch (depth)
             {
                 case 16:
-                    format = SurfaceFormat.Depth16;
+                    format = SurfaceFormat.Bgr565;
                     break;
 
                 case 24:
-                    format = SurfaceFormat.Depth24;
+                    format = SurfaceFormat.Color;
                     break;
 
                 case 32:
-                    format = SurfaceFormat.Depth32;
+                    format = SurfaceFormat.Color;
                     break;
             }
 
@@ -218,7 +215,7 @@ namespace GarveNo
                 }
                 if (mode.Width == width && mode.Height == height)
                 {
-                    if (hertz == 0 || (hertz != 0 && hertz == mode.RefreshRate))
+                    //XNA 4.0 has no DisplayMode.RefreshRate, so hertz cannot be checked.
                     {
                         return true;
                     }
@@ -1265,8 +1262,8 @@ namespace GarveNo
             Image img1 = mdImages[image1];
             Image img2 = mdImages[image2];
 
-            Rectangle imageRect1 = new Rectangle(x1 + img1.HandleX, y1 + img1.HandleY, img1.Width, img1.Height);
-            Rectangle imageRect2 = new Rectangle(x2 + img2.HandleX, y2 + img2.HandleY, img2.Width, img2.Height);
+            Rectangle imageRect1 = new Rectangle(x1 - img1.HandleX, y1 - img1.HandleY, img1.Width, img1.Height);
+            Rectangle imageRect2 = new Rectangle(x2 - img2.HandleX, y2 - img2.HandleY, img2.Width, img2.Height);
 
             bool overlapTest = imageRect1.Intersects(imageRect2);
 
@@ -1456,24 +1453,23 @@ namespace GarveNo
         {
             int renderedEntityCount = 0;
             //This needs to be before rendering so that the debug joystick text is ready
-            Joy.update((int)time.ElapsedRealTime.TotalMilliseconds);
+            Joy.update((int)time.ElapsedGameTime.TotalMilliseconds);
             Sound.update(); //Updates sound, used for distance from listener calculations.
 
             Light.setupLights();
 
-            gmGraphics.GraphicsDevice.RenderState.AlphaBlendEnable = true;
-            gmGraphics.GraphicsDevice.RenderState.AlphaTestEnable = true;
+            gmGraphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
             switch (gbRenderMode)
             {
                 case 0:
-                    gmGraphics.GraphicsDevice.RenderState.FillMode = FillMode.Solid;
+                    gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
                     break;
                 case 1:
-                    gmGraphics.GraphicsDevice.RenderState.FillMode = FillMode.WireFrame;
+                    gmGraphics.GraphicsDevice.RasterizerState = wireFrameRasterizerState;
                     break;
                 case 2:
-                    gmGraphics.GraphicsDevice.RenderState.FillMode = FillMode.Point;
+                    //XNA 4.0 has no FillMode.Point.
                     break;
             }
 
@@ -1506,7 +1502,7 @@ namespace GarveNo
                     }
 
                     Array.Sort<int, entity>(values, array);
-                    gmGraphics.GraphicsDevice.RenderState.DepthBufferEnable = false; ;
+                    gmGraphics.GraphicsDevice.DepthStencilState = DepthStencilState.None; ;
 
                     foreach (entity entity in array)
                     {
@@ -1532,7 +1528,7 @@ namespace GarveNo
                     }
 
                     Array.Sort<float, entity>(distances, array);
-                    gmGraphics.GraphicsDevice.RenderState.DepthBufferEnable = camera.modeClsZbuffer;
+                    gmGraphics.GraphicsDevice.DepthStencilState = camera.modeClsZbuffer ? DepthStencilState.Default : DepthStencilState.None;
 
                     //render loop
                     foreach (entity entity in array)
@@ -1553,7 +1549,7 @@ namespace GarveNo
                     }
 
                     Array.Sort<int, entity>(values, array);
-                    gmGraphics.GraphicsDevice.RenderState.DepthBufferEnable = false; ;
+                    gmGraphics.GraphicsDevice.DepthStencilState = DepthStencilState.None; ;
                     //used to draw reflect meshes as they work a bit differently and use Blend mode.
                     foreach (entity entity in array)
                     {
@@ -1563,7 +1559,7 @@ namespace GarveNo
 
                 if (gbRenderMode != 0)
                 {
-                    gmGraphics.GraphicsDevice.RenderState.FillMode = FillMode.Solid;
+                    gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
                 }
             }
             updateCurrentState(DrawObjectTypes.None, true);
@@ -1759,7 +1755,8 @@ namespace GarveNo
 
                     if (beginBatch)
                     {                        
-                        gmSpriteBatch.Begin(SpriteBlendMode.AlphaBlend, gmSpriteSortMode, SaveStateMode.None, spriteDrawMatrix);                        
+                        setBlendMode(currentBlendMode, ref blendModeCache, true);
+                        gmSpriteBatch.Begin(gmSpriteSortMode, gmGraphics.GraphicsDevice.BlendState, null, null, RasterizerState.CullNone, null, spriteDrawMatrix);                        
                         spriteBatchCount++;
                     }
 
@@ -1826,38 +1823,22 @@ namespace GarveNo
                 switch (blendMode)
                 {
                     case BlendModes.Mask:
-                        gd.RenderState.AlphaTestEnable = true;
-                        gd.RenderState.ReferenceAlpha = 128;
-                        gd.RenderState.SourceBlend = Blend.One;
-                        gd.RenderState.DestinationBlend = Blend.Zero;
-                        gd.RenderState.BlendFunction = BlendFunction.Add;
+                        gd.BlendState = BlendState.Opaque;
                         break;
 
                     case BlendModes.Alpha:
-                        gd.RenderState.AlphaTestEnable = true;
-                        gd.RenderState.SourceBlend = Blend.SourceAlpha;
-                        gd.RenderState.DestinationBlend = Blend.InverseSourceAlpha;
-                        gd.RenderState.BlendFunction = BlendFunction.Add;
+                        gd.BlendState = BlendState.NonPremultiplied;
                         break;
 
                     case BlendModes.Additive:
-                        gd.RenderState.AlphaTestEnable = false;
-                        gd.RenderState.SourceBlend = Blend.SourceAlpha;
-                        gd.RenderState.DestinationBlend = Blend.One;
-                        gd.RenderState.BlendFunction = BlendFunction.Add;
+                        gd.BlendState = BlendState.Additive;
                         break;
 
                     case BlendModes.Multiply:
-                        gd.RenderState.AlphaTestEnable = false;
-                        gd.RenderState.SourceBlend = Blend.DestinationColor;
-                        gd.RenderState.DestinationBlend = Blend.Zero;
-                        gd.RenderState.BlendFunction = BlendFunction.Add;
+                        gd.BlendState = multiplyBlendState;
                         break;
                     case BlendModes.Overlay:
-                        gd.RenderState.AlphaTestEnable = false;
-                        gd.RenderState.SourceBlend = Blend.DestinationColor;
-                        gd.RenderState.DestinationBlend = Blend.SourceColor;
-                        gd.RenderState.BlendFunction = BlendFunction.Add;
+                        gd.BlendState = overlayBlendState;
                         break;
                 }
             }

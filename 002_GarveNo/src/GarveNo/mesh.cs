@@ -167,32 +167,32 @@ namespace GarveNo
         private void meshExtractFromModel(ModelMesh pModel, Matrix matrix, ref int startVertex, entity entity)
         {
         	int indexOnMesh = 0;
-            byte[] pVertexArray = new byte[pModel.VertexBuffer.SizeInBytes];
-            pModel.VertexBuffer.GetData(pVertexArray);
-
-            int[] pIndexShortArray2;
-            if (pModel.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
-            {
-                short[] pIndexShortArray = new short[pModel.IndexBuffer.SizeInBytes / 2];
-                pModel.IndexBuffer.GetData(pIndexShortArray);
-
-                pIndexShortArray2 = new int[pModel.IndexBuffer.SizeInBytes / 2];
-                pIndexShortArray.CopyTo(pIndexShortArray2, 0);
-            }
-            else // 32-bit
-            {
-                pIndexShortArray2 = new int[pModel.IndexBuffer.SizeInBytes / 4];
-                pModel.IndexBuffer.GetData(pIndexShortArray2); 
-            }
 			
-			int i = 0;
 			int vertexCount = 0;
             foreach (ModelMeshPart part in pModel.MeshParts)
             {
+                byte[] pVertexArray = new byte[part.VertexBuffer.VertexCount * part.VertexBuffer.VertexDeclaration.VertexStride];
+                part.VertexBuffer.GetData(pVertexArray);
+
+                int[] pIndexShortArray2;
+                if (part.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
+                {
+                    short[] pIndexShortArray = new short[part.IndexBuffer.IndexCount];
+                    part.IndexBuffer.GetData(pIndexShortArray);
+
+                    pIndexShortArray2 = new int[part.IndexBuffer.IndexCount];
+                    pIndexShortArray.CopyTo(pIndexShortArray2, 0);
+                }
+                else // 32-bit
+                {
+                    pIndexShortArray2 = new int[part.IndexBuffer.IndexCount];
+                    part.IndexBuffer.GetData(pIndexShortArray2); 
+                }
                 
-                VertexDeclaration decl = part.VertexDeclaration;
+                VertexDeclaration decl = part.VertexBuffer.VertexDeclaration;
                 
-                int stride = part.VertexStride;
+                int stride = decl.VertexStride;
+                int i = part.VertexOffset * stride;
                 int numElements = decl.GetVertexElements().Length;
                 surface newsurface = this.addSurface();
                 Surface.assignSurfaceID(newsurface);
@@ -251,7 +251,7 @@ namespace GarveNo
 
 				// Indices...
                 int startIndex = part.StartIndex;
-                newsurface.baseVertex = part.BaseVertex + startVertex;
+                newsurface.baseVertex = vertexCount - part.NumVertices + startVertex;
                 BliXNA.DebugLog("Start index = " + startIndex);
                 
     			// Start at the specified index.
@@ -270,7 +270,6 @@ namespace GarveNo
             }
             
             entity.meshRender.SetData(device, maVertexArray.ToArray());
-            entity.meshRender.dynVertBuffer.ContentLost += this.dynVertBuffer_ContentLost;
             this.needBufferRebuild = false;
             
             startVertex += vertexCount;
@@ -336,7 +335,6 @@ namespace GarveNo
                 if (elements.Length > elementIndex + 1)
                 {
                     VertexElement e2 = elements[elementIndex + 1];
-                    if (e2.Stream == e1.Stream)
                     {
                         nextElement = elementIndex + 1;
                     }
@@ -348,7 +346,7 @@ namespace GarveNo
                 }
                 else
                 {
-                    retval = decl.GetVertexStrideSize(e1.Stream) - e1.Offset;
+                    retval = decl.VertexStride - e1.Offset;
                 }
             }
 
@@ -394,7 +392,6 @@ namespace GarveNo
 	                                                    maVertexArray.Count,
 	                                                    BufferUsage.WriteOnly
 	                );
-	                entityRender.dynVertBuffer.ContentLost += this.dynVertBuffer_ContentLost;
                 }
 	            needBufferRebuild = false;
 	            needBufferUpdate = true;
@@ -437,16 +434,18 @@ namespace GarveNo
             Effect worldEffect = surface.effect;
 
 			if (surface.texture != null){
+				SamplerState samplerState = new SamplerState();
 				if (surface.texture.ClampU){
-					device.SamplerStates[0].AddressU = TextureAddressMode.Clamp;
+					samplerState.AddressU = TextureAddressMode.Clamp;
 				}else{
-					device.SamplerStates[0].AddressU = TextureAddressMode.Wrap;
+					samplerState.AddressU = TextureAddressMode.Wrap;
 				}
 				if (surface.texture.ClampV){
-					device.SamplerStates[0].AddressV = TextureAddressMode.Clamp;
+					samplerState.AddressV = TextureAddressMode.Clamp;
 				}else{
-					device.SamplerStates[0].AddressV = TextureAddressMode.Wrap;
+					samplerState.AddressV = TextureAddressMode.Wrap;
 				}
+				device.SamplerStates[0] = samplerState;
 			}
 			
 			if (pbFullBright){

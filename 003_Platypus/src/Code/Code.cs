@@ -292,7 +292,7 @@ namespace Platypus
 					hill_List.DeleteEach();
 					if (targloaded == 1)
 					{
-						renvevikFreeImage(target_im);
+						mikeFreeImage(target_im);
 						target_im = 0;
 						targloaded = 0;
 					}
@@ -332,7 +332,7 @@ namespace Platypus
 					{
 						int width = 140;
 
-						if (Localisation.Language != LanguageListEnum.English)
+						if (Localisation.Language != Localisation.Languages.English)
 						{
 							width = 200;
 						}
@@ -401,7 +401,7 @@ namespace Platypus
 				delete_all();
 				if (roll_state == 0)
 				{
-					renvevikFreeImage(title_im);
+					mikeFreeImage(title_im);
 					title_im = 0;
 					if (Variables.Level < 5)
 						free_level_images(1);
@@ -414,21 +414,21 @@ namespace Platypus
 				}
 				if (roll_state == 2)
 				{
-					renvevikFreeImage(world_im);
+					mikeFreeImage(world_im);
 					world_im = 0;
 				}
 				if (roll_state == 1 || roll_state == 4 || roll_state == 5)
 				{
-					renvevikFreeImage(moon_im[4]);
+					mikeFreeImage(moon_im[4]);
 					moon_im[4] = 0;
-					renvevikFreeImage(title_balloon_im[1]);
+					mikeFreeImage(title_balloon_im[1]);
 					title_balloon_im[1] = 0;
-					renvevikFreeImage(title_balloon_im[2]);
+					mikeFreeImage(title_balloon_im[2]);
 					title_balloon_im[2] = 0;
 				}
 				if (targloaded == 1)
 				{
-					renvevikFreeImage(target_im);
+					mikeFreeImage(target_im);
 					target_im = 0;
 					targloaded = 0;
 				}
@@ -459,16 +459,16 @@ namespace Platypus
 
 				if (roll_state == 2)
 				{
-					renvevikFreeImage(world_im);
+					mikeFreeImage(world_im);
 					world_im = 0;
 				}
 				if (roll_state == 1 || roll_state == 4 || roll_state == 5 || roll_state == 99)
 				{
-					renvevikFreeImage(moon_im[4]);
+					mikeFreeImage(moon_im[4]);
 					moon_im[4] = 0;
-					renvevikFreeImage(title_balloon_im[1]);
+					mikeFreeImage(title_balloon_im[1]);
 					title_balloon_im[1] = 0;
-					renvevikFreeImage(title_balloon_im[2]);
+					mikeFreeImage(title_balloon_im[2]);
 					title_balloon_im[2] = 0;
 				}
 				for (int i = 0; i <= 10; i++)
@@ -496,7 +496,7 @@ namespace Platypus
 			highscorePlayerIndex[1] = -1;
 			if (roll_state == 0)
 			{
-				renvevikFreeImage(title_im);
+				mikeFreeImage(title_im);
 				title_im = 0;
 				if (Variables.Level < 5)
 					free_level_images(1);
@@ -509,24 +509,24 @@ namespace Platypus
 			}
 			if (roll_state == 2)
 			{
-				renvevikFreeImage(world_im);
+				mikeFreeImage(world_im);
 				world_im = 0;
 			}
 			if (roll_state == 99)
 			{
-				renvevikFreeImage(nag_im);
+				mikeFreeImage(nag_im);
 				nag_im = 0;
 			}
 			if (roll_state == 1 || roll_state == 4 || roll_state == 5)
 			{
-				renvevikFreeImage(moon_im[4]);
+				mikeFreeImage(moon_im[4]);
 				moon_im[4] = 0;
 			}
 			GarveNo.BliXNA.SeedRnd(GarveNo.BliXNA.MilliSecs());
 			delete_all();
 			if (targloaded == 1)
 			{
-				renvevikFreeImage(target_im);
+				mikeFreeImage(target_im);
 				target_im = 0;
 				targloaded = 0;
 			}

@@ -1,6 +1,5 @@
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework;
-using QuickD;
 using Microsoft.Xna.Framework.Media;
 using Microsoft.Xna.Framework.Audio;
 namespace Platypus

@@ -35,32 +35,32 @@ namespace Platypus
                         
             /* Create rumbleStyles */
             rumbleStyle_playerDeath = new Joy.RumbleStyle();
-            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.LeftLow, 1.0f, TimeSpan.Zero);
-            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.FromSeconds(0.6));
-            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.RightHigh, 1.0f, TimeSpan.Zero);
-            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.FromSeconds(0.5));
+            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.Left, 1.0f, TimeSpan.Zero);
+            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.FromSeconds(0.6));
+            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.Right, 1.0f, TimeSpan.Zero);
+            rumbleStyle_playerDeath.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.FromSeconds(0.5));
 
             rumbleStyle_volcanoErupt = new Joy.RumbleStyle();
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.Zero);
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.LeftLow, 0.6f, TimeSpan.FromSeconds(0.6));
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.FromSeconds(2.0));
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.Zero);
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.RightHigh, 0.3f, TimeSpan.FromSeconds(0.5));
-            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.FromSeconds(3.0));
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.Zero);
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Left, 0.6f, TimeSpan.FromSeconds(0.6));
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.FromSeconds(2.0));
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.Zero);
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Right, 0.3f, TimeSpan.FromSeconds(0.5));
+            rumbleStyle_volcanoErupt.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.FromSeconds(3.0));
             
             rumbleStyle_medExplosion = new Joy.RumbleStyle();
-            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.LeftLow, 0.3f, TimeSpan.Zero);
-            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.FromSeconds(0.5));
-            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.RightHigh, 0.2f, TimeSpan.Zero);
-            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.FromSeconds(0.6));
+            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.Left, 0.3f, TimeSpan.Zero);
+            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.FromSeconds(0.5));
+            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.Right, 0.2f, TimeSpan.Zero);
+            rumbleStyle_medExplosion.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.FromSeconds(0.6));
             
             rumbleStyle_bigExplosion = new Joy.RumbleStyle();
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.Zero);
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.LeftLow, 0.8f, TimeSpan.FromSeconds(0.3));
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.LeftLow, 0.0f, TimeSpan.FromSeconds(1.2));
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.Zero);
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.RightHigh, 0.7f, TimeSpan.FromSeconds(0.2));
-            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.RightHigh, 0.0f, TimeSpan.FromSeconds(1.5));
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.Zero);
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Left, 0.8f, TimeSpan.FromSeconds(0.3));
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Left, 0.0f, TimeSpan.FromSeconds(1.2));
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.Zero);
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Right, 0.7f, TimeSpan.FromSeconds(0.2));
+            rumbleStyle_bigExplosion.AddKey(Joy.RumbleMotor.Right, 0.0f, TimeSpan.FromSeconds(1.5));
 
             if (Guide.IsTrialMode)
             {
@@ -88,7 +88,7 @@ namespace Platypus
             miLoadingIcon = Graphics.LoadImage("gfx/LoadingIcon");
             valrania_logo = Graphics.LoadImage("logo/new valrania logo");
             musicProvidedBy = Graphics.LoadImage("logo/musicProvidedBy");
-            if (Localisation.Language == Localisation.LanguageId.en)
+            if (Localisation.Language == Localisation.Languages.English)
             {
                 solvoFenLogo = Graphics.LoadImage("logo/Solvofen");
             }
@@ -167,6 +167,9 @@ namespace Platypus
 
             switch (gameState)
             {
+                case gameStates.beldarixLogo:
+                    showLogos();
+                    break;
                 case gameStates.loading:
                     loading(gameTime);
                     break;
@@ -282,7 +285,7 @@ namespace Platypus
             }
 
             Graphics.RenderWorld(gameTime);
-            GarveNo.Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            GarveNo.Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
 
             base.Draw(gameTime);
             
@@ -306,13 +309,13 @@ namespace Platypus
             // Initialise recordings for replay
             recording = 0;
 
-            moon_im[4] = mikeLoadImage("gfx/big planet");
+            moon_im[4] = renvevikLoadImage("gfx/big planet");
             Graphics.MidHandle(moon_im[4]);
 
-            title_balloon_im[1] = mikeLoadAnimImage("gfx/title balloon yellow", set_ray, big_green_un_hits, 0, 3);
+            title_balloon_im[1] = renvevikLoadAnimImage("gfx/title balloon yellow", set_ray, big_green_un_hits, 0, 3);
             Graphics.MaskImage(title_balloon_im[1], 248, 248, 248);
             Graphics.MidHandle(title_balloon_im[1]);
-            title_balloon_im[2] = mikeLoadAnimImage("gfx/title balloon red", set_ray, big_green_un_hits, 0, 3);
+            title_balloon_im[2] = renvevikLoadAnimImage("gfx/title balloon red", set_ray, big_green_un_hits, 0, 3);
             Graphics.MaskImage(title_balloon_im[2], 248, 248, 248);
             Graphics.MidHandle(title_balloon_im[2]);
 
@@ -397,7 +400,7 @@ namespace Platypus
             {
                 for (int i = 0; i <= xRes; i += sayenjoy)
                 {
-                    mikeDrawBlock(skystrip_im, i, (j - 7) * sayenjoy, j);
+                    renvevikDrawBlock(skystrip_im, i, (j - 7) * sayenjoy, j);
                 }
             }
 

@@ -9,7 +9,6 @@ using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Input.Touch;
 
 using GarveNo;
-using Storage;
 using GarveNo.MenuControls;
 #endregion
 
@@ -19,6 +18,7 @@ namespace Platypus
     {
         enum gameStates
         {
+            beldarixLogo = -1,
             loading = 0,
             initialize = 1,
             introLoop = 2,
@@ -36,6 +36,7 @@ namespace Platypus
 
         enum logoState
         {
+            noLogo = -1,
             escapistHoldStart = 0,
             escapistAppear = 1,
             escapistHold = 2,

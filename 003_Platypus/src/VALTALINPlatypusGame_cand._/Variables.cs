@@ -1,4 +1,3 @@
-using Storage;
 
 namespace Platypus
 {

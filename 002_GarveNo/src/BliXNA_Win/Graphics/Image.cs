@@ -27,13 +27,13 @@ namespace GarveNo
             if (frames < 1)
                 frames = 1;
 
-            Color[] data = new Color[width * frames * height];
-            for (int i = 0; i < (width * frames * height); i++)
+            Color[] data = new Color[width * height];
+            for (int i = 0; i < (width * height); i++)
                 data[i] = Color.White;
 
             for (int i = 0; i < frames; i++)
             {
-                this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width * frames, height));
+                this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
                 this.lmTexture[i].SetData(data);
             }
 
@@ -63,7 +63,7 @@ namespace GarveNo
         public Image(int width, int height, Color[] pixels, Point[] hull, bool handleCentred)
         {
             this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
-            this.lmTexture[0].SetData(pixels, 0, width * height, SetDataOptions.None);
+            this.lmTexture[0].SetData(pixels, 0, width * height);
             this.CentreHandle(handleCentred);
             this.createSingleFrame(ref hull);
         }
@@ -73,6 +73,7 @@ namespace GarveNo
             Texture2D textured = new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height);
             textured.SetData(pixels);
             Color[] datas = this.splitTexturePage(textured, frameWidth, frameHeight, count);
+            textured.Dispose();
             this.createAnimated(ref datas, frameWidth, frameHeight, count, handleCentred, hull, new Point(width, height));
         }
 
@@ -107,7 +108,6 @@ namespace GarveNo
                 destinationRectangle.Y = (i / num2) * destinationRectangle.Height;
                 texturePage.GetData(0, destinationRectangle, data, i * num, num);
             }
-            texturePage.Dispose();
             return data;
         }
 
@@ -117,7 +117,7 @@ namespace GarveNo
             for (int i = 0; i < count; i++)
             {
                 this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
-                this.lmTexture[i].SetData(pixels, i * num, num, SetDataOptions.None);
+                this.lmTexture[i].SetData(pixels, i * num, num);
             }
             this.animated = true;
             this.frameCount = count;
@@ -140,6 +140,7 @@ namespace GarveNo
             }
             this.handleX = pImage.handleX;
             this.handleY = pImage.handleY;
+            this.Collidable = pImage.Collidable;
             this.maFrames = new frameCollision[pImage.maFrames.Length];
             int num3 = 0;
             foreach (frameCollision e in pImage.maFrames)

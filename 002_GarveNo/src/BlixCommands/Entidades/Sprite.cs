@@ -33,11 +33,11 @@ namespace GarveNo
             /// </summary>
             public static readonly VertexElement[] VertexElements =
             {
-                new VertexElement(0, 0,  VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.Position,0),
-                new VertexElement(0, sizeof(float) * 3,  VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 0),
-                new VertexElement(0, sizeof(float) * 5,  VertexElementFormat.Vector3, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 1),
-                new VertexElement(0, sizeof(float) * 8,  VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 2),
-                new VertexElement(0, sizeof(float) * 10, VertexElementFormat.Vector2, VertexElementMethod.Default, VertexElementUsage.TextureCoordinate, 3)
+                new VertexElement(0,  VertexElementFormat.Vector3, VertexElementUsage.Position,0),
+                new VertexElement(sizeof(float) * 3,  VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
+                new VertexElement(sizeof(float) * 5,  VertexElementFormat.Vector3, VertexElementUsage.TextureCoordinate, 1),
+                new VertexElement(sizeof(float) * 8,  VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 2),
+                new VertexElement(sizeof(float) * 10, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 3)
             };
             /// <summary>
             /// Quantos bytes os dados do vértice utilizam no vídeo
@@ -99,7 +99,7 @@ namespace GarveNo
         {
             mGraphics = pGraphics;
             effect = BliXNA.gmContent.Load<Effect>("Shaders\\spriteShader");
-            myVertexDeclaration = new VertexDeclaration(mGraphics.GraphicsDevice, SpriteVertexPositionTextureCustom.VertexElements);
+            myVertexDeclaration = new VertexDeclaration(SpriteVertexPositionTextureCustom.SizeInBytes, SpriteVertexPositionTextureCustom.VertexElements);
             if (texture != null)
             {
                 mTexture = texture;
@@ -169,9 +169,8 @@ namespace GarveNo
             }
             GraphicsDevice device = mGraphics.GraphicsDevice;
 
-            device.RenderState.DepthBufferWriteEnable = true;
-            device.RenderState.AlphaTestEnable = false;
-            device.RenderState.AlphaBlendEnable = true;
+            device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
+            device.BlendState = BlendState.NonPremultiplied;
 
             switch (viewMode)
             {
@@ -197,17 +196,13 @@ namespace GarveNo
             effect.Parameters["xView"].SetValue(camera.View);
             effect.Parameters["xCamPos"].SetValue(camera.PositionGlobal);
             effect.Parameters["xBillboardTexture"].SetValue(mTexture);
-            effect.Begin();
 
             foreach (EffectPass p in effect.CurrentTechnique.Passes)
             {
-                p.Begin();
+                p.Apply();
                 
-                device.VertexDeclaration = myVertexDeclaration;
-                device.DrawUserPrimitives(PrimitiveType.TriangleList, billboardVertices, 0, 2);
-                p.End();
+                device.DrawUserPrimitives(PrimitiveType.TriangleList, billboardVertices, 0, 2, myVertexDeclaration);
             }
-            effect.End();
 
         }
 

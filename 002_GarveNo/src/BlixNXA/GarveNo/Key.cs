@@ -1,7 +1,6 @@
 using System;
 using Microsoft.Xna.Framework.Input;
 using System.Reflection;
-using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework;
 
 // Wrapper for Xna keyboard input.

@@ -50,9 +50,8 @@ namespace GarveNo
         public surface(GraphicsDevice device, mesh mesh, terrain terrain, int baseVertex)
         {
             this.device = device;
-            basicEffect = new BasicEffect(device, null);
-            effect = Graphics.gmModelShader.Clone(device);
-            vertexDeclaration = new VertexDeclaration(device, VertexPositionNormalTexture.VertexElements);
+            basicEffect = new BasicEffect(device);
+            effect = Graphics.gmModelShader.Clone();
             
             // Defaults
             basicEffect.Alpha = 1.0f;
@@ -250,7 +249,7 @@ namespace GarveNo
                 if(this.indexBuffer!=null)
                     this.indexBuffer.Dispose();
 
-                this.indexBuffer = new DynamicIndexBuffer(device, 4*vertexIndices.Count, BufferUsage.WriteOnly, IndexElementSize.ThirtyTwoBits);
+                this.indexBuffer = new DynamicIndexBuffer(device, IndexElementSize.ThirtyTwoBits, vertexIndices.Count, BufferUsage.WriteOnly);
                 this.indexBuffer.SetData(vertexIndices.ToArray());
                 this.needIndexRebuild = false;
             } 
@@ -260,7 +259,6 @@ namespace GarveNo
             //============================
             if (entity.meshRender.dynVertBuffer != null)
             {
-                device.VertexDeclaration = vertexDeclaration;
                 Boolean XNABasicEffect = false;
                 if (XNABasicEffect)
                 {
@@ -269,40 +267,32 @@ namespace GarveNo
                     basicEffect.SpecularColor = entity.SpecularColor.ToVector3() + SpecularColor.ToVector3();
                     basicEffect.SpecularPower = MathHelper.Clamp(entity.SpecularPower + SpecularPower, 0.0f, 100.0f);
 
-                    device.VertexDeclaration = vertexDeclaration;
-                    device.Vertices[0].SetSource(entity.meshRender.dynVertBuffer, 0, VertexPositionNormalTexture.SizeInBytes);
+                    device.SetVertexBuffer(entity.meshRender.dynVertBuffer);
                     device.Indices = this.indexBuffer;
 
                     if (basicEffect.Alpha < 1.0f || containsAlpha)
                     {
-                        device.RenderState.AlphaTestEnable = true;
-                        device.RenderState.DepthBufferWriteEnable = true;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
                
-                        device.RenderState.AlphaBlendEnable = true;
-                        device.RenderState.AlphaFunction = CompareFunction.GreaterEqual;    
-                        device.RenderState.ReferenceAlpha = kiReferenceAlpha;
+                        device.BlendState = BlendState.NonPremultiplied;
                     
                         drawBasicEffect();
 
                         //
                         // Pass 2 on alpha order
                         //
-                        device.RenderState.DepthBufferWriteEnable = false;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.DepthRead : DepthStencilState.None;
                 
-                        device.RenderState.SourceBlend = Blend.SourceAlpha;
-                        device.RenderState.DestinationBlend=Blend.InverseSourceAlpha;
-                        device.RenderState.AlphaFunction = CompareFunction.Less;
-                        device.RenderState.ReferenceAlpha = kiReferenceAlpha;
+                        device.BlendState = BlendState.NonPremultiplied;
 
                 
                         drawBasicEffect();
                     }
                     else
                     {
-                        device.RenderState.DepthBufferWriteEnable = true;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
                 
-                        device.RenderState.AlphaTestEnable = false;
-                        device.RenderState.AlphaBlendEnable = false;
+                        device.BlendState = BlendState.Opaque;
 
                         drawBasicEffect();
                     }
@@ -330,40 +320,32 @@ namespace GarveNo
                         effect.Parameters["xTextureScale"].SetValue(this.texture.Scale);
                     }
 
-                    device.VertexDeclaration = vertexDeclaration;
-                    device.Vertices[0].SetSource(entity.meshRender.dynVertBuffer, 0, VertexPositionNormalTexture.SizeInBytes);
+                    device.SetVertexBuffer(entity.meshRender.dynVertBuffer);
                     device.Indices = this.indexBuffer;
 
                     if (alpha < 1.0f || containsAlpha)
                     {
-                        device.RenderState.AlphaTestEnable = true;
-                        device.RenderState.DepthBufferWriteEnable = true;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
                
-                        device.RenderState.AlphaBlendEnable = true;
-                        device.RenderState.AlphaFunction = CompareFunction.GreaterEqual;    
-                        device.RenderState.ReferenceAlpha = kiReferenceAlpha;
+                        device.BlendState = BlendState.NonPremultiplied;
                     
                         drawEffect();
 
                         //
                         // Pass 2 on alpha order
                         //
-                        device.RenderState.DepthBufferWriteEnable = false;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.DepthRead : DepthStencilState.None;
                 
-                        device.RenderState.SourceBlend = Blend.SourceAlpha;
-                        device.RenderState.DestinationBlend=Blend.InverseSourceAlpha;
-                        device.RenderState.AlphaFunction = CompareFunction.Less;
-                        device.RenderState.ReferenceAlpha = kiReferenceAlpha;
+                        device.BlendState = BlendState.NonPremultiplied;
 
                 
                         drawEffect();
                     }
                     else
                     {
-                        device.RenderState.DepthBufferWriteEnable = true;
+                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
                 
-                        device.RenderState.AlphaTestEnable = false;
-                        device.RenderState.AlphaBlendEnable = false;
+                        device.BlendState = BlendState.Opaque;
                         drawEffect();
                     }   
                 }
@@ -373,10 +355,9 @@ namespace GarveNo
         // Common drawing code
         private void drawBasicEffect()
         {
-            basicEffect.Begin();
             foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 device.DrawIndexedPrimitives(
                         PrimitiveType.TriangleList,
                         this.baseVertex,
@@ -384,17 +365,14 @@ namespace GarveNo
                         this.vertexArray.Count,
                         0,
                         this.vertexIndices.Count / 3);
-                pass.End();
             }
-            basicEffect.End();
         }
 
         private void drawEffect()
         {
-            effect.Begin();
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
-                pass.Begin();
+                pass.Apply();
                 device.DrawIndexedPrimitives(
                         PrimitiveType.TriangleList,
                         this.baseVertex,
@@ -402,9 +380,7 @@ namespace GarveNo
                         this.vertexArray.Count,
                         0,
                         this.vertexIndices.Count / 3);
-                pass.End();
             }
-            effect.End();
         }
     }
 }

@@ -48,7 +48,7 @@ namespace Platypus
         {
             bool rbUnplugged = false;
 
-            if (mbIsActive && Joy.Type(playerIndex ) == EJoystickType.Unavailable)
+            if (mbIsActive && Joy.Type(playerIndex ) == (int)EJoystickType.Unavailable)
             {
                 rbUnplugged = true;
             }

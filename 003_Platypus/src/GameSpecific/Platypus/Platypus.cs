@@ -285,12 +285,12 @@ namespace Platypus
             }
             else
             {
-                Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+                Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             }
             //  Draw the basc controller icon.
             Graphics.DrawImage(controllerRumbleIcon, (float)x, (float)y, 0, new Vector2(scale, scale), 0f);
 
-            Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             //  If rumble is not on, draw the strike through image.
             if (!mbRumbleOn)
             {
@@ -311,7 +311,7 @@ namespace Platypus
             int y = 8;
             //  Set colour to black to erase behind the text
             //  so nothing will overlap it.
-            Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.Black);
+            Graphics.SetColor(Microsoft.Xna.Framework.Color.Black);
             //  Draw the filled in block again to blank out whats behind it.
             Graphics.Rect(tvX - (x / 2), tvY - (y / 2), x, y, true);
 
@@ -322,7 +322,7 @@ namespace Platypus
             }
             else
             {
-                Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+                Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             }
             //  Draw the base TV.
             Graphics.Rect(tvX - (x / 2), tvY - (y / 2), x, y, false);
@@ -362,11 +362,11 @@ namespace Platypus
             int height = 8;
             //  Set colour to black to erase behind the text
             //  so nothing will overlap it.
-            Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.Black);
+            Graphics.SetColor(Microsoft.Xna.Framework.Color.Black);
             //  Draw the filled in block again to blank out whats behind it.
             Graphics.Rect(x - 1, y - 1, width + 2, height + 2);
 
-            Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             Graphics.Rect(x - 2, y - 2, width + 4, height + 4, false);
             //  Set the colour.
             if (selected)
@@ -375,7 +375,7 @@ namespace Platypus
             }
             else
             {
-                Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+                Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             }
             float filledWidth = mu * (float)width;
             Graphics.Rect(x, y, filledWidth, height);
@@ -566,11 +566,11 @@ namespace Platypus
             return sl.sound_im;
         }
 
-        public void renvevikFreeImage(int sprite_im)
+        public void mikeFreeImage(int sprite_im)
         {
         }
 
-        public void renvevikFreeSound(int sound_im)
+        public void mikeFreeSound(int sound_im)
         {
             foreach (SoundLoader sl in SoundLoader_List.list)
             {
@@ -615,19 +615,19 @@ namespace Platypus
             Graphics.DrawImage(image, x, y, frame);
         }
 
-        public void renvevikDrawImage(int image, int x, int y)
+        public void mikeDrawImage(int image, int x, int y)
         {
-            renvevikDrawImage(image, x, y, 0);
+            mikeDrawImage(image, x, y, 0);
         }
 
-        public void renvevikDrawImage(int image, int x, int y, int frame)
+        public void mikeDrawImage(int image, int x, int y, int frame)
         {
             if (image == 0)
             {
                 return;
             }
             //  Set here so the images don't keep changing brightness.
-            Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+            Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
             Graphics.DrawImage(image, x, y, frame);
         }
 

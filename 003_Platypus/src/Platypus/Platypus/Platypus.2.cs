@@ -6,7 +6,6 @@ using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
 using GarveNo;
-using Color = GarveNo.Color;
 using Platypus;
 
 namespace Platypus

@@ -1,7 +1,6 @@
 using GarveNo;
 using Microsoft.Xna.Framework.Graphics;
 using Platypus;
-using Platypus.Input;
 using System;
 using System.Collections.Generic;
 
@@ -53,7 +52,7 @@ namespace Platypus
 					vehicle.sus2);
 				if (vehicle.cartype == 1)
 				{
-					mikeDrawBlock(bigbarrel_im, (int)vehicle.x, vehicle.y - 107 + vertscroll + vehicle.barreloff);
+					renvevikDrawBlock(bigbarrel_im, (int)vehicle.x, vehicle.y - 107 + vertscroll + vehicle.barreloff);
 				}
 				if (vehicle.cartype == 1)
 				{
@@ -85,11 +84,11 @@ namespace Platypus
 					}
 					if ((int)backEnemy.sprite > say_bonus_credit && (int)backEnemy.sprite < unblock_layer)
 					{
-						mikeDrawBlock(bigbarrel_im, (int)backEnemy.x - 124, (int)backEnemy.y + 10 + vertscroll + backEnemy.var4);
+						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - 124, (int)backEnemy.y + 10 + vertscroll + backEnemy.var4);
 					}
 					if ((int)backEnemy.sprite == load_cars)
 					{
-						mikeDrawBlock(bigbarrel_im, (int)backEnemy.x - block_layer, (int)backEnemy.y - saucer + vertscroll + backEnemy.var4);
+						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - block_layer, (int)backEnemy.y - saucer + vertscroll + backEnemy.var4);
 					}
 					if (backEnemy.var3 == 4 && (int)backEnemy.enemytype == 22)
 					{
@@ -350,8 +349,8 @@ namespace Platypus
 				mikeDrawImage(star_im, starItem.x, (int)starItem.y + vertscroll, starItem.frame);
 				if ((int)nocollect == 1 && ((double)podcounter < 20.0 || (double)podcounter > 30.0 && (double)podcounter < 51.0))
 				{
-					DrawText(ref Localisation.msCollect, starItem.x + balloon, starItem.y - 60 + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)80, (byte)167, (byte)cannon_boat), true);
-					DrawText(ref Localisation.msThese, starItem.x + balloon, starItem.y - special_for_no_explode + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)80, (byte)167, (byte)cannon_boat), true);
+					DrawText(ref Localisation.msCollect, starItem.x + balloon, starItem.y - 60 + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)cannon_boat), true);
+					DrawText(ref Localisation.msThese, starItem.x + balloon, starItem.y - special_for_no_explode + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)cannon_boat), true);
 					mikeDrawImage(collect_these_im, starItem.x + saucer, (int)starItem.y - 26 + vertscroll);
 				}
 			}
@@ -416,7 +415,7 @@ namespace Platypus
 				mikeDrawImage(enemybullet_im[enemyShot.shottype], (int)enemyShot.x, (int)enemyShot.y + vertscroll, enemyShot.frame / 2);
 				if (enemyShot.shottype == 1 || enemyShot.shottype == 2)
 				{
-				    Graphics.SetBlend(Graphics.BlendModes.ADD);
+				    Graphics.SetBlend(Graphics.BlendModes.Additive);
 					if (enemyShot.shottype == 1)
 					{
 						Graphics.DrawImage(enemyBulletGlow_im, (float)(int)enemyShot.x, (float)((int)enemyShot.y + vertscroll));
@@ -425,7 +424,7 @@ namespace Platypus
 					{
 						Graphics.DrawImage(enemyBulletGlow_im, (float)(int)enemyShot.x, (float)((int)enemyShot.y + vertscroll), 0, new Microsoft.Xna.Framework.Vector2(2f, 1f), 0.0f);
 					}
-					Graphics.SetBlend(Graphics.BlendModes.MOD);
+					Graphics.SetBlend(Graphics.BlendModes.Multiply);
 				}
 			}
 			for (linkedListNode = hill_List.list.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
@@ -530,13 +529,13 @@ namespace Platypus
 			if (!Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode)
 			{
 				int width = DrawTextWidth(ref Localisation.msCredits);
-				DrawText(ref Localisation.msCredits, xRes / 2 - (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)248, (byte)110, (byte)returncounter3), false);
+				DrawText(ref Localisation.msCredits, xRes / 2 - (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)returncounter3), false);
 				if ((int)credits > 9)
 				{
 					credits = 9;
 				}
 				string str = credits.ToString();
-				DrawText(ref str, xRes / 2 + (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)248, (byte)110, (byte)returncounter3), false);
+				DrawText(ref str, xRes / 2 + (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)returncounter3), false);
 			}
 			else
 			{
@@ -583,8 +582,8 @@ namespace Platypus
 					textWidth = width;
 				}
 				int cx = 10 + textWidth / 2;
-				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)243, (byte)147, (byte)back_boss2), true);
-				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
 			}
 			if (players[1].IsActive)
 			{
@@ -606,8 +605,8 @@ namespace Platypus
 					textWidth = width;
 				}
 				int cx = xRes - 10 - textWidth / 2;
-				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)243, (byte)147, (byte)back_boss2), true);
-				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Graphics.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
 			}
 			drawletters();
 			drawdigits();

@@ -419,7 +419,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             for (int i2 = 1; i2 <= 7; i2++)
             {
                 var filename = "gfx/big smok " + i2;
-                smok_im[i2] = mikeLoadImage(filename);
+                smok_im[i2] = renvevikLoadImage(filename);
                 Graphics.MaskImage(smok_im[i2], 248, 248, 248);
             }
 

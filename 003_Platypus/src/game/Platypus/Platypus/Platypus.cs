@@ -424,7 +424,7 @@ namespace Platypus
 	}
 
 
-	public void printLine(ref string say, int lx, int ly, int col,int speed, int triggerno, int delayer)
+	public void printLine(ref string say, int lx, int ly, int col,int speed, int triggerno, int delayer = 0)
 	{
 		var len = say.Length;
 		
@@ -632,7 +632,7 @@ namespace Platypus
 		{
 			num_letters[letter.col]++;
 		}
-		Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+		Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
 		foreach(letter letter in letter_List.list)
 		{
 			if ((letter.delayer<=0) && (letter.value!=-1) && (font_im[letter.decay, letter.col]!=0))
@@ -659,7 +659,7 @@ namespace Platypus
 							}
 							Graphics.DrawImage(img_specialChars, letter.x - 6, (int)letter.y + letter.yOffset*2, letter.specialChar);
 							
-							Graphics.SetColor(Microsoft.Xna.Framework.Graphics.Color.White);
+							Graphics.SetColor(Microsoft.Xna.Framework.Color.White);
 						}
 					}
 			}
@@ -829,7 +829,7 @@ namespace Platypus
 	{
 		foreach(digit digit in digit_List.list)
 		{
-			renvevikDrawImage(morph_im[digit.colour],digit.x,digit.y,digit.frame);
+			mikeDrawImage(morph_im[digit.colour],digit.x,digit.y,digit.frame);
 		}
 	}
 

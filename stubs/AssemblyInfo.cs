@@ -1,0 +1,2 @@
+// Only the tests may turn trial mode off (Guide.IsTrialMode has an internal setter).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Platypus.Tests")]
