@@ -70,6 +70,7 @@ namespace GarveNo
         private static Point[] hullCache;
         private static string nameCache;
         private static Matrix spriteDrawMatrix = Matrix.Identity;
+        private static BlendState additiveBlendState = new BlendState { ColorSourceBlend = Blend.SourceAlpha, AlphaSourceBlend = Blend.SourceAlpha, ColorDestinationBlend = Blend.One, AlphaDestinationBlend = Blend.One };
         private static BlendState multiplyBlendState = new BlendState { ColorSourceBlend = Blend.DestinationColor, AlphaSourceBlend = Blend.DestinationColor, ColorDestinationBlend = Blend.Zero, AlphaDestinationBlend = Blend.Zero };
         private static BlendState overlayBlendState = new BlendState { ColorSourceBlend = Blend.DestinationColor, AlphaSourceBlend = Blend.DestinationColor, ColorDestinationBlend = Blend.SourceColor, AlphaDestinationBlend = Blend.SourceColor };
         private static RasterizerState wireFrameRasterizerState = new RasterizerState { FillMode = FillMode.WireFrame };
@@ -1831,7 +1832,7 @@ namespace GarveNo
                         break;
 
                     case BlendModes.Additive:
-                        gd.BlendState = BlendState.Additive;
+                        gd.BlendState = additiveBlendState;
                         break;
 
                     case BlendModes.Multiply:
