@@ -424,6 +424,13 @@ namespace GarveNo
 			}
         }
         
+        //Wrap or clamp in U and V: one state object each, made once (XNA 4.0 states are set whole).
+        private static SamplerState[] samplerStates = {
+            SamplerState.LinearWrap,
+            new SamplerState { AddressU = TextureAddressMode.Clamp, AddressV = TextureAddressMode.Wrap },
+            new SamplerState { AddressU = TextureAddressMode.Wrap, AddressV = TextureAddressMode.Clamp },
+            SamplerState.LinearClamp };
+
         private void drawSurface(
             surface surface,
             camera camera,
@@ -434,18 +441,7 @@ namespace GarveNo
             Effect worldEffect = surface.effect;
 
 			if (surface.texture != null){
-				SamplerState samplerState = new SamplerState();
-				if (surface.texture.ClampU){
-					samplerState.AddressU = TextureAddressMode.Clamp;
-				}else{
-					samplerState.AddressU = TextureAddressMode.Wrap;
-				}
-				if (surface.texture.ClampV){
-					samplerState.AddressV = TextureAddressMode.Clamp;
-				}else{
-					samplerState.AddressV = TextureAddressMode.Wrap;
-				}
-				device.SamplerStates[0] = samplerState;
+				device.SamplerStates[0] = samplerStates[(surface.texture.ClampU ? 1 : 0) + (surface.texture.ClampV ? 2 : 0)];
 			}
 			
 			if (pbFullBright){
