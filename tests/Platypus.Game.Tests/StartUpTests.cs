@@ -6,42 +6,22 @@ using Xunit;
 
 namespace Platypus.Tests
 {
+    [Collection("game")]
     public class StartUpTests
     {
-        const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+        readonly GameFixture game;
 
-        static object Field(System.Type type, object owner, string name) { return type.GetField(name, Any).GetValue(owner); }
+        public StartUpTests(GameFixture fixture) { game = fixture; }
 
-        // The game from its start on a French machine: logos (the non-English Solvofen one), the loading screen, then the title loop.
+        // The game from its start on a French machine (GameFixture): logos (the non-English Solvofen one), the loading screen, then the title loop.
         [Fact]
         public void GameStartsThroughLogosAndLoadingToTheTitle()
         {
-            CultureInfo culture = CultureInfo.CurrentCulture;
-            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
-            try
-            {
-                using var game = new Platypus();
-                game.RunOneFrame();
-                game.IsFixedTimeStep = false; // the logos count updates, the loading counts milliseconds: no need to wait 60 ms a frame
-                string seen = "";
-                for (int frame = 0; frame < 5000 && !seen.EndsWith(" introLoop"); frame++)
-                {
-                    string state = Field(typeof(Platypus), game, "gameState").ToString();
-                    if (!seen.EndsWith(" " + state)) seen += " " + state;
-                    game.RunOneFrame();
-                }
-                Assert.Equal(" beldarixLogo loading initialize start introLoop", seen);
-
-                var images = (IDictionary)Field(typeof(Graphics), null, "mdImages");
-                Assert.EndsWith("logo/Solvofen_nonEN", (string)Field(typeof(Image), images[Field(typeof(Platypus), null, "solvoFenLogo")], "name"));
-                Assert.Equal(854, Platypus.xRes);
-                Assert.NotEqual(0, (int)Field(typeof(Platypus), game, "music_titleTune"));
-                Assert.Equal(game.gmAsset.RetrieveImage("dummy"), game.renvevikLoadImage("gfx/not in the list")); // unknown: the dummy
-            }
-            finally
-            {
-                CultureInfo.CurrentCulture = culture;
-            }
+            Assert.Equal(" beldarixLogo loading initialize start introLoop", game.StatesSeen);
+            Assert.EndsWith("logo/Solvofen_nonEN", game.SolvofenLogo);
+            Assert.Equal(854, Platypus.xRes);
+            Assert.NotEqual(0, game.Get<int>("music_titleTune"));
+            Assert.Equal(game.Game.gmAsset.RetrieveImage("dummy"), game.Game.renvevikLoadImage("gfx/not in the list")); // unknown: the dummy
         }
 
         // Localisation.Init picks the language from the machine's culture.
@@ -55,8 +35,8 @@ namespace Platypus.Tests
             {
                 localisation.GetMethod("Init").Invoke(null, null);
                 Assert.Equal("French", localisation.GetProperty("Language").GetValue(null).ToString());
-                Assert.Equal("JOUER AU JEU", Field(localisation, null, "msStartGame"));
-                Assert.Equal("", Field(localisation, null, "msMusicProvidedBy"));
+                Assert.Equal("JOUER AU JEU", localisation.GetField("msStartGame", GameFixture.Any).GetValue(null));
+                Assert.Equal("", localisation.GetField("msMusicProvidedBy", GameFixture.Any).GetValue(null));
             }
             finally
             {

@@ -82,7 +82,12 @@ namespace Platypus.Tests
         public void Dispose() { Game.Dispose(); }
     }
 
-    public class GarveNoTests : IClassFixture<GarveNoFixture>
+    // One GarveNo game a process: every test class that draws with it joins this collection.
+    [CollectionDefinition("garveno")]
+    public class GarveNoCollection : ICollectionFixture<GarveNoFixture> { }
+
+    [Collection("garveno")]
+    public class GarveNoTests
     {
         readonly GarveNoGame game;
 
