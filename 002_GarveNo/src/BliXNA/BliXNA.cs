@@ -37,6 +37,8 @@ namespace GarveNo
 			gmGame.IsFixedTimeStep = false;
 
 			Joy.Init ();
+			Key.Init ();
+			Mouse.Init ();
 			gsCurrentDir = AppContext.BaseDirectory.TrimEnd (Path.DirectorySeparatorChar);
 
 			debugLogDelete ();
@@ -74,7 +76,7 @@ namespace GarveNo
 
 		public static void Delay (int milliseconds)
 		{
-
+			System.Threading.Thread.Sleep (milliseconds);
 		}
 
 		#endregion
@@ -84,9 +86,11 @@ namespace GarveNo
 		internal static camera activeCamera;
 		static string gsCurrentDir;
 
+		// Xna fills the keyboard state between frames only, so the game thread cannot wait for a key here:
+		// returns the code of a key hit this frame (the ASCII code for letters, digits, space, enter, escape), 0 while none.
 		public int WaitKey ()
 		{
-			return 0;
+			return (int)Key.hitKey ();
 		}
 
 		#region Internal Variables
@@ -616,7 +620,7 @@ namespace GarveNo
 		public static void CloseFile (int filehandle)
 		{
 			((@file)maFileStreams [filehandle - 1]).Close ();
-			maFileStreams.RemoveAt (filehandle - 1);
+			maFileStreams [filehandle - 1] = null; // the handles of files opened later stay as they are
 		}
 
 
@@ -763,9 +767,10 @@ namespace GarveNo
 			return isEof;
 		}
 
+		// 0: nothing there, 1: a file, 2: a directory
 		public static int FileType (string filename)
 		{
-			return 0;
+			return File.Exists (filename) ? 1 : Directory.Exists (filename) ? 2 : 0;
 		}
 
 		struct @file
@@ -915,12 +920,12 @@ namespace GarveNo
 
 		public static string LSet (string @string, int length)
 		{
-			return @string.PadLeft (length);
+			return @string.PadRight (length);
 		}
 
 		public static string RSet (string @string, int length)
 		{
-			return @string.PadRight (length);
+			return @string.PadLeft (length);
 		}
 		#endregion
 
@@ -955,6 +960,7 @@ namespace GarveNo
 
 		public static void RuntimeError (string txt)
 		{			
+			throw new Exception (txt);
 		}
 
 		static string getTempPath ()
@@ -970,52 +976,63 @@ namespace GarveNo
 		#region Banks
 		public static int ReadBank (Bank bank, FileStream stream, int offset, int count)
 		{
-			return 0;
+			return stream.Read (bank.data, offset, count);
 		}
 
 		public static void WriteBank (Bank bank, FileStream stream, int offset, int count)
 		{
+			stream.Write (bank.data, offset, count);
 		}
 
 
 		public class Bank
 		{
+			internal byte [] data;
+
+			public Bank (int size)
+			{
+				data = new byte [size];
+			}
 		}
 
 		public static int PeekInt (Bank bank, int offset)
 		{
-			return 0;
+			return BitConverter.ToInt32 (bank.data, offset);
 		}
 
 		public static short PeekShort (Bank bank, int offset)
 		{
-			return 0;
+			return BitConverter.ToInt16 (bank.data, offset);
 		}
 
 		public static long PeekLong (Bank bank, int offset)
 		{
-			return 0;
+			return BitConverter.ToInt64 (bank.data, offset);
 		}
 
 		public static byte PeekByte (Bank bank, int offset)
 		{
-			return 0;
+			return bank.data [offset];
 		}
 
 		public static void PokeLong (Bank bank, int offset, long value)
 		{
+			BitConverter.GetBytes (value).CopyTo (bank.data, offset);
 		}
 
 		public static void PokeInt (Bank bank, int offset, int value)
 		{
+			BitConverter.GetBytes (value).CopyTo (bank.data, offset);
 		}
 
 		public static void PokeShort (Bank bank, int offset, short value)
 		{
+			BitConverter.GetBytes (value).CopyTo (bank.data, offset);
 		}
 
 		public static void PokeByte (Bank bank, int offset, byte value)
 		{
+			bank.data [offset] = value;
 		}
 
 		#endregion

@@ -260,9 +260,14 @@ namespace GarveNo
       return (Joy.Hat ((PlayerIndex)port));
     }
 
+    // The direction pad as a hat: degrees clockwise from up (0, 45 ... 315), -1 when centred.
     public static int Hat (PlayerIndex index)
     {
-      return 0;
+      GamePadDPad dpad = GamePad.GetState (index).DPad;
+      int x = (int)dpad.Right - (int)dpad.Left, y = (int)dpad.Down - (int)dpad.Up;
+      if (x == 0 && y == 0)
+        return -1;
+      return ((int)Math.Round (MathHelper.ToDegrees ((float)Math.Atan2 (x, -y))) + 360) % 360;
     }
 
     public static void RumbleEnable (bool enable)

@@ -27,6 +27,7 @@ namespace GarveNo
         private static Color clsColor = Color.Black;
         private static Color gmDrawColor = Color.White;
         private static int gi2DShapeSides = 32;
+        private static float gfLineWidth = 1;
         private static int gbRenderMode = 0;
         private static Vector2 gvPrintPos = Vector2.Zero;
         private static bool gbGraphicsCreated = false;
@@ -381,8 +382,14 @@ namespace GarveNo
             gi2DShapeSides = sides;
         }
 
+        // Draws a filled polygon from x,y pairs
         public static void DrawPoly(float[] xy)
         {
+            updateCurrentState(DrawObjectTypes.Poly, false);
+            PolyObject p = getCurrentPolyObject();
+            Vector2 first = Vector2.Transform(new Vector2(xy[0], xy[1]), spriteDrawMatrix);
+            for (int i = 4; i + 1 < xy.Length; i += 2)
+                p.Add(first, Vector2.Transform(new Vector2(xy[i - 2], xy[i - 1]), spriteDrawMatrix), Vector2.Transform(new Vector2(xy[i], xy[i + 1]), spriteDrawMatrix), gmDrawColor);
         }
 
         #endregion
@@ -428,7 +435,7 @@ namespace GarveNo
         // 
         public static void SetLineWidth(float width)
         {
-            //Not implemented
+            gfLineWidth = width;
         }
 
         // *****************
@@ -450,10 +457,6 @@ namespace GarveNo
         }
         public static void Line(Vector2 startPos, Vector2 endPos, bool drawLastPixel)
         {
-            updateCurrentState(DrawObjectTypes.Line, false);
-
-            LineObject l = getCurrentLineObject();
-
             float inRadians;
             float rotationOffsetValue = MathHelper.ToRadians(gmRotation + 90);
             inRadians = MathHelper.ToRadians(gmRotation);
@@ -463,6 +466,14 @@ namespace GarveNo
             Vector2 rotatedWidth = new Vector2((float)(vector.Y * Math.Cos(rotationOffsetValue)), (float)(vector.Y * Math.Sin(rotationOffsetValue)));
             endPos = startPos + newOffsetVector + rotatedWidth;
 
+            if (gfLineWidth > 1) // a wide line is a quad around it
+            {
+                Vector2 side = Vector2.Normalize(new Vector2(startPos.Y - endPos.Y, endPos.X - startPos.X)) * gfLineWidth / 2;
+                DrawPoly(new float[] { startPos.X + side.X, startPos.Y + side.Y, endPos.X + side.X, endPos.Y + side.Y, endPos.X - side.X, endPos.Y - side.Y, startPos.X - side.X, startPos.Y - side.Y });
+                return;
+            }
+            updateCurrentState(DrawObjectTypes.Line, false);
+            LineObject l = getCurrentLineObject();
             startPos = Vector2.Transform(startPos, spriteDrawMatrix);
             endPos = Vector2.Transform(endPos, spriteDrawMatrix);
             l.Add(startPos, endPos, gmDrawColor);
@@ -1046,6 +1057,7 @@ namespace GarveNo
 
         public static void MaskImage(int image, int red, int green, int blue)
         {
+            mdImages[image].Mask(new Color(red, green, blue));
         }
         #endregion
 
@@ -1345,12 +1357,40 @@ namespace GarveNo
         // 
         public static void CopyRect(int src_x, int src_y, int src_width, int src_height, int dest_x, int dest_y, int src_buffer, int dest_buffer)
         {
+            setBufferData(new Rectangle(dest_x, dest_y, src_width, src_height), getBufferData(new Rectangle(src_x, src_y, src_width, src_height), src_buffer), dest_buffer);
+        }
+
+        // A buffer is an image handle (its first frame), 0 the back buffer.
+        private static Color[] getBufferData(Rectangle rect, int buffer)
+        {
+            Color[] data = new Color[rect.Width * rect.Height];
+            if (buffer == 0)
+                gmGraphics.GraphicsDevice.GetBackBufferData(rect, data, 0, data.Length);
+            else
+                mdImages[buffer].lmTexture[0].GetData(0, rect, data, 0, data.Length);
+            return data;
+        }
+
+        private static void setBufferData(Rectangle rect, Color[] data, int buffer)
+        {
+            if (buffer != 0)
+            {
+                mdImages[buffer].lmTexture[0].SetData(0, rect, data, 0, data.Length);
+                return;
+            }
+            // The back buffer takes the pixels drawn at once, like Print.
+            Texture2D texture = new Texture2D(gmGraphics.GraphicsDevice, rect.Width, rect.Height);
+            texture.SetData(data);
+            gmSpriteBatch.Begin(SpriteSortMode.Immediate, BlendState.Opaque);
+            gmSpriteBatch.Draw(texture, new Vector2(rect.X, rect.Y), Color.White);
+            gmSpriteBatch.End();
+            texture.Dispose();
         }
         #endregion
 
         #region Pixel Operations
         // *****************
-        // Reads a single pixel
+        // Reads a single pixel (as ARGB)
         // 
         public static int ReadPixelFast(int x, int y)
         {
@@ -1362,7 +1402,8 @@ namespace GarveNo
         // 
         public static int ReadPixelFast(int x, int y, int buffer)
         {
-            return 0;
+            Color pixel = getBufferData(new Rectangle(x, y, 1, 1), buffer)[0];
+            return (pixel.A << 24) | (pixel.R << 16) | (pixel.G << 8) | pixel.B;
         }
 
         // *****************
@@ -1370,6 +1411,7 @@ namespace GarveNo
         // 
         public static void WritePixelFast(int x, int y, int rgb)
         {
+            setBufferData(new Rectangle(x, y, 1, 1), new[] { new Color((rgb >> 16) & 255, (rgb >> 8) & 255, rgb & 255) }, 0);
         }
 
         #endregion
@@ -1439,6 +1481,20 @@ namespace GarveNo
             mDrawQueue.Enqueue(maDrawObjectBuffer[index]);
         }
 
+        // Debug drawing: a screen line and text in their own colour, whatever the draw state.
+        internal static void debugLine(Vector2 start, Vector2 end, Color color)
+        {
+            updateCurrentState(DrawObjectTypes.Line, false);
+            getCurrentLineObject().Add(start, end, color);
+        }
+
+        internal static void debugText(Vector2 pos, string txt, Color color)
+        {
+            int index = DrawObject.CurrentIndex;
+            text2D t = new text2D(BliXNA.gmFont, txt, pos, color, gmBlendMode, gmViewPort);
+            maDrawObjectBuffer[index].Add(ref t);
+            mDrawQueue.Enqueue(maDrawObjectBuffer[index]);
+        }
         #endregion
 
         #region Rendering
@@ -1455,6 +1511,8 @@ namespace GarveNo
             int renderedEntityCount = 0;
             //This needs to be before rendering so that the debug joystick text is ready
             Joy.update((int)time.ElapsedGameTime.TotalMilliseconds);
+            Key.update(Keyboard.GetState());
+            Mouse.updateMouse(Microsoft.Xna.Framework.Input.Mouse.GetState());
             Sound.update(); //Updates sound, used for distance from listener calculations.
 
             Light.setupLights();
@@ -1563,6 +1621,7 @@ namespace GarveNo
                     gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
                 }
             }
+            Debug.drawDebug();
             updateCurrentState(DrawObjectTypes.None, true);
             if (mDrawQueue.Count != 0)
             {

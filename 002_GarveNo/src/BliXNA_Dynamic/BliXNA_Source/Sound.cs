@@ -157,7 +157,7 @@ namespace GarveNo
         static int[] maChannelsFinished = new int[256];
         public class Channel
         {
-            sound sound;
+            internal sound sound;
             Cue cue;
             bool playing;
             float volume = 1;
@@ -255,7 +255,11 @@ namespace GarveNo
             public float Pan
             {
                 get { return (pan); }
-                set { pan = value; }
+                set
+                {
+                    pan = value;
+                    sound.Pan(cue, pan);
+                }
             }
 
             public float Volume
@@ -370,9 +374,15 @@ namespace GarveNo
             return channel;
         }
 
-        public static void Stop(Sound pSound)
+        public static void Stop(int pSound)
         {
-
+            foreach (Channel c in mdChannels.Values)
+            {
+                if (c.sound == mdSounds[pSound])
+                {
+                    c.Stop();
+                }
+            }
         }
 
         /// <summary>
@@ -417,9 +427,10 @@ namespace GarveNo
             c.Pause();
         }
 
-        public static void Free(Sound sound)
+        public static void Free(int sound)
         {
-
+            Stop(sound);
+            mdSounds.Remove(sound);
         }
 
         public static bool ChannelPlaying(Channel channel)

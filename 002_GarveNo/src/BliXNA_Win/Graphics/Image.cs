@@ -273,6 +273,32 @@ namespace GarveNo
             }
         }
 
+        // Pixels of the mask colour become transparent, in the textures and their collision data.
+        public void Mask(Color mask)
+        {
+            uint key = mask.PackedValue & 0xffffff;
+            for (int i = 0; i < this.lmTexture.Count; i++)
+            {
+                int[] bits = new int[this.Width * this.Height];
+                this.lmTexture[i].GetData(bits);
+                bool masked = false;
+                for (int j = 0; j < bits.Length; j++)
+                {
+                    if (((uint)bits[j] & 0xffffff) == key && ((uint)bits[j] >> 24) != 0)
+                    {
+                        bits[j] = (int)key;
+                        masked = true;
+                    }
+                }
+                if (!masked)
+                    continue;
+                this.lmTexture[i].SetData(bits);
+                Point[] hull = null;
+                if (this.maFrames != null)
+                    this.maFrames[i] = new frameCollision(i, ref bits, this.Width, this.Height, ref hull, 1, Point.Zero);
+            }
+        }
+
         public void Dispose()
         {
             for (int i = 0; i < this.lmTexture.Count; i++)

@@ -25,6 +25,15 @@ namespace GarveNo
 
         public static void Text(int x, int y, string txt, Boolean noClear, Color color)
         {
+            debugTextList.Add(new object[] { new Vector2(x, y), txt, color, noClear });
+        }
+
+        // Queues the screen line between two world points.
+        private static void line(Vector3 start, Vector3 end, Boolean noClear, Color color)
+        {
+            Vector3 a = BliXNA.activeCamera.get2Dprojection(start, Graphics.gmGraphics.GraphicsDevice);
+            Vector3 b = BliXNA.activeCamera.get2Dprojection(end, Graphics.gmGraphics.GraphicsDevice);
+            debugLineList.Add(new object[] { new Vector2(a.X, a.Y), new Vector2(b.X, b.Y), color, noClear });
         }
 
         /// <summary>
@@ -40,8 +49,7 @@ namespace GarveNo
 
         public static void Line3D(Vector3 lineStart, Vector3 lineEnd, Boolean noClear, Color color)
         {
-            BliXNA.activeCamera.get2Dprojection(lineStart, Graphics.gmGraphics.GraphicsDevice);
-            BliXNA.activeCamera.get2Dprojection(lineEnd, Graphics.gmGraphics.GraphicsDevice);
+            line(lineStart, lineEnd, noClear, color);
         }
 
         /// <summary>
@@ -64,7 +72,9 @@ namespace GarveNo
         /// <param name="color">Color to draw point</param>
         public static void Point3D(Vector3 position, int size, Boolean noClear, Color color)
         {
-            BliXNA.activeCamera.get2Dprojection(position, Graphics.gmGraphics.GraphicsDevice);
+            Vector3 p = BliXNA.activeCamera.get2Dprojection(position, Graphics.gmGraphics.GraphicsDevice);
+            for (int i = 0; i < size; i++) // a square of size x size pixels, row by row
+                debugLineList.Add(new object[] { new Vector2(p.X - size / 2, p.Y - size / 2 + i), new Vector2(p.X - size / 2 + size, p.Y - size / 2 + i), color, noClear });
         }
 
         /// <summary>
@@ -87,9 +97,8 @@ namespace GarveNo
         /// <param name="color">Color to draw vector</param>
         public static void Vector3D(Vector3 wvStart, Vector3 lvVector, Boolean noClear, Color color)
         {
-            BliXNA.activeCamera.get2Dprojection(wvStart, Graphics.gmGraphics.GraphicsDevice);
             lvVector = lvVector + wvStart;
-            BliXNA.activeCamera.get2Dprojection(lvVector, Graphics.gmGraphics.GraphicsDevice);
+            line(wvStart, lvVector, noClear, color);
         }
 
         /// <summary>
@@ -135,17 +144,28 @@ namespace GarveNo
             Vector3 vertexC = ((perpVector + newVectorNorm) * size) + origin;
             Vector3 vertexD = ((perpVector - newVectorNorm) * size) + origin;
 
-            BliXNA.activeCamera.get2Dprojection(vertexA, Graphics.gmGraphics.GraphicsDevice);
-            BliXNA.activeCamera.get2Dprojection(vertexB, Graphics.gmGraphics.GraphicsDevice);
-            BliXNA.activeCamera.get2Dprojection(vertexC, Graphics.gmGraphics.GraphicsDevice);
-            BliXNA.activeCamera.get2Dprojection(vertexD, Graphics.gmGraphics.GraphicsDevice);
+            line(vertexA, vertexB, noClear, color);
+            line(vertexB, vertexC, noClear, color);
+            line(vertexC, vertexD, noClear, color);
+            line(vertexD, vertexA, noClear, color);
             
             //draw normals as well
-            BliXNA.activeCamera.get2Dprojection(vertexD + normal, Graphics.gmGraphics.GraphicsDevice);
+            line(vertexD, vertexD + normal, noClear, color);
         }
 
+        // Called thru RenderWorld: queues the debug lines and text; what was not asked to stay (noClear) is drawn once.
         public static void drawDebug()
         {
+            foreach (object[] l in debugLineList)
+                Graphics.debugLine((Vector2)l[0], (Vector2)l[1], (Color)l[2]);
+            foreach (object[] t in debugTextList)
+                Graphics.debugText((Vector2)t[0], (string)t[1], (Color)t[2]);
+            foreach (ArrayList list in new[] { debugLineList, debugTextList })
+            {
+                for (int i = list.Count - 1; i >= 0; i--)
+                    if (!(bool)((object[])list[i])[3])
+                        list.RemoveAt(i);
+            }
         }
         public static void clearDebug()
         {

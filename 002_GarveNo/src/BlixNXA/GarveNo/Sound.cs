@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Media;
 using System.IO;
@@ -111,9 +112,13 @@ namespace GarveNo
             // Set pitch and volume and play same as as volume
             cue.SetVariable("Volume", volume);
             cue.SetVariable("Pitch", pitch);
+            Pan(cue, pan); // before Play too, so the pan can change while it plays
 
             if (cue.IsPrepared && volume > 0.0f)
+            {
                 cue.Play();
+                Pan(cue, pan);
+            }
         }
 
         /// <summary>
@@ -184,6 +189,19 @@ namespace GarveNo
                 return; // No action for music
 
             cue.SetVariable("Pitch", pitch);
+        }
+
+        /// <summary>
+        // Sets the playback pan.
+        /// </summary>
+        /// <param name="pan">Sets the pan to play back. (-1.0 left - 1.0 right)</param>
+        public void Pan(Cue cue, float pan)
+        {
+            if (mbMusic)
+                return; // No action for music
+
+            // An emitter one unit away, pan units to the right of a listener facing forward.
+            cue.Apply3D(new AudioListener(), new AudioEmitter { Position = new Vector3(pan, 0, -(float)Math.Sqrt(1 - pan * pan)) });
         }
     }
 }

@@ -9,6 +9,7 @@ namespace GarveNo
     public static class Mouse
     {
         static MouseState mouseState;
+        static MouseState mouseStateCache;
         static Microsoft.Xna.Framework.Vector3 gvMousePosition;
         static Microsoft.Xna.Framework.Vector3 gvMousePositionCache;
 
@@ -22,15 +23,17 @@ namespace GarveNo
             gbMouseStartFrame = true;
 
         }
-        internal static void updateMouse()
+        internal static void updateMouse(MouseState state)
         {
-            mouseState = Microsoft.Xna.Framework.Input.Mouse.GetState();
+            mouseStateCache = mouseState;
+            mouseState = state;
 
             if (gbMouseStartFrame)
             {
                 gbMouseStartFrame = false;
                 gvMousePositionCache.X=mouseState.X;
                 gvMousePositionCache.Y=mouseState.Y;
+                gvMousePositionCache.Z=mouseState.ScrollWheelValue;
             }else
             {
                 gvMousePositionCache = gvMousePosition;
@@ -38,6 +41,13 @@ namespace GarveNo
             gvMousePosition.X = mouseState.X;
             gvMousePosition.Y = mouseState.Y;
             gvMousePosition.Z = mouseState.ScrollWheelValue;
+        }
+
+        // Posição na tela, ou no jogo (desfeita a DrawMatrix) quando global
+        static Microsoft.Xna.Framework.Vector2 globalPosition(bool global)
+        {
+            Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(gvMousePosition.X, gvMousePosition.Y);
+            return global ? Microsoft.Xna.Framework.Vector2.Transform(position, Microsoft.Xna.Framework.Matrix.Invert(Graphics.DrawMatrix)) : position;
         }
 
         /// <summary>
@@ -69,9 +79,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int X(bool global)
         {
-            int vsPosX=0;
-            
-
+            int vsPosX=(int)globalPosition(global).X;
             return vsPosX;
         }
         /// <summary>
@@ -89,7 +97,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int Y(bool global)
         {
-            int vsPosY=0;
+            int vsPosY=(int)globalPosition(global).Y;
             return vsPosY;
         }
         /// <summary>
@@ -98,8 +106,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int Z()
         {
-            int scroll=0;
-                      
+            int scroll=(int)gvMousePosition.Z;
             return scroll;
         }
         
@@ -110,7 +117,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int XSpeed()
         {
-            int vsPosXSpeed=0;
+            int vsPosXSpeed=(int)(gvMousePosition.X - gvMousePositionCache.X);
             return vsPosXSpeed;
         }
         /// <summary>
@@ -119,7 +126,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int YSpeed()
         {
-            int vsPosYSpeed=0;
+            int vsPosYSpeed=(int)(gvMousePosition.Y - gvMousePositionCache.Y);
             return vsPosYSpeed;
         }
         /// <summary>
@@ -128,7 +135,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int ZSpeed()
         {
-            int vsZSpeed=0;
+            int vsZSpeed=(int)(gvMousePosition.Z - gvMousePositionCache.Z);
             return vsZSpeed;
         }
         /// <summary>
@@ -148,9 +155,9 @@ namespace GarveNo
         /// <param name="global">Indica se é em jogo ou na tela</param>
         public static void MoveMouse(int x, int y, bool global)
         {
-            updateMouse();
-            
             Microsoft.Xna.Framework.Input.Mouse.SetPosition(x, y);
+            gvMousePosition.X = x; // the next frame's speed counts from here
+            gvMousePosition.Y = y;
           
 
 
@@ -161,6 +168,11 @@ namespace GarveNo
         /// <param name="button">botão - 1 - esquerdo / 2 - direito / 3 - do meio</param>
         /// <returns>Valor booleano</returns>
         public static bool Down(int button)
+        {
+            return down(mouseState, button);
+        }
+
+        static bool down(MouseState mouseState, int button)
         {
             bool down=false;
             
@@ -188,8 +200,8 @@ namespace GarveNo
         /// <returns>Valor booleano</returns>
         public static bool Hit(int button)
         {
-            bool hit=false;
-           
+            bool hit=down(mouseState, button) && !down(mouseStateCache, button);
+
             return hit;
 
         }
