@@ -75,7 +75,8 @@ namespace PadStandIn
         {
             int i = Array.IndexOf(axes, axis);
             if (i < 0) throw new ArgumentException("no such axis: " + axis);
-            float raw = i >= 4 ? -32768 + value * 65535 : (i == 1 || i == 3 ? -value : value) * 32767;
+            float sdl = i >= 4 ? value * 2 - 1 : i == 1 || i == 3 ? -value : value; // SDL: -1 to 1, down positive
+            float raw = sdl * (sdl < 0 ? 32768 : 32767);
             SDL_JoystickSetVirtualAxis(pads[pad], i, (short)Math.Clamp(Math.Round(raw), short.MinValue, short.MaxValue));
             Update();
         }
