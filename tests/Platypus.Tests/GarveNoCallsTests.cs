@@ -9,6 +9,7 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Audio;
 using Microsoft.Xna.Framework.Input;
 using Microsoft.Xna.Framework.Media;
+using PadStandIn;
 using Xunit;
 
 namespace Platypus.Tests
@@ -194,9 +195,28 @@ namespace Platypus.Tests
         }
 
         [Fact]
-        public void HatIsCentredWithoutPad()
+        public void HatGivesTheDirectionPadInDegreesClockwiseFromUp()
         {
             Assert.Equal(-1, Joy.Hat(0));
+            VirtualPads.Plug(0);
+            try
+            {
+                Assert.Equal(-1, Joy.Hat(0));
+                VirtualPads.Press(0, Buttons.DPadUp);
+                VirtualPads.Press(0, Buttons.DPadRight);
+                Assert.Equal(45, Joy.Hat(PlayerIndex.One));
+                VirtualPads.Release(0, Buttons.DPadUp);
+                VirtualPads.Press(0, Buttons.DPadDown);
+                Assert.Equal(135, Joy.Hat(0));
+                VirtualPads.Release(0, Buttons.DPadRight);
+                VirtualPads.Release(0, Buttons.DPadDown);
+                VirtualPads.Press(0, Buttons.DPadLeft);
+                Assert.Equal(270, Joy.Hat(0));
+            }
+            finally
+            {
+                VirtualPads.Unplug(0);
+            }
         }
 
         [Fact]
