@@ -81,7 +81,7 @@ namespace Platypus
             "gfx/level 3 boss 1", "gfx/level 3 boss 2", "gfx/level 3 boss 3", "gfx/level 3 boss 4", "gfx/level 3 boss back",
             "gfx/little green big un", "gfx/little red big un", "gfx/little rock 1", "gfx/little rock 2", "gfx/little rock 3",
             "gfx/mine shard", "gfx/moon", "gfx/moon2", "gfx/mountain1", "gfx/mountain2", "gfx/mountain3", "gfx/mountain4", "gfx/mountain5",
-            "gfx/mountain6", "gfx/platypus title", "gfx/pointer", "gfx/pylon bit", "gfx/pylon1", "gfx/pylon2", "gfx/pylon3", "gfx/pylon4",
+            "gfx/mountain6", "gfx/nag", "gfx/platypus title", "gfx/pointer", "gfx/pylon bit", "gfx/pylon1", "gfx/pylon2", "gfx/pylon3", "gfx/pylon4",
             "gfx/rock 1-1", "gfx/rock 1-3", "gfx/rock 1-4", "gfx/rock 1-5", "gfx/rock 1-6", "gfx/rock 1-7", "gfx/rock 2-1", "gfx/rock 2-3",
             "gfx/rock 2-4", "gfx/rock 2-5", "gfx/rock 2-6", "gfx/rock 2-7", "gfx/rock 3-1", "gfx/rock 3-3", "gfx/rock 3-4", "gfx/rock 3-5",
             "gfx/rock 3-6", "gfx/rock 3-7", "gfx/selector box", "gfx/skyline", "gfx/skyline2", "gfx/slow", "gfx/small explosion 1",

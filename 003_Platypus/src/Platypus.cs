@@ -41,7 +41,7 @@ namespace Platypus
 		// ==============================
 		// Private Variables
 		//Rebuild screen bounds derived from the create screen bounds from the fevernight game
-		bool wideScreenMode = false;
+		bool wideScreenMode = true;
 		bool mbGuideIsVisibleCache = false;
 		bool mbTrialModeCache = false;
 		short screenXOffset = 10;

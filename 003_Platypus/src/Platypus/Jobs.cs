@@ -9,16 +9,130 @@ namespace Platypus
 		void initIntro(bool hallOfFame)
 		{
 			// title job: set up the title / attract loop (hall of fame first when true)
+			delete_all();
+			roll_timer = 0;
+			for (int i = 0; i <= 10; i++)
+			{
+				trigger[i] = 2;
+			}
+			scroll_counter = 1;
+			scroll_timer = 0;
+			title_upto = hallOfFame ? 2 : 1;
+			roll_state = title_roller[title_upto];
+			menuItem = 1;
+			menuItemsTotal = 5;
+			nag_im = renvevikLoadImage("gfx/nag");
+			gameState = gameStates.introLoop;
 		}
 
 		void updateTitle()
 		{
 			// title job: update the title screen
+			if (roll_state == 0)
+			{
+				//the level-1 scenery goes on scrolling behind the title
+				update_hills();
+				foreach (mMoon moon in moon_List.list)
+				{
+					moon.x = moon.x + moon.mx;
+					moon.y = moon.y + moon.my;
+				}
+				//credits scroller: the next letter of msScroller comes in on the right every 27 pixels
+				scroll_timer++;
+				if (scroll_timer == 9)
+				{
+					scroll_timer = 0;
+					int character = GarveNo.BliXNA.StringToChar(Localisation.msScroller.Substring(scroll_counter - 1, 1).ToUpper());
+					if (character != 32)
+					{
+						scroll_letter sl = new scroll_letter(scroll_letter_List, false);
+						sl.x = xRes + 14;
+						Localisation.GetCharacter(character, out sl.@char, out sl.specialChar, out sl.yOffset, out sl.rotation, out sl.grow);
+					}
+					scroll_counter++;
+					if (scroll_counter > Localisation.msScroller.Length) scroll_counter = 1;
+				}
+				foreach (scroll_letter sl in scroll_letter_List.list)
+				{
+					sl.x = sl.x - 3;
+					if (sl.x < -14) sl.Delete(true);
+				}
+				scroll_letter_List.Update();
+			}
+			else if (roll_state == 1 || roll_state == 4 || roll_state == 5 || roll_state == 99)
+			{
+				updateBalloons();
+				//the trial banner crosses the screen
+				if (nag_x < xRes) nag_x = nag_x + 2;
+			}
+			updateletters();
+			//any button on any pad leaves a roller screen (updateIntro)
+			press_fire[1] = roll_state != 0 && Array.IndexOf(getAllButtonHits(), true) != -1;
 		}
 
 		void rendertitle()
 		{
 			// title job: draw the title screen and its menu
+			if (roll_state == 0)
+			{
+				render_bg();
+				mikeDrawImage(title_im, xRes / 2, 110);
+				RenderMenu();
+				foreach (scroll_letter sl in scroll_letter_List.list)
+				{
+					if (sl.@char <= make_waterfall)
+					{
+						GarveNo.Graphics.DrawImage(font_im[1, 2], sl.x, yRes - 24, sl.@char, new Vector2(sl.grow, 1), sl.rotation);
+					}
+					if (sl.specialChar != -1)
+					{
+						GarveNo.Graphics.DrawImage(img_specialChars, sl.x - 6, yRes - 24 + sl.yOffset * 2, sl.specialChar);
+					}
+				}
+			}
+			else if (roll_state == 1 || roll_state == 4 || roll_state == 5 || roll_state == 99)
+			{
+				for (int i = 7; i <= 21; i++)
+				{
+					for (int j = 0; j <= xRes; j += sayenjoy)
+					{
+						renvevikDrawBlock(skystrip_im, j, (i - 7) * sayenjoy, i);
+					}
+				}
+				mikeDrawImage(moon_im[4], 400, big_green_un_hits);
+				foreach (title_cloud tit in title_cloud_List.list)
+				{
+					if (tit.sprite == 3)
+					{
+						mikeDrawImage(moon_im[tit.sprite], (int)tit.x, (int)tit.y);
+					}
+					else
+					{
+						mikeDrawImage(title_balloon_im[1], (int)tit.x, (int)tit.y, tit.sprite);
+					}
+				}
+				//COLLECT THESE!: the star of each weapon and the pod, the bonus of each score and the doubler, left of their names
+				int x = xRes / 2 - 190;
+				if (roll_state == 4)
+				{
+					if (Localisation.Language != Localisation.Languages.English) x = xRes / 2 - 250;
+					for (int i = 0; i < 5; i++)
+					{
+						mikeDrawImage(star_im, x, 150 + i * 50, i * 4);
+					}
+					mikeDrawImage(bonus_im, x, 400, 18);
+				}
+				if (roll_state == 5)
+				{
+					int[] bonusFrame = { 0, 3, 6, 1, 9, 17 };
+					for (int i = 0; i < 6; i++)
+					{
+						mikeDrawImage(bonus_im, x, 150 + i * 50, bonusFrame[i]);
+					}
+				}
+				mikeDrawImage(nag_im, (int)nag_x, yRes - 32);
+			}
+			drawletters();
 		}
 
 		void select_screenInit()
@@ -59,6 +173,13 @@ namespace Platypus
 		void activateScreenOffsets()
 		{
 			// display settings job: apply the screen position / scale offsets
+			//setScreenRes's picture, moved by the position and grown about its centre by the scale (game pixels; the title-safe values change nothing)
+			int growX = screenWidthOffset - titleSafeX * 2;
+			int growY = screenHeightOffset - titleSafeY * 2;
+			setScreenRes(wideScreenMode);
+			GarveNo.Graphics.DrawMatrix = Matrix.CreateScale(new Vector3((xRes + growX * 2f) / xRes, (yRes + growY * 2f) / yRes, 1))
+				* Matrix.CreateTranslation(new Vector3(screenXOffset - titleSafeX - growX, screenYOffset - titleSafeY - growY, 0))
+				* GarveNo.Graphics.DrawMatrix;
 		}
 	}
 }
