@@ -93,7 +93,7 @@ namespace Platypus
             "gfx/sub 3", "gfx/sub 4", "gfx/tankblock", "gfx/thruster 1", "gfx/thruster 2", "gfx/thruster 3", "gfx/thruster 4",
             "gfx/thruster 5", "gfx/top fin 1", "gfx/top fin 2", "gfx/top fin 3", "gfx/top fin 4", "gfx/top fin 5", "gfx/transition 16",
             "gfx/tray", "gfx/water 1", "gfx/water 2", "gfx/water 3", "gfx/waterfall", "gfx/waterfall 2", "gfx/waterfall top",
-            "gfx/waterfall top 2", "gfx/x2",
+            "gfx/waterfall top 2", "gfx/world", "gfx/x2",
         };
 
         // Sprite sheets: name, frame width, frame height, frame count.

@@ -776,22 +776,22 @@ if (wire_slam==0)
 					press_up[player]=6;
 				}
                 else { press_up[player] = 0; }
-				if ((recorded[recordupto,player]&2)==1) 
+				if ((recorded[recordupto,player]&2)==2) 
 				{
 					press_down[player]=6;
 				}
                 else { press_down[player] = 0; }
-				if ((recorded[recordupto,player]&4)==1) 
+				if ((recorded[recordupto,player]&4)==4) 
 				{
 					press_left[player]=6;
 				}
                 else { press_left[player] = 0; }
-				if ((recorded[recordupto,player]&8)==1) 
+				if ((recorded[recordupto,player]&8)==8) 
 				{
 					press_right[player]=6;
 				}
                 else { press_right[player] = 0; }
-				if ((recorded[recordupto,player]&16)==1) 
+				if ((recorded[recordupto,player]&16)==16) 
 				{
 					press_fire[player]=true;
 				}

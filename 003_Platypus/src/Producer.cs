@@ -227,7 +227,7 @@ namespace Platypus
             delete_all();
             for (int lp = 0; lp <= 10; lp++) counteractive[lp] = 0;
 
-            if (Guide.IsTrialMode)
+            if (Guide.IsTrialMode && recording != 999)
             {
                 initBuyMeScreen();
             }
@@ -259,6 +259,7 @@ namespace Platypus
                         this.gameState = gameStates.enterHiScore;
                     }
                 }
+                else endHighscores(); // the demo is over: back to the attract loop
             }
         }
 

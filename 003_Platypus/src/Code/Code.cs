@@ -387,6 +387,19 @@ namespace Platypus
 				if (demoupto == 6) demoupto = 1;
 				recording = 2;
 				title_cloud_List.DeleteEach();
+				world_im = renvevikLoadImage("gfx/world");
+				//the recording of this demo: one line a frame, player one's keys, 255 ends
+				using (System.IO.StreamReader keys = new System.IO.StreamReader(TitleContainer.OpenStream("Content/demo " + demoupto + ".txt")))
+				{
+					string key;
+					for (int i = 0; (key = keys.ReadLine()) != null; i++)
+					{
+						recorded[i, 1] = int.Parse(key);
+					}
+				}
+				players[0].Join(PlayerIndex.One);
+				players[1].Kill();
+				gameState = gameStates.playInit;
 			}
 			if (roll_state == 3 && roll_timer == wait_for_no_enemies)
 			{

@@ -143,7 +143,7 @@ namespace Platypus
             /*
              * to prevent a death loop, we transfer control to game_over explicitly when things go bad
              * */
-            if (recording >= 999 && gameState == gameStates.playing)
+            if (recording >= 999 && (gameState == gameStates.playing || gameState == gameStates.paused))
             {
                 gameState = gameStates.game_over;
             }
