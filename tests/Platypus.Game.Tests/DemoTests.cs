@@ -43,6 +43,8 @@ namespace Platypus.Tests
             }
             finally
             {
+                game.Set("recording", 999); // the demo ends: back to the attract loop for the next test
+                game.Until(() => State() == "introLoop", 10);
                 VirtualPads.Unplug(0);
             }
         }

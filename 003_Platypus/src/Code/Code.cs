@@ -400,6 +400,7 @@ namespace Platypus
 				players[0].Join(PlayerIndex.One);
 				players[1].Kill();
 				gameState = gameStates.playInit;
+				return;
 			}
 			if (roll_state == 3 && roll_timer == wait_for_no_enemies)
 			{
