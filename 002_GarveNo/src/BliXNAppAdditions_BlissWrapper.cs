@@ -1029,7 +1029,7 @@ namespace GarveNo
 
             if (sur != null)
             {
-                sur.setNormal (index, new Vector3(nx, ny, nz));
+                sur.setNormal (index-1, new Vector3(nx, ny, nz));
             }
         }
 

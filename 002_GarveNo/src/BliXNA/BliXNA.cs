@@ -395,7 +395,7 @@ namespace GarveNo
 				m2 = Matrix.Identity;
 			} else {
 				entity e2 = Entity.mdEntities [dest_entity];
-				m2 = -Matrix.CreateScale (e2.Scale) * Matrix.CreateFromQuaternion (Quaternion.Conjugate (e2.RotationGlobal));
+				m2 = Matrix.CreateFromQuaternion (Quaternion.Conjugate (e2.RotationGlobal)) * Matrix.CreateScale (Vector3.One / e2.Scale);
 								
 			}
 		

@@ -33,7 +33,7 @@ namespace GarveNo
             get
             {
                 entity local = this;
-                Vector3 direction = Vector3.Transform(Vector3.Forward, local.Matrix);
+                Vector3 direction = Vector3.TransformNormal(Vector3.Forward, local.Matrix);
                 return Vector3.Normalize(direction);
             }
         }
@@ -122,15 +122,6 @@ namespace GarveNo
                 lightCount = lightCount + 1;
             }
             miLightCount = lightCount;
-        }
-        internal static void passToShader(Effect effect)
-        {
-            effect.Parameters["xAmbientLightColor"].SetValue(gvAmbientLightColor);
-            effect.Parameters["xLightCount"].SetValue(miLightCount);
-            effect.Parameters["xLightPosition"].SetValue(maLightPosition);
-            effect.Parameters["xLightDirection"].SetValue(maLightDirection);
-            effect.Parameters["xLightColor"].SetValue(maLightColor);
-            effect.Parameters["xLightSpecularColor"].SetValue(maLightSpecularColor);
         }
     }
 }

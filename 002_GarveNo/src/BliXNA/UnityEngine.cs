@@ -54,8 +54,8 @@ namespace GarveNo
             vertexIndices = createIndices();
             createBuffer(device, vertices, vertexIndices);
 
-            // Clone the terrain model effect, so we could apply some changes
-            effect = Graphics.gmModelShader.Clone();
+            // The terrain's own BasicEffect, so we could apply some changes
+            effect = new BasicEffect(device);
             
             setShading(false);
         }
@@ -228,30 +228,29 @@ namespace GarveNo
 
         internal void setTexture(texture lTexture)
         {
-            effect.Parameters["xTexture"].SetValue(lTexture.lmTexture);
-            effect.Parameters["xTextureActive"].SetValue(true);
-            effect.Parameters["xTextureScale"].SetValue(lTexture.Scale);
+            effect.Texture = lTexture.lmTexture;
+            effect.TextureEnabled = true;
         }
         internal void setShininess(float shininess)
         {
-            effect.Parameters["xSpecularPower"].SetValue(shininess*10f);
-            effect.Parameters["xSpecularColor"].SetValue(new Vector3(shininess, shininess, shininess));
+            effect.SpecularPower = shininess*10f;
+            effect.SpecularColor = new Vector3(shininess, shininess, shininess);
         }
         internal void setSpecularPower(float specular)
         {
-            effect.Parameters["xSpecularPower"].SetValue(specular);
+            effect.SpecularPower = specular;
         }
         internal void setSpecularColor(Color specularColor)
         {
-            effect.Parameters["xSpecularColor"].SetValue(specularColor.ToVector3());
+            effect.SpecularColor = specularColor.ToVector3();
         }
         internal void setAlpha(float alpha)
         {
-            effect.Parameters["xAlpha"].SetValue(alpha);
+            effect.Alpha = alpha;
         }
         internal void setColor(Color color)
         {
-            effect.Parameters["xDiffuseColor"].SetValue(color.ToVector3());
+            effect.DiffuseColor = color.ToVector3();
         }
         internal void paintSurface(brush brush)
         {
@@ -278,9 +277,9 @@ namespace GarveNo
 
             Matrix localToGlobal = Matrix.Invert(Matrix);
 
+            localToGlobal = localToGlobal * Matrix.CreateScale(new Vector3(1, 1, -1)); //the vertices lie along -z
             if (BliXNA.gbLefthandedCoords)
             {
-                localToGlobal = localToGlobal * Matrix.CreateScale(new Vector3(1, 1, -1));
                 position.Z = -position.Z; //same thing
             }
 
@@ -375,7 +374,8 @@ namespace GarveNo
                 needBufferUpdate = false;
             }
 
-            Light.passToShader(effect);
+            Graphics.renderLightsBasic(effect);
+            Graphics.renderFog(effect, camera);
 
             if (Alpha < 1.0f)
             {
@@ -386,25 +386,17 @@ namespace GarveNo
                 device.BlendState = BlendState.Opaque;
             }
 
-            effect.Parameters["xWorld"].SetValue(entity.Matrix);
-            effect.Parameters["xView"].SetValue(camera.View);
-            effect.Parameters["xProjection"].SetValue(camera.ProjectionMatrix);
-            effect.Parameters["xCameraPos"].SetValue(camera.PositionGlobal);
-            effect.CurrentTechnique = effect.Techniques["BlissShading"];
+            effect.World = entity.Matrix;
+            effect.View = camera.View;
+            effect.Projection = camera.ProjectionMatrix;
 
             //pass up the material properties
             float alpha = entity.Alpha*Alpha;
-            effect.Parameters["xDiffuseColor"].SetValue((entity.Color.ToVector3()) * (Color.ToVector3()));
-            effect.Parameters["xAlpha"].SetValue(alpha);
+            effect.DiffuseColor = (entity.Color.ToVector3()) * (Color.ToVector3());
+            effect.Alpha = alpha;
             float specularPower = entity.SpecularPower + SpecularPower;
-            effect.Parameters["xSpecularColor"].SetValue(entity.SpecularColor.ToVector3()+SpecularColor.ToVector3());
-            effect.Parameters["xSpecularPower"].SetValue(MathHelper.Clamp(specularPower,0,100));
-
-            texture texture = Texture;
-            if (texture != null)
-            {
-                effect.Parameters["xTextureScale"].SetValue(texture.Scale);
-            }
+            effect.SpecularColor = entity.SpecularColor.ToVector3()+SpecularColor.ToVector3();
+            effect.SpecularPower = MathHelper.Clamp(specularPower,0,100);
 
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
@@ -443,7 +435,7 @@ namespace GarveNo
         private float minHeight;
         private float maxHeight;
 
-        public Effect effect;
+        public BasicEffect effect;
 
         private GraphicsDevice device;
         private VertexBuffer terrainVertexBuffer;

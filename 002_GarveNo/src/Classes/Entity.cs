@@ -57,7 +57,7 @@ namespace GarveNo
         private Vector3 collisionCorner2;
         public int collisionType = 0;
         internal Vector3 positionAfterCollision;
-        private static ArrayList collisionList = new ArrayList();
+        private ArrayList collisionList = new ArrayList();
         internal Boolean boundingSphereNeedsUpdate = true;
         private BoundingSphere boundingSphere;
 

@@ -15,7 +15,6 @@ namespace GarveNo
 
         public static GraphicsDeviceManager gmGraphics;
         public static Viewport gmViewPort;
-        internal static Effect gmModelShader { get { return BliXNA.gmContent.Load<Effect>(@"Shaders\modelShader"); } } //Loaded when the 3D code first uses it, so a 2D program needs no shader.
 
         internal static int giScreenWidth;
         internal static int giScreenHeight;

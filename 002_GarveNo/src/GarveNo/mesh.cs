@@ -438,7 +438,6 @@ namespace GarveNo
             entity entity)
         {
             BasicEffect effect = surface.basicEffect;
-            Effect worldEffect = surface.effect;
 
 			if (surface.texture != null){
 				device.SamplerStates[0] = samplerStates[(surface.texture.ClampU ? 1 : 0) + (surface.texture.ClampV ? 2 : 0)];
@@ -447,21 +446,14 @@ namespace GarveNo
 			if (pbFullBright){
 				effect.LightingEnabled = false;
 				effect.AmbientLightColor = Color.White.ToVector3();
-                worldEffect.Parameters["xFullBright"].SetValue(pbFullBright);
 			}else{
                 Graphics.renderLightsBasic(effect);
-
-                Light.passToShader(worldEffect);
                 Graphics.renderFog(effect, camera);
 			}
 			
 			effect.World = (entity.Matrix);
 			effect.View = camera.View;
 			effect.Projection = camera.ProjectionMatrix;
-			worldEffect.Parameters["xWorld"].SetValue(entity.Matrix);
-            worldEffect.Parameters["xView"].SetValue(camera.View);
-            worldEffect.Parameters["xProjection"].SetValue(camera.ProjectionMatrix);
-            worldEffect.Parameters["xCameraPos"].SetValue(camera.PositionGlobal);
 			
             surface.draw(entity);
         }

@@ -440,6 +440,13 @@ namespace GarveNo
 
                     bCollided = collisionSphereToSphere(combinedVelocity, relativePosition,
                         combinedEllipsoidsRadii);
+                    if (bCollided)
+                    {
+                        // recorded at the dest ellipsoid's surface facing the source; the source stops where it was
+                        Vector3 normal = Vector3.Normalize(-relativePosition);
+                        sourceEntity.collisionCreate(destEntity, 0, destPositionNow + normal * destEntity.CollisionRadius.X, normal);
+                    }
+                    sourceEntity.positionAfterCollision = bCollided ? sourcePositionNow : sourcePositionNow + sourceVelocity;
                     break;
 
                 case collisionMethod.ellipsoid_polygon:

@@ -9,42 +9,6 @@ namespace GarveNo
     class sprite : entity
     {
         /// <summary>
-        /// Estrutura de vértices que o desenho do sprite utiliza pra organizar e renderizar o quad do sprite.
-        /// </summary>
-        struct SpriteVertexPositionTextureCustom
-        {
-            public Vector3 Position;
-            public Vector2 Tex_Coords;
-            public Vector3 SizeRotation;
-            public Vector2 Handle;
-            public Vector2 AutoFade;
-
-            public SpriteVertexPositionTextureCustom(Vector3 Position, Vector2 Tex_Coords, Vector2 Size, float Rotate, Vector2 Handle, Vector2 AutoFade)
-            {
-                this.Position = Position;
-                this.Tex_Coords = Tex_Coords;
-                this.SizeRotation = new Vector3(Size.X, Size.Y, Rotate);
-                this.Handle = Handle;
-                this.AutoFade = AutoFade;
-            }
-            /// <summary>
-            /// Indica o uso e formato dos dados dos vértices vindos e indo para a placa de vídeo. O tipo dados dos elementos é indicado no primeiro par de variáveis.
-            /// Também é indicado no segundo par de variáveis à qual variável do shader esse elemento se refere, respectivamente.
-            /// </summary>
-            public static readonly VertexElement[] VertexElements =
-            {
-                new VertexElement(0,  VertexElementFormat.Vector3, VertexElementUsage.Position,0),
-                new VertexElement(sizeof(float) * 3,  VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0),
-                new VertexElement(sizeof(float) * 5,  VertexElementFormat.Vector3, VertexElementUsage.TextureCoordinate, 1),
-                new VertexElement(sizeof(float) * 8,  VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 2),
-                new VertexElement(sizeof(float) * 10, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 3)
-            };
-            /// <summary>
-            /// Quantos bytes os dados do vértice utilizam no vídeo
-            /// </summary>
-            public static readonly int SizeInBytes = sizeof(float) * 12;
-        }
-        /// <summary>
         /// Enumeração de formas de calcular os vértices no shader indicando o que determina a visualização do sprite como sendo de frente para a camera posicionada enumeração
         /// </summary>
         enum viewModes
@@ -59,16 +23,14 @@ namespace GarveNo
         float rotationAngle                     = 45;
         Vector2 handlePosition                  = Vector2.Zero;
 
-        Effect effect;
+        AlphaTestEffect effect;
 
         Texture2D mTexture;
 
         GraphicsDeviceManager mGraphics;
 
-        SpriteVertexPositionTextureCustom[] billboardVertices;
-        VertexDeclaration myVertexDeclaration;
+        VertexPositionTexture[] billboardVertices;
 
-        int lastVertexIndex;
         public bool needVertexUpdate;
 
         public sprite(Game game, GraphicsDeviceManager graphics)
@@ -93,13 +55,12 @@ namespace GarveNo
             this.mTexture = copySprite.mTexture;
             this.viewMode = copySprite.viewMode;
             Array.Copy(copySprite.billboardVertices, billboardVertices, copySprite.billboardVertices.GetLength(0));
-            this.myVertexDeclaration = copySprite.myVertexDeclaration;
         }
         void createSprite(Game game, GraphicsDeviceManager pGraphics, Texture2D texture)
         {
             mGraphics = pGraphics;
-            effect = BliXNA.gmContent.Load<Effect>("Shaders\\spriteShader");
-            myVertexDeclaration = new VertexDeclaration(SpriteVertexPositionTextureCustom.SizeInBytes, SpriteVertexPositionTextureCustom.VertexElements);
+            //Drawn through MonoGame's AlphaTestEffect: the quad is built here, turned to the camera by the world matrix in draw.
+            effect = new AlphaTestEffect(pGraphics.GraphicsDevice);
             if (texture != null)
             {
                 mTexture = texture;
@@ -109,15 +70,15 @@ namespace GarveNo
         }
         void createVertices(Vector3 position, Vector2 size, float rotate, Vector2 handle, float fadeNear, float fadeFar)
         {
-            billboardVertices = new SpriteVertexPositionTextureCustom[6];
-            int billboardIndexer = lastVertexIndex;
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(0, 0), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(1, 0), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(1, 1), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(0, 0), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(1, 1), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            billboardVertices[billboardIndexer++] = new SpriteVertexPositionTextureCustom(position, new Vector2(0, 1), size, rotate, handle, new Vector2(fadeNear, fadeFar));
-            lastVertexIndex = billboardIndexer;
+            billboardVertices = new VertexPositionTexture[6];
+            int billboardIndexer = 0;
+            foreach (Vector2 uv in new[] { new Vector2(0, 0), new Vector2(1, 0), new Vector2(1, 1), new Vector2(0, 0), new Vector2(1, 1), new Vector2(0, 1) })
+            {
+                //Corner in -1..1 (y up) less the handle, half the size each way, turned in the sprite's plane
+                Vector2 corner = (new Vector2(uv.X * 2 - 1, 1 - uv.Y * 2) - handle) * size / 2;
+                corner = Vector2.Transform(corner, Matrix.CreateRotationZ(rotate));
+                billboardVertices[billboardIndexer++] = new VertexPositionTexture(new Vector3(corner, 0), uv);
+            }
         }
         public Vector2 Scale 
         { 
@@ -158,13 +119,7 @@ namespace GarveNo
 
             if (needVertexUpdate)
             {
-                for (int index = 0; index < 6; index++)
-                {
-                    billboardVertices[index].Position = PositionGlobal;
-                    billboardVertices[index].SizeRotation = new Vector3(scale.X, scale.Y, rotationAngle);
-                    billboardVertices[index].Handle = handlePosition;
-                    billboardVertices[index].AutoFade = new Vector2(fadeNear, fadeFar);
-                }
+                createVertices(PositionGlobal, scale, rotationAngle, handlePosition, fadeNear, fadeFar);
                 needVertexUpdate = false;
             }
             GraphicsDevice device = mGraphics.GraphicsDevice;
@@ -172,36 +127,38 @@ namespace GarveNo
             device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
             device.BlendState = BlendState.NonPremultiplied;
 
+            //CreateBillboard turns local +x to the camera's left: mirrored back in x
+            Vector3 cameraForward = Matrix.Invert(camera.View).Forward;
+            Matrix world;
             switch (viewMode)
             {
                 case viewModes.Free:
+                    world = Matrix;
                     break;
                 case viewModes.Upright1:
-                    effect.CurrentTechnique = effect.Techniques["SpheBillboard"];
-                    effect.Parameters["xCamUp"].SetValue(camera.UpVector);
+                    world = Matrix.CreateScale(-1, 1, 1) * Matrix.CreateBillboard(PositionGlobal, camera.PositionGlobal, camera.UpVector, cameraForward);
                     break;
                 case viewModes.Upright2:
-                    effect.CurrentTechnique = effect.Techniques["CylBillboard"];
-                    effect.Parameters["xAllowedRotDir"].SetValue(Vector3.Up);
+                    world = Matrix.CreateScale(-1, 1, 1) * Matrix.CreateConstrainedBillboard(PositionGlobal, camera.PositionGlobal, Vector3.Up, cameraForward, null);
                     break;
                 case viewModes.Fixed:
                 default:
-                    effect.CurrentTechnique = effect.Techniques["SpheBillboard"];
-                    effect.Parameters["xCamUp"].SetValue(Vector3.Up);
+                    world = Matrix.CreateScale(-1, 1, 1) * Matrix.CreateBillboard(PositionGlobal, camera.PositionGlobal, Vector3.Up, cameraForward);
                     break;
             }
 
-            effect.Parameters["xWorld"].SetValue(Matrix.Identity);
-            effect.Parameters["xProjection"].SetValue(camera.ProjectionMatrix);
-            effect.Parameters["xView"].SetValue(camera.View);
-            effect.Parameters["xCamPos"].SetValue(camera.PositionGlobal);
-            effect.Parameters["xBillboardTexture"].SetValue(mTexture);
+            effect.World = world;
+            effect.Projection = camera.ProjectionMatrix;
+            effect.View = camera.View;
+            effect.Texture = mTexture;
+            effect.DiffuseColor = Color.ToVector3();
+            effect.Alpha = Alpha;
 
             foreach (EffectPass p in effect.CurrentTechnique.Passes)
             {
                 p.Apply();
                 
-                device.DrawUserPrimitives(PrimitiveType.TriangleList, billboardVertices, 0, 2, myVertexDeclaration);
+                device.DrawUserPrimitives(PrimitiveType.TriangleList, billboardVertices, 0, 2);
             }
 
         }

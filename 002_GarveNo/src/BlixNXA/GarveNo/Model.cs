@@ -22,7 +22,6 @@ namespace GarveNo
         const int kiReferenceAlpha = 255;
 
         public BasicEffect basicEffect;
-        public Effect effect;
 
         private GraphicsDevice device;
         
@@ -51,7 +50,6 @@ namespace GarveNo
         {
             this.device = device;
             basicEffect = new BasicEffect(device);
-            effect = Graphics.gmModelShader.Clone();
             
             // Defaults
             basicEffect.Alpha = 1.0f;
@@ -160,9 +158,6 @@ namespace GarveNo
 
         public void setTexture(texture lTexture)
         {
-            effect.Parameters["xTexture"].SetValue(lTexture.lmTexture);
-            effect.Parameters["xTextureActive"].SetValue(true);
-            effect.Parameters["xTextureScale"].SetValue(lTexture.Scale);
             basicEffect.Texture = lTexture.lmTexture;
             texture = lTexture;
             basicEffect.TextureEnabled = true;
@@ -259,95 +254,39 @@ namespace GarveNo
             //============================
             if (entity.meshRender.dynVertBuffer != null)
             {
-                Boolean XNABasicEffect = false;
-                if (XNABasicEffect)
+                basicEffect.DiffuseColor = entity.Color.ToVector3() * Color.ToVector3();
+                basicEffect.Alpha = entity.Alpha * Alpha;
+                basicEffect.SpecularColor = entity.SpecularColor.ToVector3() + SpecularColor.ToVector3();
+                basicEffect.SpecularPower = MathHelper.Clamp(entity.SpecularPower + SpecularPower, 0.0f, 100.0f);
+
+                device.SetVertexBuffer(entity.meshRender.dynVertBuffer);
+                device.Indices = this.indexBuffer;
+
+                if (basicEffect.Alpha < 1.0f || containsAlpha)
                 {
-                    basicEffect.DiffuseColor = entity.Color.ToVector3() * Color.ToVector3();
-                    basicEffect.Alpha = entity.Alpha * Alpha;
-                    basicEffect.SpecularColor = entity.SpecularColor.ToVector3() + SpecularColor.ToVector3();
-                    basicEffect.SpecularPower = MathHelper.Clamp(entity.SpecularPower + SpecularPower, 0.0f, 100.0f);
-
-                    device.SetVertexBuffer(entity.meshRender.dynVertBuffer);
-                    device.Indices = this.indexBuffer;
-
-                    if (basicEffect.Alpha < 1.0f || containsAlpha)
-                    {
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
-               
-                        device.BlendState = BlendState.NonPremultiplied;
-                    
-                        drawBasicEffect();
-
-                        //
-                        // Pass 2 on alpha order
-                        //
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.DepthRead : DepthStencilState.None;
+                    device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
+           
+                    device.BlendState = BlendState.NonPremultiplied;
                 
-                        device.BlendState = BlendState.NonPremultiplied;
+                    drawBasicEffect();
 
-                
-                        drawBasicEffect();
-                    }
-                    else
-                    {
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
-                
-                        device.BlendState = BlendState.Opaque;
+                    //
+                    // Pass 2 on alpha order
+                    //
+                    device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.DepthRead : DepthStencilState.None;
+            
+                    device.BlendState = BlendState.NonPremultiplied;
 
-                        drawBasicEffect();
-                    }
+            
+                    drawBasicEffect();
                 }
                 else
                 {
+                    device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
+            
+                    device.BlendState = BlendState.Opaque;
 
-                    //
-                    // Pass 1
-                    //
-                        
-                    effect.CurrentTechnique = effect.Techniques["BlissShading"];
-
-                    float alpha = entity.Alpha * Alpha;
-                    effect.Parameters["xDiffuseColor"].SetValue(entity.Color.ToVector3() * Color.ToVector3());
-                    effect.Parameters["xAlpha"].SetValue(alpha);
-
-                    float spec = entity.SpecularPower + SpecularPower;
-                    effect.Parameters["xSpecularColor"].SetValue(entity.SpecularColor.ToVector3() + SpecularColor.ToVector3());
-                    effect.Parameters["xSpecularPower"].SetValue(MathHelper.Clamp(spec, 0.0f, 100.0f));
-
-                    // Apply texture scaling
-                    if (this.texture != null)
-                    {
-                        effect.Parameters["xTextureScale"].SetValue(this.texture.Scale);
-                    }
-
-                    device.SetVertexBuffer(entity.meshRender.dynVertBuffer);
-                    device.Indices = this.indexBuffer;
-
-                    if (alpha < 1.0f || containsAlpha)
-                    {
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
-               
-                        device.BlendState = BlendState.NonPremultiplied;
-                    
-                        drawEffect();
-
-                        //
-                        // Pass 2 on alpha order
-                        //
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.DepthRead : DepthStencilState.None;
-                
-                        device.BlendState = BlendState.NonPremultiplied;
-
-                
-                        drawEffect();
-                    }
-                    else
-                    {
-                        device.DepthStencilState = device.DepthStencilState.DepthBufferEnable ? DepthStencilState.Default : DepthStencilState.None;
-                
-                        device.BlendState = BlendState.Opaque;
-                        drawEffect();
-                    }   
+                    drawBasicEffect();
                 }
             }
         }
@@ -356,21 +295,6 @@ namespace GarveNo
         private void drawBasicEffect()
         {
             foreach (EffectPass pass in basicEffect.CurrentTechnique.Passes)
-            {
-                pass.Apply();
-                device.DrawIndexedPrimitives(
-                        PrimitiveType.TriangleList,
-                        this.baseVertex,
-                        0,
-                        this.vertexArray.Count,
-                        0,
-                        this.vertexIndices.Count / 3);
-            }
-        }
-
-        private void drawEffect()
-        {
-            foreach (EffectPass pass in effect.CurrentTechnique.Passes)
             {
                 pass.Apply();
                 device.DrawIndexedPrimitives(

@@ -451,8 +451,16 @@ namespace GarveNo
                 ent1.SetRotation ( new Vector3(pitch, -yaw, roll), true );
             }
         }
-        public void Free(int index)
+        static public void Free(int index)
         {
+            entity ent = mdEntities[index];
+            if (ent.drawListNode != null)
+                Graphics.drawListRemove(ent);
+            if (ent.collisionType != 0)
+                Collision.getCollisionType(ent.collisionType).entities.Remove(ent);
+            if (ent == BliXNA.activeCamera)
+                BliXNA.activeCamera = null;
+            Light.maLightList.Remove(ent as light);
             freeEntities.Push (index);
             mdEntities.Remove (index);
         }
