@@ -26,7 +26,7 @@ namespace GarveNoExample
 
             Light.Ambient(80, 80, 80);
             int light = Light.Create();
-            Entity.Turn(light, -45, 30, 0);
+            Entity.Turn(light, -45, -30, 0);
 
             int brick = Brush.Load("brick");
             int cube = Mesh.CreateCube();
@@ -46,21 +46,24 @@ namespace GarveNoExample
             Entity.Animate(robot);
 
             int terrain = Terrain.Load("heightmap");
-            Entity.Scale(terrain, 1, 2, 1);
-            Entity.Position(terrain, -16, -1.5f, 16);
+            Entity.Scale(terrain, 1, 4, 1);
+            Terrain.Shading(terrain, true);
+            Entity.Position(terrain, -16, -2.5f, 16);
             Entity.Texture(terrain, Texture.Load("grass"));
 
             int sprite = Sprite.Load("spark");
             Entity.Position(sprite, 0, 4, 0);
 
-            // Type 1 (the moving ball) stops on type 2 (the wall ball)
+            // Type 1 (the moving ball, white once it hits) stops on type 2 (the wall ball); one UpdateWorld first, so
+            // each starts from where it is put, not from the origin where it was made
             ball = Mesh.CreateSphere();
             Entity.Color(ball, 255, 60, 60);
             Entity.Position(ball, -6, 1, 3);
-            Entity.Type(ball, 1);
             wall = Mesh.CreateSphere();
             Entity.Color(wall, 60, 60, 255);
             Entity.Position(wall, -3, 1, 3);
+            BliXNA.UpdateWorld(new GameTime());
+            Entity.Type(ball, 1);
             Entity.Type(wall, 2);
             Collision.Create(1, 2, 1, 1);
         }
@@ -68,7 +71,7 @@ namespace GarveNoExample
         protected override void Update(GameTime gameTime)
         {
             Entity.Move(ball, 0.05f, 0, 0);
-            Entity.Turn(robot, 0, 1, 0);
+            Entity.Turn(robot, 0, 0.5f, 0);
             BliXNA.UpdateWorld(gameTime);
             if (Collision.Count(ball) > 0)
                 Entity.Color(ball, 255, 255, 255);

@@ -134,5 +134,166 @@ namespace Platypus.Tests
             Camera.Project(cam, 0, 1, 0);
             Assert.InRange(Camera.ProjectedY(), 0, 4); // one up at zoom 4 is near the top
         }
+        [Fact]
+        public void MeshesAndSurfacesAreBuiltFromVerticesAndTrianglesMeasuredFlippedScaledAndQueried()
+        {
+            int mesh = E(Mesh.Create());
+            int surf = Surface.Create(mesh);
+            int v0 = Surface.AddVertex(surf, 0, 0, 0, 0, 0);
+            int v1 = Surface.AddVertex(surf, 1, 0, 0, 1, 0);
+            int v2 = Surface.AddVertex(surf, 0, 2, 0, 0, 1);
+            int v3 = Surface.AddVertex(surf, 0, 0, -3);
+            Surface.AddTriangle(surf, v0, v1, v2);
+            Surface.AddTriangle(surf, v0, v2, v3);
+
+            Assert.Equal(new[] { 4, 2, 4, 2, 1 }, new[] { Surface.CountVertices(surf), Surface.CountTriangles(surf), Mesh.CountVertices(mesh), Mesh.CountTriangles(mesh), Surface.Count(mesh) });
+            Near(new Vector3(1, 2, 3), new Vector3(Mesh.Width(mesh), Mesh.Height(mesh), Mesh.Depth(mesh)));
+            Assert.Equal(new[] { 1f, 0f, 1f }, new[] { Surface.VertexX(surf, 2), Surface.VertexU(surf, 3), Surface.VertexV(surf, 3) });
+
+            Surface.VertexNormal(surf, 2, 0, 1, 0); // 1-based like the getters
+            Assert.Equal(1, Surface.VertexNY(surf, 2));
+            Mesh.Flip(mesh);
+            Assert.Equal(-1, Surface.VertexNY(surf, 2));
+            Mesh.UpdateNormals(mesh); // vertex 2 is only in the x-y triangle
+            Assert.Equal(1, Math.Abs(Mesh.VertexNZ(mesh, 2)), 3);
+
+            Surface.VertexCoords(surf, 2, 5, 0, 0);
+            Mesh.Scale(mesh, 2, 2, 2);
+            Near(new Vector3(10, 4, 6), Mesh.Size(mesh));
+
+            int cube = E(Mesh.CreateCube()), sphere = E(Mesh.CreateSphere(16)), cone = E(Mesh.CreateCone(12));
+            Near(new Vector3(2, 2, 2), Mesh.Size(cube));
+            Assert.Equal(12, Mesh.CountTriangles(cube));
+            Assert.Equal(2, Mesh.Width(sphere), 1);
+            Assert.Equal(2, Mesh.Height(cone), 2);
+        }
+
+        [Fact]
+        public void ModelsLoadAndAnimatedModelsTurnTheirBonesInUpdateWorld()
+        {
+            Scene();
+            int box = E(Mesh.Load("box"));
+            Near(new Vector3(2, 2, 2), Mesh.Size(box));
+            Assert.Equal(new[] { 24, 12 }, new[] { Mesh.CountVertices(box), Mesh.CountTriangles(box) });
+            var at = Render(); // the model's own checker texture, lit from the camera's side
+            var row = new List<Color>();
+            for (int x = 20; x < 44; x++) row.Add(at(x, 20));
+            Assert.Contains(row, c => c.B > 150 && c.R < 100); // blue and white squares
+            Assert.Contains(row, c => c.R > 200 && c.B > 200);
+
+            int robot = E(Mesh.LoadAnim("robot"));
+            int arm = E(Entity.GetChild(robot, 0));
+            Assert.Equal(new object[] { 1, "arm", "body" }, new object[] { Entity.CountChildren(robot), Entity.Name(arm), Entity.Name(robot) });
+            Near(new Vector3(1.5f, 0, 0), Entity.Position(arm));
+
+            Entity.Animate(robot);
+            BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
+            Assert.Equal(90, Entity.Yaw(arm), 1); // a quarter of the 2 s turn
+            Near(new Vector3(1.5f, 0, 0), Entity.Position(arm));
+            BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1.5))); // the clip's end loops to its start
+            Assert.Equal(0, Entity.Yaw(arm), 1);
+        }
+
+        [Fact]
+        public void TerrainHeightsAreReadInterpolatedScaledModifiedAndDrawn()
+        {
+            int cam = Scene();
+            int land = E(Terrain.Load("heightmap")); // 33x33, black (0) in the middle, white (1) in the corners
+            Assert.Equal(new[] { 33f, 0f, 1f }, new[] { Terrain.Size(land), Terrain.Height(land, 16, 16), Terrain.Height(land, 0, 0) });
+
+            Terrain.Modify(land, 16, 16, 0.5f);
+            Entity.Scale(land, 1, 4, 1);
+            Assert.Equal(2, Terrain.Y(land, 16, 0, -16), 3); // the grid runs along -z
+            Assert.Equal((0.5f + Terrain.Height(land, 17, 16)) * 2, Terrain.Y(land, 16.5f, 0, -16), 3);
+
+            Entity.Texture(land, Texture.Load("grass"));
+            Light.Ambient(255, 255, 255);
+            Entity.Position(cam, 16, 10, -16);
+            Entity.Turn(cam, -90, 0, 0);
+            Color c = Render()(32, 24);
+            Assert.True(c.G > 100 && c.G > c.R && c.G > c.B, c.ToString());
+        }
+
+        [Fact]
+        public void SpritesFaceTheCameraAndAreScaledHandledAndRotated()
+        {
+            int cam = Scene();
+            int spark = E(Sprite.Load("spark")); // a yellow disc on clear, 2 units wide at 5 away: about 12 pixels
+            var at = Render();
+            Color yellow = new Color(255, 224, 32), back = new Color(0, 0, 80);
+            Assert.Equal(new[] { yellow, back }, new[] { at(32, 24), at(42, 24) });
+
+            Entity.Position(cam, 5, 0, 0);
+            Entity.Turn(cam, 0, 90, 0); // seen from the side it still faces the camera
+            Assert.Equal(yellow, Render()(32, 24));
+            Entity.Position(cam, 0, 0, 5);
+            Entity.Rotate(cam, 0, 0, 0);
+
+            Sprite.Scale(spark, 2, 2);
+            Assert.Equal(yellow, Render()(40, 24));
+            Sprite.Scale(spark, 0.5f, 0.5f);
+            Sprite.Handle(spark, -1, -1); // the lower left corner at the sprite's position
+            at = Render();
+            Assert.Equal(new[] { back, yellow }, new[] { at(32, 24), at(38, 18) });
+            Sprite.Rotate(spark, 45); // anticlockwise: the disc now straight above
+            at = Render();
+            Assert.Equal(new[] { back, yellow }, new[] { at(38, 18), at(32, 15) });
+        }
+
+        [Fact]
+        public void EntitiesCollideInUpdateWorldAndAreQueriedAndReset()
+        {
+            Scene();
+            GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
+            int ball = E(Mesh.CreateSphere()), wall = E(Mesh.CreateSphere()), far = E(Entity.CreatePivot());
+            int box = E(Mesh.CreateCube()), rock = E(Entity.CreatePivot());
+            Entity.Position(ball, -5, 0, 0);
+            Entity.Position(far, 0, 50, 0);
+            Entity.Position(box, 0, 0, -10);
+            Entity.Position(rock, -5, 0, -10);
+            Entity.Radius(rock, 0.5f);
+            BliXNA.UpdateWorld(frame); // each starts from where it was put, not from where it was made
+            Entity.Type(ball, 11);
+            Entity.Type(far, 11);
+            Entity.Type(wall, 12);
+            Entity.Type(rock, 13);
+            Entity.Type(box, 14);
+            Collision.Create(11, 12, 1, 1);
+            Collision.Create(13, 14, 2, 2);
+
+            Entity.Move(ball, 4, 0, 0); // into the wall ball: radii 1 + 1
+            Entity.Move(rock, 5, 0, 0); // into the cube's face at x -1, sliding
+            BliXNA.UpdateWorld(frame);
+
+            Assert.Equal(new[] { 1, wall, 0 }, new[] { Collision.Count(ball), Collision.Entity(ball, 1), Collision.Count(far) });
+            Near(new Vector3(-1, 0, 0), Collision.Position(ball, 1));
+            Near(new Vector3(-1, 0, 0), Collision.Normal(ball, 1));
+            Assert.Equal(-5, Entity.X(ball), 3); // stopped where it was
+            Assert.Equal(new[] { 1, box }, new[] { Collision.Count(rock), Collision.Entity(rock, 1) });
+            Assert.Equal(-1, Collision.NX(rock, 1), 2);
+            Assert.Equal(-1.5f, Entity.X(rock), 1); // stopped against the face
+            Entity.Reset(ball);
+            Assert.Equal(0, Collision.Count(ball));
+        }
+
+        [Fact]
+        public void TFormDeltaAndVectorHelpersConvertBetweenEntitySpaces()
+        {
+            int a = E(Entity.CreatePivot()), b = E(Entity.CreatePivot()), right = E(Entity.CreatePivot()), above = E(Entity.CreatePivot());
+            Entity.Position(a, 10, 0, 0);
+            Entity.Turn(a, 0, 90, 0);
+            Entity.Position(right, 1, 0, 0);
+            Entity.Position(above, 0, 1, 0);
+
+            Near(new Vector3(9, 0, 0), BliXNA.TFormPoint(0, 0, -1, a, 0));
+            Near(new Vector3(0, 0, -1), BliXNA.TFormPoint(9, 0, 0, 0, a));
+            Near(new Vector3(-1, 0, 0), BliXNA.TFormVector(0, 0, -1, a, 0));
+            Near(new Vector3(0, 0, -1), BliXNA.TFormVector(-1, 0, 0, 0, a));
+            BliXNA.TFormNormal(0, 0, -2, a, 0);
+            Assert.Equal(-1, BliXNA.TFormedX(), 3);
+
+            Assert.Equal(new[] { -90f, 90f }, new[] { BliXNA.DeltaYaw(b, right), BliXNA.DeltaPitch(b, above) });
+            Assert.Equal(new[] { -90f, -90f }, new[] { BliXNA.VectorYaw(1, 0, 0), BliXNA.VectorPitch(0, 1, 0) });
+        }
     }
 }

@@ -254,7 +254,7 @@ namespace GarveNo
             // adjust animation time according to mode
             if (mfAnimationSpeed > 0)
             {
-                if (mtAnimationTime > mtAnimationLength)
+                if (mtAnimationTime >= mtAnimationLength)
                 {
                     mtAnimationTime -= mtAnimationLength;
                     if (meAnimationMode == AnimationMode.oneshot)

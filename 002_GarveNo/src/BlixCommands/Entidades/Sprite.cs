@@ -20,7 +20,7 @@ namespace GarveNo
         private viewModes viewMode;
 
         Vector2 scale                           = new Vector2(2, 2);
-        float rotationAngle                     = 45;
+        float rotationAngle                     = 0; //radians, as the setter stores them
         Vector2 handlePosition                  = Vector2.Zero;
 
         AlphaTestEffect effect;
