@@ -40,7 +40,7 @@ namespace Platypus.Tests
             Entity.Position(cam, 0, 0, 5);
             Camera.ClsColor(cam, 0, 0, 80);
             Light.Ambient(0, 0, 0);
-            E(Light.Create());
+            Entity.Position(E(Light.Create()), 3, 3, 10); // directional: where it stands does not matter
             return cam;
         }
 
@@ -96,6 +96,9 @@ namespace Platypus.Tests
             Light.Color(made[1], 255, 255, 255);
             Entity.Color(cube, 0, 255, 0);
             Assert.Equal(new Color(0, 255, 0), Render()(32, 24));
+            Entity.Shininess(cube, 1); // a white highlight where the face mirrors the light to the camera
+            Assert.Equal(new Color(255, 255, 255), Render()(32, 24));
+            Entity.Shininess(cube, 0);
             Light.Ambient(255, 0, 0);
             Entity.Color(cube, 255, 255, 255);
             Entity.Turn(made[1], 0, 180, 0); // the light turned away: ambient only
@@ -113,6 +116,13 @@ namespace Platypus.Tests
             Entity.Hide(cube);
             Assert.Equal(new Color(0, 0, 80), Render()(32, 24));
             Entity.Show(cube);
+            int behind = E(Mesh.CreateCube());
+            Entity.Position(behind, 0, 0, -3);
+            Entity.Color(behind, 255, 0, 0);
+            Entity.Order(behind, -1); // drawn after the depth-tested world, over it
+            Assert.Equal(new Color(255, 0, 0), Render()(32, 24));
+            Entity.Free(behind);
+            made.Remove(behind);
             Entity.Alpha(cube, 0);
             Assert.Equal(new Color(0, 0, 80), Render()(32, 24));
             Entity.Alpha(cube, 1);
@@ -226,6 +236,9 @@ namespace Platypus.Tests
             Entity.Position(cam, 5, 0, 0);
             Entity.Turn(cam, 0, 90, 0); // seen from the side it still faces the camera
             Assert.Equal(yellow, Render()(32, 24));
+            Sprite.ViewMode(spark, 1); // free: turned as the entity, so edge-on from the side
+            Assert.Equal(back, Render()(32, 24));
+            Sprite.ViewMode(spark, 0);
             Entity.Position(cam, 0, 0, 5);
             Entity.Rotate(cam, 0, 0, 0);
 
