@@ -689,9 +689,19 @@ namespace GarveNo
 
         #region DrawPrimitive Support
 
+        //The next slot of the draw object ring, back to the start once it is full (the queue holds copies).
+        private static int drawObjectIndex()
+        {
+            if (DrawObject.CurrentIndex >= maDrawObjectBuffer.Length)
+            {
+                DrawObject.ResetIndex();
+            }
+            return DrawObject.CurrentIndex;
+        }
+
         private static void updateCurrentState(DrawObjectTypes primitive, bool forceEnqueue)
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
 
             gmPrimitiveCache = gmPrimitive;
             gmPrimitive = primitive;
@@ -722,7 +732,7 @@ namespace GarveNo
 
         private static PointObject getCurrentPointObject()
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
             bool blendValuesChanged = gmBlendMode != gmBlendModeCache;
             bool primitiveTypeChanged = gmPrimitive != gmPrimitiveCache;
 
@@ -746,7 +756,7 @@ namespace GarveNo
 
         private static LineObject getCurrentLineObject()
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
             bool blendValuesChanged = gmBlendMode != gmBlendModeCache;
             bool primitiveTypeChanged = gmPrimitive != gmPrimitiveCache;
 
@@ -770,7 +780,7 @@ namespace GarveNo
 
         private static PolyObject getCurrentPolyObject()
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
             bool blendValuesChanged = gmBlendMode != gmBlendModeCache;
             bool primitiveTypeChanged = gmPrimitive != gmPrimitiveCache;
 
@@ -1043,13 +1053,7 @@ namespace GarveNo
 
             i.AddImage((int)(x + gmOrigin.X), (int)(y + gmOrigin.Y), ref imageToDraw, true, frame, scale, gmDrawColor, rotation, ref gmViewPort, gmBlendMode);
 
-            int index = DrawObject.CurrentIndex;
-            if (index == maDrawObjectBuffer.Count())
-            {
-                DrawObject.ResetIndex();
-                index = 0;
-            }
-
+            int index = drawObjectIndex();
             maDrawObjectBuffer[index].Add(ref i);
             mDrawQueue.Enqueue(maDrawObjectBuffer[index]);
         }
@@ -1459,7 +1463,7 @@ namespace GarveNo
 
         public static void Text(Vector2 pos, ref string txt, bool centerX, bool centerY)
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
             Vector2 origin = BliXNA.gmFont.MeasureString(txt);
             Vector2 alignment = Vector2.Zero;
             if (centerX)
@@ -1489,7 +1493,7 @@ namespace GarveNo
 
         internal static void debugText(Vector2 pos, string txt, Color color)
         {
-            int index = DrawObject.CurrentIndex;
+            int index = drawObjectIndex();
             text2D t = new text2D(BliXNA.gmFont, txt, pos, color, gmBlendMode, gmViewPort);
             maDrawObjectBuffer[index].Add(ref t);
             mDrawQueue.Enqueue(maDrawObjectBuffer[index]);
