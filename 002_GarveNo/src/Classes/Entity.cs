@@ -57,7 +57,7 @@ namespace GarveNo
         private Vector3 collisionCorner2;
         public int collisionType = 0;
         internal Vector3 positionAfterCollision;
-        private static ArrayList collisionList = new ArrayList();
+        private ArrayList collisionList = new ArrayList();
         internal Boolean boundingSphereNeedsUpdate = true;
         private BoundingSphere boundingSphere;
 
@@ -254,7 +254,7 @@ namespace GarveNo
             // adjust animation time according to mode
             if (mfAnimationSpeed > 0)
             {
-                if (mtAnimationTime > mtAnimationLength)
+                if (mtAnimationTime >= mtAnimationLength)
                 {
                     mtAnimationTime -= mtAnimationLength;
                     if (meAnimationMode == AnimationMode.oneshot)
