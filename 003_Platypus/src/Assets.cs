@@ -49,7 +49,7 @@ namespace Platypus
             "gfx/building 4-7", "gfx/building 5-1", "gfx/building 5-2", "gfx/building 5-3", "gfx/building 5-4", "gfx/building 5-5",
             "gfx/building 5-6", "gfx/building 5-7", "gfx/building 6-1", "gfx/building 6-2", "gfx/building 6-3", "gfx/building 6-4",
             "gfx/building 6-5", "gfx/building 6-6", "gfx/building 6-7", "gfx/building 7-1", "gfx/building 7-2", "gfx/building 7-3",
-            "gfx/building 7-4", "gfx/building 7-5", "gfx/building 7-6", "gfx/building 7-7", "gfx/buildingblock", "gfx/bullet1",
+            "gfx/building 7-4", "gfx/building 7-5", "gfx/building 7-6", "gfx/building 7-7", "gfx/building 51-1", "gfx/buildingblock", "gfx/bullet1",
             "gfx/bullet2", "gfx/bullet3", "gfx/bullet4", "gfx/buy me screen", "gfx/cargo boat", "gfx/cloud", "gfx/cloud 1-1",
             "gfx/cloud 1-2", "gfx/cloud 1-3", "gfx/cloud 1-4", "gfx/cloud 2-1", "gfx/cloud 2-2", "gfx/cloud 2-3", "gfx/cloud 2-4",
             "gfx/cloud 3-1", "gfx/cloud 3-2", "gfx/cloud 3-3", "gfx/cloud 3-4", "gfx/cloud2", "gfx/cloud3-16", "gfx/cloud4-16",

@@ -758,7 +758,7 @@ namespace Platypus
 		int traincounter = GameSettings.gi_MAX_CARS;
 		int erupt = -1;
 		int mountedguns = -1;
-		int[] waterfaller = new int[5];
+		int[] waterfaller = new int[9];
 
 		bool[] doubler = new bool[GameSettings.gi_MAX_PLAYERS];
 
