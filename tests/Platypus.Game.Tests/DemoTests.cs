@@ -40,6 +40,7 @@ namespace Platypus.Tests
                 Assert.True(game.Until(() => shots.Count > 0, 60));
                 Assert.True(game.Until(() => x[1] != x0, 120)); // left and right come from bits 4 and 8, fire from 16
                 Assert.Equal("playing", State());
+                Assert.Equal(0, game.Get<int>("nuffz")); // gameLoop draws the demo once the level's script says so (opcode 100)
             }
             finally
             {
