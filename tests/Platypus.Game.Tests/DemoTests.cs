@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using Microsoft.Xna.Framework.GamerServices;
 using Microsoft.Xna.Framework.Input;
 using PadStandIn;
 using Xunit;
@@ -30,6 +31,7 @@ namespace Platypus.Tests
         [Fact]
         public void TheRollerReachesTheDemoAndTheShipMovesAndFiresFromTheRecording()
         {
+            Guide.IsTrialMode = false; // the trial's 8 minutes, once used up, pause any game: the demo would end at once
             VirtualPads.Plug(0);
             try
             {
@@ -46,6 +48,7 @@ namespace Platypus.Tests
             {
                 game.Set("recording", 999); // the demo ends: back to the attract loop for the next test
                 game.Until(() => State() == "introLoop", 10);
+                Guide.IsTrialMode = true;
                 VirtualPads.Unplug(0);
             }
         }
@@ -53,6 +56,7 @@ namespace Platypus.Tests
         [Fact]
         public void TheDemoEndsByItselfAndTheLoopGoesOn()
         {
+            Guide.IsTrialMode = false; // the trial's 8 minutes, once used up, pause any game: the demo would end at once
             VirtualPads.Plug(0);
             try
             {
@@ -69,6 +73,7 @@ namespace Platypus.Tests
             }
             finally
             {
+                Guide.IsTrialMode = true;
                 VirtualPads.Unplug(0);
             }
         }
