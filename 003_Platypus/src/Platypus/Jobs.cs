@@ -24,11 +24,72 @@ namespace Platypus
 		void select_screenInit()
 		{
 			// select screen job: set up the player / starting level select screen
+			playerIndex[0] = miStartingPlayerIndex;
+			playerIndex[1] = -1;
+			selectCounter = 0; // the starting level chosen
+			for (int i = 0; i < 4; i++)
+				sel_im[i] = renvevikLoadImage("gfx/select " + (i + 1));
+			for (int i = 0; i < selectScreenStars.Length; i++)
+				selectScreenStars[i] = new Vector3(GarveNo.BliXNA.Rand(0, xRes), GarveNo.BliXNA.Rand(0, yRes), GarveNo.BliXNA.Rand(1, 4));
+			GarveNo.Sound.StopChannel(musicchannel);
+			mikeFreeSound(musicfile);
+			if (mbMusic)
+			{
+				musicfile = music_levelSelect;
+				GarveNo.Sound.Loop(musicfile);
+				musicchannel = GarveNo.Sound.Play(musicfile);
+				GarveNo.Sound.ChannelVolume(musicchannel, musicvol / 100 * musicMasterVolume * 0.1f * musicVolumeMultiplier);
+			}
+			gameState = gameStates.select_screen;
 		}
 
 		void select_screen()
 		{
 			// select screen job: run the player / starting level select screen
+			if (gameState == gameStates.playInit)
+			{
+				// initialiseGame: the title's level images are freed, now the chosen level is the level
+				Variables.Level = selectCounter;
+				for (int i = 0; i < 4; i++)
+				{
+					mikeFreeImage(sel_im[i]);
+					sel_im[i] = 0;
+				}
+				return;
+			}
+			MenuInput.GetMenuInput(miStartingPlayerIndex);
+			if (MenuInput.JoyXOffset != 0)
+			{
+				selectCounter += MenuInput.JoyXOffset;
+				if (selectCounter < 0) selectCounter = Variables.HighestLevel;
+				if (selectCounter > Variables.HighestLevel) selectCounter = 0;
+				int chan = GarveNo.Sound.Play(soundClick);
+				GarveNo.Sound.ChannelVolume(chan, soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);
+			}
+			if (getStartingPlayerButtonHit(1))
+			{
+				playMenuSelectSound();
+				gameState = gameStates.playInit;
+			}
+
+			GarveNo.Graphics.SetColor(0, 0, 0);
+			GarveNo.Graphics.Rect(0, 0, xRes, yRes, true);
+			for (int i = 0; i < selectScreenStars.Length; i++)
+			{
+				selectScreenStars[i].X -= selectScreenStars[i].Z;
+				if (selectScreenStars[i].X < 0) selectScreenStars[i].X += xRes;
+				byte c = (byte)(selectScreenStars[i].Z * 60);
+				GarveNo.Graphics.SetColor(c, c, c);
+				GarveNo.Graphics.Rect(selectScreenStars[i].X, selectScreenStars[i].Y, 2, 2, true);
+			}
+			DrawText(ref Localisation.msSelectStartingLevel, xRes / 2, 60, 1);
+			int world = selectCounter / 5;
+			mikeDrawImage(sel_im[world], xRes / 2 - GarveNo.Graphics.ImageWidth(sel_im[world]) / 2, 110);
+			string s = Localisation.msLevel + (world + 1);
+			DrawText(ref s, xRes / 2, 270, 1, 1, true);
+			s = Localisation.msArea + (selectCounter - world * 5 + 1);
+			DrawText(ref s, xRes / 2, 305, 1, 1, true);
+			drawButton(ref Localisation.msSelect, img_buttonA, xRes / 2 - 40, yRes - 66);
 		}
 
 		void enemyUpdate()
