@@ -144,7 +144,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     {
                         hill1 = new hill(hill_List, true);
                         hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = BliXNA.Rand(lowrand, highrand);
+                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
@@ -252,7 +252,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     {
                         hill1 = new hill(hill_List, true);
                         hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = BliXNA.Rand(lowrand, highrand);
+                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
@@ -373,7 +373,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     {
                         hill1 = new hill(hill_List, true);
                         hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = BliXNA.Rand(lowrand, highrand);
+                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
