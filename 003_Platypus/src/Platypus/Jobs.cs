@@ -57,12 +57,14 @@ namespace Platypus
 				}
 				return;
 			}
+			int oldSelectCounter = selectCounter;
 			MenuInput.GetMenuInput(miStartingPlayerIndex);
-			if (MenuInput.JoyXOffset != 0)
+			selectCounter += MenuInput.JoyXOffset;
+			if (selectCounter > Variables.HighestLevel) selectCounter = Variables.HighestLevel;
+			if (selectCounter > 19) selectCounter = 19; // 20 is the ending
+			if (selectCounter < 0) selectCounter = 0;
+			if (oldSelectCounter != selectCounter)
 			{
-				selectCounter += MenuInput.JoyXOffset;
-				if (selectCounter < 0) selectCounter = Variables.HighestLevel;
-				if (selectCounter > Variables.HighestLevel) selectCounter = 0;
 				int chan = GarveNo.Sound.Play(soundClick);
 				GarveNo.Sound.ChannelVolume(chan, soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);
 			}
