@@ -27,6 +27,7 @@ namespace Platypus
 			playerIndex[0] = miStartingPlayerIndex;
 			playerIndex[1] = -1;
 			selectCounter = 0; // the starting level chosen
+			wait_for_no_button = 1; // the A that chose START GAME is still hit until the next draw
 			for (int i = 0; i < 4; i++)
 				sel_im[i] = renvevikLoadImage("gfx/select " + (i + 1));
 			for (int i = 0; i < selectScreenStars.Length; i++)
@@ -68,11 +69,13 @@ namespace Platypus
 				int chan = GarveNo.Sound.Play(soundClick);
 				GarveNo.Sound.ChannelVolume(chan, soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);
 			}
-			if (getStartingPlayerButtonHit(1))
+			int jo = getStartingPlayerButtonHit(1) ? 1 : 0;
+			if (jo == 1 && wait_for_no_button == 0)
 			{
 				playMenuSelectSound();
 				gameState = gameStates.playInit;
 			}
+			wait_for_no_button = jo;
 
 			GarveNo.Graphics.SetColor(0, 0, 0);
 			GarveNo.Graphics.Rect(0, 0, xRes, yRes, true);
