@@ -1,5 +1,6 @@
 using System;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
 
 namespace Platypus
 {
@@ -53,7 +54,11 @@ namespace Platypus
 
 		void attemptToPurchase(PlayerIndex player)
 		{
-			// trial job: offer the purchase
+			// trial job: offer the purchase to the pad that asked; an account that cannot buy gets the error message
+			if (Gamer.SignedInGamers[player] != null)
+				Guide.ShowMarketplace(player);
+			else
+				ErrorMessage.Create();
 		}
 
 		void activateScreenOffsets()
