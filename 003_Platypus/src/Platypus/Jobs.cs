@@ -31,11 +31,6 @@ namespace Platypus
 			// select screen job: run the player / starting level select screen
 		}
 
-		void enemyUpdate()
-		{
-			// play job: move, fire, damage and kill the enemies of enemy_List
-		}
-
 		void FindStorageDevice(IAsyncResult result)
 		{
 			// storage job: take the chosen storage device
