@@ -109,7 +109,7 @@ namespace Platypus
 			   im = enemy_im[a.sprite];
 
 			   // Its turrets may fire once it is on screen (as the cars)
-			   if (a.x < xRes)
+			   if (a.x > 0 && a.x < xRes)
 				   a.oktofire = 1;
 
 			   switch (a.enemytype)
@@ -563,8 +563,8 @@ namespace Platypus
 				   break;
 			   }
 
-			   // Gone off the screen
-			   if (a.x < -300 || a.x > xRes + 400 || a.y > 900)
+			   // Gone off the screen (the big uns and the boats to the right)
+			   if (a.x < -300 || a.y > 900 || (a.x > xRes + 200 && (a.enemytype == 2 || a.enemytype == 3 || a.enemytype == 30 || a.enemytype == 31)))
 				   enemyDelete(a, true);
 		   }
 		   enemy_List.Update();
