@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using GarveNo;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.GamerServices;
+using PadStandIn;
 using Xunit;
 
 namespace Platypus.Tests
@@ -26,6 +28,8 @@ namespace Platypus.Tests
             State("playInit");
             game.Frames(1);
             game.Set("recording", 0);
+            VirtualPads.Plug(0);
+            Guide.IsTrialMode = false; // the trial's time runs out in a long test run and pauses the game
             game.Get<Player[]>("players")[0].Join(PlayerIndex.One);
             game.Set("cheating_nocollide", true);
             game.Set("difficulty", 1);
@@ -38,13 +42,13 @@ namespace Platypus.Tests
             game.Set("leveldata", leveldata);
             game.Set("cheating_nocollide", false);
             State("start");
+            Guide.IsTrialMode = true;
+            VirtualPads.Unplug(0);
         }
 
         void State(string s) { game.Set("gameState", Enum.Parse(game.Get("gameState").GetType(), s)); }
 
-        // Frames of play (without a pad the game pauses after each frame's update: back to playing)
-        void Run(int n) { Until(() => false, n); }
-        bool Until(Func<bool> done, int max) { for (int i = 0; i < max && !done(); i++) { State("playing"); game.Game.RunOneFrame(); } return done(); }
+        void Run(int n) { game.Frames(n); }
 
         System.Collections.Generic.LinkedList<object> List(string name) { return game.Get<CustomType>(name).list; }
 
@@ -71,11 +75,11 @@ namespace Platypus.Tests
             Assert.Equal(-60, gunship.x);                 // right at 4 from the left
             Assert.Equal(blockx - 25, block.x, 2);        // with the ground
             Assert.Equal(0, gunship.oktofire);            // its turret waits till it is on screen
-            Assert.True(Until(() => sub.y <= 450, 400)); // the sub rises...
+            Assert.True(game.Until(() => sub.y <= 450, 400)); // the sub rises...
             Run(20);
             Assert.Equal(450, sub.y);                     // ...and stays
             Assert.Equal(1, gunship.oktofire);
-            Assert.True(Until(() => !List("enemy_List").Contains(saucer), 300)); // gone past the left edge
+            Assert.True(game.Until(() => !List("enemy_List").Contains(saucer), 300)); // gone past the left edge
         }
 
         [Fact]
@@ -124,7 +128,7 @@ namespace Platypus.Tests
         {
             var sub = Make(0, 0, 31);
             Assert.Single(List("turret_List"));
-            Assert.True(Until(() => List("enemyshot_List").Count > 0, 600)); // the turret aims and fires
+            Assert.True(game.Until(() => List("enemyshot_List").Count > 0, 600)); // the turret aims and fires
             Assert.True(game.Get<int>("dataevent") < 2);   // the script waits for it
             int shots = 0;
             for (; shots < 300 && List("enemy_List").Contains(sub); shots++) { Shoot(sub); Run(1); }
