@@ -186,12 +186,17 @@ namespace Platypus
 
 			   case 7:
 			   case 11:
-				   // Spinners going left with the ground, turning the way rvar2 points (rvar1 counts): the fish (7) shoots once after var2 updates, the ray (11) every shotwait and takes dish_hits (var1)
+				   // Spinners going left with the ground, turning the way rvar2 points (rvar1 counts): the fish (7) shoots once after var2 updates, the ray (11) every shotwait (var3 counts, var2 set to fire) and takes dish_hits (var1)
 				   q = (a.enemytype == 7) ? 16 : 18;
 				   a.rvar1 += Math.Sign(a.rvar2) * 0.25f;
 				   a.frame = ((int)a.rvar1 % q + q) % q;
 				   a.x -= layerxoff[1];
-				   if ((a.enemytype == 7 && --a.var2 == 0) || (a.enemytype == 11 && counta % shotwait == 0))
+				   if (a.enemytype == 11 && ++a.var3 >= shotwait)
+				   {
+					   a.var3 = 0;
+					   a.var2 = 1;
+				   }
+				   if (--a.var2 == 0)
 					   fire_enemy_bullet((int)a.x, (int)a.y);
 				   if (a.enemytype == 7 && enemyDamage(a, im) > 0)
 				   {
@@ -375,7 +380,7 @@ namespace Platypus
 				   break;
 
 			   case 21:
-				   // Flip plane: right at rvar1 behind, past two thirds of the screen it flips over (sprites 22..25, var2 counts), then comes back left in front shooting; var1 hits
+				   // Flip plane: right at rvar1 behind, past two thirds of the screen it flips over (sprites 22..25, var2 counts), then comes back left in front shooting every shotwait (var7); var1 hits
 				   if (a.sprite == 21 && a.x > xRes * 2 / 3)
 					   a.sprite = 22;
 				   if (a.sprite > 21 && a.sprite < 25 && ++a.var2 % 6 == 0)
@@ -388,8 +393,11 @@ namespace Platypus
 				   a.drawatback = 0;
 				   a.x -= a.rvar1;
 				   a.frame = (counta / 4) % 5;
-				   if (++a.var2 % shotwait == 0)
+				   if (++a.var7 >= shotwait)
+				   {
+					   a.var7 = 0;
 					   fire_enemy_bullet((int)a.x, (int)a.y);
+				   }
 				   a.var1 -= enemyDamage(a, im);
 				   if (a.var1 <= 0)
 				   {
@@ -404,7 +412,7 @@ namespace Platypus
 			   case 25:
 			   case 26:
 			   case 27:
-				   // Boss 2 part by part: bobs about (var5, var6), going left till the head is at pt1; var1 hits left, shown by the sprite (the top engine 23 turns);
+				   // Boss 2 part by part: bobs about (var5, var6), going left till the head is at pt1; var1 hits left, shown by the sprite (the top engine 23 turns); every shotwait (var2)
 				   // thrusters (26) shoot lasers, bodies with homers (var3 2, 4) let out homing rockets; the head's end (killthrusters) takes every part with it
 				   if (!bossheld)
 					   a.var5--;
@@ -415,8 +423,9 @@ namespace Platypus
 					   a.frame = (counta / 4) % 6;
 				   else
 					   a.sprite = bossprite[q] + Math.Min(4, (bosshits[q] - a.var1) * 5 / bosshits[q]);
-				   if (a.x < xRes && counta % shotwait == 0)
+				   if (a.x < xRes && ++a.var2 >= shotwait)
 				   {
+					   a.var2 = 0;
 					   if (a.enemytype == 26)
 						   fire_enemy_bullet_2((int)a.x - 35, (int)a.y - 16, -shotspeed * 1.5f, 0, 0);
 					   if (a.enemytype == 22 && (a.var3 == 2 || a.var3 == 4))
