@@ -212,11 +212,6 @@ namespace Platypus
 			drawButton(ref Localisation.msSelect, img_buttonA, xRes / 2 - 40, yRes - 66);
 		}
 
-		void enemyUpdate()
-		{
-			// play job: move, fire, damage and kill the enemies of enemy_List
-		}
-
 		void FindStorageDevice(IAsyncResult result)
 		{
 			// storage job: take the chosen storage device
