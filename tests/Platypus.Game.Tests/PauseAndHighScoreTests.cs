@@ -139,6 +139,8 @@ namespace Platypus.Tests
                     Assert.Equal(new[] { 60000, 55555, 50000, 40000, 33333 }, hiscore[5..10]);
                     Assert.Equal("AAAAAAAAAAA", hiname[6]);
                     Assert.Equal("B", hiname[9]);
+                    Assert.Equal(State("introLoop"), game.Get("gameState")); // back to the title, on the HALL OF FAME
+                    Assert.Equal(1, game.Get<int>("roll_state"));
                 });
             }
             finally
