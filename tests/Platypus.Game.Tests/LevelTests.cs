@@ -36,6 +36,7 @@ namespace Platypus.Tests
                 Player(1).Kill();
                 game.Set("recording", 0);
                 Variables.Level = level;
+                game.Set("selectCounter", level); // the level the select screen chose
                 game.Set("gameState", Enum.Parse(game.Get("gameState").GetType(), "playInit"));
                 game.Frames(2);
                 test();
@@ -161,10 +162,11 @@ namespace Platypus.Tests
                 Assert.Contains(List("enemy_List").list, e => (int)e.GetType().GetField("sprite").GetValue(e) == 14); // the tank train's gun car
                 int credits = game.Get<int>("credits");
                 Assert.True(Run(() => Next() == 16));
+                int score = game.Get<int[]>("score")[1];
                 game.Set("prims_hit", game.Get<int>("prims")); // all primary targets, no secondary craft: 50% overall, bonus 1000
                 game.Set("secs_hit", 0);
                 Assert.True(Run(() => Next() == 60));
-                Assert.Equal(1000, game.Get<int[]>("score")[1]);
+                Assert.Equal(score + 1000, game.Get<int[]>("score")[1]);
                 Assert.True(Run(() => Variables.Level == 5));
                 Assert.Equal(credits + 1, game.Get<int>("credits"));
                 Assert.Equal(game.Get<int>("music_level2"), game.Get<int>("musicfile"));
@@ -189,7 +191,7 @@ namespace Platypus.Tests
                     Play(world * 5 + 4, () =>
                     {
                         Assert.True(Run(() => Next() == 94, 150));
-                        Assert.True(Run(() => List("enemy_List").list.Any(e => (int)e.GetType().GetField("sprite").GetValue(e) == boss[world]), 5, false));
+                        Assert.True(Run(() => List("enemy_List").list.Any(e => (int)e.GetType().GetField("sprite").GetValue(e) == boss[world]), 5, false), "world " + (world + 1));
                     });
                 }
             }
