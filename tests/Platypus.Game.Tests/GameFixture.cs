@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using GarveNo;
 using Xunit;
@@ -19,6 +20,8 @@ namespace Platypus.Tests
 
         public GameFixture()
         {
+            // The game saves to a folder of this process, never the user's (the Storage stand-in reads PLATYPUS_SAVE_DIR).
+            Environment.SetEnvironmentVariable("PLATYPUS_SAVE_DIR", Directory.CreateTempSubdirectory("platypus-tests").FullName);
             CultureInfo culture = CultureInfo.CurrentCulture;
             CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
             try
@@ -68,7 +71,11 @@ namespace Platypus.Tests
             throw new MissingFieldException("Platypus", name);
         }
 
-        public void Dispose() { Game.Dispose(); }
+        public void Dispose()
+        {
+            Game.Dispose();
+            Directory.Delete(Environment.GetEnvironmentVariable("PLATYPUS_SAVE_DIR"), true);
+        }
     }
 
     [CollectionDefinition("game")]
