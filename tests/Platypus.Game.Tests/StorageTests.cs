@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Microsoft.Xna.Framework.Input;
+using PadStandIn;
 using Xunit;
 
 namespace Platypus.Tests
@@ -57,26 +59,56 @@ namespace Platypus.Tests
             Assert.Null(game.Get("gmContainer"));
         }
 
-        // Options as left when leaving OPTIONS (saveConfig) and the furthest level are what the next start loads.
+        void Tap(Buttons button)
+        {
+            VirtualPads.Press(0, button);
+            game.Frames(2);
+            VirtualPads.Release(0, button);
+            game.Frames(2);
+        }
+
+        // Options changed on the title with pad one and left with B (saveConfig), and the furthest level, are what the next
+        // start loads.
         [Fact]
         public void OptionsAndFurthestLevelComeBackNextRun()
         {
             WithSaveDir((file, nextRun) =>
             {
-                game.Set("musicMasterVolume", 3);
-                game.Set("soundFXMasterVolume", 0);
-                game.Set("mbRumbleOn", false);
-                game.Set("screenXOffset", (short)14);
-                game.Set("screenHeightOffset", (short)37);
-                Variables.HighestLevel = 9;
-                game.Call("saveConfig");
-                Assert.Contains("<MusicVolume>3</MusicVolume>", File.ReadAllText(file));
+                VirtualPads.Plug(0);
+                try
+                {
+                    game.Set("mbSettingsMenu", false);
+                    game.Set("mbQuitMenu", false);
+                    game.Call("initIntro", false);
+                    game.Frames(2);
+                    game.Set("menuItem", 3); // OPTIONS
+                    Tap(Buttons.A);
+                    game.Set("musicMasterVolume", 5);
+                    game.Set("soundFXMasterVolume", 2);
+                    game.Set("mbRumbleOn", true);
+                    Tap(Buttons.DPadLeft); // music 4
+                    Tap(Buttons.DPadDown);
+                    Tap(Buttons.DPadLeft); // sound FX 1
+                    game.Set("menuItem", 4);
+                    Tap(Buttons.A); // rumble off
+                    game.Set("screenXOffset", (short)14);
+                    game.Set("screenHeightOffset", (short)37);
+                    Variables.HighestLevel = 9;
+                    Tap(Buttons.B);
+                    Assert.False(game.Get<bool>("mbSettingsMenu"));
+                }
+                finally
+                {
+                    VirtualPads.Unplug(0);
+                    game.Call("activateScreenOffsets");
+                }
+                Assert.Contains("<MusicVolume>4</MusicVolume>", File.ReadAllText(file));
 
                 nextRun();
                 game.Call("loadConfig");
-                Assert.Equal(3, game.Get<int>("musicMasterVolume"));
-                Assert.Equal(0, game.Get<int>("soundFXMasterVolume"));
-                Assert.Equal(3f, GameSettings.settings.MusicVolume);
+                Assert.Equal(4, game.Get<int>("musicMasterVolume"));
+                Assert.Equal(1, game.Get<int>("soundFXMasterVolume"));
+                Assert.Equal(4f, GameSettings.settings.MusicVolume);
                 Assert.False(game.Get<bool>("mbRumbleOn"));
                 Assert.Equal((short)14, game.Get<short>("screenXOffset"));
                 Assert.Equal((short)20, game.Get<short>("screenYOffset"));
@@ -107,22 +139,20 @@ namespace Platypus.Tests
             });
         }
 
-        // With no save file, or one that is not a settings file, loadConfig leaves initialize's defaults.
+        // With no save file, or one that is not a settings file, loadConfig leaves what initialize set.
         [Fact]
         public void DefaultsStandWithoutAReadableFile()
         {
             WithSaveDir((file, nextRun) =>
             {
+                object[] before = Array.ConvertAll(Kept, game.Get);
+                int[] scores = (int[])game.Get<int[]>("hiscore").Clone();
                 foreach (string content in new[] { null, "<Config><hiscore>" })
                 {
                     if (content != null) File.WriteAllText(file, content);
                     game.Call("loadConfig");
-                    Assert.Equal(10, game.Get<int>("musicMasterVolume"));
-                    Assert.Equal(10, game.Get<int>("soundFXMasterVolume"));
-                    Assert.True(game.Get<bool>("mbRumbleOn"));
-                    Assert.Equal((short)10, game.Get<short>("screenXOffset"));
-                    Assert.Equal(100000, game.Get<int[]>("hiscore")[1]);
-                    Assert.Equal("PLATYPUS", game.Get<string[]>("hiname")[1]);
+                    Assert.Equal(before, Array.ConvertAll(Kept, game.Get));
+                    Assert.Equal(scores, game.Get<int[]>("hiscore"));
                 }
             });
         }
