@@ -39,7 +39,7 @@ namespace Platypus.Tests
                 int[] x = game.Get<int[]>("x");
                 int x0 = x[1];
                 var shots = (ICollection)game.Get("playershot_List").GetType().GetField("list").GetValue(game.Get("playershot_List"));
-                Assert.True(game.Until(() => shots.Count > 0, 60));
+                Assert.True(game.Until(() => shots.Count > 0, 300)); // after a game no fire until the script's area title has gone
                 Assert.True(game.Until(() => x[1] != x0, 120)); // left and right come from bits 4 and 8, fire from 16
                 Assert.Equal("playing", State());
                 Assert.Equal(0, game.Get<int>("nuffz")); // gameLoop draws the demo once the level's script says so (opcode 100)
