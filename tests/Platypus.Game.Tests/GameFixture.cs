@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using GarveNo;
+using Microsoft.Xna.Framework.Input;
+using PadStandIn;
 using Xunit;
 
 namespace Platypus.Tests
@@ -53,6 +55,18 @@ namespace Platypus.Tests
         public object Call(string name, params object[] args) { return typeof(Platypus).GetMethod(name, Any).Invoke(Game, args); }
 
         public void Frames(int count) { for (int i = 0; i < count; i++) Game.RunOneFrame(); }
+
+        // A button pressed and let go on a pad of the stand-in, two frames each.
+        public void Tap(int pad, Buttons button)
+        {
+            VirtualPads.Press(pad, button);
+            Frames(2);
+            VirtualPads.Release(pad, button);
+            Frames(2);
+        }
+
+        // A game state by its name.
+        public object State(string name) { return Enum.Parse(Get("gameState").GetType(), name); }
 
         // Runs frames until 'done' (at most 'max'); true when it came.
         public bool Until(Func<bool> done, int max = 5000)

@@ -13,13 +13,7 @@ namespace Platypus.Tests
 
         public PadTests(GameFixture fixture) { game = fixture; }
 
-        void Tap(Buttons button)
-        {
-            VirtualPads.Press(0, button);
-            game.Frames(2);
-            VirtualPads.Release(0, button);
-            game.Frames(2);
-        }
+        void Tap(Buttons button) { game.Tap(0, button); }
 
         // Pad one (the stand-in) moves the title loop's menu cursor down and up; unplugged, a joined player reads as unplugged.
         [Fact]

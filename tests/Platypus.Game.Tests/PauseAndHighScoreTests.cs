@@ -14,15 +14,9 @@ namespace Platypus.Tests
 
         public PauseAndHighScoreTests(GameFixture fixture) { game = fixture; }
 
-        object State(string name) { return Enum.Parse(game.Get("gameState").GetType(), name); }
+        object State(string name) { return game.State(name); }
 
-        void Tap(int pad, Buttons button)
-        {
-            VirtualPads.Press(pad, button);
-            game.Frames(2);
-            VirtualPads.Release(pad, button);
-            game.Frames(2);
-        }
+        void Tap(int pad, Buttons button) { game.Tap(pad, button); }
 
         // A game started from the main menu with A on pad one, at level 1, with pad two plugged in.
         void WithGame(Action test)

@@ -16,15 +16,9 @@ namespace Platypus.Tests
 
         public SelectScreenTests(GameFixture fixture) { game = fixture; }
 
-        object State(string name) { return Enum.Parse(game.Get("gameState").GetType(), name); }
+        object State(string name) { return game.State(name); }
 
-        void Tap(Buttons button)
-        {
-            VirtualPads.Press(1, button);
-            game.Frames(2);
-            VirtualPads.Release(1, button);
-            game.Frames(2);
-        }
+        void Tap(Buttons button) { game.Tap(1, button); }
 
         // Runs the test with pads one and two plugged in and the furthest level reached set to 'highest'.
         void WithPadTwo(int highest, Action test)

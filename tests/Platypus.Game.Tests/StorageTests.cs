@@ -59,13 +59,7 @@ namespace Platypus.Tests
             Assert.Null(game.Get("gmContainer"));
         }
 
-        void Tap(Buttons button)
-        {
-            VirtualPads.Press(0, button);
-            game.Frames(2);
-            VirtualPads.Release(0, button);
-            game.Frames(2);
-        }
+        void Tap(Buttons button) { game.Tap(0, button); }
 
         // Options changed on the title with pad one and left with B (saveConfig), and the furthest level, are what the next
         // start loads.

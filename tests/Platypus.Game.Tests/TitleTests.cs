@@ -31,10 +31,7 @@ namespace Platypus.Tests
         {
             for (int i = 0; i < times; i++)
             {
-                VirtualPads.Press(0, button);
-                game.Frames(2);
-                VirtualPads.Release(0, button);
-                game.Frames(2);
+                game.Tap(0, button);
             }
         }
 

@@ -16,15 +16,9 @@ namespace Platypus.Tests
 
         public TrialTests(GameFixture fixture) { game = fixture; }
 
-        object State(string name) { return Enum.Parse(game.Get("gameState").GetType(), name); }
+        object State(string name) { return game.State(name); }
 
-        void Tap(Buttons button)
-        {
-            VirtualPads.Press(0, button);
-            game.Frames(2);
-            VirtualPads.Release(0, button);
-            game.Frames(2);
-        }
+        void Tap(Buttons button) { game.Tap(0, button); }
 
         bool ErrorShown { get { return (bool)Error.GetField("displayError", GameFixture.Any).GetValue(null); } }
 
