@@ -68,6 +68,7 @@ namespace Platypus.Tests
             var gunship = Make(-100, 200, 10);
             var block = Make(0, 0, 13, 1);
             var sub = Make(0, 0, 31);
+            var fish = Make(700, 300, 7, 1, 4);           // whipper ship on ship_script 1 (climb) at 4
             float blockx = block.x;
             Run(10);
             Assert.Equal(660, saucer.x);                  // left at 4
@@ -75,9 +76,12 @@ namespace Platypus.Tests
             Assert.Equal(-60, gunship.x);                 // right at 4 from the left
             Assert.Equal(blockx - 25, block.x, 2);        // with the ground
             Assert.Equal(0, gunship.oktofire);            // its turret waits till it is on screen
+            Assert.Equal(15, fish.frame);                 // its script's second step (8 updates a step)...
+            Assert.True(fish.x < 668 && fish.y < 300);    // ...climbing to the left
             Assert.True(game.Until(() => sub.y <= 450, 400)); // the sub rises...
             Run(20);
             Assert.Equal(450, sub.y);                     // ...and stays
+            Assert.Equal(0, fish.frame);                  // script ended (0): flies on on its last frame
             Assert.Equal(1, gunship.oktofire);
             Assert.True(game.Until(() => !List("enemy_List").Contains(saucer), 300)); // gone past the left edge
         }
