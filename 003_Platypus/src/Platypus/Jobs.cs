@@ -22,7 +22,7 @@ namespace Platypus
 			roll_state = title_roller[title_upto];
 			menuItem = 1;
 			menuItemsTotal = 5;
-			nag_im = renvevikLoadImage("gfx/nag");
+			if (nag_im == 0) nag_im = renvevikLoadImage("gfx/nag"); // freed only when the nag screen is left
 			gameState = gameStates.introLoop;
 		}
 
