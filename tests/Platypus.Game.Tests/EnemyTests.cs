@@ -123,8 +123,19 @@ namespace Platypus.Tests
             Assert.Equal(20, Fire(1, 5));                 // hard: every shot
             Assert.All(List("enemyshot_List"), o => Assert.True(((Platypus.enemyshot)o).mx < 0 && ((Platypus.enemyshot)o).shottype == 1)); // aimed at the player
             Assert.InRange(Fire(3, 5), 0, 15);            // easy: one in six
+            Assert.InRange(Fire(2, 5), 1, 19);            // normal: one in two
+            Assert.InRange(Fire(2, 1), 1, 19);
             Assert.Equal(20, Fire(1, 1));
             Assert.All(List("enemyshot_List"), o => Assert.Equal(2, ((Platypus.enemyshot)o).shottype)); // the laser
+            // Two players (one above, two below the enemy): either is aimed at
+            game.Get<CustomType>("enemyshot_List").DeleteEach();
+            game.Get<Player[]>("players")[1].Join(PlayerIndex.Two);
+            game.Get<int[]>("x")[1] = game.Get<int[]>("x")[2] = 100;
+            game.Get<int[]>("y")[1] = 100; game.Get<int[]>("y")[2] = 500;
+            for (int i = 0; i < 40; i++) game.Game.fire_enemy_bullet(800, 300);
+            game.Get<Player[]>("players")[1].Kill();
+            Assert.Contains(List("enemyshot_List"), o => ((Platypus.enemyshot)o).my < 0);
+            Assert.Contains(List("enemyshot_List"), o => ((Platypus.enemyshot)o).my > 0);
         }
 
         [Fact]

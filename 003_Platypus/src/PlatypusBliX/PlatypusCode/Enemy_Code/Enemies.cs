@@ -223,7 +223,7 @@ namespace Platypus
 					   a.var1--;
 					   if (a.enemytype != 34)
 						   fire_enemy_bullet((int)a.x - 33, (int)a.y - 3);
-					   else if ((int)BliXNA.Rnd(1, (difficulty == 3) ? 6 : difficulty) == 1)
+					   else if (BliXNA.Rand(1, (difficulty == 3) ? 6 : difficulty) == 1)
 					   {
 						   a.var7 = 20;
 						   playsounds(19);

@@ -207,12 +207,12 @@ namespace Platypus
 		{
 			rate=6;
 		}
-		if ((int)BliXNA.Rnd(1,rate)==1)
+		if (BliXNA.Rand(1,rate)==1)
 		{
 			var targ=0;
 			if (players[0].IsActive && players[1].IsActive) 
 			{
-				targ=(int)BliXNA.Rnd(1,2);
+				targ=BliXNA.Rand(1,2);
 			} 
 			else 
 			{
@@ -285,7 +285,7 @@ namespace Platypus
 		{
 			rate=6;
 		}
-		if ((int)BliXNA.Rnd(1,rate)==1)
+		if (BliXNA.Rand(1,rate)==1)
 		{
 			var jsut=new enemyshot(enemyshot_List,false);
 			jsut.x=xx;
