@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Reflection;
 using GarveNo;
@@ -22,6 +23,28 @@ namespace Platypus.Tests
             Assert.Equal(854, Platypus.xRes);
             Assert.NotEqual(0, game.Get<int>("music_titleTune"));
             Assert.Equal(game.Game.gmAsset.RetrieveImage("dummy"), game.Game.renvevikLoadImage("gfx/not in the list")); // unknown: the dummy
+        }
+
+        // clearSound lets go of the sounds the game loaded (Sound.Free), not of the images that have the same handles.
+        [Fact]
+        public void ClearSoundFreesTheSoundsNotTheImages()
+        {
+            object sounds = game.Get("SoundLoader_List");
+            game.Set("SoundLoader_List", new CustomType());
+            try
+            {
+                int sound = Sound.Load("sfx/click", false, false, 1);
+                new Platypus.SoundLoader(game.Get<CustomType>("SoundLoader_List"), false) { sound_im = sound, filename = "sfx/click" };
+                int width = Graphics.ImageWidth(sound);
+                game.Call("clearSound");
+                Assert.Equal(width, Graphics.ImageWidth(sound));
+                Assert.Throws<KeyNotFoundException>(() => Sound.Play(sound));
+                Assert.Empty(game.Get<CustomType>("SoundLoader_List").list);
+            }
+            finally
+            {
+                game.Set("SoundLoader_List", sounds);
+            }
         }
 
         // Localisation.Init picks the language from the machine's culture.

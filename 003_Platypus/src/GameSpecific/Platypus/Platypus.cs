@@ -596,7 +596,7 @@ namespace Platypus
         {
             foreach (SoundLoader sl in SoundLoader_List.list)
             {
-                Graphics.FreeImage(sl.sound_im);
+                Sound.Free(sl.sound_im);
             }
             SoundLoader_List.DeleteEach();
         }
