@@ -578,7 +578,7 @@ if (wire_slam==0)
 								nameentered=GarveNo.BliXNA.Left(nameentered ,uptoletter);
 								trigger[8]=3;
 								}
-						if (qz==wait_hillpop || GarveNo.Joy.Hit(Buttons.Start, playah - 1))
+						if (qz==wait_hillpop || GarveNo.Joy.Hit(Buttons.Start, inputIndex))
 						{
                             // pass in the player number (playah, not inputIndex) because that way I don't have to retool the scores to use the input index instead of player numbers!
                             highScoreEntered(playah);

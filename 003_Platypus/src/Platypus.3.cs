@@ -350,6 +350,12 @@ namespace Platypus
 					moon_im[8] = 0;
 					mikeFreeImage(moon_im[9]);
 					moon_im[9] = 0;
+					for (i = 1; i <= 3; i++)
+					{
+						mikeFreeImage(water_im[i]);
+						water_im[i] = 0;
+					}
+					mikeFreeImage(water_spray_im);
 					water_spray_im = 0;
 					break;
 				case 4:

@@ -299,7 +299,7 @@ namespace Platypus
             this.highest_score[1] = 0;
             this.highest_score[2] = 0;
 
-            this.highScoreEnter_player.Initialize();
+            System.Array.Clear(this.highScoreEnter_player);
 
             saveConfig();
 

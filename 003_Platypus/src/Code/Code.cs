@@ -431,7 +431,7 @@ namespace Platypus
 					mikeFreeImage(world_im);
 					world_im = 0;
 				}
-				if (roll_state == 1 || roll_state == 4 || roll_state == 5)
+				if (roll_state == 1 || roll_state == 4 || roll_state == 5 || roll_state == 99)
 				{
 					mikeFreeImage(moon_im[4]);
 					moon_im[4] = 0;

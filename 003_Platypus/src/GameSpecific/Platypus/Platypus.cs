@@ -236,7 +236,7 @@ namespace Platypus
             int displayGap = 80;
             int displayTotal = displayWidth + displayGap;
             int displayX = (xRes / 2) - (displayTotal / 2) + (displayWidth / 2);
-            DrawText(ref Localisation.msDisplay, soundFXX, settingsVerticalYOffset + 11, 1, textWobble[2], menuItem == 3);
+            DrawText(ref Localisation.msDisplay, displayX, settingsVerticalYOffset + 11, 1, textWobble[2], menuItem == 3);
 
             drawControllerRumble((xRes / 2) + 10, buttonsVerticalYOffset + (int)(20 * 1.0f), textWobble[3], menuItem == 4);
 

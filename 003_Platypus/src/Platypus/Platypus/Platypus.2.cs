@@ -256,7 +256,7 @@ namespace Platypus
                 string name = "gfx/fontb" + (10 - i).ToString();
                 font_im[(10 - i), 2] = renvevikLoadAnimImage(name, sayenjoy, 36, 0, gunmount);
                 GarveNo.Graphics.MaskImage(font_im[(10 - i), 2], 248, 248, 248);
-                if (font_im[(10 - i), 1] == 1)
+                if (font_im[(10 - i), 2] == 0)
                 {
                     System.Diagnostics.Debugger.Break();
                 }
@@ -266,7 +266,7 @@ namespace Platypus
                 string name = "gfx/fontc" + (10 - i).ToString();
                 font_im[(10 - i), 3] = renvevikLoadAnimImage(name, 18, 20, 0, gunmount);
                 GarveNo.Graphics.MaskImage(font_im[(10 - i), 3], 248, 0, 0);
-                if (font_im[(10 - i), 2] == 1)
+                if (font_im[(10 - i), 3] == 0)
                 {
                     System.Diagnostics.Debugger.Break();
                 }

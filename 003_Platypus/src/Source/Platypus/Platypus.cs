@@ -981,8 +981,8 @@ namespace Platypus
                                        enemy_List.First() == null &&
                                        car_List.First() == null)
                                     {
-                                        if (((Convert.ToInt32(players[0].IsActive) & dead[1]) < 200) ||
-                                           ((Convert.ToInt32(players[1].IsActive) & dead[2])) < 200)
+                                        if ((players[0].IsActive && dead[1] < 200) ||
+                                           (players[1].IsActive && dead[2] < 200))
                                         {
                                             trigger[1] = 0;
                                             w = printLineWidth(ref Localisation.msEvaluation);
@@ -1814,7 +1814,7 @@ namespace Platypus
                         damage = damage + collision_enemy_bullet((int)car2.x + wait_for_no_enemies, 560 - car2.wh2, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // right
 
                         if (collide_player(wheel_im, (int)car2.x - wait_for_no_enemies, 560 - car2.wh1, (int)(car2.wheelsprite / 5)) ||
-                           collide_player(wheel_im, (int)car2.x - wait_for_no_enemies, 560 - car2.wh1, (int)(car2.wheelsprite / 5)))
+                           collide_player(wheel_im, (int)car2.x + wait_for_no_enemies, 560 - car2.wh2, (int)(car2.wheelsprite / 5)))
                         {
                             damage = damage + 250;
                         }
