@@ -772,7 +772,7 @@ namespace Platypus
                 {
                     c = 5;
                 }
-                if ((int)BliXNA.Rnd(1, c) == 1)
+                if (BliXNA.Rand(1, c) == 1)
                 {
                     a = new enemy(enemy_List, deferred);
                     a.x = BliXNA.Rand(250, 900);
@@ -793,7 +793,7 @@ namespace Platypus
                 {
                     c = 5;
                 }
-                if ((int)BliXNA.Rnd(1, c) == 1)
+                if (BliXNA.Rand(1, c) == 1)
                 {
                     a = new enemy(enemy_List, deferred);
                     a.x = BliXNA.Rnd(650, 900) + wideScreenOffset();
