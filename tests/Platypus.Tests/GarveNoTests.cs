@@ -337,6 +337,8 @@ namespace Platypus.Tests
             Assert.Equal(65, BliXNA.Asc("A"));
             Assert.Equal("ababab", BliXNA.String("ab", 3));
 
+            Assert.Equal(11, BliXNA.GetEnumValues(typeof(BliXNA.entityClasses)).Length);
+
             int ms = BliXNA.MilliSecs();
             Thread.Sleep(30);
             Assert.InRange(BliXNA.MilliSecs() - ms, 30, 1000);
@@ -355,6 +357,9 @@ namespace Platypus.Tests
                 Assert.Equal(Path.Combine(dir, "sub"), BliXNA.CurrentDir());
                 Assert.True(BliXNA.ChangeDir(@"..\"));
                 Assert.Equal(dir, BliXNA.CurrentDir().TrimEnd('/'));
+                Assert.True(BliXNA.ChangeDir(@"..\"));
+                Assert.Equal(Path.GetDirectoryName(dir), BliXNA.CurrentDir().TrimEnd('/'));
+                Assert.True(BliXNA.ChangeDir("garveno_files"));
                 Assert.False(BliXNA.ChangeDir("missing"));
 
                 int f = BliXNA.WriteFile("data.bin");
@@ -373,10 +378,21 @@ namespace Platypus.Tests
                 Assert.Equal(200, BliXNA.ReadByte(f));
                 BliXNA.CloseFile(f);
                 Assert.Equal(0, BliXNA.ReadFile("missing.bin"));
+
+                BliXNA.gmContent.RootDirectory = dir; // as InitBliXNA with another content folder
+                Assert.Equal(dir, BliXNA.CurrentContentDir());
+                Assert.True(BliXNA.ChangeContentDir("sub"));
+                Assert.Equal(Path.Combine(dir, "sub"), BliXNA.CurrentContentDir());
+                File.WriteAllText(Path.Combine(dir, "sub", "data.txt"), "in content");
+                f = BliXNA.ReadFile("data.txt", true);
+                Assert.Equal("in content", BliXNA.ReadLine(f));
+                BliXNA.CloseFile(f);
             }
             finally
             {
                 Directory.SetCurrentDirectory(cwd);
+                BliXNA.gmContent.RootDirectory = "Content";
+                BliXNA.gsContentPathExtension = "";
             }
         }
 

@@ -65,11 +65,12 @@ namespace GarveNo
 		public static int MilliSecs ()
 		{
 			int ms;
+			DateTime now = DateTime.Now; // one clock read for every part
 
-			ms = DateTime.Now.Millisecond;
-			ms += DateTime.Now.Second * kiSecondsInMilliseconds;
-			ms += DateTime.Now.Minute * kiMinutesInMilliseconds;
-			ms += DateTime.Now.Hour * kiHoursInMilliseconds;
+			ms = now.Millisecond;
+			ms += now.Second * kiSecondsInMilliseconds;
+			ms += now.Minute * kiMinutesInMilliseconds;
+			ms += now.Hour * kiHoursInMilliseconds;
 
 			return ms;
 		}
@@ -262,7 +263,7 @@ namespace GarveNo
 			if (freeFonts.Count > 0) {
 				id = (int)freeFonts.Pop ();
 
-				maFontList [id] = font;
+				maFontList [id - 1] = font;
 			} else {
 				id = maFontList.Count + 1;
 				maFontList.Add (font);
@@ -503,7 +504,7 @@ namespace GarveNo
 				if (Path.IsPathRooted (path)) {
 					// absolute path taken in
 					newPath = path;
-				} else if (path.Length > 3) {
+				} else if (path != ".." + Path.DirectorySeparatorChar) {
 					// relative path
 					while (path.Length >= 3 && path.Substring (0, 3) == ".." + Path.DirectorySeparatorChar) {
 						newPath = parentFolder (newPath);
@@ -534,7 +535,7 @@ namespace GarveNo
 		{
 			string retStr = "";
 
-			string[] arr = currentPath.Split (new char[] { Path.DirectorySeparatorChar });
+			string[] arr = Path.TrimEndingDirectorySeparator (currentPath).Split (new char[] { Path.DirectorySeparatorChar });
 
 			for (int i = 0; i < arr.Length - 1; i++) {
 				retStr += arr [i] + Path.DirectorySeparatorChar;
@@ -544,7 +545,7 @@ namespace GarveNo
 
 		public static string CurrentContentDir ()
 		{
-			return gmGame.Content.RootDirectory + gsContentPathExtension;
+			return Path.Combine (gmContent.RootDirectory, gsContentPathExtension);
 		}
 
 		internal static string contentPathAdd ()
@@ -613,7 +614,7 @@ namespace GarveNo
 		static void fileOpenWithContentPath (ref string filename, bool fromContentFolder)
 		{
 			if (fromContentFolder) {
-				filename = "Content" + Path.DirectorySeparatorChar + contentPathAdd () + filename;
+				filename = gmContent.RootDirectory + Path.DirectorySeparatorChar + contentPathAdd () + filename;
 			}
 		}
 
@@ -1056,7 +1057,7 @@ namespace GarveNo
 		{
 
 			if (enumType.BaseType == typeof(System.Enum)) {
-				FieldInfo[] fields = enumType.GetFields (BindingFlags.NonPublic | BindingFlags.Static);
+				FieldInfo[] fields = enumType.GetFields (BindingFlags.Public | BindingFlags.Static);
 				Enum[] enumArray = new Enum[fields.Length];
 				for (int i = 0; i < enumArray.Length; i++) {
 					enumArray [i] = (Enum)fields [i].GetValue (null);
