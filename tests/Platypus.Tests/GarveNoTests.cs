@@ -421,6 +421,20 @@ namespace Platypus.Tests
             Assert.Equal(new object[] { b, late }, enemies.list);
             Assert.Same(b, late.Before());
             Assert.Same(late, enemies.Last());
+
+            var gone = new Enemy(enemies, true);
+            gone.Delete(true); // deleted before it was added, as is the one below
+            new Enemy(enemies, true).Delete();
+            b.Delete(true);
+            b.Delete(true);
+            enemies.Update();
+            Assert.Equal(new object[] { late }, enemies.list);
+
+            late.Delete(true);
+            new Enemy(enemies, true);
+            enemies.DeleteEach();
+            enemies.Update();
+            Assert.Empty(enemies.list);
         }
     }
 }

@@ -54,7 +54,9 @@ namespace GarveNo
             }
             else
             {
-                if (currentNode.List != null)
+                if (currentNode == null) // created deferred and not yet added: the next Update drops it
+                    this.customType.garbageCollection.Push(this);
+                else if (currentNode.List != null)
                     currentNode.List.Remove(currentNode);
             }
         }

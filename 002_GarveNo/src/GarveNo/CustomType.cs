@@ -1,6 +1,7 @@
 namespace GarveNo
 {
     using System.Collections.Generic;
+    using System.Linq;
 
     public class CustomType
     {
@@ -43,6 +44,7 @@ namespace GarveNo
         public void DeleteEach()
         {
             list.Clear();
+            deferredNew.Clear(); // those not yet added go too
         }
 
         public void Update()
@@ -50,7 +52,10 @@ namespace GarveNo
             while (garbageCollection.Count > 0)
             {
                 CustomObject g = garbageCollection.Pop();
-                g.customType.list.Remove(g.currentNode);
+                if (g.currentNode == null) // deleted before it was added: it never is
+                    deferredNew = new Queue<object>(deferredNew.Where(o => o != g));
+                else if (g.currentNode.List != null) // not deleted already
+                    g.customType.list.Remove(g.currentNode);
             }
 
             while (deferredNew.Count > 0)
