@@ -216,7 +216,10 @@ namespace Platypus.Tests
             Assert.Equal(2, Terrain.Y(land, 16, 0, -16), 3); // the grid runs along -z
             Assert.Equal((0.5f + Terrain.Height(land, 17, 16)) * 2, Terrain.Y(land, 16.5f, 0, -16), 3);
 
-            Entity.Texture(land, Texture.Load("grass"));
+            int grass = Texture.Load("grass");
+            Texture.freeTextures.Push(grass); // its handle freed: the next texture takes it
+            Assert.Equal(grass, Texture.Load("grass"));
+            Entity.Texture(land, grass);
             Light.Ambient(255, 255, 255);
             Entity.Position(cam, 16, 10, -16);
             Entity.Turn(cam, -90, 0, 0);

@@ -62,7 +62,7 @@ namespace GarveNo
                 back = (int)freeTextures.Pop();
 
                 //assign texture to a free node
-                maTextureList[back] = texture;
+                maTextureList[back - 1] = texture; // handles count from 1
                 index = back;
 
             }
