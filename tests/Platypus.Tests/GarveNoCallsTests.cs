@@ -69,6 +69,10 @@ namespace Platypus.Tests
             GarveNo.Mouse.updateMouse(new MouseState(16, 18, 360, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
             Assert.False(GarveNo.Mouse.Hit(1));
             Assert.Equal(0, GarveNo.Mouse.XSpeed());
+            Graphics.DrawMatrix = Matrix.CreateScale(2);
+            GarveNo.Mouse.MoveMouse(5, 6, true); // a game position, drawn at twice it on the screen
+            Assert.Equal(new[] { 10, 12, 5 }, new[] { GarveNo.Mouse.X(), GarveNo.Mouse.Y(), GarveNo.Mouse.X(true) });
+            Graphics.DrawMatrix = Matrix.Identity;
             Render(() => { });
             Assert.False(GarveNo.Mouse.Down(1)); // RenderWorld read the mouse
         }

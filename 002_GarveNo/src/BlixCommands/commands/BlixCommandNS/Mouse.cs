@@ -155,9 +155,11 @@ namespace GarveNo
         /// <param name="global">Indica se é em jogo ou na tela</param>
         public static void MoveMouse(int x, int y, bool global)
         {
-            Microsoft.Xna.Framework.Input.Mouse.SetPosition(x, y);
-            gvMousePosition.X = x; // the next frame's speed counts from here
-            gvMousePosition.Y = y;
+            Microsoft.Xna.Framework.Vector2 position = new Microsoft.Xna.Framework.Vector2(x, y);
+            if (global) position = Microsoft.Xna.Framework.Vector2.Transform(position, Graphics.DrawMatrix); // game to screen
+            Microsoft.Xna.Framework.Input.Mouse.SetPosition((int)position.X, (int)position.Y);
+            gvMousePosition.X = (int)position.X; // the next frame's speed counts from here
+            gvMousePosition.Y = (int)position.Y;
           
 
 
