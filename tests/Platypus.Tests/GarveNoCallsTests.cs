@@ -159,8 +159,13 @@ namespace Platypus.Tests
             Assert.Equal(180f, cue.GetVariable("OrientationAngle"), 2);
             channel.Stop();
 
+            var active = (List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Sound.audioEngine);
+            new sound("sfx/click", false, false, 1).Play(0.5f, 0, 0);
+            Assert.Equal(0.5f, active[active.Count - 1].GetVariable("Volume"));
+
             Sound.Free(effect);
             Assert.Throws<KeyNotFoundException>(() => Sound.Play(effect));
+            for (int i = 0; i < 40; i++) Sound.Free(Sound.Load("sfx/click.wav")); // a freed sound gives back its instances
         }
 
         [Fact]

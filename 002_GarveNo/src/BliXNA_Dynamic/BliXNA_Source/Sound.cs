@@ -117,7 +117,9 @@ namespace GarveNo
 
             if (soundInstanceCount > kiMaxSoundInstances)
             {
-                throw new Exception("Max possible sound instances is over the limit (" + soundInstanceCount + "/" + kiMaxSoundInstances + "). You must reduce the amount of sound effect instances allowed when loading.");
+                int over = soundInstanceCount;
+                soundInstanceCount -= music ? 0 : soundInstances; // not loaded, so later loads still fit
+                throw new Exception("Max possible sound instances is over the limit (" + over + "/" + kiMaxSoundInstances + "). You must reduce the amount of sound effect instances allowed when loading.");
             }
             assignSoundID(s);
 
@@ -284,7 +286,7 @@ namespace GarveNo
             /// <returns>Return if the sound has finished playing</returns>
             public bool Update()
             {
-                if (sound.Loop)
+                if (sound.Loop && playing) // a stopped loop is finished
                 {
                     return (false);
                 }
@@ -430,6 +432,7 @@ namespace GarveNo
         public static void Free(int sound)
         {
             Stop(sound);
+            if (mdSounds[sound].song == null) soundInstanceCount -= mdSounds[sound].instances; // music is counted once for all
             mdSounds.Remove(sound);
         }
 

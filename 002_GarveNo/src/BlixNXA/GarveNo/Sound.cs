@@ -23,6 +23,7 @@ namespace GarveNo
         internal string file;
         internal int index;
         internal Song song;
+        internal int instances;
         
         /// <summary>
         /// Sets whether the sound will loop on completion.
@@ -48,6 +49,7 @@ namespace GarveNo
             soundName = Path.GetFileNameWithoutExtension(fileName);
             mbLoop = loop;
             mbMusic = music;
+            instances = maxInstances;
             if (mbMusic) // if music treat file as Song asset.
             {
                 song = BliXNA.gmContent.Load<Song>(fileName);
@@ -74,14 +76,14 @@ namespace GarveNo
         /// </summary>
         public void Play()
         {
-            Play(1.0f, 1.0f, 0.0f);
+            Play(1.0f, 0.0f, 0.0f);
         }
 
         /// <summary>
         // Play sound with defined parameters.
         /// </summary>
         /// <param name="volume">Sets the volume to play back. (0.0 - 1.0)</param>
-        /// <param name="pitch">Sets the pitch to play back. (0.0 - 1.0)</param>
+        /// <param name="pitch">Sets the pitch to play back. (-1.0 - 1.0, 0.0 unchanged)</param>
         public void Play(float volume, float pitch, float pan)
         {
             if(mbMusic)
@@ -91,7 +93,7 @@ namespace GarveNo
                 return;
             }
             
-            Sound.soundBank.PlayCue(soundName);
+            Play(getCue(), volume, pitch, pan);
         }
 
         /// <summary>
@@ -110,7 +112,7 @@ namespace GarveNo
             }
 
             // Set pitch and volume and play same as as volume
-            cue.SetVariable("Volume", volume);
+            cue.SetVariable("Volume", volume * volumeDefault);
             cue.SetVariable("Pitch", pitch);
             Pan(cue, pan); // before Play too, so the pan can change while it plays
 
