@@ -283,6 +283,13 @@ namespace Platypus.Tests
             Sound.StopChannel(channel);
             Assert.Equal(MediaState.Stopped, MediaPlayer.State);
 
+            Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "garveno_sounds"));
+            foreach (string bank in new[] { ".xgs", ".xwb", ".xsb" })
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Content", "Platypus" + bank), Path.Combine(AppContext.BaseDirectory, "garveno_sounds", "garveno" + bank), true);
+            BliXNA.gmContent.RootDirectory = "garveno_sounds"; // as InitBliXNA with another content folder
+            try { Sound.Init("garveno.xgs", "garveno.xwb", "garveno.xsb"); }
+            finally { BliXNA.gmContent.RootDirectory = "Content"; }
+
             Sound.Init("Platypus.xgs", "Platypus.xwb", "Platypus.xsb");
             int effect = Sound.Load("sfx/click.wav");
             int fx = Sound.Play(effect);

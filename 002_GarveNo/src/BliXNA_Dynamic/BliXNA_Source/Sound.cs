@@ -31,10 +31,10 @@ namespace GarveNo
 
         public static void Init(string audioEngineName, string waveBankName, string soundBankName)
         {
-            string path = "Content//" + audioEngineName;
+            string path = BliXNA.gmContent.RootDirectory + "//" + audioEngineName;
             audioEngine = new AudioEngine(path);
-            waveBank = new WaveBank(audioEngine, "Content//" + waveBankName);
-            soundBank = new SoundBank(audioEngine, "Content//" + soundBankName);
+            waveBank = new WaveBank(audioEngine, BliXNA.gmContent.RootDirectory + "//" + waveBankName);
+            soundBank = new SoundBank(audioEngine, BliXNA.gmContent.RootDirectory + "//" + soundBankName);
         }
 
         static bool musicLoaded = false;
