@@ -331,6 +331,7 @@ namespace Platypus.Tests
             BliXNA.SeedRnd(7);
             Assert.Equal(first, new float[] { BliXNA.Rnd(10), BliXNA.Rand(6), BliXNA.Rand(-3, 3) });
             Assert.All(Enumerable.Range(0, 200).Select(i => BliXNA.Rand(2, 4)), v => Assert.InRange(v, 2, 4));
+            Assert.All(Enumerable.Range(0, 200).Select(i => BliXNA.Rand(-9, -6)), v => Assert.InRange(v, -9, -6));
 
             Assert.Equal(1f, BliXNA.Sin(90), 5);
             Assert.Equal(-1f, BliXNA.Cos(180), 5);

@@ -156,7 +156,7 @@ namespace GarveNo
 		// returns a RANDOM WHOLE number between low_value and high_value
 		public static int Rand (int low_value, int high_value)
 		{
-			return (int)Rnd (low_value, high_value + 1);
+			return (int)Math.Floor (Rnd (low_value, high_value + 1)); // down, also below zero
 		}
 					
 		static Vector3 TFormed;
