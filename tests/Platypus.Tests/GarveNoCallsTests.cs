@@ -69,6 +69,10 @@ namespace Platypus.Tests
             GarveNo.Mouse.updateMouse(new MouseState(16, 18, 360, ButtonState.Pressed, ButtonState.Released, ButtonState.Released, ButtonState.Released, ButtonState.Released));
             Assert.False(GarveNo.Mouse.Hit(1));
             Assert.Equal(0, GarveNo.Mouse.XSpeed());
+            Graphics.DrawMatrix = Matrix.CreateScale(2);
+            GarveNo.Mouse.MoveMouse(5, 6, true); // a game position, drawn at twice it on the screen
+            Assert.Equal(new[] { 10, 12, 5 }, new[] { GarveNo.Mouse.X(), GarveNo.Mouse.Y(), GarveNo.Mouse.X(true) });
+            Graphics.DrawMatrix = Matrix.Identity;
             Render(() => { });
             Assert.False(GarveNo.Mouse.Down(1)); // RenderWorld read the mouse
         }
@@ -155,8 +159,13 @@ namespace Platypus.Tests
             Assert.Equal(180f, cue.GetVariable("OrientationAngle"), 2);
             channel.Stop();
 
+            var active = (List<Cue>)typeof(AudioEngine).GetField("ActiveCues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Sound.audioEngine);
+            new sound("sfx/click", false, false, 1).Play(0.5f, 0, 0);
+            Assert.Equal(0.5f, active[active.Count - 1].GetVariable("Volume"));
+
             Sound.Free(effect);
             Assert.Throws<KeyNotFoundException>(() => Sound.Play(effect));
+            for (int i = 0; i < 40; i++) Sound.Free(Sound.Load("sfx/click.wav")); // a freed sound gives back its instances
         }
 
         [Fact]

@@ -283,6 +283,13 @@ namespace Platypus.Tests
             Sound.StopChannel(channel);
             Assert.Equal(MediaState.Stopped, MediaPlayer.State);
 
+            Directory.CreateDirectory(Path.Combine(AppContext.BaseDirectory, "garveno_sounds"));
+            foreach (string bank in new[] { ".xgs", ".xwb", ".xsb" })
+                File.Copy(Path.Combine(AppContext.BaseDirectory, "Content", "Platypus" + bank), Path.Combine(AppContext.BaseDirectory, "garveno_sounds", "garveno" + bank), true);
+            BliXNA.gmContent.RootDirectory = "garveno_sounds"; // as InitBliXNA with another content folder
+            try { Sound.Init("garveno.xgs", "garveno.xwb", "garveno.xsb"); }
+            finally { BliXNA.gmContent.RootDirectory = "Content"; }
+
             Sound.Init("Platypus.xgs", "Platypus.xwb", "Platypus.xsb");
             int effect = Sound.Load("sfx/click.wav");
             int fx = Sound.Play(effect);
@@ -324,6 +331,7 @@ namespace Platypus.Tests
             BliXNA.SeedRnd(7);
             Assert.Equal(first, new float[] { BliXNA.Rnd(10), BliXNA.Rand(6), BliXNA.Rand(-3, 3) });
             Assert.All(Enumerable.Range(0, 200).Select(i => BliXNA.Rand(2, 4)), v => Assert.InRange(v, 2, 4));
+            Assert.All(Enumerable.Range(0, 200).Select(i => BliXNA.Rand(-9, -6)), v => Assert.InRange(v, -9, -6));
 
             Assert.Equal(1f, BliXNA.Sin(90), 5);
             Assert.Equal(-1f, BliXNA.Cos(180), 5);
@@ -336,6 +344,8 @@ namespace Platypus.Tests
             Assert.Equal(3, BliXNA.Instr("Hello", "l"));
             Assert.Equal(65, BliXNA.Asc("A"));
             Assert.Equal("ababab", BliXNA.String("ab", 3));
+
+            Assert.Equal(11, BliXNA.GetEnumValues(typeof(BliXNA.entityClasses)).Length);
 
             int ms = BliXNA.MilliSecs();
             Thread.Sleep(30);
@@ -355,6 +365,9 @@ namespace Platypus.Tests
                 Assert.Equal(Path.Combine(dir, "sub"), BliXNA.CurrentDir());
                 Assert.True(BliXNA.ChangeDir(@"..\"));
                 Assert.Equal(dir, BliXNA.CurrentDir().TrimEnd('/'));
+                Assert.True(BliXNA.ChangeDir(@"..\"));
+                Assert.Equal(Path.GetDirectoryName(dir), BliXNA.CurrentDir().TrimEnd('/'));
+                Assert.True(BliXNA.ChangeDir("garveno_files"));
                 Assert.False(BliXNA.ChangeDir("missing"));
 
                 int f = BliXNA.WriteFile("data.bin");
@@ -373,10 +386,21 @@ namespace Platypus.Tests
                 Assert.Equal(200, BliXNA.ReadByte(f));
                 BliXNA.CloseFile(f);
                 Assert.Equal(0, BliXNA.ReadFile("missing.bin"));
+
+                BliXNA.gmContent.RootDirectory = dir; // as InitBliXNA with another content folder
+                Assert.Equal(dir, BliXNA.CurrentContentDir());
+                Assert.True(BliXNA.ChangeContentDir("sub"));
+                Assert.Equal(Path.Combine(dir, "sub"), BliXNA.CurrentContentDir());
+                File.WriteAllText(Path.Combine(dir, "sub", "data.txt"), "in content");
+                f = BliXNA.ReadFile("data.txt", true);
+                Assert.Equal("in content", BliXNA.ReadLine(f));
+                BliXNA.CloseFile(f);
             }
             finally
             {
                 Directory.SetCurrentDirectory(cwd);
+                BliXNA.gmContent.RootDirectory = "Content";
+                BliXNA.gsContentPathExtension = "";
             }
         }
 
@@ -405,6 +429,20 @@ namespace Platypus.Tests
             Assert.Equal(new object[] { b, late }, enemies.list);
             Assert.Same(b, late.Before());
             Assert.Same(late, enemies.Last());
+
+            var gone = new Enemy(enemies, true);
+            gone.Delete(true); // deleted before it was added, as is the one below
+            new Enemy(enemies, true).Delete();
+            b.Delete(true);
+            b.Delete(true);
+            enemies.Update();
+            Assert.Equal(new object[] { late }, enemies.list);
+
+            late.Delete(true);
+            new Enemy(enemies, true);
+            enemies.DeleteEach();
+            enemies.Update();
+            Assert.Empty(enemies.list);
         }
     }
 }
