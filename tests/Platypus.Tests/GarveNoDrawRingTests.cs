@@ -33,5 +33,28 @@ namespace Platypus.Tests
             game.Frame = () => { };
             Assert.Equal(Color.Red, game.Pixels[0]);
         }
+
+        // A block drawn when the rectangle before it takes the last slot of the draw ring, and the image ring is full.
+        [Fact]
+        public void ABlockDrawnPastTheLastSlotOfBothRingsIsDrawn()
+        {
+            FieldInfo count = typeof(Graphics).Assembly.GetType("GarveNo.DrawObject").GetField("miObjectCount", BindingFlags.NonPublic | BindingFlags.Static);
+            FieldInfo images = typeof(imageObject).GetField("miImageCount", BindingFlags.NonPublic | BindingFlags.Static);
+            int image = Graphics.CreateImage(2, 2);
+            game.Frame = () =>
+            {
+                Graphics.ClsColor(0, 0, 0);
+                Graphics.Cls();
+                count.SetValue(null, 2999);
+                images.SetValue(null, 2500);
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Rect(0, 0, 4, 4, true);
+                Graphics.DrawBlock(image, 8, 0); // flushes the rectangle into the last slot
+            };
+            game.RunOneFrame();
+            game.Frame = () => { };
+            Graphics.FreeImage(image);
+            Assert.Equal(new[] { Color.Red, Color.White }, new[] { game.Pixels[0], game.Pixels[8] });
+        }
     }
 }

@@ -269,6 +269,36 @@ namespace Platypus.Tests
         }
 
         [Fact]
+        public void PrimitivesKeepTheirBlendAndOrderWithTextAndArcsAndOvalsFollowTheirAnglesAndTheDrawMatrix()
+        {
+            BliXNA.SetFont(BliXNA.LoadFont("SpriteFont"));
+            var at = Render(() =>
+            {
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Rect(0, 0, 4, 4);
+                Graphics.SetBlend(Graphics.BlendModes.Additive);
+                Graphics.SetColor(0, 255, 0);
+                Graphics.Rect(0, 0, 4, 4);
+                Graphics.SetBlend(Graphics.BlendModes.Alpha);
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Rect(0, 8, 24, 16);
+                Graphics.SetColor(255, 255, 255);
+                Graphics.Text(0, 8, "WW"); // over the box drawn before it
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Arc(50, 12, 10, 90, 270, true, true, 32); // the lower half only
+                Graphics.DrawMatrix = Matrix.CreateTranslation(0, 24, 0);
+                Graphics.Oval(24, 0, 8, 8);
+                Graphics.Arc(50, 12, 10, 90, 270, true, true, 32);
+                Graphics.DrawMatrix = Matrix.Identity;
+            });
+
+            Assert.Equal(Color.Yellow, at(1, 1));
+            Assert.Contains(Enumerable.Range(0, 24 * 16), i => at(i % 24, 8 + i / 24) != Color.Red);
+            Assert.Equal(new[] { Color.Red, Color.Black, Color.Black }, new[] { at(50, 17), at(54, 8), at(46, 8) });
+            Assert.Equal(new[] { Color.Red, Color.Black, Color.Red }, new[] { at(28, 28), at(28, 4), at(50, 41) });
+        }
+
+        [Fact]
         public void MusicAndXactEffectsPlayOnChannels()
         {
             int music = Sound.Load("music/title_tune", false, true);

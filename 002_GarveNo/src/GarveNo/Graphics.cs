@@ -513,9 +513,9 @@ namespace GarveNo
 
             Vector2 vectorEnd;
             vectorEnd = new Vector2();
-            Vector2 vectorStart = new Vector2(x, y - radius);
+            Vector2 vectorStart = Vector2.Transform(new Vector2(x + (float)(radius * Math.Cos(MathHelper.ToRadians(angle1 - 90))), y + (float)(radius * Math.Sin(MathHelper.ToRadians(angle1 - 90)))), spriteDrawMatrix);
             Vector2 vectorFirst = new Vector2();
-            vectorFirst = vectorStart;
+            vectorFirst = Vector2.Transform(new Vector2(x + (float)(radius * Math.Cos(MathHelper.ToRadians(angle2 - 90))), y + (float)(radius * Math.Sin(MathHelper.ToRadians(angle2 - 90)))), spriteDrawMatrix); //The end of the arc, where the last piece closes it.
             LineObject l = null;
             PolyObject p = null;
 
@@ -535,10 +535,11 @@ namespace GarveNo
             {
                 vectorEnd.X = x + (float)(radius * Math.Cos(MathHelper.ToRadians(a - 90)));
                 vectorEnd.Y = y + (float)(radius * Math.Sin(MathHelper.ToRadians(a - 90)));
+                vectorEnd = Vector2.Transform(vectorEnd, spriteDrawMatrix);
 
                 if (solid)
                 {
-                    p.Add(vectorStart, vectorEnd, new Vector2(x, y), gmDrawColor);
+                    p.Add(vectorStart, vectorEnd, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
                 }
                 else
                 {
@@ -549,7 +550,7 @@ namespace GarveNo
             }
             if (solid)
             {
-                p.Add(vectorStart, vectorFirst, new Vector2(x, y), gmDrawColor);
+                p.Add(vectorStart, vectorFirst, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
             }
             else
             {
@@ -589,7 +590,7 @@ namespace GarveNo
 
             Vector2 vectorEnd;
             vectorEnd = new Vector2();
-            Vector2 vectorStart = new Vector2(x + width, y);
+            Vector2 vectorStart = Vector2.Transform(new Vector2(x + width, y), spriteDrawMatrix);
             Vector2 vectorFirst = new Vector2();
             vectorFirst = vectorStart;
 
@@ -611,9 +612,10 @@ namespace GarveNo
             {
                 vectorEnd.X = x + (float)(baseX + (width * Math.Cos(a)));
                 vectorEnd.Y = y + (float)(baseY + (height * Math.Sin(a)));
+                vectorEnd = Vector2.Transform(vectorEnd, spriteDrawMatrix);
                 if (solid)
                 {
-                    p.Add(vectorStart, vectorEnd, new Vector2(x, y), gmDrawColor);
+                    p.Add(vectorStart, vectorEnd, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
                 }
                 else
                 {
@@ -623,7 +625,7 @@ namespace GarveNo
             }
             if (solid)
             {
-                p.Add(vectorStart, vectorFirst, new Vector2(x, y), gmDrawColor);
+                p.Add(vectorStart, vectorFirst, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
             }
             else
             {
@@ -706,7 +708,7 @@ namespace GarveNo
             gmPrimitiveCache = gmPrimitive;
             gmPrimitive = primitive;
 
-            if (gmPrimitive != gmPrimitiveCache || forceEnqueue)
+            if (gmPrimitive != gmPrimitiveCache || gmBlendMode != gmBlendModeCache || forceEnqueue)
             {
                 if (currentPointObject != null)
                 {
@@ -1000,11 +1002,16 @@ namespace GarveNo
             Image imageToDraw = mdImages[image];
             updateCurrentState(DrawObjectTypes.Image, false);
 
+            if (imageObject.CurrentIndex == maImageObjectBuffer.Count())
+            {
+                imageObject.ResetIndex();
+            }
             imageObject i = maImageObjectBuffer[imageObject.CurrentIndex];
             i.AddImage(x, y, ref imageToDraw, false, frame, Vector2.One, Color.White, gmRotation, ref gmViewPort, gmBlendMode);
 
-            maDrawObjectBuffer[DrawObject.CurrentIndex].Add(ref i);
-            mDrawQueue.Enqueue(maDrawObjectBuffer[DrawObject.CurrentIndex]);
+            int index = drawObjectIndex();
+            maDrawObjectBuffer[index].Add(ref i);
+            mDrawQueue.Enqueue(maDrawObjectBuffer[index]);
         }
 
         // *****************
@@ -1463,6 +1470,7 @@ namespace GarveNo
 
         public static void Text(Vector2 pos, ref string txt, bool centerX, bool centerY)
         {
+            updateCurrentState(DrawObjectTypes.Text, false);
             int index = drawObjectIndex();
             Vector2 origin = BliXNA.gmFont.MeasureString(txt);
             Vector2 alignment = Vector2.Zero;
@@ -1493,6 +1501,7 @@ namespace GarveNo
 
         internal static void debugText(Vector2 pos, string txt, Color color)
         {
+            updateCurrentState(DrawObjectTypes.Text, false);
             int index = drawObjectIndex();
             text2D t = new text2D(BliXNA.gmFont, txt, pos, color, gmBlendMode, gmViewPort);
             maDrawObjectBuffer[index].Add(ref t);
