@@ -157,6 +157,7 @@ namespace Platypus.Tests
             int again = Graphics.LoadAnimImage("garveno_sheet", 2, 2, 0, 2);
             int packed = Graphics.LoadAnimImage("shipsheet", 1, 2, 0, 2);
             int made = Graphics.CreateImage(3, 3, 2);
+            int later = Graphics.LoadAnimImage("garveno_sheet", 1, 2, 1, 2); // frames 1 (red) and 2 (green) of four
 
             Assert.Equal(new[] { 2, 3 }, new[] { Graphics.ImageWidth(again), Graphics.ImageWidth(made) });
             var at = Render(() =>
@@ -165,6 +166,7 @@ namespace Platypus.Tests
                 Graphics.DrawImage(again, 4, 0, 1);
                 Graphics.DrawImage(packed, 8, 0, 1);
                 Graphics.DrawImage(made, 12, 0, 1);
+                Graphics.DrawImage(later, 16, 0, 1);
             });
 
             Assert.Equal(Color.Red, at(1, 1));
@@ -173,6 +175,7 @@ namespace Platypus.Tests
             Assert.Equal(Color.Black, at(9, 1));
             Assert.Equal(Color.White, at(14, 2));
             Assert.Equal(Color.Black, at(15, 2));
+            Assert.Equal(Color.Lime, at(16, 0));
         }
 
         [Fact]
@@ -188,6 +191,13 @@ namespace Platypus.Tests
             Assert.True(Graphics.ImagesCollide(Graphics.CopyImage(dot), 0, 0, block, 2, 2));
             Assert.True(Graphics.RectsOverlap(0, 0, 4, 4, 3, 3, 4, 4));
             Assert.False(Graphics.RectsOverlap(0, 0, 4, 4, 4, 0, 4, 4));
+            Graphics.AutoMakeCollision = false;
+            int plain = Graphics.CreateImage(4, 4);
+            Graphics.AutoMakeCollision = true;
+            Assert.False(Graphics.ImagesCollide(Graphics.CopyImage(plain), 0, 0, block, 0, 0)); // a copy without collision data
+            int big = Graphics.CreateImage(640, 640); // over 400000 pixels
+            Assert.True(Graphics.ImagesCollide(big, 0, 0, block, 630, 630));
+            Graphics.FreeImage(big);
 
             Graphics.MidHandle(dot); // drawn at 10,10 the dot now spans 8..11
             Assert.True(Graphics.ImagesCollide(dot, 10, 10, block, 10, 10));

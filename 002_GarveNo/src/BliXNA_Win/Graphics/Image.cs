@@ -39,7 +39,7 @@ namespace GarveNo
 
             this.CentreHandle(handleCentred);
             if (frames > 1)
-                this.createMultipleFrames(frames, null, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
+                this.createMultipleFrames(0, frames, null, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
             else
             {
                 Point[] hull = null;
@@ -72,9 +72,9 @@ namespace GarveNo
         {
             Texture2D textured = new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height);
             textured.SetData(pixels);
-            Color[] datas = this.splitTexturePage(textured, frameWidth, frameHeight, count);
+            Color[] datas = this.splitTexturePage(textured, frameWidth, frameHeight, first, count);
             textured.Dispose();
-            this.createAnimated(ref datas, frameWidth, frameHeight, count, handleCentred, hull, new Point(width, height));
+            this.createAnimated(ref datas, frameWidth, frameHeight, first, count, handleCentred, hull, new Point(width, height));
         }
 
         public Image(string fileName, bool handleCentred)
@@ -91,12 +91,12 @@ namespace GarveNo
             Texture2D textured = BliXNA.gmContent.Load<Texture2D>(fileName);
             if (textured.Format != SurfaceFormat.Color)
                 throw new Exception("Animated texture must be of SurfaceFormat.Color");
-            Color[] datas = this.splitTexturePage(textured, width, height, count);
-            this.createAnimated(ref datas, width, height, count, handleCentred, null, new Point(textured.Width, textured.Height));
+            Color[] datas = this.splitTexturePage(textured, width, height, first, count);
+            this.createAnimated(ref datas, width, height, first, count, handleCentred, null, new Point(textured.Width, textured.Height));
             this.name = fileName;
         }
 
-        private Color[] splitTexturePage(Texture2D texturePage, int width, int height, int count)
+        private Color[] splitTexturePage(Texture2D texturePage, int width, int height, int first, int count)
         {
             int num = width * height;
             Rectangle destinationRectangle = new Rectangle(0, 0, width, height);
@@ -104,14 +104,14 @@ namespace GarveNo
             int num2 = texturePage.Width / width;
             for (int i = 0; i < count; i++)
             {
-                destinationRectangle.X = (i % num2) * destinationRectangle.Width;
-                destinationRectangle.Y = (i / num2) * destinationRectangle.Height;
+                destinationRectangle.X = ((first + i) % num2) * destinationRectangle.Width;
+                destinationRectangle.Y = ((first + i) / num2) * destinationRectangle.Height;
                 texturePage.GetData(0, destinationRectangle, data, i * num, num);
             }
             return data;
         }
 
-        private void createAnimated(ref Color[] pixels, int width, int height, int count, bool handleCentred, Point[] hull, Point originalSize)
+        private void createAnimated(ref Color[] pixels, int width, int height, int first, int count, bool handleCentred, Point[] hull, Point originalSize)
         {
             int num = width * height;
             for (int i = 0; i < count; i++)
@@ -124,7 +124,7 @@ namespace GarveNo
             this.frameCountX = originalSize.X / width;
             this.frameCountY = originalSize.Y / height;
             this.CentreHandle(handleCentred);
-            this.createMultipleFrames(count, hull, originalSize);
+            this.createMultipleFrames(first, count, hull, originalSize);
         }
 
         public Image(Image pImage)
@@ -141,9 +141,9 @@ namespace GarveNo
             this.handleX = pImage.handleX;
             this.handleY = pImage.handleY;
             this.Collidable = pImage.Collidable;
-            this.maFrames = new frameCollision[pImage.maFrames.Length];
+            this.maFrames = pImage.maFrames == null ? null : new frameCollision[pImage.maFrames.Length];
             int num3 = 0;
-            foreach (frameCollision e in pImage.maFrames)
+            foreach (frameCollision e in pImage.maFrames ?? new frameCollision[0])
             {
                 this.maFrames[num3] = new frameCollision(e);
                 num3++;
@@ -155,6 +155,8 @@ namespace GarveNo
 
         private void createSingleFrame(ref Point[] hull)
         {
+            if (this.lmTexture[0].Width * this.lmTexture[0].Height > bitsBuffer.Length)
+                bitsBuffer = new int[this.lmTexture[0].Width * this.lmTexture[0].Height];
             if (hull != null)
             {
                 int length = this.lmTexture[0].Width * this.lmTexture[0].Height;
@@ -173,7 +175,7 @@ namespace GarveNo
                 this.Collidable = true;
             }
         }
-        private void createMultipleFrames(int frameCount, Point[] hull, Point originalSize)
+        private void createMultipleFrames(int first, int frameCount, Point[] hull, Point originalSize)
         {
             Point[] hull2;
             if (hull != null)
@@ -183,7 +185,7 @@ namespace GarveNo
                 {
                     int[] bits = new int[this.lmTexture[i].Width * this.lmTexture[i].Height];
                     this.lmTexture[i].GetData(bits);
-                    this.maFrames[i] = new frameCollision(i, ref bits, this.lmTexture[i].Width, this.lmTexture[i].Height, ref hull, this.frameCountX, originalSize);
+                    this.maFrames[i] = new frameCollision(first + i, ref bits, this.lmTexture[i].Width, this.lmTexture[i].Height, ref hull, this.frameCountX, originalSize);
                     this.Collidable = true;
                 }
             }

@@ -25,7 +25,7 @@ namespace GarveNo
                 Rectangle rectangle = new Rectangle((frame % frameCountX) * width, (frame / frameCountX) * height, width, height);
                 for (int n = 0; n < preMadeHull.Length; n++)
                 {
-                    if (((preMadeHull[n].X > rectangle.X) && (preMadeHull[n].X < (rectangle.X + rectangle.Width))) && ((preMadeHull[n].Y > rectangle.Y) && (preMadeHull[n].Y < (rectangle.Y + rectangle.Height))))
+                    if (((preMadeHull[n].X >= rectangle.X) && (preMadeHull[n].X < (rectangle.X + rectangle.Width))) && ((preMadeHull[n].Y >= rectangle.Y) && (preMadeHull[n].Y < (rectangle.Y + rectangle.Height))))
                     {
                         Point item = preMadeHull[n];
                         item.X -= rectangle.X;
