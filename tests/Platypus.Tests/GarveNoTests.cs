@@ -187,6 +187,7 @@ namespace Platypus.Tests
 
             Assert.True(Graphics.ImagesCollide(dot, 0, 0, block, 2, 2));
             Assert.False(Graphics.ImagesCollide(dot, 0, 0, block, 3, 3));
+            Assert.True(Graphics.ImagesCollide(block, 0, 0, dot, -2, -2)); // on the block's first row and column
             Assert.True(Graphics.ImagesOverlap(dot, 0, 0, block, 3, 3));
             Assert.True(Graphics.ImagesCollide(Graphics.CopyImage(dot), 0, 0, block, 2, 2));
             Assert.True(Graphics.RectsOverlap(0, 0, 4, 4, 3, 3, 4, 4));

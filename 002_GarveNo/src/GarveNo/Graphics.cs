@@ -1229,7 +1229,7 @@ namespace GarveNo
                         maxX = p.X + (offsetX);
                         maxY = p.Y + (offsetY);
 
-                        if (maxX > 0 && maxY > 0 && maxX < minX && maxY < minY)
+                        if (maxX >= 0 && maxY >= 0 && maxX < minX && maxY < minY)
                         {
                             if (imageObject1.maFrames[frame1].maskMap[maxX, maxY])
                             {
