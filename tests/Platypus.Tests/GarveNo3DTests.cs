@@ -244,7 +244,15 @@ namespace Platypus.Tests
 
             Sprite.Scale(spark, 2, 2);
             Assert.Equal(yellow, Render()(40, 24));
-            Sprite.Scale(spark, 0.5f, 0.5f);
+            Sprite.Scale(spark, 2, 2); // the same size again, not twice it
+            Assert.Equal(back, Render()(52, 24));
+            int copy = E(Entity.Copy(spark));
+            Entity.Hide(spark);
+            Sprite.Rotate(copy, 0); // rebuilt at the copied size
+            Assert.Equal(yellow, Render()(40, 24));
+            Entity.Hide(copy);
+            Entity.Show(spark);
+            Sprite.Scale(spark, 1, 1);
             Sprite.Handle(spark, -1, -1); // the lower left corner at the sprite's position
             at = Render();
             Assert.Equal(new[] { back, yellow }, new[] { at(32, 24), at(38, 18) });

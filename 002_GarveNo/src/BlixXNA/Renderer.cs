@@ -232,7 +232,7 @@ namespace GarveNo
             if (entitySprite.entityClass == BliXNA.entityClasses.Sprite)
             {
                 sprite Sprite = (sprite)entitySprite;
-                Sprite.Scale *= scale;
+                Sprite.Scale = new Vector2(2, 2) * scale; //set, not multiplied: scale 1 is the first size, 2 units a side
             }
         }
         

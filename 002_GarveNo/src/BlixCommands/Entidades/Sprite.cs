@@ -54,6 +54,10 @@ namespace GarveNo
 
             this.mTexture = copySprite.mTexture;
             this.viewMode = copySprite.viewMode;
+            this.scale = copySprite.scale;
+            this.rotationAngle = copySprite.rotationAngle;
+            this.handlePosition = copySprite.handlePosition;
+            this.needVertexUpdate = copySprite.needVertexUpdate;
             Array.Copy(copySprite.billboardVertices, billboardVertices, copySprite.billboardVertices.GetLength(0));
         }
         void createSprite(Game game, GraphicsDeviceManager pGraphics, Texture2D texture)
@@ -91,7 +95,7 @@ namespace GarveNo
         }
         public float RotationAngle 
         { 
-            get { return rotationAngle; } 
+            get { return MathHelper.ToDegrees(rotationAngle); } 
             set 
             { 
                 rotationAngle = MathHelper.ToRadians(value);
