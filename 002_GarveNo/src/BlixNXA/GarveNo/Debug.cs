@@ -131,6 +131,8 @@ namespace GarveNo
             }
 
             Vector3 perpVector = new Vector3(normal.Y - normal.Z, normal.Z - normal.X, normal.X - normal.Y);
+            if (perpVector == Vector3.Zero) // a normal along the diagonal
+                perpVector = new Vector3(normal.Y, -normal.X, 0);
             perpVector.Normalize();
 
             Vector3 newVector = Vector3.Cross(perpVector, normal);
