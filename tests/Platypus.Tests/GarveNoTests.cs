@@ -157,6 +157,7 @@ namespace Platypus.Tests
             int again = Graphics.LoadAnimImage("garveno_sheet", 2, 2, 0, 2);
             int packed = Graphics.LoadAnimImage("shipsheet", 1, 2, 0, 2);
             int made = Graphics.CreateImage(3, 3, 2);
+            int later = Graphics.LoadAnimImage("garveno_sheet", 1, 2, 1, 2); // frames 1 (red) and 2 (green) of four
 
             Assert.Equal(new[] { 2, 3 }, new[] { Graphics.ImageWidth(again), Graphics.ImageWidth(made) });
             var at = Render(() =>
@@ -165,6 +166,7 @@ namespace Platypus.Tests
                 Graphics.DrawImage(again, 4, 0, 1);
                 Graphics.DrawImage(packed, 8, 0, 1);
                 Graphics.DrawImage(made, 12, 0, 1);
+                Graphics.DrawImage(later, 16, 0, 1);
             });
 
             Assert.Equal(Color.Red, at(1, 1));
@@ -173,6 +175,7 @@ namespace Platypus.Tests
             Assert.Equal(Color.Black, at(9, 1));
             Assert.Equal(Color.White, at(14, 2));
             Assert.Equal(Color.Black, at(15, 2));
+            Assert.Equal(Color.Lime, at(16, 0));
         }
 
         [Fact]
@@ -184,10 +187,18 @@ namespace Platypus.Tests
 
             Assert.True(Graphics.ImagesCollide(dot, 0, 0, block, 2, 2));
             Assert.False(Graphics.ImagesCollide(dot, 0, 0, block, 3, 3));
+            Assert.True(Graphics.ImagesCollide(block, 0, 0, dot, -2, -2)); // on the block's first row and column
             Assert.True(Graphics.ImagesOverlap(dot, 0, 0, block, 3, 3));
             Assert.True(Graphics.ImagesCollide(Graphics.CopyImage(dot), 0, 0, block, 2, 2));
             Assert.True(Graphics.RectsOverlap(0, 0, 4, 4, 3, 3, 4, 4));
             Assert.False(Graphics.RectsOverlap(0, 0, 4, 4, 4, 0, 4, 4));
+            Graphics.AutoMakeCollision = false;
+            int plain = Graphics.CreateImage(4, 4);
+            Graphics.AutoMakeCollision = true;
+            Assert.False(Graphics.ImagesCollide(Graphics.CopyImage(plain), 0, 0, block, 0, 0)); // a copy without collision data
+            int big = Graphics.CreateImage(640, 640); // over 400000 pixels
+            Assert.True(Graphics.ImagesCollide(big, 0, 0, block, 630, 630));
+            Graphics.FreeImage(big);
 
             Graphics.MidHandle(dot); // drawn at 10,10 the dot now spans 8..11
             Assert.True(Graphics.ImagesCollide(dot, 10, 10, block, 10, 10));
@@ -266,6 +277,36 @@ namespace Platypus.Tests
             Func<int, bool> inked = x0 => Enumerable.Range(x0, Math.Min(w, 32)).Any(x => Enumerable.Range(0, Math.Min(h, 48)).Any(y => at(x, y) != Color.Black));
             Assert.True(inked(0));
             Assert.True(inked(32));
+        }
+
+        [Fact]
+        public void PrimitivesKeepTheirBlendAndOrderWithTextAndArcsAndOvalsFollowTheirAnglesAndTheDrawMatrix()
+        {
+            BliXNA.SetFont(BliXNA.LoadFont("SpriteFont"));
+            var at = Render(() =>
+            {
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Rect(0, 0, 4, 4);
+                Graphics.SetBlend(Graphics.BlendModes.Additive);
+                Graphics.SetColor(0, 255, 0);
+                Graphics.Rect(0, 0, 4, 4);
+                Graphics.SetBlend(Graphics.BlendModes.Alpha);
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Rect(0, 8, 24, 16);
+                Graphics.SetColor(255, 255, 255);
+                Graphics.Text(0, 8, "WW"); // over the box drawn before it
+                Graphics.SetColor(255, 0, 0);
+                Graphics.Arc(50, 12, 10, 90, 270, true, true, 32); // the lower half only
+                Graphics.DrawMatrix = Matrix.CreateTranslation(0, 24, 0);
+                Graphics.Oval(24, 0, 8, 8);
+                Graphics.Arc(50, 12, 10, 90, 270, true, true, 32);
+                Graphics.DrawMatrix = Matrix.Identity;
+            });
+
+            Assert.Equal(Color.Yellow, at(1, 1));
+            Assert.Contains(Enumerable.Range(0, 24 * 16), i => at(i % 24, 8 + i / 24) != Color.Red);
+            Assert.Equal(new[] { Color.Red, Color.Black, Color.Black }, new[] { at(50, 17), at(54, 8), at(46, 8) });
+            Assert.Equal(new[] { Color.Red, Color.Black, Color.Red }, new[] { at(28, 28), at(28, 4), at(50, 41) });
         }
 
         [Fact]
