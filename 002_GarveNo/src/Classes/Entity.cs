@@ -256,7 +256,7 @@ namespace GarveNo
             {
                 if (mtAnimationTime >= mtAnimationLength)
                 {
-                    mtAnimationTime -= mtAnimationLength;
+                    mtAnimationTime = new TimeSpan(mtAnimationLength.Ticks > 0 ? mtAnimationTime.Ticks % mtAnimationLength.Ticks : 0);
                     if (meAnimationMode == AnimationMode.oneshot)
                     {
                         meAnimationMode = AnimationMode.stop;
@@ -267,21 +267,21 @@ namespace GarveNo
             {
                 if (mtAnimationTime < TimeSpan.Zero)
                 {
-                    mtAnimationTime += mtAnimationLength;
+                    mtAnimationTime = new TimeSpan(mtAnimationLength.Ticks > 0 ? mtAnimationTime.Ticks % mtAnimationLength.Ticks + mtAnimationLength.Ticks : 0);
                 }
             }
 
             // find current keyframe
             int nextFrame = 0;
-            while (nextFrame < keyFrames.Count && keyFrames[nextFrame].Time <= mtAnimationTime)
+            while (nextFrame < keyFrames.Count - 1 && keyFrames[nextFrame].Time <= mtAnimationTime)
             {
                 nextFrame++;
             }
-            int previousFrame = nextFrame - 1;
+            int previousFrame = Math.Max(nextFrame - 1, 0);
 
             // fetch the two keyframe matrices
             Matrix matPrevious = keyFrames[previousFrame].Transform;
-            Matrix matNext = keyFrames[previousFrame + 1].Transform;
+            Matrix matNext = keyFrames[nextFrame].Transform;
 
             // find out where one keyframe ends and the other begins.
             TimeSpan timePrevious = keyFrames[previousFrame].Time;
@@ -291,7 +291,7 @@ namespace GarveNo
             Vector3 vecScalePrevious;
             matPrevious.Decompose(out vecScalePrevious, out quaRotPrevious, out vecPosPrevious);
 
-            double msNext = keyFrames[previousFrame + 1].Time.TotalMilliseconds;
+            double msNext = keyFrames[nextFrame].Time.TotalMilliseconds;
             Vector3 vecPosNext;
             Quaternion quaRotNext;
             Vector3 vecScaleNext;
@@ -301,7 +301,7 @@ namespace GarveNo
             double msTimeNow = mtAnimationTime.TotalMilliseconds;
             double msTimeBetween = msTimeNow - msPrevious;
             double msTimeLength = msNext - msPrevious;
-            float fSlerp = (float)(msTimeBetween / msTimeLength);
+            float fSlerp = msTimeLength > 0 ? (float)(msTimeBetween / msTimeLength) : 0;
 
             //Lerp teh interpolation
             Vector3 vecInterpPos = Vector3.Lerp(vecPosPrevious, vecPosNext, fSlerp);
@@ -356,8 +356,8 @@ namespace GarveNo
         /// <param name="move"> Float vector of distance to move</param>
         public void Move(Vector3 move)
         {
-            move = Vector3.Transform(move, Matrix);
-            position = move;
+            move = Vector3.Transform(move, rotation);
+            position += move;
             hierarchyNeedsUpdate(this);
         }
 
@@ -431,7 +431,7 @@ namespace GarveNo
             if (global && parent != null)
             {
                 Quaternion parentRotation = parent.RotationGlobal;
-                this.rotation = rotation * Quaternion.Conjugate(parentRotation);
+                this.rotation = Quaternion.Conjugate(parentRotation) * rotation;
             }
             else
             {
@@ -451,11 +451,11 @@ namespace GarveNo
             Quaternion qTurn = Quaternion.CreateFromYawPitchRoll(turn.Y, turn.X, turn.Z);
             if (global && this.parent != null)
             {
-                //turn local * global rotation:
-                Quaternion q = rotation * this.RotationGlobal;
-                q *= qTurn;
+                //turn the global rotation about the world axes, then take the parent's global rotation off:
+                Quaternion q = this.RotationGlobal;
+                q = qTurn * q;
 
-                this.rotation = q*Quaternion.Inverse(RotationGlobal);
+                this.rotation = Quaternion.Inverse(parent.RotationGlobal) * q;
                 
             }
             else
@@ -501,7 +501,8 @@ namespace GarveNo
         /// <param name="global">Update the models position and rotation relative to its new parent(true) or leave it where it is in world space </param>
         public void ParentSet(entity parent, bool global)
         {
-            // Set parent
+            // Set parent (out of the old one's children first)
+            if (this.parent != null) ParentRemove(global);
             parent.children.AddLast(this);
             this.parent = parent;
 
@@ -512,14 +513,14 @@ namespace GarveNo
                 Quaternion rotationParent;
                 Vector3 translationParent;
 
-                parent.matrix.Decompose(out scaleParent, out rotationParent, out translationParent);
+                parent.Matrix.Decompose(out scaleParent, out rotationParent, out translationParent);
 
                 rotationParent = parent.RotationGlobal;
                 this.rotation = Quaternion.Conjugate(rotationParent) * rotation;
 
                 Matrix temp = Matrix.Invert(parent.Matrix);
 
-                position = Vector3.Transform(Vector3.Zero, matrix * temp);
+                position = Vector3.Transform(position, temp);
 
                 scale /= scaleParent;
             }
@@ -540,7 +541,7 @@ namespace GarveNo
             if (global)
             {
                 //Convert local to global
-                matrix.Decompose(out parentScale, out parentRotation, out parentPosition);
+                Matrix.Decompose(out parentScale, out parentRotation, out parentPosition);
 
                 position = parentPosition;
                 rotation = RotationGlobal;
