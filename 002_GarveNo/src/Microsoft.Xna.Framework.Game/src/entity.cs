@@ -93,6 +93,8 @@ namespace GarveNo
                     sprite new_sprite = new sprite(BliXNA.gmGame, Graphics.gmGraphics, spr, pEntity);
                     newEntity = new_sprite;
                     break;
+                default: // a camera, light or terrain is not copied
+                    return;
             }
 
             assignEntityID(newEntity, 0);
@@ -454,6 +456,10 @@ namespace GarveNo
         static public void Free(int index)
         {
             entity ent = mdEntities[index];
+            foreach (entity child in ent.children.ToArray())
+                Free(child.index);
+            if (ent.parent != null)
+                ent.parent.children.Remove(ent);
             if (ent.drawListNode != null)
                 Graphics.drawListRemove(ent);
             if (ent.collisionType != 0)
@@ -756,7 +762,7 @@ namespace GarveNo
                         changeOrder = false;
                     }
                     
-                    if (changeOrder)
+                    if (changeOrder && ent.visible)
                     {
                         Graphics.drawListRemove(ent);
                         Graphics.drawListAdd(ent, order);
@@ -843,9 +849,14 @@ namespace GarveNo
         {
             entity ent = mdEntities[entity];
 
+            if (ent.collisionType != 0)
+                Collision.getCollisionType(ent.collisionType).entities.Remove(ent);
             ent.collisionType = piCollision_type;
            
                 Collision.getCollisionType(piCollision_type).entities.Add(ent);
+            if (recursive)
+                foreach (entity child in ent.children)
+                    Type(child.index, piCollision_type, true);
  
         }
         static public int Type(int entity)
