@@ -157,7 +157,7 @@ namespace GarveNo
             entity ent = GarveNo.Entity.mdEntities[camera];
             if (ent != null)
             {
-                GarveNo.camera cam = (camera)ent;
+                GarveNo.camera cam = ent as camera;
                 if (cam != null)
                 {
                     gmCameraProjected = cam.get2Dprojection(position, Graphics.gmGraphics.GraphicsDevice);

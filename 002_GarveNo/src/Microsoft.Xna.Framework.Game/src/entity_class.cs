@@ -75,13 +75,13 @@ namespace GarveNo
         }
         public void SetFogRange(float nearFog, float farFog)
         {
-            if (nearPlane < farPlane)
+            if (nearFog < farFog)
             {
-                if (nearPlane > 0.0f)
+                if (nearFog >= 0.0f)
                 {
                     this.fogStart = nearFog;
                 }
-                if (farPlane > 0.0f)
+                if (farFog > 0.0f)
                 {
                     this.fogEnd = farFog;
                 }
@@ -107,7 +107,7 @@ namespace GarveNo
 
         public Vector3 get2Dprojection(Vector3 position, GraphicsDevice device)
         {
-            Vector3 projected = device.Viewport.Project(position, mmProjection, mmView, Matrix.Identity); //Matrix.Identity for world means there's no transforming done of source vertex, only projecting it from 3d to screen.
+            Vector3 projected = device.Viewport.Project(position, ProjectionMatrix, View, Matrix.Identity); //Matrix.Identity for world means there's no transforming done of source vertex, only projecting it from 3d to screen.
             return projected;
         }
 
@@ -137,7 +137,7 @@ namespace GarveNo
             mmView = Matrix.CreateLookAt(camEntity.PositionGlobal, vDir, vUp);
 
             // Update the frustrum
-            mBoundingFrustrum = new BoundingFrustum( mmView * mmProjection );
+            mBoundingFrustrum = new BoundingFrustum( mmView * ProjectionMatrix );
 
             needUpdateFrustrum = false;
         }
@@ -148,7 +148,7 @@ namespace GarveNo
         {
             get
             {
-                if (needUpdateFrustrum)
+                if (needUpdateFrustrum || matrixNeedsUpdate)
                     UpdateFrustrum();
                 return mmView;
             }
@@ -167,6 +167,8 @@ namespace GarveNo
 
         public bool canSee(BoundingSphere sphere)
         {
+            if (needUpdateFrustrum || matrixNeedsUpdate || needUpdateProjection)
+                UpdateFrustrum();
             ContainmentType treeCT = mBoundingFrustrum.Contains(sphere),
                 cameraCT = sphere.Contains(this.PositionGlobal);
             return treeCT != ContainmentType.Disjoint || cameraCT != ContainmentType.Disjoint;
