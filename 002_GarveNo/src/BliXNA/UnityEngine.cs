@@ -219,6 +219,7 @@ namespace GarveNo
             Vector2 t = vertices[index].TextureCoordinate;
             vertices[index] = new VertexPositionNormalTexture(new Vector3(v.X,height,v.Z), Vector3.Up,t);
 
+            normalsCalculated = false;
             //Modify the direct x buffer also
             if (realtime)
                 terrainVertexBuffer.SetData<VertexPositionNormalTexture>(vertices);
@@ -233,24 +234,24 @@ namespace GarveNo
         }
         internal void setShininess(float shininess)
         {
-            effect.SpecularPower = shininess*10f;
-            effect.SpecularColor = new Vector3(shininess, shininess, shininess);
+            surface.SpecularPower = shininess*10f;
+            surface.SpecularColor = new Color(shininess, shininess, shininess);
         }
         internal void setSpecularPower(float specular)
         {
-            effect.SpecularPower = specular;
+            surface.SpecularPower = specular;
         }
         internal void setSpecularColor(Color specularColor)
         {
-            effect.SpecularColor = specularColor.ToVector3();
+            surface.SpecularColor = specularColor;
         }
         internal void setAlpha(float alpha)
         {
-            effect.Alpha = alpha;
+            surface.Alpha = alpha;
         }
         internal void setColor(Color color)
         {
-            effect.DiffuseColor = color.ToVector3();
+            surface.Color = color;
         }
         internal void paintSurface(brush brush)
         {
@@ -377,7 +378,7 @@ namespace GarveNo
             Graphics.renderLightsBasic(effect);
             Graphics.renderFog(effect, camera);
 
-            if (Alpha < 1.0f)
+            if (entity.Alpha * surface.Alpha < 1.0f)
             {
                 device.BlendState = BlendState.NonPremultiplied;
             }
@@ -391,11 +392,11 @@ namespace GarveNo
             effect.Projection = camera.ProjectionMatrix;
 
             //pass up the material properties
-            float alpha = entity.Alpha*Alpha;
-            effect.DiffuseColor = (entity.Color.ToVector3()) * (Color.ToVector3());
+            float alpha = entity.Alpha*surface.Alpha;
+            effect.DiffuseColor = (entity.Color.ToVector3()) * (surface.Color.ToVector3());
             effect.Alpha = alpha;
-            float specularPower = entity.SpecularPower + SpecularPower;
-            effect.SpecularColor = entity.SpecularColor.ToVector3()+SpecularColor.ToVector3();
+            float specularPower = entity.SpecularPower + surface.SpecularPower;
+            effect.SpecularColor = entity.SpecularColor.ToVector3()+surface.SpecularColor.ToVector3();
             effect.SpecularPower = MathHelper.Clamp(specularPower,0,100);
 
             foreach (EffectPass pass in effect.CurrentTechnique.Passes)

@@ -138,6 +138,10 @@ namespace GarveNo {
 
       entity entity = Entity.mdEntities [terrain];
 
+      if (entity == null)
+      {
+        throw new Exception ("Entity index out of range");
+      }
       if (entity.entityClass == BliXNA.entityClasses.Terrain)
       {
         terrain _terrain = (terrain)entity;
@@ -154,6 +158,10 @@ namespace GarveNo {
 
       entity entity = Entity.mdEntities [terrain];
 
+      if (entity == null)
+      {
+        throw new Exception ("Entity index out of range");
+      }
       if (entity.entityClass == BliXNA.entityClasses.Terrain)
       {
         terrain _terrain = (terrain)entity;
