@@ -84,6 +84,39 @@ namespace Platypus.Tests
         }
 
         [Fact]
+        public void ParentedEntitiesMoveRotateTurnAndReparentInTheirParentsSpaceAndGoWithTheirParent()
+        {
+            int parent = E(Entity.CreatePivot()), child = E(Entity.CreatePivot(parent));
+            Entity.Position(parent, 1, 0, 0);
+            Entity.Turn(parent, 0, 90, 0);
+            Entity.Move(child, 0, 0, -1); // along its own axes in its parent's space: -z turned left is -x
+            Near(Vector3.Zero, Entity.Position(child, true));
+            Entity.Rotate(child, 0, 0, 90, true); // rolled in the world: its x axis is world y
+            Near(Vector3.UnitY, BliXNA.TFormVector(1, 0, 0, child, 0));
+            Entity.Rotate(child, 0, 0, 0);
+            Entity.Turn(child, 0, 0, 90, true); // a roll about world z turns its forward, world -x, to -y
+            Near(-Vector3.UnitY, BliXNA.TFormVector(0, 0, -1, child, 0));
+
+            int scaled = E(Entity.CreatePivot()), other = E(Entity.CreatePivot());
+            Entity.Scale(scaled, 2);
+            Entity.Move(scaled, 1, 0, 0); // a move is not scaled
+            Entity.Position(other, 5, 0, 0);
+            Entity.Parent(other, scaled); // global: it keeps its place and size
+            Near(Vector3.UnitX, Entity.Position(scaled));
+            Near(new Vector3(6, 0, 0), BliXNA.TFormPoint(1, 0, 0, other, 0));
+            Entity.Position(other, 7, 0, 0, true);
+            Entity.GetEntity(other).ParentSet(Entity.GetEntity(parent), true); // out of its old parent's children
+            Assert.Equal(new[] { 0, 2 }, new[] { Entity.CountChildren(scaled), Entity.CountChildren(parent) });
+            Near(new Vector3(7, 0, 0), Entity.Position(other, true));
+
+            int a = E(Entity.CreatePivot()), b = Entity.CreatePivot(a);
+            Entity.CreatePivot(b);
+            int count = Entity.Count();
+            Entity.Free(b); // its child goes with it
+            Assert.Equal(new[] { 0, count - 2 }, new[] { Entity.CountChildren(a), Entity.Count() });
+        }
+
+        [Fact]
         public void RenderWorldDrawsLitColouredTexturedHiddenFoggedAndClippedMeshesForTheActiveCamera()
         {
             int cam = Scene();
@@ -114,8 +147,10 @@ namespace Platypus.Tests
             Assert.Contains(new Color(192, 64, 32), row);
 
             Entity.Hide(cube);
+            Entity.Order(cube, 1); // still hidden
             Assert.Equal(new Color(0, 0, 80), Render()(32, 24));
             Entity.Show(cube);
+            Entity.Order(cube, 0);
             int behind = E(Mesh.CreateCube());
             Entity.Position(behind, 0, 0, -3);
             Entity.Color(behind, 255, 0, 0);
@@ -202,6 +237,13 @@ namespace Platypus.Tests
             Near(new Vector3(1.5f, 0, 0), Entity.Position(arm));
             BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1.5))); // the clip's end loops to its start
             Assert.Equal(0, Entity.Yaw(arm), 1);
+            BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(4.5))); // over two clips: at 0.5 s again
+            Assert.Equal(90, Entity.Yaw(arm), 1);
+            int still = E(Entity.CreatePivot()); // one keyframe, at 0
+            Entity.GetEntity(still).addKeyframe(new AnimationModelContentWin.Keyframe(TimeSpan.Zero, 0, Matrix.CreateTranslation(1, 2, 3)));
+            Entity.Animate(still);
+            BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
+            Near(new Vector3(1, 2, 3), Entity.Position(still));
         }
 
         [Fact]
@@ -222,6 +264,17 @@ namespace Platypus.Tests
             Entity.Turn(cam, -90, 0, 0);
             Color c = Render()(32, 24);
             Assert.True(c.G > 100 && c.G > c.R && c.G > c.B, c.ToString());
+            ((terrain)Entity.GetEntity(land)).setColor(new Color(255, 0, 0)); // its own paint, under the entity's colour
+            Color red = Render()(32, 24);
+            ((terrain)Entity.GetEntity(land)).setColor(Color.White);
+            Entity.Alpha(land, 0.5f);
+            Color half = Render()(32, 24);
+            Entity.Color(land, 128, 128, 128);
+            Entity.Alpha(land, 1);
+            Color grey = Render()(32, 24);
+            Assert.True(red.G < 8 && red.R > 16, red.ToString());
+            Assert.InRange(grey.G, 60, 68); // half its colour, not a quarter
+            Assert.InRange(half.G, 28, 36); // BasicEffect's colour comes premultiplied and the blend takes alpha again: a quarter
         }
 
         [Fact]
@@ -287,6 +340,10 @@ namespace Platypus.Tests
             Assert.Equal(-1.5f, Entity.X(rock), 1); // stopped against the face
             Entity.Reset(ball);
             Assert.Equal(0, Collision.Count(ball));
+            Entity.Type(ball, 14); // no longer type 11: it passes through the wall ball
+            Entity.Move(ball, 4, 0, 0);
+            BliXNA.UpdateWorld(frame);
+            Assert.Equal(new[] { 0, -1 }, new[] { Collision.Count(ball), (int)Math.Round(Entity.X(ball)) });
         }
 
         [Fact]
@@ -307,6 +364,26 @@ namespace Platypus.Tests
 
             Assert.Equal(new[] { -90f, 90f }, new[] { BliXNA.DeltaYaw(b, right), BliXNA.DeltaPitch(b, above) });
             Assert.Equal(new[] { -90f, -90f }, new[] { BliXNA.VectorYaw(1, 0, 0), BliXNA.VectorPitch(0, 1, 0) });
+        }
+
+        [Fact]
+        public void CamerasCullAndProjectFromWhereTheyStandBeforeAnyFrameAndAreNotCopied()
+        {
+            int cam = E(Camera.Create());
+            Entity.Position(cam, 0, 0, 5);
+            camera view = (camera)Entity.GetEntity(cam);
+            BoundingSphere front = new BoundingSphere(Vector3.Zero, 1), behind = new BoundingSphere(new Vector3(0, 0, 10), 1);
+            Assert.Equal(new[] { true, false }, new[] { view.canSee(front), view.canSee(behind) });
+            Entity.Turn(cam, 0, 180, 0);
+            Assert.Equal(new[] { false, true }, new[] { view.canSee(front), view.canSee(behind) });
+            Camera.Zoom(cam, 4); // narrower: a ball 3 to the side of the one behind is out of sight
+            Assert.False(view.canSee(new BoundingSphere(new Vector3(3, 0, 10), 1)));
+            Entity.Rotate(cam, 0, 0, 0); // facing the origin again
+            Camera.Project(cam, 0, 0, 0);
+            Assert.Equal(new Vector2(32, 24), new Vector2(Camera.ProjectedX(), Camera.ProjectedY()));
+
+            int count = Entity.Count();
+            Assert.Equal(new[] { 0, count }, new[] { Entity.Copy(cam), Entity.Count() });
         }
     }
 }
