@@ -99,6 +99,13 @@ namespace Platypus.Tests
                 int score = game.Get<int[]>("score")[1];
                 Make("make_bonus", x, y, 0f, 0f, 9, 1);
                 Assert.True(game.Until(() => game.Get<int[]>("score")[1] == score + 500, 60));
+                // A ground base, as a hill 99 on layer 1 brings it with load_base: shot down, not a crash on its unloaded image
+                Make("make_ground_target", x + 160, y + 30, 1);
+                Make("load_base", 1);
+                int hit = game.Get<int>("prims_hit");
+                VirtualPads.Press(0, Buttons.A);
+                Assert.True(game.Until(() => game.Get<int>("prims_hit") > hit, 150));
+                VirtualPads.Release(0, Buttons.A);
             });
         }
 

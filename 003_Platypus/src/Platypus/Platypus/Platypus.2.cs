@@ -495,7 +495,7 @@ namespace Platypus
         /// <param name="nummer">number of base</param>
         public void load_base(int nummer)
         {
-            if (base_loaded == 0)
+            if (base_loaded != 1) // -1 (the field's start) or 0: not loaded yet
             {
                 base_im = renvevikLoadAnimImage("gfx/dishes", unblock_layer, fast_ship, 0, 4);
                 GarveNo.Graphics.MaskImage(base_im, 248, 248, 248);
