@@ -177,7 +177,7 @@ namespace GarveNo
                 int[] pIndexShortArray2;
                 if (part.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
                 {
-                    short[] pIndexShortArray = new short[part.IndexBuffer.IndexCount];
+                    ushort[] pIndexShortArray = new ushort[part.IndexBuffer.IndexCount];
                     part.IndexBuffer.GetData(pIndexShortArray);
 
                     pIndexShortArray2 = new int[part.IndexBuffer.IndexCount];
@@ -214,7 +214,9 @@ namespace GarveNo
                     { 
                         VertexElementFormat format = decl.GetVertexElements()[elementIndex].VertexElementFormat;
                     	VertexElementUsage usage = decl.GetVertexElements()[elementIndex].VertexElementUsage;
+                        int elementStart = i;
                         object value = convertBytesToDataType(format, ref i, pVertexArray);
+                        i = elementStart + GetVertexElementSize(decl, elementIndex);
                         switch (usage)
                         {
                             case VertexElementUsage.Binormal:
@@ -224,10 +226,10 @@ namespace GarveNo
                             case VertexElementUsage.BlendWeight:
                                 break;
                             case VertexElementUsage.Color:
-                                vertexColor = (Color)value;
+                                vertexColor = value is Vector4 ? new Color((Vector4)value) : (Color)value;
                                 break;
                             case VertexElementUsage.Normal:
-                                normal = (Vector3)value;
+                                normal = Vector3.TransformNormal((Vector3)value, matrix);
                                 break;
                             case VertexElementUsage.Position:
                                 position = Vector3.Transform((Vector3)value, matrix);
@@ -296,11 +298,17 @@ namespace GarveNo
                     value = new Vector2(u, v);
 
                     break;
+                case (VertexElementFormat.Vector4):
+                    value = new Vector4(convertByteToFloat(ref i, pVertexArray), convertByteToFloat(ref i, pVertexArray),
+                        convertByteToFloat(ref i, pVertexArray), convertByteToFloat(ref i, pVertexArray));
+
+                    break;
                 case (VertexElementFormat.Color):
-                    float r = convertByteToFloat(ref i, pVertexArray);
-                    float g = convertByteToFloat(ref i, pVertexArray);
-                    float b = convertByteToFloat(ref i, pVertexArray);
-                    value = new Color(r, g, b);
+                    float r = pVertexArray[i] / 255f;
+                    float g = pVertexArray[i + 1] / 255f;
+                    float b = pVertexArray[i + 2] / 255f;
+                    value = new Color(r, g, b, pVertexArray[i + 3] / 255f);
+                    i += 4;
 
                     break;
             }
@@ -534,7 +542,8 @@ namespace GarveNo
                 int vertexOnMeshCount = srf.vertexCount;
                 Vector3[] triangleNormal = new Vector3[srf.triangleCount];
                 int[] vertexUsage = new int[vertexOnMeshCount];
-			    int[,] triangleIndex = new int[vertexOnMeshCount,64];
+			    List<int>[] triangleIndex = new List<int>[vertexOnMeshCount];
+			    for (int k = 0; k < vertexOnMeshCount; k++) triangleIndex[k] = new List<int>();
                 Vector3 tmpVertex1 = Vector3.Zero;
 			    Vector3 tmpVertex2 = Vector3.Zero;
 			    Vector3 tmpVertex3 = Vector3.Zero;
@@ -543,26 +552,26 @@ namespace GarveNo
 			    // Then, save all triangles that use a vertex and save it in 2D form.
 			    // *vertexUsage* denotes which row in *triangleIndex* needs to be filled.
 			    int q;
-			    ushort i;
+			    int i;
 			    for (i = 0; i <= srf.triangleCount-1; i++){
 					q = srf.getTriangleIndex(i,0);
 					int j = vertexUsage[q];
-					triangleIndex[q,j] = i;
+					triangleIndex[q].Add(i);
 					vertexUsage[q] = j + 1;
 					
 					q = srf.getTriangleIndex(i,1); 
 					j = vertexUsage[q];
-					triangleIndex[q,j] = i;
+					triangleIndex[q].Add(i);
 					vertexUsage[q] = j + 1;
 				
 					q = srf.getTriangleIndex(i,2); 
 					j = vertexUsage[q];
-					triangleIndex[q,j] = i;
+					triangleIndex[q].Add(i);
 					vertexUsage[q] = j + 1;	
 
-			        tmpVertex1 = this.getVertexPosition(srf.getTriangleIndex(i,0));
-			        tmpVertex2 = this.getVertexPosition(srf.getTriangleIndex(i,1));
-			        tmpVertex3 = this.getVertexPosition(srf.getTriangleIndex(i,2));
+			        tmpVertex1 = srf.getVertexPosition(srf.getTriangleIndex(i,0));
+			        tmpVertex2 = srf.getVertexPosition(srf.getTriangleIndex(i,1));
+			        tmpVertex3 = srf.getVertexPosition(srf.getTriangleIndex(i,2));
 			        Vector3 edge1 = tmpVertex1 - tmpVertex2;
 			        Vector3 edge2 = tmpVertex2 - tmpVertex3;
 			        Vector3 tmpNormal = Vector3.Cross(edge2, edge1);
@@ -576,12 +585,12 @@ namespace GarveNo
 					Vector3 vsum = Vector3.Zero;
 					
 					for (loc2 = 0; loc2 <= vertexUsageMax-1; loc2 ++){
-						int facei = triangleIndex[j, loc2];
+						int facei = triangleIndex[j][loc2];
 						vsum += triangleNormal[facei];
 					}
 					
 					vsum.Normalize();
-			        this.setNormal(j, vsum);
+			        srf.setNormal(j, vsum);
 			    }
             }
         }
