@@ -136,6 +136,7 @@ namespace GarveNo
             int rootModelEntity = model.Root.Index;
             {
                 entity rootEntity = Entity.mdEntities[animDictionary[rootModelEntity]];
+                Entity.Parent(rootEntity.index, parent, false);
                 return rootEntity.index;
             }
 
@@ -278,6 +279,7 @@ namespace GarveNo
                 if (e.Message == "The segments value must be in the range 2-100 inclusive")
                 {
                     BliXNA.gmGame.Exit();
+                    return 0;
                 }
             }
 
@@ -317,6 +319,7 @@ namespace GarveNo
                 if (e.Message == "The segments value must be in the range 3-100 inclusive")
                 {
                     BliXNA.gmGame.Exit();
+                    return 0;
                 }
             }
             mesh cone = new mesh(Graphics.gmGraphics.GraphicsDevice);
@@ -999,9 +1002,9 @@ namespace GarveNo
 
             if (sur != null)
             {
-                if ((triangle_index + corner) <= (sur.vertexCount))
+                if ((triangle_index * 3 + corner) < (sur.vertexIndices.Count))
                 {
-                    a = sur.getTriangleIndex((ushort)triangle_index,(ushort)corner);
+                    a = sur.getTriangleIndex(triangle_index,(ushort)corner);
                 }
             }
             return a;
@@ -1043,7 +1046,7 @@ namespace GarveNo
         public static int AddTriangle(int surface, int v0, int v1, int v2)
         {
             GarveNo.surface surf = getSurfaceFromIndex(surface);
-            return surf.addTriangle((ushort)v2, (ushort)v1, (ushort)v0);
+            return surf.addTriangle(v2, v1, v0);
         }
 
         ///<summary>
@@ -1089,7 +1092,7 @@ namespace GarveNo
             {
 
                 newID = (int)BliXNA.freeSurfaces.Pop();
-                BliXNA.maSurfaceList[newID] = surface;
+                BliXNA.maSurfaceList[newID - 1] = surface;
             }
             else
             {
