@@ -32,6 +32,7 @@ namespace GarveNo
         {
             this.mColor = origBrish.mColor;
             this.mAlpha = origBrish.mAlpha;
+            this.mTexture = origBrish.mTexture;
             this.mSpecularPower = origBrish.mSpecularPower;
             this.mSpecularColor = origBrish.mSpecularColor;
         }

@@ -122,7 +122,7 @@ namespace GarveNo {
             if (BliXNA.freeBrushes.Count > 0)
             {
                 newBrushIndex = (int)BliXNA.freeBrushes.Pop();
-                BliXNA.maBrushList[newBrushIndex] = brush;
+                BliXNA.maBrushList[newBrushIndex - 1] = brush;
             }
             else
             {
