@@ -465,6 +465,10 @@ namespace GarveNo
                         bCollided = collideAndRespond(sourceVelocity, sourcePositionNow,
                             ref sourceEntity, ref destEntity, response);
                     }
+                    else
+                    {
+                        sourceEntity.positionAfterCollision = sourcePositionNow + sourceVelocity;
+                    }
                     break;
             }
             #endregion
@@ -1078,6 +1082,7 @@ namespace GarveNo
                         mdNearestDistance = distToCollision;
                         mvIntersectionPoint = plane_intersection_point;
                         mbFoundCollision = true;
+                        mbFirstCollision = true; // the caller records this triangle as the nearest
                     }
                 }
             }
