@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using GarveNo;
 using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Graphics;
 using Xunit;
+using Texture = GarveNo.Texture;
 
 namespace Platypus.Tests
 {
@@ -164,8 +166,11 @@ namespace Platypus.Tests
             Assert.Equal(1, Surface.VertexNY(surf, 2));
             Mesh.Flip(mesh);
             Assert.Equal(-1, Surface.VertexNY(surf, 2));
+            int floor = Surface.Create(mesh); // a second surface: its triangle indices count from its own first vertex
+            Surface.AddTriangle(floor, Surface.AddVertex(floor, 0, 0, 0), Surface.AddVertex(floor, 1, 0, 0), Surface.AddVertex(floor, 0, 0, -1));
             Mesh.UpdateNormals(mesh); // vertex 2 is only in the x-y triangle
             Assert.Equal(1, Math.Abs(Mesh.VertexNZ(mesh, 2)), 3);
+            Assert.Equal(new[] { 1f, 1f }, new[] { Math.Abs(Surface.VertexNY(floor, 1)), Math.Abs(Surface.VertexNY(floor, 3)) });
 
             Surface.VertexCoords(surf, 2, 5, 0, 0);
             Mesh.Scale(mesh, 2, 2, 2);
@@ -176,6 +181,59 @@ namespace Platypus.Tests
             Assert.Equal(12, Mesh.CountTriangles(cube));
             Assert.Equal(2, Mesh.Width(sphere), 1);
             Assert.Equal(2, Mesh.Height(cone), 2);
+            int ball = Surface.Get(sphere, 1), last = Surface.CountTriangles(ball) - 1; // more triangles than vertices
+            Assert.NotEqual(0, Surface.TriangleVertex(ball, last, 0));
+            int round = E(Mesh.CreateSphere(40)); // its poles are in 80 triangles each
+            Assert.Equal(1, Mesh.VertexNY(round, 1), 3);
+
+            int strip = Surface.Create(E(Mesh.Create())); // more vertices and triangles than 16 bits count
+            for (int k = 0; k < 65539; k++) Surface.AddVertex(strip, k, k % 2, 0);
+            for (int k = 0; k < 65537; k++) Surface.AddTriangle(strip, k, k + 1, k + 2);
+            Mesh.UpdateNormals(made[^1]);
+            Assert.Equal(65538, Surface.TriangleVertex(strip, 65536, 0)); // stored v2, v1, v0
+            Assert.Equal(1, Math.Abs(Surface.VertexNZ(strip, 65539)), 3);
+        }
+
+        [Fact]
+        public void ModelsAreReadWhateverTheirVertexLayoutBoneAndIndexSize()
+        {
+            // one part of 32770 vertices under a bone turned 90 degrees about z; a colour, a tangent and blend indices
+            // between position and normal; one triangle of 16-bit indices past 32767
+            var dev = game.GraphicsDevice;
+            var decl = new VertexDeclaration(new VertexElement(0, VertexElementFormat.Vector3, VertexElementUsage.Position, 0),
+                new VertexElement(12, VertexElementFormat.Color, VertexElementUsage.Color, 0), new VertexElement(16, VertexElementFormat.Vector4, VertexElementUsage.Tangent, 0),
+                new VertexElement(32, VertexElementFormat.Byte4, VertexElementUsage.BlendIndices, 0), new VertexElement(36, VertexElementFormat.Vector3, VertexElementUsage.Normal, 0),
+                new VertexElement(48, VertexElementFormat.Vector2, VertexElementUsage.TextureCoordinate, 0));
+            var data = new System.IO.MemoryStream();
+            var w = new System.IO.BinaryWriter(data);
+            for (int k = 0; k < 32770; k++)
+            {
+                foreach (float f in new[] { k, 0, 0 }) w.Write(f);
+                w.Write(new byte[] { 10, 20, 30, 40 });
+                foreach (float f in new[] { 9, 9, 9, 9 }) w.Write(f);
+                w.Write(new byte[] { 1, 2, 3, 4 });
+                foreach (float f in new[] { 1, 0, 0, 0.25f, 0.75f }) w.Write(f);
+            }
+            var vb = new VertexBuffer(dev, decl, 32770, BufferUsage.None);
+            vb.SetData(data.ToArray());
+            var ib = new IndexBuffer(dev, IndexElementSize.SixteenBits, 3, BufferUsage.None);
+            ib.SetData(new ushort[] { 0, 32768, 32769 });
+            var part = new ModelMeshPart { VertexBuffer = vb, IndexBuffer = ib, NumVertices = 32770, PrimitiveCount = 1 };
+            var modelMesh = new ModelMesh(dev, new List<ModelMeshPart> { part });
+            part.Effect = new BasicEffect(dev);
+            var bone = new ModelBone { Transform = Matrix.CreateRotationZ(MathHelper.PiOver2) };
+            bone.AddMesh(modelMesh);
+            modelMesh.ParentBone = bone;
+            var model = new Model(dev, new List<ModelBone> { bone }, new List<ModelMesh> { modelMesh }) { Root = bone };
+
+            var read = new mesh(dev, model);
+            var v = read.maVertexArray[32769];
+            Near(new Vector3(0, 32769, 0), v.Position);
+            Near(new Vector3(0, 1, 0), v.Normal); // turned with the bone, like the position
+            Assert.Equal(new Vector2(0.25f, 0.75f), v.TextureCoordinate);
+            Assert.Equal(32769, ((surface)read.maSurfaceList[0]).getTriangleIndex(0, 2));
+            vb.Dispose();
+            ib.Dispose();
         }
 
         [Fact]
@@ -195,6 +253,12 @@ namespace Platypus.Tests
             int arm = E(Entity.GetChild(robot, 0));
             Assert.Equal(new object[] { 1, "arm", "body" }, new object[] { Entity.CountChildren(robot), Entity.Name(arm), Entity.Name(robot) });
             Near(new Vector3(1.5f, 0, 0), Entity.Position(arm));
+            int holder = E(Entity.CreatePivot());
+            Entity.Position(holder, 0, 5, 0);
+            int held = E(Mesh.LoadAnim("robot", holder));
+            E(Entity.GetChild(held, 0));
+            Assert.Equal(holder, Entity.GetParent(held));
+            Near(new Vector3(1.5f, 5, 0), Entity.Position(made[^1], true));
 
             Entity.Animate(robot);
             BliXNA.UpdateWorld(new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(0.5)));
@@ -259,17 +323,19 @@ namespace Platypus.Tests
             Scene();
             GameTime frame = new GameTime(TimeSpan.Zero, TimeSpan.FromSeconds(1 / 60.0));
             int ball = E(Mesh.CreateSphere()), wall = E(Mesh.CreateSphere()), far = E(Entity.CreatePivot());
-            int box = E(Mesh.CreateCube()), rock = E(Entity.CreatePivot());
+            int box = E(Mesh.CreateCube()), rock = E(Entity.CreatePivot()), high = E(Entity.CreatePivot());
             Entity.Position(ball, -5, 0, 0);
             Entity.Position(far, 0, 50, 0);
             Entity.Position(box, 0, 0, -10);
             Entity.Position(rock, -5, 0, -10);
+            Entity.Position(high, 0, 50, -10);
             Entity.Radius(rock, 0.5f);
             BliXNA.UpdateWorld(frame); // each starts from where it was put, not from where it was made
             Entity.Type(ball, 11);
             Entity.Type(far, 11);
             Entity.Type(wall, 12);
             Entity.Type(rock, 13);
+            Entity.Type(high, 14); // tested before the box, and far from the rock
             Entity.Type(box, 14);
             Collision.Create(11, 12, 1, 1);
             Collision.Create(13, 14, 2, 2);
