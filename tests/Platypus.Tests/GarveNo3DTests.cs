@@ -210,6 +210,9 @@ namespace Platypus.Tests
             Surface.VertexCoords(surf, 2, 5, 0, 0);
             Mesh.Scale(mesh, 2, 2, 2);
             Near(new Vector3(10, 4, 6), Mesh.Size(mesh));
+            int away = Surface.Create(E(Mesh.Create())); // all its vertices on one side of the origin: the size is theirs only
+            Surface.AddTriangle(away, Surface.AddVertex(away, 2, 2, 2), Surface.AddVertex(away, 3, 2, 2), Surface.AddVertex(away, 2, 4, 2));
+            Near(new Vector3(1, 2, 0), Mesh.Size(made[^1]));
 
             int cube = E(Mesh.CreateCube()), sphere = E(Mesh.CreateSphere(16)), cone = E(Mesh.CreateCone(12));
             Near(new Vector3(2, 2, 2), Mesh.Size(cube));

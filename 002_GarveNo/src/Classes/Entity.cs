@@ -789,7 +789,7 @@ namespace GarveNo
                         {
                             Vector3 boundingSize = this.mesh.boundingVolume.Size;
                             scale = boundingSize.Length();
-                            boundingSphere = new BoundingSphere(Vector3.Zero, scale);
+                            boundingSphere = new BoundingSphere(this.mesh.boundingVolume.Center, scale); // the box need not hold the origin
                         }
                     }
                     else if (entityClass == BliXNA.entityClasses.Terrain)

@@ -18,6 +18,8 @@ namespace GarveNo
             this.mesh = mesh;
         }
 
+        public Vector3 Center { get { return (Corner1 + Corner2) / 2; } }
+
         public float Width
         {
             get
@@ -68,6 +70,8 @@ namespace GarveNo
 
             if (this.mesh != null)
             {
+                if (this.mesh.maVertexArray.Count > 0) // the box starts at a vertex, not at the origin
+                    Corner1 = Corner2 = this.mesh.maVertexArray[0].Position;
                 foreach(surface Polygon in this.mesh.maSurfaceList)
                 {
                     foreach (VertexPositionNormalTexture Vertex in this.mesh.maVertexArray)
