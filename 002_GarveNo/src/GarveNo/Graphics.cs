@@ -514,6 +514,7 @@ namespace GarveNo
             Vector2 vectorEnd;
             vectorEnd = new Vector2();
             Vector2 vectorStart = Vector2.Transform(new Vector2(x + (float)(radius * Math.Cos(MathHelper.ToRadians(angle1 - 90))), y + (float)(radius * Math.Sin(MathHelper.ToRadians(angle1 - 90)))), spriteDrawMatrix);
+            Vector2 centre = Vector2.Transform(new Vector2(x, y), spriteDrawMatrix);
             Vector2 vectorFirst = new Vector2();
             vectorFirst = Vector2.Transform(new Vector2(x + (float)(radius * Math.Cos(MathHelper.ToRadians(angle2 - 90))), y + (float)(radius * Math.Sin(MathHelper.ToRadians(angle2 - 90)))), spriteDrawMatrix); //The end of the arc, where the last piece closes it.
             LineObject l = null;
@@ -539,7 +540,7 @@ namespace GarveNo
 
                 if (solid)
                 {
-                    p.Add(vectorStart, vectorEnd, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
+                    p.Add(vectorStart, vectorEnd, centre, gmDrawColor);
                 }
                 else
                 {
@@ -550,7 +551,7 @@ namespace GarveNo
             }
             if (solid)
             {
-                p.Add(vectorStart, vectorFirst, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
+                p.Add(vectorStart, vectorFirst, centre, gmDrawColor);
             }
             else
             {
@@ -591,6 +592,7 @@ namespace GarveNo
             Vector2 vectorEnd;
             vectorEnd = new Vector2();
             Vector2 vectorStart = Vector2.Transform(new Vector2(x + width, y), spriteDrawMatrix);
+            Vector2 centre = Vector2.Transform(new Vector2(x, y), spriteDrawMatrix);
             Vector2 vectorFirst = new Vector2();
             vectorFirst = vectorStart;
 
@@ -615,7 +617,7 @@ namespace GarveNo
                 vectorEnd = Vector2.Transform(vectorEnd, spriteDrawMatrix);
                 if (solid)
                 {
-                    p.Add(vectorStart, vectorEnd, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
+                    p.Add(vectorStart, vectorEnd, centre, gmDrawColor);
                 }
                 else
                 {
@@ -625,7 +627,7 @@ namespace GarveNo
             }
             if (solid)
             {
-                p.Add(vectorStart, vectorFirst, Vector2.Transform(new Vector2(x, y), spriteDrawMatrix), gmDrawColor);
+                p.Add(vectorStart, vectorFirst, centre, gmDrawColor);
             }
             else
             {
