@@ -81,9 +81,7 @@ namespace PackedImageContent
         //Reads an individual channel
         private byte[] readChannel(int pixelCount, ContentReader input)
         {
-            byte[] channel = new byte[pixelCount];
-            channel = input.ReadBytes(pixelCount);
-            return channel;
+            return input.ReadBytes(pixelCount);
         }
     }
 }
