@@ -32,8 +32,7 @@ namespace GarveNo
         {
             get
             {
-                entity local = this;
-                Vector3 direction = Vector3.TransformNormal(Vector3.Forward, local.Matrix);
+                Vector3 direction = Vector3.TransformNormal(Vector3.Forward, this.Matrix);
                 return Vector3.Normalize(direction);
             }
         }
@@ -70,12 +69,11 @@ namespace GarveNo
         }
         public static int Create(int type, int parent)
         {
-            light lungripMyBalls = new light(type);
-            entity freakyEntity = lungripMyBalls;
-            Entity.assignEntityID(freakyEntity, parent);
-            maLightList.AddLast(lungripMyBalls);
-            int index = freakyEntity.index;
-            return index;
+            light newLight = new light(type);
+            entity lightEntity = newLight;
+            Entity.assignEntityID(lightEntity, parent);
+            maLightList.AddLast(newLight);
+            return lightEntity.index;
         }
         public static void Color(int light, float red, float green, float blue)
         {
@@ -84,13 +82,13 @@ namespace GarveNo
         }
         public static void Color(int light, Color color)
         {
-            entity local = Entity.mdEntities[light];
-            if (local.entityClass == BliXNA.entityClasses.Light)
+            entity ent = Entity.mdEntities[light];
+            if (ent.entityClass == BliXNA.entityClasses.Light)
             {
-                light local2 = (light)local;
-                if (local2 != null)
+                light lightEntity = (light)ent;
+                if (lightEntity != null)
                 {
-                    local2.DiffuseColor = color;
+                    lightEntity.DiffuseColor = color;
                 }
             }
         }
@@ -105,16 +103,15 @@ namespace GarveNo
 
         internal static void setupLights()
         {
-            int maxLight = 8;
             int lightCount = 0;
-            entity local;
+            entity lightEntity;
 
             foreach (light item in maLightList)
             {
                 if (lightCount < maxLight)
                 {
-                    local = item;
-                    maLightPosition[lightCount] = local.PositionGlobal;
+                    lightEntity = item;
+                    maLightPosition[lightCount] = lightEntity.PositionGlobal;
                     maLightDirection[lightCount] = item.Direction;
                     maLightColor[lightCount] = item.DiffuseColor.ToVector3();
                     maLightSpecularColor[lightCount] = item.DiffuseColor.ToVector3();
