@@ -69,8 +69,8 @@ namespace GarveNo
         private VertexPositionNormalTexture[] createVertices()
         {
             // Calculate the position off the new vertex matrix using width / height
-            int width = (int)heightData.GetLength(0);
-            int depth = (int)heightData.GetLength(1);
+            int width = heightData.GetLength(0);
+            int depth = heightData.GetLength(1);
 
             VertexPositionNormalTexture[] vertices = new VertexPositionNormalTexture[width * depth];
             int i = 0;
@@ -81,7 +81,7 @@ namespace GarveNo
                 for (int x = 0; x < width; x++)
                 {
                     // Position
-                    Vector3 position = new Vector3(x, (float)heightData[x, z], -z);
+                    Vector3 position = new Vector3(x, heightData[x, z], -z);
                     Vector3 normal = Vector3.Up;
 
                     // Texture coordinate
@@ -112,8 +112,8 @@ namespace GarveNo
             {
                 for (uint x = 0; x < width; x++)
                 {
-                    indices[i++] = (uint)(x + z * width);
-                    indices[i++] = (uint)(x + ((z + 1) * width));
+                    indices[i++] = x + z * width;
+                    indices[i++] = x + ((z + 1) * width);
                 }
 
                 z++;
@@ -122,8 +122,8 @@ namespace GarveNo
                 {
                     for (uint x = width - 1; x < 0xffffffff; x--)
                     {
-                        indices[i++] = (uint)(x + ((z + 1) * width));
-                        indices[i++] = (uint)(x + (z * width));
+                        indices[i++] = x + ((z + 1) * width);
+                        indices[i++] = x + (z * width);
                     }
                 }
 
@@ -276,9 +276,9 @@ namespace GarveNo
             // First create the world matrix 
             Matrix transformedToZero = Matrix.Identity;
 
-            Matrix localToGlobal = Matrix.Invert(Matrix);
+            Matrix globalToLocal = Matrix.Invert(Matrix);
 
-            localToGlobal = localToGlobal * Matrix.CreateScale(new Vector3(1, 1, -1)); //the vertices lie along -z
+            globalToLocal = globalToLocal * Matrix.CreateScale(new Vector3(1, 1, -1)); //the vertices lie along -z
             if (BliXNA.gbLefthandedCoords)
             {
                 position.Z = -position.Z; //same thing
@@ -287,7 +287,7 @@ namespace GarveNo
             // Now that we have the world matrix inverted, we can multiply it by
             // the position parameter.  This will convert the position parameter
             // into position in terms of the terrain.
-            Vector3 returnValue = Vector3.Transform(position, transformedToZero * localToGlobal);
+            Vector3 returnValue = Vector3.Transform(position, transformedToZero * globalToLocal);
 
             // The X and Z value in this position will now corespond to a position
             // in the HeightMap array.  (assuming its left or right vec3, minus the x&depth
