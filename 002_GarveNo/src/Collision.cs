@@ -1168,7 +1168,7 @@ namespace GarveNo
 
             total_Angles += (float)System.Math.Acos(tDot);
 
-            if (System.Math.Abs(total_Angles - 6.28318531f) <= kfVeryCloseDistance)
+            if (System.Math.Abs(total_Angles - MathHelper.TwoPi) <= kfVeryCloseDistance)
             {
                 return true;
             }
