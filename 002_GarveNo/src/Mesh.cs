@@ -124,9 +124,9 @@ namespace GarveNo
                     foreach (var keyframe in anim.Keyframes)
                     {
                         int entityIndex = animDictionary[keyframe.Bone];
-                        entity y = Entity.mdEntities[entityIndex];
+                        entity boneEntity = Entity.mdEntities[entityIndex];
 
-                        y.addKeyframe(keyframe);                       
+                        boneEntity.addKeyframe(keyframe);                       
                     }
                 }
             }
@@ -284,9 +284,9 @@ namespace GarveNo
             }
 
             mesh sphere = new mesh(Graphics.gmGraphics.GraphicsDevice);
-            surface cubeSurface = sphere.addSurface();
-            Surface.assignSurfaceID(cubeSurface);
-            createPrimitive(primitive.sphere, sphere, cubeSurface, segments, false);
+            surface sphereSurface = sphere.addSurface();
+            Surface.assignSurfaceID(sphereSurface);
+            createPrimitive(primitive.sphere, sphere, sphereSurface, segments, false);
             entity sphereEntity = sphere.LastEntity;
             Entity.assignEntityID(sphereEntity, parent);
             return sphereEntity.index;
@@ -477,7 +477,7 @@ namespace GarveNo
                         float prevSin = 1;
                         sin = BliXNA.Cos(deg * prevSin);
                         float prevSinn = BliXNA.Cos(deg * (prevSin + 1));
-                        float vvv = dw;
+                        float stackV = dw;
 
                         int[] stacka3 = new int[segments * 2];
 
@@ -491,7 +491,7 @@ namespace GarveNo
                             float z1 = -BliXNA.Cos(theta) * BliXNA.Sin(deg * (prevSin + 1));
                             float x1 = BliXNA.Sin(theta) * BliXNA.Sin(deg * (prevSin + 1));
 
-                            stacka3[0] = surface.addVertex(new Vector3(z1, prevSinn, x1), new Vector2(u, vvv + dw));
+                            stacka3[0] = surface.addVertex(new Vector3(z1, prevSinn, x1), new Vector2(u, stackV + dw));
 
                             for (i = 1; i <= segments * 2 - 1; i++)
                             {
@@ -502,7 +502,7 @@ namespace GarveNo
                                 u -= du;
 
 
-                                stacka3[i] = surface.addVertex(new Vector3(z1, prevSinn, x1), new Vector2(u, vvv + dw));
+                                stacka3[i] = surface.addVertex(new Vector3(z1, prevSinn, x1), new Vector2(u, stackV + dw));
 
                                 surface.addTriangle(stacka3[i - 1], stacka1[i - 1], stacka1[i]);
                                 surface.addTriangle(stacka3[i - 1], stacka1[i], stacka3[i]);
@@ -512,7 +512,7 @@ namespace GarveNo
                             surface.addTriangle(stacka3[i - 1], stacka1[0], stacka3[0]);
 
                             stacka3.CopyTo(stacka1, 0);
-                            vvv += dw;
+                            stackV += dw;
                             prevSin++;
                             sin = BliXNA.Cos(deg * prevSin);
                             prevSinn = BliXNA.Cos(deg * (prevSin + 1));
@@ -997,17 +997,17 @@ namespace GarveNo
         ///</summary>
         public static int TriangleVertex(int surface, int triangle_index, int corner)
         {
-            int a = 0;
+            int vertexIndex = 0;
             GarveNo.surface sur = getSurfaceFromIndex(surface);
 
             if (sur != null)
             {
                 if ((triangle_index * 3 + corner) < (sur.vertexIndices.Count))
                 {
-                    a = sur.getTriangleIndex(triangle_index,(ushort)corner);
+                    vertexIndex = sur.getTriangleIndex(triangle_index,(ushort)corner);
                 }
             }
-            return a;
+            return vertexIndex;
         }
         ///<summary>
         /// Count the number of triangles in a surface.
