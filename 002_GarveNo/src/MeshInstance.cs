@@ -174,19 +174,19 @@ namespace GarveNo
                 byte[] pVertexArray = new byte[part.VertexBuffer.VertexCount * part.VertexBuffer.VertexDeclaration.VertexStride];
                 part.VertexBuffer.GetData(pVertexArray);
 
-                int[] pIndexShortArray2;
+                int[] pIndexArray;
                 if (part.IndexBuffer.IndexElementSize == IndexElementSize.SixteenBits)
                 {
                     ushort[] pIndexShortArray = new ushort[part.IndexBuffer.IndexCount];
                     part.IndexBuffer.GetData(pIndexShortArray);
 
-                    pIndexShortArray2 = new int[part.IndexBuffer.IndexCount];
-                    pIndexShortArray.CopyTo(pIndexShortArray2, 0);
+                    pIndexArray = new int[part.IndexBuffer.IndexCount];
+                    pIndexShortArray.CopyTo(pIndexArray, 0);
                 }
                 else // 32-bit
                 {
-                    pIndexShortArray2 = new int[part.IndexBuffer.IndexCount];
-                    part.IndexBuffer.GetData(pIndexShortArray2); 
+                    pIndexArray = new int[part.IndexBuffer.IndexCount];
+                    part.IndexBuffer.GetData(pIndexArray); 
                 }
                 
                 VertexDeclaration decl = part.VertexBuffer.VertexDeclaration;
@@ -259,9 +259,9 @@ namespace GarveNo
     			// Start at the specified index.
     			for (int k = startIndex; k < startIndex + part.PrimitiveCount * 3; k += 3) {
     			    //triangle 1
-    			    int lIndex1 = pIndexShortArray2[k];
-    			    int lIndex2 = pIndexShortArray2[k + 1];
-    			    int lIndex3 = pIndexShortArray2[k + 2];
+    			    int lIndex1 = pIndexArray[k];
+    			    int lIndex2 = pIndexArray[k + 1];
+    			    int lIndex3 = pIndexArray[k + 2];
     			    
     			    newsurface.addTriangle(
     			        lIndex1,
@@ -578,14 +578,14 @@ namespace GarveNo
 			        triangleNormal[i] = tmpNormal;	
 				}
 			    
-			    int loc2;
+			    int usageIndex;
 			    // Test the "usage"
 			    for (int j = 0; j <= vertexOnMeshCount-1; j++){
 					int vertexUsageMax = vertexUsage[j];
 					Vector3 vsum = Vector3.Zero;
 					
-					for (loc2 = 0; loc2 <= vertexUsageMax-1; loc2 ++){
-						int facei = triangleIndex[j][loc2];
+					for (usageIndex = 0; usageIndex <= vertexUsageMax-1; usageIndex ++){
+						int facei = triangleIndex[j][usageIndex];
 						vsum += triangleNormal[facei];
 					}
 					
@@ -605,9 +605,9 @@ namespace GarveNo
 
         public void paintMesh(brush brush)
         {
-            foreach (surface tempBrush in maSurfaceList)
+            foreach (surface tempSurface in maSurfaceList)
             {
-                tempBrush.paintSurface(brush);
+                tempSurface.paintSurface(brush);
             }
         }
 
