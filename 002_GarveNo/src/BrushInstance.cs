@@ -28,13 +28,13 @@ namespace GarveNo
         {
             createBrush(color);
         }
-        public brush(brush origBrish)
+        public brush(brush origBrush)
         {
-            this.mColor = origBrish.mColor;
-            this.mAlpha = origBrish.mAlpha;
-            this.mTexture = origBrish.mTexture;
-            this.mSpecularPower = origBrish.mSpecularPower;
-            this.mSpecularColor = origBrish.mSpecularColor;
+            this.mColor = origBrush.mColor;
+            this.mAlpha = origBrush.mAlpha;
+            this.mTexture = origBrush.mTexture;
+            this.mSpecularPower = origBrush.mSpecularPower;
+            this.mSpecularColor = origBrush.mSpecularColor;
         }
         private void createBrush(Color color)
         {
