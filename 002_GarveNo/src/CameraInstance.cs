@@ -169,9 +169,9 @@ namespace GarveNo
         {
             if (needUpdateFrustrum || matrixNeedsUpdate || needUpdateProjection)
                 UpdateFrustrum();
-            ContainmentType treeCT = mBoundingFrustrum.Contains(sphere),
+            ContainmentType frustumCT = mBoundingFrustrum.Contains(sphere),
                 cameraCT = sphere.Contains(this.PositionGlobal);
-            return treeCT != ContainmentType.Disjoint || cameraCT != ContainmentType.Disjoint;
+            return frustumCT != ContainmentType.Disjoint || cameraCT != ContainmentType.Disjoint;
         }
     }
 }

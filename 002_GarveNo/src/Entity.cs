@@ -48,14 +48,14 @@ namespace GarveNo
         static public int Copy (int entity, int parent)
         {
             int retVal = 0;
-            entity entityIndex = mdEntities[entity];
-            if (entityIndex != null)
+            entity sourceEntity = mdEntities[entity];
+            if (sourceEntity != null)
             {
                 // This dictionary associates the src and dest entities' hierarchies
                 Dictionary<int, int> hierarchy = new Dictionary<int, int>();
 
                 // Copy from the bottom up
-                copyHierarchy(entityIndex, ref hierarchy);
+                copyHierarchy(sourceEntity, ref hierarchy);
 
                 foreach (KeyValuePair<int, int> kvp in hierarchy)
                 {
@@ -447,8 +447,8 @@ namespace GarveNo
 
             roll = MathHelper.ToRadians(roll);
 
-            float flowerLimit = 0.001f;
-            if ((Math.Abs(pitch) > flowerLimit) || (Math.Abs(yaw) > flowerLimit))
+            float fLowerLimit = 0.001f;
+            if ((Math.Abs(pitch) > fLowerLimit) || (Math.Abs(yaw) > fLowerLimit))
             {
                 ent1.SetRotation ( new Vector3(pitch, -yaw, roll), true );
             }

@@ -534,18 +534,18 @@ namespace GarveNo
         /// <param name="global">Should the position be updated relative to world co-ordinates (true) or the parent (false)</param>
         public void ParentRemove(bool global)
         {
-            Vector3 parentScale;
-            Quaternion parentRotation;
-            Vector3 parentPosition;
+            Vector3 globalScale;
+            Quaternion globalRotation;
+            Vector3 globalPosition;
 
             if (global)
             {
                 //Convert local to global
-                Matrix.Decompose(out parentScale, out parentRotation, out parentPosition);
+                Matrix.Decompose(out globalScale, out globalRotation, out globalPosition);
 
-                position = parentPosition;
+                position = globalPosition;
                 rotation = RotationGlobal;
-                scale = parentScale;
+                scale = globalScale;
             }
 
             // Remove node from childlist
