@@ -818,15 +818,15 @@ namespace GarveNo
 
         public BoundingSphere TransformBoundingSphere(BoundingSphere originalBoundingSphere, Matrix transformationMatrix)
         {
-            Vector3 scalePos;
+            Vector3 vecScale;
             Quaternion quaRot;
             Vector3 vecPos;
-            transformationMatrix.Decompose(out scalePos, out quaRot, out vecPos);
+            transformationMatrix.Decompose(out vecScale, out quaRot, out vecPos);
 
-            float scale = scalePos.X;
+            float scale = vecScale.X;
 
-            if (scale < scalePos.Y) scale = scalePos.Y;
-            if (scale < scalePos.Z) scale = scalePos.Z;
+            if (scale < vecScale.Y) scale = vecScale.Y;
+            if (scale < vecScale.Z) scale = vecScale.Z;
 
             float radius = originalBoundingSphere.Radius * scale;
 
