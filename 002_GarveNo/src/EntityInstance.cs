@@ -534,18 +534,18 @@ namespace GarveNo
         /// <param name="global">Should the position be updated relative to world co-ordinates (true) or the parent (false)</param>
         public void ParentRemove(bool global)
         {
-            Vector3 parentScale;
-            Quaternion parentRotation;
-            Vector3 parentPosition;
+            Vector3 globalScale;
+            Quaternion globalRotation;
+            Vector3 globalPosition;
 
             if (global)
             {
                 //Convert local to global
-                Matrix.Decompose(out parentScale, out parentRotation, out parentPosition);
+                Matrix.Decompose(out globalScale, out globalRotation, out globalPosition);
 
-                position = parentPosition;
+                position = globalPosition;
                 rotation = RotationGlobal;
-                scale = parentScale;
+                scale = globalScale;
             }
 
             // Remove node from childlist
@@ -818,15 +818,15 @@ namespace GarveNo
 
         public BoundingSphere TransformBoundingSphere(BoundingSphere originalBoundingSphere, Matrix transformationMatrix)
         {
-            Vector3 scalePos;
+            Vector3 vecScale;
             Quaternion quaRot;
             Vector3 vecPos;
-            transformationMatrix.Decompose(out scalePos, out quaRot, out vecPos);
+            transformationMatrix.Decompose(out vecScale, out quaRot, out vecPos);
 
-            float scale = scalePos.X;
+            float scale = vecScale.X;
 
-            if (scale < scalePos.Y) scale = scalePos.Y;
-            if (scale < scalePos.Z) scale = scalePos.Z;
+            if (scale < vecScale.Y) scale = vecScale.Y;
+            if (scale < vecScale.Z) scale = vecScale.Z;
 
             float radius = originalBoundingSphere.Radius * scale;
 
