@@ -20,7 +20,7 @@ namespace GarveNo
         private int frameCountY;
         internal string name;
         public bool Collidable;
-        private static int[] bitsBuffer = new int[0x61a80];
+        private static int[] bitsBuffer = new int[bitsBufferSize];
 
         public Image(int width, int height, bool handleCentred, int frames)
         {
@@ -70,11 +70,11 @@ namespace GarveNo
 
         public Image(int width, int height, Color[] pixels, Point[] hull, bool handleCentred, int frameWidth, int frameHeight, int first, int count)
         {
-            Texture2D textured = new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height);
-            textured.SetData(pixels);
-            Color[] datas = this.splitTexturePage(textured, frameWidth, frameHeight, first, count);
-            textured.Dispose();
-            this.createAnimated(ref datas, frameWidth, frameHeight, first, count, handleCentred, hull, new Point(width, height));
+            Texture2D texturePage = new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height);
+            texturePage.SetData(pixels);
+            Color[] framePixels = this.splitTexturePage(texturePage, frameWidth, frameHeight, first, count);
+            texturePage.Dispose();
+            this.createAnimated(ref framePixels, frameWidth, frameHeight, first, count, handleCentred, hull, new Point(width, height));
         }
 
         public Image(string fileName, bool handleCentred)
@@ -88,36 +88,36 @@ namespace GarveNo
 
         public Image(string fileName, bool handleCentred, int width, int height, int first, int count)
         {
-            Texture2D textured = BliXNA.gmContent.Load<Texture2D>(fileName);
-            if (textured.Format != SurfaceFormat.Color)
+            Texture2D texturePage = BliXNA.gmContent.Load<Texture2D>(fileName);
+            if (texturePage.Format != SurfaceFormat.Color)
                 throw new Exception("Animated texture must be of SurfaceFormat.Color");
-            Color[] datas = this.splitTexturePage(textured, width, height, first, count);
-            this.createAnimated(ref datas, width, height, first, count, handleCentred, null, new Point(textured.Width, textured.Height));
+            Color[] framePixels = this.splitTexturePage(texturePage, width, height, first, count);
+            this.createAnimated(ref framePixels, width, height, first, count, handleCentred, null, new Point(texturePage.Width, texturePage.Height));
             this.name = fileName;
         }
 
         private Color[] splitTexturePage(Texture2D texturePage, int width, int height, int first, int count)
         {
-            int num = width * height;
-            Rectangle destinationRectangle = new Rectangle(0, 0, width, height);
+            int frameSize = width * height;
+            Rectangle frameRectangle = new Rectangle(0, 0, width, height);
             Color[] data = new Color[texturePage.Width * texturePage.Height];
-            int num2 = texturePage.Width / width;
+            int framesPerRow = texturePage.Width / width;
             for (int i = 0; i < count; i++)
             {
-                destinationRectangle.X = ((first + i) % num2) * destinationRectangle.Width;
-                destinationRectangle.Y = ((first + i) / num2) * destinationRectangle.Height;
-                texturePage.GetData(0, destinationRectangle, data, i * num, num);
+                frameRectangle.X = ((first + i) % framesPerRow) * frameRectangle.Width;
+                frameRectangle.Y = ((first + i) / framesPerRow) * frameRectangle.Height;
+                texturePage.GetData(0, frameRectangle, data, i * frameSize, frameSize);
             }
             return data;
         }
 
         private void createAnimated(ref Color[] pixels, int width, int height, int first, int count, bool handleCentred, Point[] hull, Point originalSize)
         {
-            int num = width * height;
+            int frameSize = width * height;
             for (int i = 0; i < count; i++)
             {
                 this.lmTexture.Add(new Texture2D(Graphics.gmGraphics.GraphicsDevice, width, height));
-                this.lmTexture[i].SetData(pixels, i * num, num);
+                this.lmTexture[i].SetData(pixels, i * frameSize, frameSize);
             }
             this.animated = true;
             this.frameCount = count;
@@ -142,11 +142,11 @@ namespace GarveNo
             this.handleY = pImage.handleY;
             this.Collidable = pImage.Collidable;
             this.maFrames = pImage.maFrames == null ? null : new frameCollision[pImage.maFrames.Length];
-            int num3 = 0;
-            foreach (frameCollision e in pImage.maFrames ?? new frameCollision[0])
+            int frameIndex = 0;
+            foreach (frameCollision frame in pImage.maFrames ?? new frameCollision[0])
             {
-                this.maFrames[num3] = new frameCollision(e);
-                num3++;
+                this.maFrames[frameIndex] = new frameCollision(frame);
+                frameIndex++;
             }
             this.animated = pImage.animated;
             this.frameCount = pImage.frameCount;
@@ -167,17 +167,17 @@ namespace GarveNo
             }
             else if ((this.lmTexture[0].Format == SurfaceFormat.Color) && Graphics.AutoMakeCollision)
             {
-                int num2 = this.lmTexture[0].Width * this.lmTexture[0].Height;
-                this.lmTexture[0].GetData(bitsBuffer, 0, num2);
+                int length = this.lmTexture[0].Width * this.lmTexture[0].Height;
+                this.lmTexture[0].GetData(bitsBuffer, 0, length);
                 this.maFrames = new frameCollision[1];
-                Point[] hull2 = null;
-                this.maFrames[0] = new frameCollision(0, ref bitsBuffer, this.lmTexture[0].Width, this.lmTexture[0].Height, ref hull2, 1, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
+                Point[] noHull = null;
+                this.maFrames[0] = new frameCollision(0, ref bitsBuffer, this.lmTexture[0].Width, this.lmTexture[0].Height, ref noHull, 1, new Point(this.lmTexture[0].Width, this.lmTexture[0].Height));
                 this.Collidable = true;
             }
         }
         private void createMultipleFrames(int first, int frameCount, Point[] hull, Point originalSize)
         {
-            Point[] hull2;
+            Point[] noHull;
             if (hull != null)
             {
                 this.maFrames = new frameCollision[frameCount];
@@ -194,10 +194,10 @@ namespace GarveNo
                 this.maFrames = new frameCollision[frameCount];
                 for (int j = 0; j < frameCount; j++)
                 {
-                    int[] numArray2 = new int[this.lmTexture[j].Width * this.lmTexture[j].Height];
-                    this.lmTexture[j].GetData(numArray2);
-                    hull2 = null;
-                    this.maFrames[j] = new frameCollision(j, ref numArray2, this.lmTexture[j].Width, this.lmTexture[j].Height, ref hull2, this.frameCountX, originalSize);
+                    int[] bits = new int[this.lmTexture[j].Width * this.lmTexture[j].Height];
+                    this.lmTexture[j].GetData(bits);
+                    noHull = null;
+                    this.maFrames[j] = new frameCollision(j, ref bits, this.lmTexture[j].Width, this.lmTexture[j].Height, ref noHull, this.frameCountX, originalSize);
                     this.Collidable = true;
                 }
             }

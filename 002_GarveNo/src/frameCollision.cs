@@ -15,19 +15,19 @@ namespace GarveNo
         {
             this.hull = new List<Point>();
             this.maskMap = new bool[width, height];
-            for (int j = 0; j < width; j++)
+            for (int x = 0; x < width; x++)
             {
-                for (int k = 0; k < height; k++)
-                    this.maskMap[j, k] = ((bits[j + (k * width)] & 0xff000000L) >> 0x18) > 5L;
+                for (int y = 0; y < height; y++)
+                    this.maskMap[x, y] = ((bits[x + (y * width)] & 0xff000000L) >> 0x18) > alphaTolerance;
             }
             if (preMadeHull != null)
             {
                 Rectangle rectangle = new Rectangle((frame % frameCountX) * width, (frame / frameCountX) * height, width, height);
-                for (int n = 0; n < preMadeHull.Length; n++)
+                for (int i = 0; i < preMadeHull.Length; i++)
                 {
-                    if (((preMadeHull[n].X >= rectangle.X) && (preMadeHull[n].X < (rectangle.X + rectangle.Width))) && ((preMadeHull[n].Y >= rectangle.Y) && (preMadeHull[n].Y < (rectangle.Y + rectangle.Height))))
+                    if (((preMadeHull[i].X >= rectangle.X) && (preMadeHull[i].X < (rectangle.X + rectangle.Width))) && ((preMadeHull[i].Y >= rectangle.Y) && (preMadeHull[i].Y < (rectangle.Y + rectangle.Height))))
                     {
-                        Point item = preMadeHull[n];
+                        Point item = preMadeHull[i];
                         item.X -= rectangle.X;
                         item.Y -= rectangle.Y;
                         this.hull.Add(item);
@@ -36,25 +36,25 @@ namespace GarveNo
             }
             else
             {
-                for (int m = 0; m < width; m++)
+                for (int x = 0; x < width; x++)
                 {
-                    for (int num5 = 0; num5 < height; num5++)
+                    for (int y = 0; y < height; y++)
                     {
-                        if (((bits[m + (num5 * width)] & 0xff000000L) >> 0x18) > 5L)
+                        if (((bits[x + (y * width)] & 0xff000000L) >> 0x18) > alphaTolerance)
                         {
-                            bool flag = false;
-                            if (((m == 0) || (m == (width - 1))) || ((num5 == 0) || (num5 == (height - 1))))
+                            bool onEdge = false;
+                            if (((x == 0) || (x == (width - 1))) || ((y == 0) || (y == (height - 1))))
                             {
-                                if (((bits[m + (num5 * width)] & 0xff000000L) >> 0x18) > 5L)
-                                    flag = true;
+                                if (((bits[x + (y * width)] & 0xff000000L) >> 0x18) > alphaTolerance)
+                                    onEdge = true;
                             }
-                            if (((m < (width - 1)) && (((bits[(m + 1) + (num5 * width)] & 0xff000000L) >> 0x18) <= 5L)) || (((m > 0) && !flag) && (((bits[(m - 1) + (num5 * width)] & 0xff000000L) >> 0x18) <= 5L)))
-                                flag = true;
-                            if ((((((!flag && (num5 > 0)) && (((bits[m + ((num5 - 1) * width)] & 0xff000000L) >> 0x18) <= 5L)) || (((!flag && (num5 < (height - 1))) && (((bits[m + ((num5 + 1) * width)] & 0xff000000L) >> 0x18) <= 5L)) || (((!flag && ((m > 0) && (num5 < (height - 1)))) && (((bits[(m - 1) + ((num5 + 1) * width)] & 0xff000000L) >> 0x18) <= 5L)) || ((!flag && ((m < (width - 1)) && (num5 < (height - 1)))) && (((bits[(m + 1) + ((num5 + 1) * width)] & 0xff000000L) >> 0x18) <= 5L))))) || (((!flag && ((m > 0) && (num5 > 0))) && (((bits[(m - 1) + ((num5 - 1) * width)] & 0xff000000L) >> 0x18) <= 5L))) || (((!flag && ((m < width) && (num5 > 0))) && (((bits[(m + 1) + ((num5 - 1) * width)] & 0xff000000L) >> 0x18) <= 5L))))))
-                                flag = true;
-                            Point point2 = new Point(m, num5);
-                            if (flag && !this.hull.Contains(point2))
-                                this.hull.Add(point2);
+                            if (((x < (width - 1)) && (((bits[(x + 1) + (y * width)] & 0xff000000L) >> 0x18) <= alphaTolerance)) || (((x > 0) && !onEdge) && (((bits[(x - 1) + (y * width)] & 0xff000000L) >> 0x18) <= alphaTolerance)))
+                                onEdge = true;
+                            if ((((((!onEdge && (y > 0)) && (((bits[x + ((y - 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance)) || (((!onEdge && (y < (height - 1))) && (((bits[x + ((y + 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance)) || (((!onEdge && ((x > 0) && (y < (height - 1)))) && (((bits[(x - 1) + ((y + 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance)) || ((!onEdge && ((x < (width - 1)) && (y < (height - 1)))) && (((bits[(x + 1) + ((y + 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance))))) || (((!onEdge && ((x > 0) && (y > 0))) && (((bits[(x - 1) + ((y - 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance))) || (((!onEdge && ((x < width) && (y > 0))) && (((bits[(x + 1) + ((y - 1) * width)] & 0xff000000L) >> 0x18) <= alphaTolerance))))))
+                                onEdge = true;
+                            Point point = new Point(x, y);
+                            if (onEdge && !this.hull.Contains(point))
+                                this.hull.Add(point);
                         }
                     }
                 }
