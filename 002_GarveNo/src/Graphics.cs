@@ -1215,25 +1215,25 @@ namespace GarveNo
             {
               
                 int offsetX, offsetY;
-                int minX, minY, maxX, maxY;
+                int width1, height1, pointX, pointY;
 
                 if (!imageRect2.Contains(imageRect1))
                 {
                     offsetX = x2 - x1;
                     offsetY = y2 - y1;
 
-                    minX = imageObject1.Width;
-                    minY = imageObject1.Height;
+                    width1 = imageObject1.Width;
+                    height1 = imageObject1.Height;
 
                     //Main collision check
                     foreach (Point p in imageObject2.maFrames[frame2].hull)
                     {
-                        maxX = p.X + (offsetX);
-                        maxY = p.Y + (offsetY);
+                        pointX = p.X + (offsetX);
+                        pointY = p.Y + (offsetY);
 
-                        if (maxX >= 0 && maxY >= 0 && maxX < minX && maxY < minY)
+                        if (pointX >= 0 && pointY >= 0 && pointX < width1 && pointY < height1)
                         {
-                            if (imageObject1.maFrames[frame1].maskMap[maxX, maxY])
+                            if (imageObject1.maFrames[frame1].maskMap[pointX, pointY])
                             {
                                 mbImagesCollidedThisFrame = true;
                                 result = true;
@@ -1249,10 +1249,10 @@ namespace GarveNo
 
                     foreach (Point p in imageObject1.maFrames[frame1].hull)
                     {
-                        maxX = p.X + (offsetX);
-                        maxY = p.Y + (offsetY);
+                        pointX = p.X + (offsetX);
+                        pointY = p.Y + (offsetY);
 
-                        if (imageObject2.maFrames[frame2].maskMap[maxX, maxY])
+                        if (imageObject2.maFrames[frame2].maskMap[pointX, pointY])
                         {
                             mbImagesCollidedThisFrame = true;
                             result = true;
