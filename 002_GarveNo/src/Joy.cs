@@ -23,7 +23,7 @@ namespace GarveNo
 
     public static float Yaw (PlayerIndex index)
     {
-      return (-((float)180) * GamePad.GetState (index).ThumbSticks.Right.Y);
+      return (-180 * GamePad.GetState (index).ThumbSticks.Right.Y);
     }
 
     public static float Pitch ()
@@ -38,7 +38,7 @@ namespace GarveNo
 
     public static float Pitch (PlayerIndex index)
     {
-      return (((float)180) * GamePad.GetState (index).ThumbSticks.Right.X);
+      return (180 * GamePad.GetState (index).ThumbSticks.Right.X);
     }
 
     public static float X ()
@@ -83,11 +83,7 @@ namespace GarveNo
 
     public static float Z (PlayerIndex index)
     {
-      float val;
-      {
-        val = GamePad.GetState (index).Triggers.Left - GamePad.GetState (index).Triggers.Right;
-      }
-      return val;
+      return GamePad.GetState (index).Triggers.Left - GamePad.GetState (index).Triggers.Right;
     }
 
     public static int XDir ()
@@ -330,8 +326,7 @@ namespace GarveNo
 
       public float Rumble (RumbleMotor motor, out bool active)
       {
-        float value = rumbleStyle.GetValue (motor, elapsedTime, out active);
-        return value;
+        return rumbleStyle.GetValue (motor, elapsedTime, out active);
       }
 
       public PlayerIndex Index
@@ -459,8 +454,7 @@ namespace GarveNo
         {
           foreach (var button in buttonConverter)
           {
-            int _button = button.Key;
-            Buttons realButton = (Buttons)_button;
+            Buttons realButton = (Buttons)button.Key;
             bool isDown = currentState.IsButtonDown (realButton);
             bool isUp = previousState.IsButtonUp (realButton);
 
@@ -536,23 +530,23 @@ namespace GarveNo
       joyDataArray [2] = new joyData (PlayerIndex.Three);
       joyDataArray [3] = new joyData (PlayerIndex.Four);
 
-      buttonConverter.Add (4096, 1); //Buttons.A
-      buttonConverter.Add (8192, 2); //Buttons.B
-      buttonConverter.Add (16384, 3); //Buttons.X
-      buttonConverter.Add (32768, 4); //Buttons.Y
-      buttonConverter.Add (256, 5); //Buttons.LeftShoulder
-      buttonConverter.Add (512, 6); //Buttons.RightShoulder
-      buttonConverter.Add (32, 7); //Buttons.Back
-      buttonConverter.Add (16, 8); //Buttons.Start
-      buttonConverter.Add (64, 9); //Buttons.LeftStick
-      buttonConverter.Add (128, 10); //Buttons.RightStick
-      buttonConverter.Add (1, 11); //Buttons.DPadUp
-      buttonConverter.Add (8, 12); //Buttons.DPadRight
-      buttonConverter.Add (2, 13); //Buttons.DPadDown
-      buttonConverter.Add (4, 14); //Buttons.DPadLeft
-      buttonConverter.Add (8388608, 15); //Buttons.LeftTrigger
-      buttonConverter.Add (4194304, 16); //Buttons.RightTrigger
-      buttonConverter.Add (2048, 17); //Buttons.BigButton
+      buttonConverter.Add ((int)Buttons.A, 1);
+      buttonConverter.Add ((int)Buttons.B, 2);
+      buttonConverter.Add ((int)Buttons.X, 3);
+      buttonConverter.Add ((int)Buttons.Y, 4);
+      buttonConverter.Add ((int)Buttons.LeftShoulder, 5);
+      buttonConverter.Add ((int)Buttons.RightShoulder, 6);
+      buttonConverter.Add ((int)Buttons.Back, 7);
+      buttonConverter.Add ((int)Buttons.Start, 8);
+      buttonConverter.Add ((int)Buttons.LeftStick, 9);
+      buttonConverter.Add ((int)Buttons.RightStick, 10);
+      buttonConverter.Add ((int)Buttons.DPadUp, 11);
+      buttonConverter.Add ((int)Buttons.DPadRight, 12);
+      buttonConverter.Add ((int)Buttons.DPadDown, 13);
+      buttonConverter.Add ((int)Buttons.DPadLeft, 14);
+      buttonConverter.Add ((int)Buttons.LeftTrigger, 15);
+      buttonConverter.Add ((int)Buttons.RightTrigger, 16);
+      buttonConverter.Add ((int)Buttons.BigButton, 17);
 
       giPreviousMillisecs = BliXNA.MilliSecs ();
     }
