@@ -212,7 +212,7 @@ namespace GarveNo
             sprite Sprite = new sprite(BliXNA.gmGame, Graphics.gmGraphics, 
                 BliXNA.gsContentPathExtension + BliXNA.removeFileExtension(tex_file));
             
-            entity spriteEntity = (entity)Sprite;
+            entity spriteEntity = Sprite;
             Entity.assignEntityID(spriteEntity, parent);
             
             return spriteEntity.index;
@@ -306,7 +306,7 @@ namespace GarveNo
 
 
         const int maxPointCount = 16000;
-        static VertexPositionColor[] vertexData = new VertexPositionColor[16000];
+        static VertexPositionColor[] vertexData = new VertexPositionColor[maxPointCount];
         static int pointOffset = 0;
         #endregion
 
