@@ -43,7 +43,7 @@ namespace GarveNo
 
 			debugLogDelete ();
 
-			gmRandomSeed = (int)Rnd (0, 2147483647);
+			gmRandomSeed = (int)Rnd (0, int.MaxValue);
 		}
 
 		#region Window system
@@ -210,9 +210,9 @@ namespace GarveNo
 
 			Vector3 Angles;
 			Angles = new Vector3 ();
-			Angles.X = (float)Math.Atan2 ((float)(2 * (q0 * q1 + q2 * q3)), 1 - 2 * (Math.Pow (q1, 2) + Math.Pow (q2, 2)));
-			Angles.Y = (float)Math.Asin ((float)(2 * (q0 * q2 - q3 * q1)));
-			Angles.Z = (float)Math.Atan2 ((float)(2 * (q0 * q3 + q1 * q2)), 1 - 2 * (Math.Pow (q2, 2) + Math.Pow (q3, 2)));
+			Angles.X = (float)Math.Atan2 (2 * (q0 * q1 + q2 * q3), 1 - 2 * (Math.Pow (q1, 2) + Math.Pow (q2, 2)));
+			Angles.Y = (float)Math.Asin (2 * (q0 * q2 - q3 * q1));
+			Angles.Z = (float)Math.Atan2 (2 * (q0 * q3 + q1 * q2), 1 - 2 * (Math.Pow (q2, 2) + Math.Pow (q3, 2)));
 
 
 			return new Vector3 () { Y = MathHelper.ToDegrees (Angles.X), X = MathHelper.ToDegrees (Angles.Y), Z = MathHelper.ToDegrees (Angles.Z) };
@@ -938,10 +938,7 @@ namespace GarveNo
 
 		public static string CurrentDate ()
 		{
-			DateTime date = DateTime.Today;
-
-
-			return date.Date.ToString ("dd MMM yyyy");
+			return DateTime.Today.Date.ToString ("dd MMM yyyy");
 		}
 
 		public static void DebugLog (string message)
@@ -1104,9 +1101,7 @@ namespace GarveNo
 
 		public static int FontHeight ()
 		{
-			int size = gmFont.LineSpacing;
-
-			return size;
+			return gmFont.LineSpacing;
 		}
 
 		public static int StringHeight (string text)

@@ -503,7 +503,7 @@ namespace GarveNo
             }
 
             float angle = angle2 - angle1;
-            angle = angle / (float)sides;
+            angle = angle / sides;
 
             if (!centred)
             {
@@ -1290,9 +1290,7 @@ namespace GarveNo
             Rectangle imageRect1 = new Rectangle(x1 - img1.HandleX, y1 - img1.HandleY, img1.Width, img1.Height);
             Rectangle imageRect2 = new Rectangle(x2 - img2.HandleX, y2 - img2.HandleY, img2.Width, img2.Height);
 
-            bool overlapTest = imageRect1.Intersects(imageRect2);
-
-            return overlapTest ;
+            return imageRect1.Intersects(imageRect2);
         }
 
         // *****************
@@ -1303,9 +1301,7 @@ namespace GarveNo
             Rectangle imageRect1 = new Rectangle(x1, y1, width1, height1);
             Rectangle imageRect2 = new Rectangle(x2, y2, width2, height2);
 
-            bool result = imageRect1.Intersects(imageRect2);
-    
-            return result;
+            return imageRect1.Intersects(imageRect2);
         }
 
 
@@ -1596,8 +1592,7 @@ namespace GarveNo
                     //Only need to do a single pass as that is sufficient for all 1st and 2nd pass rendering (Mapped backdrops mostly)
                     for (int i = 0; i < maDrawZbuffered.Count; i++)
                     {
-                        float value = -(Vector3.Distance(cameraPos, array[i].PositionGlobal));
-                        distances[i] = value;
+                        distances[i] = -(Vector3.Distance(cameraPos, array[i].PositionGlobal));
                     }
 
                     Array.Sort<float, entity>(distances, array);

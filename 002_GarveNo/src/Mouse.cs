@@ -79,8 +79,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int X(bool global)
         {
-            int vsPosX=(int)globalPosition(global).X;
-            return vsPosX;
+            return (int)globalPosition(global).X;
         }
         /// <summary>
         /// Posição Y do mouse na tela
@@ -97,8 +96,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int Y(bool global)
         {
-            int vsPosY=(int)globalPosition(global).Y;
-            return vsPosY;
+            return (int)globalPosition(global).Y;
         }
         /// <summary>
         /// Scroll do mouse, para cima e para baixo
@@ -106,8 +104,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int Z()
         {
-            int scroll=(int)gvMousePosition.Z;
-            return scroll;
+            return (int)gvMousePosition.Z;
         }
         
       
@@ -117,8 +114,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int XSpeed()
         {
-            int vsPosXSpeed=(int)(gvMousePosition.X - gvMousePositionCache.X);
-            return vsPosXSpeed;
+            return (int)(gvMousePosition.X - gvMousePositionCache.X);
         }
         /// <summary>
         /// Velocidade da mudança de posição na coordenada Y
@@ -126,8 +122,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int YSpeed()
         {
-            int vsPosYSpeed=(int)(gvMousePosition.Y - gvMousePositionCache.Y);
-            return vsPosYSpeed;
+            return (int)(gvMousePosition.Y - gvMousePositionCache.Y);
         }
         /// <summary>
         /// Velocidade da mudança de posição na dimensão Z
@@ -135,8 +130,7 @@ namespace GarveNo
         /// <returns>Valor</returns>
         public static int ZSpeed()
         {
-            int vsZSpeed=(int)(gvMousePosition.Z - gvMousePositionCache.Z);
-            return vsZSpeed;
+            return (int)(gvMousePosition.Z - gvMousePositionCache.Z);
         }
         /// <summary>
         /// Coloca o cursor do mouse em uma posição da tela
@@ -202,9 +196,7 @@ namespace GarveNo
         /// <returns>Valor booleano</returns>
         public static bool Hit(int button)
         {
-            bool hit=down(mouseState, button) && !down(mouseStateCache, button);
-
-            return hit;
+            return down(mouseState, button) && !down(mouseStateCache, button);
 
         }
     }
