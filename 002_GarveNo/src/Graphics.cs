@@ -27,7 +27,7 @@ namespace GarveNo
         private static Color gmDrawColor = Color.White;
         private static int gi2DShapeSides = 32;
         private static float gfLineWidth = 1;
-        private static int gbRenderMode = 0;
+        private static int giRenderMode = 0;
         private static Vector2 gvPrintPos = Vector2.Zero;
         private static bool gbGraphicsCreated = false;
 
@@ -267,7 +267,7 @@ namespace GarveNo
         // 
         public static void RenderMode(int mode)
         {
-            gbRenderMode = mode;
+            giRenderMode = mode;
         }
 
         #endregion
@@ -1529,7 +1529,7 @@ namespace GarveNo
 
             gmGraphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-            switch (gbRenderMode)
+            switch (giRenderMode)
             {
                 case 0:
                     gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
@@ -1625,7 +1625,7 @@ namespace GarveNo
                     }
                 }
 
-                if (gbRenderMode != 0)
+                if (giRenderMode != 0)
                 {
                     gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
                 }

@@ -55,15 +55,15 @@ namespace GarveNo
         //INTERNALS
         internal static void assignTextureID(texture texture)
         {
-            int back, index = 0;
+            int freeIndex, index = 0;
             //find valid ID to assign to this texture
             if (freeTextures.Count > 0)
             {
-                back = (int)freeTextures.Pop();
+                freeIndex = (int)freeTextures.Pop();
 
                 //assign texture to a free node
-                maTextureList[back - 1] = texture; // handles count from 1
-                index = back;
+                maTextureList[freeIndex - 1] = texture; // handles count from 1
+                index = freeIndex;
 
             }
             else
