@@ -19,26 +19,26 @@ namespace GarveNo
         
         public object Before()
         {
-            object tmpObject = null;
+            object previous = null;
             if ((this.currentNode != this.customType.list.First) && 
                  this.currentNode.List != null)
             {
-                tmpObject = this.currentNode.Previous.Value;
+                previous = this.currentNode.Previous.Value;
             }
 
-            return tmpObject;
+            return previous;
         }
         
         public object After()
         {
-            object tmpObject = null;
+            object next = null;
             if ((this.currentNode != this.customType.list.Last) && 
                 this.currentNode.List != null)
             {
-                tmpObject = this.currentNode.Next.Value;
+                next = this.currentNode.Next.Value;
             }
 
-            return tmpObject;
+            return next;
         }
         
         public void Delete()
@@ -63,35 +63,35 @@ namespace GarveNo
 
         public void InsertBefore(CustomObject Object)
         {
-            LinkedList<object> tmpList = this.currentNode.List;
-            LinkedListNode<object> tmpNode = Object.currentNode;            
+            LinkedList<object> list = this.currentNode.List;
+            LinkedListNode<object> targetNode = Object.currentNode;            
             this.currentNode.List.Remove(this.currentNode);
-            if (tmpNode == tmpList.First)
+            if (targetNode == list.First)
             {
-                tmpList.AddFirst(this.currentNode);
-                this.currentNode = tmpList.First;
+                list.AddFirst(this.currentNode);
+                this.currentNode = list.First;
             }
             else
             {
-                tmpList.AddBefore(Object.currentNode, this.currentNode);            
-                this.currentNode = tmpNode.Previous;
+                list.AddBefore(Object.currentNode, this.currentNode);            
+                this.currentNode = targetNode.Previous;
             }               
         }
 
         public void InsertAfter(CustomObject Object)
         {
-            LinkedList<object> tmpList = this.currentNode.List;
-            LinkedListNode<object> tmpNode = Object.currentNode;
+            LinkedList<object> list = this.currentNode.List;
+            LinkedListNode<object> targetNode = Object.currentNode;
             this.currentNode.List.Remove(this.currentNode);
-            if (tmpNode == tmpList.Last)
+            if (targetNode == list.Last)
             {
-                tmpList.AddLast(this.currentNode);
-                this.currentNode = tmpList.Last;
+                list.AddLast(this.currentNode);
+                this.currentNode = list.Last;
             }
             else
             {
-                tmpList.AddAfter(Object.currentNode, this.currentNode);
-                this.currentNode = tmpNode.Next;
+                list.AddAfter(Object.currentNode, this.currentNode);
+                this.currentNode = targetNode.Next;
             }  
         }
     }
