@@ -27,7 +27,7 @@ namespace GarveNo
         private static Color gmDrawColor = Color.White;
         private static int gi2DShapeSides = 32;
         private static float gfLineWidth = 1;
-        private static int gbRenderMode = 0;
+        private static int giRenderMode = 0;
         private static Vector2 gvPrintPos = Vector2.Zero;
         private static bool gbGraphicsCreated = false;
 
@@ -267,7 +267,7 @@ namespace GarveNo
         // 
         public static void RenderMode(int mode)
         {
-            gbRenderMode = mode;
+            giRenderMode = mode;
         }
 
         #endregion
@@ -503,7 +503,7 @@ namespace GarveNo
             }
 
             float angle = angle2 - angle1;
-            angle = angle / (float)sides;
+            angle = angle / sides;
 
             if (!centred)
             {
@@ -1215,25 +1215,25 @@ namespace GarveNo
             {
               
                 int offsetX, offsetY;
-                int minX, minY, maxX, maxY;
+                int width1, height1, pointX, pointY;
 
                 if (!imageRect2.Contains(imageRect1))
                 {
                     offsetX = x2 - x1;
                     offsetY = y2 - y1;
 
-                    minX = imageObject1.Width;
-                    minY = imageObject1.Height;
+                    width1 = imageObject1.Width;
+                    height1 = imageObject1.Height;
 
                     //Main collision check
                     foreach (Point p in imageObject2.maFrames[frame2].hull)
                     {
-                        maxX = p.X + (offsetX);
-                        maxY = p.Y + (offsetY);
+                        pointX = p.X + (offsetX);
+                        pointY = p.Y + (offsetY);
 
-                        if (maxX >= 0 && maxY >= 0 && maxX < minX && maxY < minY)
+                        if (pointX >= 0 && pointY >= 0 && pointX < width1 && pointY < height1)
                         {
-                            if (imageObject1.maFrames[frame1].maskMap[maxX, maxY])
+                            if (imageObject1.maFrames[frame1].maskMap[pointX, pointY])
                             {
                                 mbImagesCollidedThisFrame = true;
                                 result = true;
@@ -1249,10 +1249,10 @@ namespace GarveNo
 
                     foreach (Point p in imageObject1.maFrames[frame1].hull)
                     {
-                        maxX = p.X + (offsetX);
-                        maxY = p.Y + (offsetY);
+                        pointX = p.X + (offsetX);
+                        pointY = p.Y + (offsetY);
 
-                        if (imageObject2.maFrames[frame2].maskMap[maxX, maxY])
+                        if (imageObject2.maFrames[frame2].maskMap[pointX, pointY])
                         {
                             mbImagesCollidedThisFrame = true;
                             result = true;
@@ -1290,9 +1290,7 @@ namespace GarveNo
             Rectangle imageRect1 = new Rectangle(x1 - img1.HandleX, y1 - img1.HandleY, img1.Width, img1.Height);
             Rectangle imageRect2 = new Rectangle(x2 - img2.HandleX, y2 - img2.HandleY, img2.Width, img2.Height);
 
-            bool overlapTest = imageRect1.Intersects(imageRect2);
-
-            return overlapTest ;
+            return imageRect1.Intersects(imageRect2);
         }
 
         // *****************
@@ -1303,9 +1301,7 @@ namespace GarveNo
             Rectangle imageRect1 = new Rectangle(x1, y1, width1, height1);
             Rectangle imageRect2 = new Rectangle(x2, y2, width2, height2);
 
-            bool result = imageRect1.Intersects(imageRect2);
-    
-            return result;
+            return imageRect1.Intersects(imageRect2);
         }
 
 
@@ -1533,7 +1529,7 @@ namespace GarveNo
 
             gmGraphics.GraphicsDevice.BlendState = BlendState.NonPremultiplied;
 
-            switch (gbRenderMode)
+            switch (giRenderMode)
             {
                 case 0:
                     gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
@@ -1596,8 +1592,7 @@ namespace GarveNo
                     //Only need to do a single pass as that is sufficient for all 1st and 2nd pass rendering (Mapped backdrops mostly)
                     for (int i = 0; i < maDrawZbuffered.Count; i++)
                     {
-                        float value = -(Vector3.Distance(cameraPos, array[i].PositionGlobal));
-                        distances[i] = value;
+                        distances[i] = -(Vector3.Distance(cameraPos, array[i].PositionGlobal));
                     }
 
                     Array.Sort<float, entity>(distances, array);
@@ -1630,7 +1625,7 @@ namespace GarveNo
                     }
                 }
 
-                if (gbRenderMode != 0)
+                if (giRenderMode != 0)
                 {
                     gmGraphics.GraphicsDevice.RasterizerState = RasterizerState.CullCounterClockwise;
                 }
