@@ -4,12 +4,11 @@ using Microsoft.Xna.Framework.GamerServices;
 
 namespace Platypus
 {
-	// Members the first commit calls but never wrote: each waits for the job named on its first line.
 	public partial class Platypus : Microsoft.Xna.Framework.Game
 	{
 		void initIntro(bool hallOfFame)
 		{
-			// title job: set up the title / attract loop (hall of fame first when true)
+			// set up the title / attract loop (hall of fame first when true)
 			delete_all();
 			roll_timer = 0;
 			for (int i = 0; i <= 10; i++)
@@ -28,7 +27,7 @@ namespace Platypus
 
 		void updateTitle()
 		{
-			// title job: update the title screen
+			// update the title screen
 			if (roll_state == 0)
 			{
 				//the level-1 scenery goes on scrolling behind the title
@@ -73,7 +72,7 @@ namespace Platypus
 
 		void rendertitle()
 		{
-			// title job: draw the title screen and its menu
+			// draw the title screen and its menu
 			if (roll_state == 0)
 			{
 				render_bg();
@@ -138,7 +137,7 @@ namespace Platypus
 
 		void select_screenInit()
 		{
-			// select screen job: set up the player / starting level select screen
+			// set up the player / starting level select screen
 			playerIndex[0] = miStartingPlayerIndex;
 			playerIndex[1] = -1;
 			selectCounter = 0; // the starting level chosen
@@ -161,7 +160,7 @@ namespace Platypus
 
 		void select_screen()
 		{
-			// select screen job: run the player / starting level select screen
+			// run the player / starting level select screen
 			if (gameState == gameStates.playInit)
 			{
 				// initialiseGame: the title's level images are freed, now the chosen level is the level
@@ -214,7 +213,7 @@ namespace Platypus
 
 		void FindStorageDevice(IAsyncResult result)
 		{
-			// storage job: take the chosen storage device
+			// take the chosen storage device
 			gmStorageDevice = Microsoft.Xna.Framework.GamerServices.Guide.EndShowStorageDeviceSelector(result);
 			saveLocationSet = gmStorageDevice != null;
 			mbStorageSelectorShown = true;
@@ -234,7 +233,7 @@ namespace Platypus
 
 		void loadConfig()
 		{
-			// storage job: load settings and high scores
+			// load settings and high scores
 			if (gmStorageDevice == null) return;
 			Config config = null;
 			gmContainer = gmStorageDevice.OpenContainer("Platypus");
@@ -277,7 +276,7 @@ namespace Platypus
 
 		void saveConfig()
 		{
-			// storage job: save settings and high scores
+			// save settings and high scores
 			if (gmStorageDevice == null) return;
 			GameSettings.settings.MusicVolume = musicMasterVolume;
 			GameSettings.settings.SoundFXVolume = soundFXMasterVolume;
@@ -297,7 +296,7 @@ namespace Platypus
 
 		void attemptToPurchase(PlayerIndex player)
 		{
-			// trial job: offer the purchase to the pad that asked; an account that cannot buy gets the error message
+			// offer the purchase to the pad that asked; an account that cannot buy gets the error message
 			if (Gamer.SignedInGamers[player] != null)
 				Guide.ShowMarketplace(player);
 			else
@@ -306,7 +305,7 @@ namespace Platypus
 
 		void activateScreenOffsets()
 		{
-			// display settings job: apply the screen position / scale offsets
+			// apply the screen position / scale offsets
 			//setScreenRes's picture, moved by the position and grown about its centre by the scale (game pixels; the title-safe values change nothing)
 			int growX = screenWidthOffset - titleSafeX * 2;
 			int growY = screenHeightOffset - titleSafeY * 2;
