@@ -27,11 +27,11 @@ namespace Platypus
             {
                 for (t = 0; t <= 23; t++)
                 {
-                    if (t * sayenjoy - skyoffset > -32.0f && t * sayenjoy - skyoffset < 290.0f)
+                    if (t * 32 - skyoffset > -32.0f && t * 32 - skyoffset < 290.0f)
                     {
-                        for (t2 = 0; t2 <= xRes; t2 += sayenjoy)
+                        for (t2 = 0; t2 <= xRes; t2 += 32)
                         {
-                            renvevikDrawBlock(skystrip_im, t2, t * sayenjoy - (int)skyoffset, t);
+                            renvevikDrawBlock(skystrip_im, t2, t * 32 - (int)skyoffset, t);
                         }
                     }
                 }
@@ -75,7 +75,7 @@ namespace Platypus
                 }
                 if (Variables.Level == 5)
                 {
-                    for (sl = -(counter / 4 % sayenjoy); sl <= xRes; sl += sayenjoy)
+                    for (sl = -(counter / 4 % 32); sl <= xRes; sl += 32)
                     {
                         if (2090 - sl < counter / 4)
                         {
@@ -95,7 +95,7 @@ namespace Platypus
                 }
                 if (Variables.Level > 0 && Variables.Level != 5)
                 {
-                    for (lcounter = 0; lcounter <= xRes; lcounter += sayenjoy)
+                    for (lcounter = 0; lcounter <= xRes; lcounter += 32)
                     {
                         renvevikDrawBlock(lake_im, lcounter, 287);
                     }
@@ -104,7 +104,7 @@ namespace Platypus
             else
             {
                 // colour
-                Graphics.SetColor((byte)load_cars, (byte)36, (byte)s_laser);
+                Graphics.SetColor(57, 36, 19);
                 Graphics.Rect(0, 200, xRes, 100	, true);
             }
 
@@ -114,7 +114,7 @@ namespace Platypus
 #region hillsAndLevel15stuff
 
     int t9, t10;
-    for (t9=0; t9<nufzenuf; t9++) 
+    for (t9=0; t9<100; t9++) 
 		{
 			for (t10=0; t10<9; t10++) 
 			{
@@ -136,7 +136,7 @@ namespace Platypus
                         #region smalleruptobigplane
                         if (t11 == 8 && Variables.Level >= 10 && Variables.Level < 15 && etmp.sprite == 2)
                         {
-                            mikeDrawImage(smoke_im[counta / 7 % 5 + 1], (int)etmp.x + 296, bigplane);
+                            mikeDrawImage(smoke_im[counta / 7 % 5 + 1], (int)etmp.x + 296, 72);
                             foreach (boulder bomd in boulder_List.list)
                             {
                                 mikeDrawImage(boulder_im[bomd.sprite], (int)bomd.x, (int)(bomd.y+vertscroll*layeryoff[8]));
@@ -196,7 +196,7 @@ namespace Platypus
 							mikeDrawImage(water_im[sl],lcounter,t);
 							lcounter=lcounter+GarveNo.Graphics.ImageWidth(water_im[sl]);						
 						}
-						t=(int)(layery[sl]+20+vertscroll*layeryoff[sl]*1.15f+cost[((counta+sl*80+bigsquid)*2)%360]*3);
+						t=(int)(layery[sl]+20+vertscroll*layeryoff[sl]*1.15f+cost[((counta+sl*80+40)*2)%360]*3);
 						lcounter=-(int)wateroff[sl*2];
 						while (lcounter<xRes) 
 						{
@@ -214,8 +214,8 @@ namespace Platypus
 			{
 				foreach (waterfall2 wtmp in waterfall2_List.list)
 				{
-						GarveNo.Graphics.Viewport((int)wtmp.x,(int)(wtmp.y+vertscroll*layeryoff[3]),saythatsall,480-(wtmp.y+vertscroll));
-						for (t=(int)(wtmp.y+vertscroll*layeryoff[3]-89+wtmp.offs); t<=490; t=t+say_mission_over) 
+						GarveNo.Graphics.Viewport((int)wtmp.x,(int)(wtmp.y+vertscroll*layeryoff[3]),31,480-(wtmp.y+vertscroll));
+						for (t=(int)(wtmp.y+vertscroll*layeryoff[3]-89+wtmp.offs); t<=490; t=t+89) 
 						{
 							mikeDrawImage(waterfall2_im,(int)wtmp.x,t);					
 						}
@@ -246,7 +246,7 @@ namespace Platypus
 					{
                         string muh = Localisation.msMess[blim.mess] + Localisation.msMess[blim.mess];
                         string muh2 = GarveNo.BliXNA.Mid(muh, blim.posInMsg, 7);
-                        GarveNo.Graphics.Text(blim.x-saucer - blim.messx, (int)(blim.y - 9 + vertscroll * layeryoff[t11])-1, muh2);
+                        GarveNo.Graphics.Text(blim.x-30 - blim.messx, (int)(blim.y - 9 + vertscroll * layeryoff[t11])-1, muh2);
                         int bbb= GarveNo.BliXNA.StringWidth(GarveNo.BliXNA.Left(muh2,1));
                         if (blim.messx>bbb) 
 						{
@@ -293,7 +293,7 @@ namespace Platypus
                         back_element mtmp = (back_element)ltmp.After();
 						if (wire_slam==0) 
                         {
-                            GarveNo.Graphics.SetColor((byte)distant_boat, 80, 162);	
+                            GarveNo.Graphics.SetColor(67, 80, 162);	
 }
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-50+vertscroll*layeryoff[t11]*1.2f),(int)mtmp.x,(int)(mtmp.y-126+vertscroll*layeryoff[5]*1.2f));
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-47+vertscroll*layeryoff[t11]*1.2f),(int)mtmp.x,(int)(mtmp.y-118+vertscroll*layeryoff[5]*1.2f));
@@ -304,16 +304,16 @@ namespace Platypus
                         back_element mtmp = (back_element)ltmp.After();
 if (wire_slam==0) 
 {
- GarveNo.Graphics.SetColor((byte)load_cars, (byte)back_bomb, 142);	
+ GarveNo.Graphics.SetColor(57, 70, 142);	
 }
 								pyx=(int)((mtmp.x-320)*0.8f+320);
 								pyy=(int)((mtmp.y-730+vertscroll*layeryoff[0]*1.2f)*0.8f+270);
 								collide_player(dot_im,pyx,pyy-vertscroll,0);
-								collide_player(dot_im,pyx,pyy+sayenjoy-vertscroll,0);
+								collide_player(dot_im,pyx,pyy+32-vertscroll,0);
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-126+vertscroll*layeryoff[t11]*1.2f),pyx,pyy);
-		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-118+vertscroll*layeryoff[t11]*1.2f),pyx,(pyy+sayenjoy));
+		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-118+vertscroll*layeryoff[t11]*1.2f),pyx,(pyy+32));
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-126+vertscroll*layeryoff[t11]*1.2f),pyx,(pyy-1));
-		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-118+vertscroll*layeryoff[t11]*1.2f),pyx,(pyy+saythatsall));
+		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-118+vertscroll*layeryoff[t11]*1.2f),pyx,(pyy+31));
 					}
 					if (ltmp.@typeof==4) 
 					{
@@ -324,16 +324,16 @@ if (wire_slam==0)
 						}
 						else
 						{	
-                                GarveNo.Graphics.SetColor((byte)distant_boat, 80, 172);	
+                                GarveNo.Graphics.SetColor(67, 80, 172);	
 }
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-20+vertscroll*layeryoff[t11]*2.4f),(int)mtmp.x,(int)(mtmp.y-50+vertscroll*layeryoff[7]*1.2f));
 		GarveNo.Graphics.Line((int)ltmp.x,(int)(ltmp.y-20+vertscroll*layeryoff[t11]*2.4f),(int)mtmp.x,(int)(mtmp.y-47+vertscroll*layeryoff[7]*1.2f));
                         mikeDrawImage(back_im[ltmp.sprite], (int)((ltmp.x - 320) * 1.3f) + 320, (int)((ltmp.y - 7 + vertscroll * layeryoff[t11] * 2.4f - 270) * 1.3f + 273));
                         mikeDrawImage(back_im[ltmp.sprite], (int)((ltmp.x-320)*1.3f+320), (int)((ltmp.y-7+vertscroll*layeryoff[t11]*2.4f-270f)*1.3f+290));
 					}
-					if (ltmp.sprite==skip_if_no_special && ltmp.mx>-1) 
+					if (ltmp.sprite==45 && ltmp.mx>-1) 
 					{
-						mikeDrawImage(big_wake_im,(int)ltmp.x-back_bomb,(int)(ltmp.y+vertscroll*layeryoff[ltmp.layer]+38),rander);
+						mikeDrawImage(big_wake_im,(int)ltmp.x-70,(int)(ltmp.y+vertscroll*layeryoff[ltmp.layer]+38),rander);
 					}
 				}
 			}	
@@ -363,10 +363,10 @@ if (wire_slam==0)
             recording = 0;
             moon_im[4] = renvevikLoadImage("gfx/big planet");
             GarveNo.Graphics.MidHandle(moon_im[4]);
-			title_balloon_im[1]=renvevikLoadAnimImage("gfx/title balloon yellow",set_ray,big_green_un_hits,0,3);
+			title_balloon_im[1]=renvevikLoadAnimImage("gfx/title balloon yellow",64,150,0,3);
 			GarveNo.Graphics.MaskImage(title_balloon_im[1],248,248,248);
 			GarveNo.Graphics.MidHandle(title_balloon_im[1]);
-			title_balloon_im[2]=renvevikLoadAnimImage("gfx/title balloon red",set_ray,big_green_un_hits,0,3);
+			title_balloon_im[2]=renvevikLoadAnimImage("gfx/title balloon red",64,150,0,3);
 			GarveNo.Graphics.MaskImage(title_balloon_im[2],248,248,248);
 			GarveNo.Graphics.MidHandle(title_balloon_im[2]);
 
@@ -429,7 +429,7 @@ if (wire_slam==0)
 								ut.mx=GarveNo.BliXNA.Rnd(-0.3f,0.3f);
 								ut.sprite=3;
 							}
-							for (int q=1; q<=saucer; q++) 
+							for (int q=1; q<=30; q++) 
 							{
                                 title_cloud ut = new title_cloud(title_cloud_List, false);
                                 ut.x = GarveNo.BliXNA.Rand(0, xRes);
@@ -442,14 +442,14 @@ if (wire_slam==0)
 							}
 
 							trigger[5]=0;
-							printLine(ref Localisation.msCongratulations,xRes/2-printLineWidth(ref Localisation.msCongratulations)/2,skip_if_no_special,1,-1,5, 0);
+							printLine(ref Localisation.msCongratulations,xRes/2-printLineWidth(ref Localisation.msCongratulations)/2,45,1,-1,5, 0);
 							printLine(ref Localisation.msYouHaveAHighScore,xRes/2-printLineWidth(ref Localisation.msYouHaveAHighScore)/2,80,2,-1,5, 0);
 							printLine(ref Localisation.msPleaseEnterYourName,xRes/2-printLineWidth(ref Localisation.msPleaseEnterYourName)/2,114, 2, -1, 5, 0);
                             smx = 0;
 							smy=0;
 							String qs=highest_score[playah].ToString();
 							while (qs.Length<7) qs=" "+qs;
-                            printLine(ref qs, xRes / 2 + returncounter3, 430, 1, -1, 5, 0);
+                            printLine(ref qs, xRes / 2 + 90, 430, 1, -1, 5, 0);
 
 							GarveNo.Key.Flush();
 							joyXDirCache=0;
@@ -527,19 +527,19 @@ if (wire_slam==0)
                         Sound.ChannelVolume(selectori, (float)(this.soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier));                           
 
 						int qz=selax+selay*11+1;
-							if ((uptoletter<12 && qz<set_hillpop) || mbNamePrefilled) 
+							if ((uptoletter<kiMaxHighscoreLength && qz<54) || mbNamePrefilled) 
 							{
 								if (mbNamePrefilled)
 								{
 									qz = 0;
 									mbNamePrefilled = false;
 								}
-								if (qz<make_mounted_guns && qz!=0)
+								if (qz<53 && qz!=0)
 								{
 									nameentered=nameentered+typein[qz];
 									uptoletter=uptoletter+1;
 								}
-								if (qz==make_mounted_guns) 
+								if (qz==53) 
 								{
 									nameentered=nameentered+" ";
 									uptoletter=uptoletter+1;
@@ -559,7 +559,7 @@ if (wire_slam==0)
 							printLine(ref et2, xRes / 2 - 250, 430, 2, -1, 6, 0);
 
 							}
-								if (qz==set_hillpop && uptoletter>0) 
+								if (qz==54 && uptoletter>0) 
 								{
 									 trigger[6]=2;
 								trigger[7]=2;
@@ -578,7 +578,7 @@ if (wire_slam==0)
 								nameentered=GarveNo.BliXNA.Left(nameentered ,uptoletter);
 								trigger[8]=3;
 								}
-						if (qz==wait_hillpop || GarveNo.Joy.Hit(Buttons.Start, inputIndex))
+						if (qz==55 || GarveNo.Joy.Hit(Buttons.Start, inputIndex))
 						{
                             // pass in the player number (playah, not inputIndex) because that way I don't have to retool the scores to use the input index instead of player numbers!
                             highScoreEntered(playah);
@@ -598,7 +598,7 @@ if (wire_slam==0)
                 if (ctmp.sprite == 3)
                 {
                     //horizontal
-                    if ((ctmp.mx < 0 && ctmp.x < -150) || (ctmp.mx > 0 && ctmp.x > xRes + big_green_un_hits))
+                    if ((ctmp.mx < 0 && ctmp.x < -150) || (ctmp.mx > 0 && ctmp.x > xRes + 150))
                     {
                         ctmp.y = GarveNo.BliXNA.Rand(0, 480);
                         if (GarveNo.BliXNA.Rand(1, 2) == 1)
@@ -608,7 +608,7 @@ if (wire_slam==0)
                         }
                         else
                         {
-                            ctmp.x = xRes + big_green_un_hits;
+                            ctmp.x = xRes + 150;
                             ctmp.mx = GarveNo.BliXNA.Rnd(-0.5f, -0.1f);
                         }
                     }
@@ -633,12 +633,12 @@ if (wire_slam==0)
             //background
             for (i = 7; i <= 21; i++)
             {
-                for (uu = 0; uu <= xRes; uu += sayenjoy)
+                for (uu = 0; uu <= xRes; uu += 32)
                 {
-                    renvevikDrawBlock(skystrip_im, uu, (i - 7) * sayenjoy, i); 
+                    renvevikDrawBlock(skystrip_im, uu, (i - 7) * 32, i); 
                 }
             }
-            mikeDrawImage(moon_im[4], 400, big_green_un_hits);
+            mikeDrawImage(moon_im[4], 400, 150);
             foreach (title_cloud ctmp in title_cloud_List.list)
             {
                 if (ctmp.sprite == 3)
@@ -650,15 +650,15 @@ if (wire_slam==0)
                     mikeDrawImage(title_balloon_im[playah], (int)ctmp.x, (int)ctmp.y, ctmp.sprite);
                 }
             }
-			for (int qy=0; qy<=xRes; qy=qy+set_ray) 
+			for (int qy=0; qy<=xRes; qy=qy+64) 
 			{
-				for (i=29; i<=154; i=i+sayenjoy) 
+				for (i=29; i<=154; i=i+32) 
 				{
 					mikeDrawImage(stipple_im,qy,i);
 				}
 			}
 
-			for (i=xRes/2-256; i<=xRes/2+288; i=i+set_ray) 
+			for (i=xRes/2-256; i<=xRes/2+288; i=i+64) 
 			{
 				mikeDrawImage(stipple_im,i,414);
 				mikeDrawImage(stipple_im,i,446);
@@ -676,7 +676,7 @@ if (wire_slam==0)
 							{
 								for (int qs=1; qs<=11; qs++) 
 								{
-									if (qb<gunmount) mikeDrawImage(font_im[1,1],xRes/2-220+qs*36,160+qr*36,qb);
+									if (qb<52) mikeDrawImage(font_im[1,1],xRes/2-220+qs*36,160+qr*36,qb);
 									qb=qb+1;
 								}
 							}

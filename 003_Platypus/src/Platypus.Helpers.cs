@@ -220,7 +220,7 @@ namespace Platypus
                 loSoundFXString = Localisation.msSoundFXOff;
             }
 
-            int gap = set_ray;
+            int gap = 64;
             int musicWidth = DrawTextWidth(ref loMusicString) + 24;
 
             int musicTotal = musicWidth + gap;
@@ -259,14 +259,14 @@ namespace Platypus
             drawBar(musicX + (musicWidth / 2), musicVerticalYOffset + 6, (float)musicMasterVolume / 10f, menuItem == 1);
             drawBar(soundFXX + (soundFXWidth / 2), fxVerticalYOffset + 6, (float)soundFXMasterVolume / 10f, menuItem == 2);
             //  Display the button labels centred at the bottom of the screen.
-            int x = saucer;
+            int x = 30;
             int buttonBaseWidth = DrawTextWidth(ref Localisation.msSelect);
             int buttonASize = (int)(buttonBaseWidth * 0.66f) + x;
             int buttonBSize = (int)(DrawTextWidth(ref Localisation.msBack) * 0.66f) + x;
             int nudge = (xRes / 2) - ((buttonASize + buttonBSize) / 2);
 
-            drawButton(ref Localisation.msSelect, img_buttonA, nudge, yRes - unblock_layer);
-            drawButton(ref Localisation.msBack, img_buttonB, nudge + buttonASize + saucer, yRes - unblock_layer);
+            drawButton(ref Localisation.msSelect, img_buttonA, nudge, yRes - 66);
+            drawButton(ref Localisation.msBack, img_buttonB, nudge + buttonASize + 30, yRes - 66);
         }
 
         /// <summary>
@@ -358,7 +358,7 @@ namespace Platypus
         /// <param name="selected">If set then use the highlighted colour.</param>
         private void drawBar(int x, int y, float mu, bool selected)
         {
-            int width = set_ray;
+            int width = 64;
             int height = 8;
             //  Set colour to black to erase behind the text
             //  so nothing will overlap it.
@@ -660,7 +660,7 @@ namespace Platypus
             rander = BliXNA.Rand(0, 3);
             for (int i = 1; i <= 10; i++)
             {
-                rands[i] = BliXNA.Rand(1, saucer);
+                rands[i] = BliXNA.Rand(1, 30);
             }
 
             if (recording != 2 || nuffz == 0)

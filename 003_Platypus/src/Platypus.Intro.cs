@@ -19,7 +19,7 @@ namespace Platypus
 			GarveNo.Graphics.AutoMidHandle(false);
 			mouse_cursor_im = renvevikLoadImage("gfx/pointer");
 			GarveNo.Graphics.MaskImage(mouse_cursor_im, 248, 0, 0);
-			GarveNo.Graphics.MaskImage(dot_im, 255, 244, sayenjoy);
+			GarveNo.Graphics.MaskImage(dot_im, 255, 244, 32);
 			slow_im = renvevikLoadImage("gfx/slow");
 			GarveNo.Graphics.MaskImage(slow_im, 248, 248, 248);
 			scores_im[0] = renvevikLoadImage("gfx/100");
@@ -50,7 +50,7 @@ namespace Platypus
 			stipple_im = renvevikLoadImage("gfx/stipple");
 			GarveNo.Graphics.MaskImage(stipple_im, 248, 248, 248);
 			GarveNo.Graphics.MidHandle(stipple_im);
-			skystrip_im = renvevikLoadAnimImage("gfx/sky16", sayenjoy, sayenjoy, 0, 24);
+			skystrip_im = renvevikLoadAnimImage("gfx/sky16", 32, 32, 0, 24);
 			ground_im = renvevikLoadImage("gfx/ground 16");
 			lake_im = renvevikLoadImage("gfx/lake 16");
 			transition_im = renvevikLoadImage("gfx/transition 16");
@@ -64,7 +64,7 @@ namespace Platypus
 			enemybullet_im[1] = renvevikLoadAnimImage("gfx/enemybullet", 12, 12, 0, 20);
 			GarveNo.Graphics.MidHandle(enemybullet_im[1]);
 			GarveNo.Graphics.MaskImage(enemybullet_im[1], 248, 248, 248);
-			enemybullet_im[2] = renvevikLoadAnimImage("gfx/laser", sayenjoy, sayenjoy, 0, 8);
+			enemybullet_im[2] = renvevikLoadAnimImage("gfx/laser", 32, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(enemybullet_im[2]);
 			enemybullet_im[3] = renvevikLoadImage("gfx/big bullet");
 			GarveNo.Graphics.MidHandle(enemybullet_im[3]);
@@ -82,21 +82,21 @@ namespace Platypus
 				GarveNo.Graphics.MidHandle(boulder_im[j]);
 				GarveNo.Graphics.MaskImage(boulder_im[j], 248, 248, 248);
 			}
-			ship_im[1] = renvevikLoadAnimImage("gfx/ships", 60, goldfish, 0, 5);
-			ship_im[2] = renvevikLoadAnimImage("gfx/ships2", 60, goldfish, 0, 5);
+			ship_im[1] = renvevikLoadAnimImage("gfx/ships", 60, 49, 0, 5);
+			ship_im[2] = renvevikLoadAnimImage("gfx/ships2", 60, 49, 0, 5);
 			GarveNo.Graphics.MaskImage(ship_im[1], 248, 248, 248);
 			GarveNo.Graphics.MaskImage(ship_im[2], 248, 248, 248);
 			GarveNo.Graphics.MaskImage(pod_im, 248, 0, 0);
-			flash_im[0] = renvevikLoadAnimImage("gfx/flashes", 23, s_laser, 0, 18);
+			flash_im[0] = renvevikLoadAnimImage("gfx/flashes", 23, 19, 0, 18);
 			GarveNo.Graphics.MidHandle(flash_im[0]);
-			flash_im[1] = renvevikLoadAnimImage("gfx/big flashes", 69, load_cars, 0, 18);
+			flash_im[1] = renvevikLoadAnimImage("gfx/big flashes", 69, 57, 0, 18);
 			GarveNo.Graphics.MidHandle(flash_im[1]);
 			for (int j = 1; j <= 4; j++)
 			{
 				string s = "gfx/bullet" + j;
 				bullet_im[j] = renvevikLoadImage(s);
 			}
-			bullet_im[5] = renvevikLoadAnimImage("gfx/rocket", blimp, s_laser, 0, 5);
+			bullet_im[5] = renvevikLoadAnimImage("gfx/rocket", 43, 19, 0, 5);
 			GarveNo.Graphics.MaskImage(bullet_im[5], 248, 248, 248);
 			for (int j = 1; j <= 5; j++)
 			{
@@ -109,50 +109,50 @@ namespace Platypus
 				GarveNo.Graphics.HandleImage(bullet_im[j + 5], (int)(GarveNo.Graphics.ImageWidth(bullet_im[j + 5]) / 1.5f), GarveNo.Graphics.ImageHeight(bullet_im[j + 5]) / 2);
 			}
 			shard_im[0] = renvevikLoadAnimImage("gfx/shards", 24, 24, 0, 18);
-			shard_im[1] = renvevikLoadAnimImage("gfx/debris1-red", give_bonus_credit, block_layer, 0, 8);
+			shard_im[1] = renvevikLoadAnimImage("gfx/debris1-red", 62, 65, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[1]);
-			shard_im[2] = renvevikLoadAnimImage("gfx/debris2-red", bigsquid, bigsquid, 0, 8);
+			shard_im[2] = renvevikLoadAnimImage("gfx/debris2-red", 40, 40, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[2]);
-			shard_im[3] = renvevikLoadAnimImage("gfx/debris1-green", saythatsall, sayenjoy, 0, 8);
+			shard_im[3] = renvevikLoadAnimImage("gfx/debris1-green", 31, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[3]);
 			shard_im[4] = renvevikLoadAnimImage("gfx/debris2-green", 20, 20, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[4]);
-			shard_im[5] = renvevikLoadAnimImage("gfx/debris1-grey", 29, saucer, 0, 8);
+			shard_im[5] = renvevikLoadAnimImage("gfx/debris1-grey", 29, 30, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[5]);
-			shard_im[6] = renvevikLoadAnimImage("gfx/debris2-grey", saucer, saucer, 0, 8);
+			shard_im[6] = renvevikLoadAnimImage("gfx/debris2-grey", 30, 30, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[6]);
-			shard_im[7] = renvevikLoadAnimImage("gfx/debris1-yellow", saythatsall, sayenjoy, 0, 8);
+			shard_im[7] = renvevikLoadAnimImage("gfx/debris1-yellow", 31, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[7]);
 			shard_im[8] = renvevikLoadAnimImage("gfx/debris2-yellow", 20, 20, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[8]);
-			shard_im[9] = renvevikLoadAnimImage("gfx/debris1-red2", saythatsall, sayenjoy, 0, 8);
+			shard_im[9] = renvevikLoadAnimImage("gfx/debris1-red2", 31, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[9]);
 			shard_im[10] = renvevikLoadAnimImage("gfx/debris2-red2", 20, 20, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[10]);
-			shard_im[11] = renvevikLoadAnimImage("gfx/debris1-green2", give_bonus_credit, block_layer, 0, 8);
+			shard_im[11] = renvevikLoadAnimImage("gfx/debris1-green2", 62, 65, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[11]);
-			shard_im[12] = renvevikLoadAnimImage("gfx/debris2-green2", bigsquid, bigsquid, 0, 8);
+			shard_im[12] = renvevikLoadAnimImage("gfx/debris2-green2", 40, 40, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[12]);
-			shard_im[13] = renvevikLoadAnimImage("gfx/debris1-white", saythatsall, sayenjoy, 0, 8);
+			shard_im[13] = renvevikLoadAnimImage("gfx/debris1-white", 31, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[13]);
 			shard_im[14] = renvevikLoadAnimImage("gfx/debris2-white", 20, 20, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[14]);
-			shard_im[15] = renvevikLoadAnimImage("gfx/debris1-orange", give_bonus_credit, block_layer, 0, 8);
+			shard_im[15] = renvevikLoadAnimImage("gfx/debris1-orange", 62, 65, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[15]);
-			shard_im[16] = renvevikLoadAnimImage("gfx/debris2-orange", bigsquid, bigsquid, 0, 8);
+			shard_im[16] = renvevikLoadAnimImage("gfx/debris2-orange", 40, 40, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[16]);
-			shard_im[17] = renvevikLoadAnimImage("gfx/debris1-tan", saythatsall, sayenjoy, 0, 8);
+			shard_im[17] = renvevikLoadAnimImage("gfx/debris1-tan", 31, 32, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[17]);
 			shard_im[18] = renvevikLoadAnimImage("gfx/debris2-tan", 20, 20, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[18]);
-			shard_im[s_laser] = renvevikLoadAnimImage("gfx/debris1-purple", give_bonus_credit, block_layer, 0, 8);
-			GarveNo.Graphics.MidHandle(shard_im[s_laser]);
-			shard_im[20] = renvevikLoadAnimImage("gfx/debris2-purple", bigsquid, bigsquid, 0, 8);
+			shard_im[19] = renvevikLoadAnimImage("gfx/debris1-purple", 62, 65, 0, 8);
+			GarveNo.Graphics.MidHandle(shard_im[19]);
+			shard_im[20] = renvevikLoadAnimImage("gfx/debris2-purple", 40, 40, 0, 8);
 			GarveNo.Graphics.MidHandle(shard_im[20]);
-			shard_im[21] = renvevikLoadAnimImage("gfx/debris1-black", give_bonus_credit, block_layer, 0, 8);
+			shard_im[21] = renvevikLoadAnimImage("gfx/debris1-black", 62, 65, 0, 8);
 			GarveNo.Graphics.MaskImage(shard_im[21], 248, 248, 248);
 			GarveNo.Graphics.MidHandle(shard_im[21]);
-			shard_im[22] = renvevikLoadAnimImage("gfx/debris2-black", bigsquid, bigsquid, 0, 8);
+			shard_im[22] = renvevikLoadAnimImage("gfx/debris2-black", 40, 40, 0, 8);
 			GarveNo.Graphics.MaskImage(shard_im[22], 248, 248, 248);
 			GarveNo.Graphics.MidHandle(shard_im[22]);
 			GarveNo.Graphics.MidHandle(turret_im);
@@ -177,20 +177,20 @@ namespace Platypus
 			GarveNo.Graphics.MidHandle(moon_im[3]);
 			GarveNo.Graphics.MaskImage(blimp_im, 248, 248, 248);
 			GarveNo.Graphics.MidHandle(blimp_im);
-			Smoke_ring_im[0] = renvevikLoadAnimImage("gfx/smoke ring 1", saythatsall, 96, 0, 6);
+			Smoke_ring_im[0] = renvevikLoadAnimImage("gfx/smoke ring 1", 31, 96, 0, 6);
 			GarveNo.Graphics.MidHandle(Smoke_ring_im[0]);
-			Smoke_ring_im[1] = renvevikLoadAnimImage("gfx/smoke ring 2", 16, tanks_n_building, 0, 6);
+			Smoke_ring_im[1] = renvevikLoadAnimImage("gfx/smoke ring 2", 16, 48, 0, 6);
 			GarveNo.Graphics.MidHandle(Smoke_ring_im[1]);
 			Smoke_ring_im[2] = renvevikLoadAnimImage("gfx/smoke ring 3", 11, 33, 0, 6);
 			GarveNo.Graphics.MidHandle(Smoke_ring_im[2]);
 			Smoke_ring_im[3] = renvevikLoadAnimImage("gfx/smoke ring 4", 6, 18, 0, 6);
 			GarveNo.Graphics.MidHandle(Smoke_ring_im[3]);
-			Smoke_ring_im[4] = renvevikLoadAnimImage("gfx/rocket trail", bigsquid, ray, 0, 7);
+			Smoke_ring_im[4] = renvevikLoadAnimImage("gfx/rocket trail", 40, 41, 0, 7);
 			GarveNo.Graphics.MidHandle(Smoke_ring_im[4]);
-			morph_im[0] = renvevikLoadAnimImage("gfx/morph", sayenjoy, 36, 0, 145);
+			morph_im[0] = renvevikLoadAnimImage("gfx/morph", 32, 36, 0, 145);
 			GarveNo.Graphics.MaskImage(morph_im[0], 248, 248, 248);
 			GarveNo.Graphics.MidHandle(morph_im[0]);
-			morph_im[1] = renvevikLoadAnimImage("gfx/morph2", sayenjoy, 36, 0, 145);
+			morph_im[1] = renvevikLoadAnimImage("gfx/morph2", 32, 36, 0, 145);
 			GarveNo.Graphics.MaskImage(morph_im[1], 248, 248, 248);
 			GarveNo.Graphics.MidHandle(morph_im[1]);
 			GarveNo.Graphics.MaskImage(littleships_im, 248, 248, 248);
@@ -299,10 +299,10 @@ namespace Platypus
 					GarveNo.BliXNA.SeedRnd(GarveNo.BliXNA.MilliSecs());
 					moon_im[4] = renvevikLoadImage("gfx/big planet");
 					GarveNo.Graphics.MidHandle(moon_im[4]);
-					title_balloon_im[1] = renvevikLoadAnimImage("gfx/title balloon yellow", set_ray, big_green_un_hits, 0, 3);
+					title_balloon_im[1] = renvevikLoadAnimImage("gfx/title balloon yellow", 64, 150, 0, 3);
 					GarveNo.Graphics.MaskImage(title_balloon_im[1], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(title_balloon_im[1]);
-					title_balloon_im[2] = renvevikLoadAnimImage("gfx/title balloon red", set_ray, big_green_un_hits, 0, 3);
+					title_balloon_im[2] = renvevikLoadAnimImage("gfx/title balloon red", 64, 150, 0, 3);
 					GarveNo.Graphics.MaskImage(title_balloon_im[2], 248, 248, 248);
 					GarveNo.Graphics.MidHandle(title_balloon_im[2]);
 
@@ -402,7 +402,7 @@ namespace Platypus
 				gameState = gameStates.playInit;
 				return;
 			}
-			if (roll_state == 3 && roll_timer == wait_for_no_enemies)
+			if (roll_state == 3 && roll_timer == 50)
 			{
 				trigger[1] = 1;
 			}
@@ -505,7 +505,7 @@ namespace Platypus
 
 		void initialiseGame()
 		{
-			GarveNo.Graphics.ClsColor(bigsquid, 59, 102);
+			GarveNo.Graphics.ClsColor(40, 59, 102);
 			highscorePlayerIndex[0] = -1;
 			highscorePlayerIndex[1] = -1;
 			if (roll_state == 0)
@@ -553,10 +553,10 @@ namespace Platypus
 			counta = 0;
 			counter = 0;
 			oldcounter = 0;
-			x[1] = nufzenuf;
+			x[1] = 100;
 			y[1] = 229;
 			frame[1] = 8;
-			x[2] = nufzenuf;
+			x[2] = 100;
 			y[2] = 277;
 			frame[2] = 8;
 			lives_off = 0;
@@ -584,13 +584,13 @@ namespace Platypus
 			shardno = 0;
 			starno = 0;
 			shotspeed = 3;
-			shotchance = nufzenuf;
+			shotchance = 100;
 			maxshot = 8;
 			shotwait = 80;
 			GarveNo.BliXNA.MilliSecs();
 			pt1 = 640;
 			pt2 = 4000;
-			mfader = nufzenuf;
+			mfader = 100;
 			dead[1] = 0;
 			dead[2] = 0;
 			dataevent = 0;
@@ -600,8 +600,8 @@ namespace Platypus
 			secs = 0;
 			prims_hit = 0;
 			secs_hit = 0;
-			makecounter(0, 95, saucer, 0, 7, 0);
-			makecounter(1, xRes - say_bonus_250000 - 168 - 10, saucer, 0, 7, 1);
+			makecounter(0, 95, 30, 0, 7, 0);
+			makecounter(1, xRes - 85 - 168 - 10, 30, 0, 7, 1);
 			recordupto = 0;
 			if (recording != 0) GarveNo.BliXNA.SeedRnd(1);
 			if (recording == 0) select_screen();

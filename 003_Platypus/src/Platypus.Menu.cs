@@ -140,25 +140,25 @@ namespace Platypus
 					}
 
 					back_im[29] = renvevikLoadAnimImage("gfx/splash 1", 148, 200, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[29], eruption, 200);
+					GarveNo.Graphics.HandleImage(back_im[29], 74, 200);
 
-					back_im[saucer] = renvevikLoadAnimImage("gfx/splash 3",laser_squid, 113, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[saucer], ray, 113);
+					back_im[30] = renvevikLoadAnimImage("gfx/splash 3",83, 113, 0, 4);
+					GarveNo.Graphics.HandleImage(back_im[30], 41, 113);
 
-					back_im[saythatsall] = renvevikLoadAnimImage("gfx/splash 4", give_bonus_credit, last_boss, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[saythatsall], saythatsall, last_boss);
+					back_im[31] = renvevikLoadAnimImage("gfx/splash 4", 62, 84, 0, 4);
+					GarveNo.Graphics.HandleImage(back_im[31], 31, 84);
 
-					back_im[sayenjoy] = renvevikLoadAnimImage("gfx/splash 5",47, set_ray, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[sayenjoy], 23, set_ray);
+					back_im[32] = renvevikLoadAnimImage("gfx/splash 5",47, 64, 0, 4);
+					GarveNo.Graphics.HandleImage(back_im[32], 23, 64);
 
-					back_im[33] = renvevikLoadAnimImage("gfx/splash 6",pylons, tanks_n_building, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[33], 17, tanks_n_building);
+					back_im[33] = renvevikLoadAnimImage("gfx/splash 6",35, 48, 0, 4);
+					GarveNo.Graphics.HandleImage(back_im[33], 17, 48);
 
-					back_im[back_redbigun] = renvevikLoadAnimImage("gfx/splash 7",26, pylons, 0, 4);
-					GarveNo.Graphics.HandleImage(back_im[back_redbigun], 13, pylons);
+					back_im[34] = renvevikLoadAnimImage("gfx/splash 7",26, 35, 0, 4);
+					GarveNo.Graphics.HandleImage(back_im[34], 13, 35);
 
-					back_im[pylons] = renvevikLoadAnimImage("gfx/parrot", special_for_no_explode, 37, 0, 5);
-					GarveNo.Graphics.MidHandle(back_im[pylons]);
+					back_im[35] = renvevikLoadAnimImage("gfx/parrot", 44, 37, 0, 5);
+					GarveNo.Graphics.MidHandle(back_im[35]);
 
 					back_im[36] = renvevikLoadAnimImage("gfx/parrot2", 24, 20, 0, 5);
 					GarveNo.Graphics.MidHandle(back_im[36]);
@@ -170,12 +170,12 @@ namespace Platypus
 						GarveNo.Graphics.MidHandle(back_im[36 + i]);
 					}
 
-					back_im[special_for_no_explode] = renvevikLoadAnimImage("gfx/little splash", 29, 39, 0, 4);
-					GarveNo.Graphics.MidHandle(back_im[special_for_no_explode]);
+					back_im[44] = renvevikLoadAnimImage("gfx/little splash", 29, 39, 0, 4);
+					GarveNo.Graphics.MidHandle(back_im[44]);
 
-					back_im[skip_if_no_special] = renvevikLoadImage("gfx/cargo boat");
-					GarveNo.Graphics.MaskImage(back_im[skip_if_no_special], 248, 248, 248);
-					GarveNo.Graphics.MidHandle(back_im[skip_if_no_special]);
+					back_im[45] = renvevikLoadImage("gfx/cargo boat");
+					GarveNo.Graphics.MaskImage(back_im[45], 248, 248, 248);
+					GarveNo.Graphics.MidHandle(back_im[45]);
 
 					wake_im = renvevikLoadAnimImage("gfx/boat wake", 198, 13, 0, 4);
 					GarveNo.Graphics.MidHandle(wake_im);
@@ -307,18 +307,18 @@ namespace Platypus
 					}
 					mikeFreeImage(back_im[29]);
 					back_im[29] = 0;
-					mikeFreeImage(back_im[saucer]);
-					back_im[saucer] = 0;
-					mikeFreeImage(back_im[saythatsall]);
-					back_im[saythatsall] = 0;
-					mikeFreeImage(back_im[sayenjoy]);
-					back_im[sayenjoy] = 0;
+					mikeFreeImage(back_im[30]);
+					back_im[30] = 0;
+					mikeFreeImage(back_im[31]);
+					back_im[31] = 0;
+					mikeFreeImage(back_im[32]);
+					back_im[32] = 0;
 					mikeFreeImage(back_im[33]);
 					back_im[33] = 0;
-					mikeFreeImage(back_im[back_redbigun]);
-					back_im[back_redbigun] = 0;
-					mikeFreeImage(back_im[pylons]);
-					back_im[pylons] = 0;
+					mikeFreeImage(back_im[34]);
+					back_im[34] = 0;
+					mikeFreeImage(back_im[35]);
+					back_im[35] = 0;
 					mikeFreeImage(back_im[36]);
 					back_im[36] = 0;
 					for (i = 1; i <= 7; i++)
@@ -326,10 +326,10 @@ namespace Platypus
 						mikeFreeImage(back_im[36 + i]);
 						back_im[36 + i] = 0;
 					}
-					mikeFreeImage(back_im[special_for_no_explode]);
-					back_im[special_for_no_explode] = 0;
-					mikeFreeImage(back_im[skip_if_no_special]);
-					back_im[skip_if_no_special] = 0;
+					mikeFreeImage(back_im[44]);
+					back_im[44] = 0;
+					mikeFreeImage(back_im[45]);
+					back_im[45] = 0;
 					mikeFreeImage(wake_im);
 					wake_im = 0;
 					mikeFreeImage(big_wake_im);
@@ -389,7 +389,7 @@ namespace Platypus
 
 			if (Localisation.Language == Localisation.Languages.German)
 			{
-				menuSizeOffset = set_ray;
+				menuSizeOffset = 64;
 			}
 			for (int stippleY = topMenuOffset; stippleY <= topMenuOffset + (imageHeight * 5); stippleY = stippleY + imageHeight)
 			{
@@ -424,7 +424,7 @@ namespace Platypus
 		GarveNo.Graphics.SetColor(255, 0, 0);
 		int menuPosition = 218;
 		int menuPositionSetHighScores = menuPosition + 35;
-        int menuPositionHighScores = menuPosition + back_bomb;
+        int menuPositionHighScores = menuPosition + 70;
 		int menuPositionPromo = menuPosition + 105;
 		int menuPositionExit = menuPosition + 140;
 

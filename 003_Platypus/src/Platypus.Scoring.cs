@@ -56,9 +56,9 @@ namespace Platypus
 
 
             if ((weapon_count[1] != 0) && (players[0].IsActive == true) && (counteractive[4] == 0))
-                makecounter(4, 27, saucer, weapon_count[1] / 60, 2, 1);
+                makecounter(4, 27, 30, weapon_count[1] / 60, 2, 1);
             if ((weapon_count[2] != 0) && (players[1].IsActive == true) && (counteractive[5] == 0))
-                makecounter(5, xRes - 58, saucer, weapon_count[2] / 60, 2, 0);
+                makecounter(5, xRes - 58, 30, weapon_count[2] / 60, 2, 0);
 
             if (players[0].IsActive == false)
                 counteractive[2] = 0;
@@ -66,9 +66,9 @@ namespace Platypus
                 if (counteractive[2] == 0)
                 {
                     if (players[0].Lives < 10)
-                        makecounter(2, parrots, yRes - 20 - 9, players[0].Lives, 1, 0);
+                        makecounter(2, 75, yRes - 20 - 9, players[0].Lives, 1, 0);
                     else
-                        makecounter(2, parrots, yRes - 20 - 9, players[0].Lives, 2, 0);
+                        makecounter(2, 75, yRes - 20 - 9, players[0].Lives, 2, 0);
                 }
             if (players[1].IsActive == false)
                 counteractive[3] = 0;

@@ -80,7 +80,7 @@ namespace Platypus
 				RenderMenu();
 				foreach (scroll_letter sl in scroll_letter_List.list)
 				{
-					if (sl.@char <= make_waterfall)
+					if (sl.@char <= 51)
 					{
 						GarveNo.Graphics.DrawImage(font_im[1, 2], sl.x, yRes - 24, sl.@char, new Vector2(sl.grow, 1), sl.rotation);
 					}
@@ -94,12 +94,12 @@ namespace Platypus
 			{
 				for (int i = 7; i <= 21; i++)
 				{
-					for (int j = 0; j <= xRes; j += sayenjoy)
+					for (int j = 0; j <= xRes; j += 32)
 					{
-						renvevikDrawBlock(skystrip_im, j, (i - 7) * sayenjoy, i);
+						renvevikDrawBlock(skystrip_im, j, (i - 7) * 32, i);
 					}
 				}
-				mikeDrawImage(moon_im[4], 400, big_green_un_hits);
+				mikeDrawImage(moon_im[4], 400, 150);
 				foreach (title_cloud tit in title_cloud_List.list)
 				{
 					if (tit.sprite == 3)

@@ -105,7 +105,7 @@ namespace Platypus
              * 
              */
             //Load a single image for the second font.
-            font_im[1, 3] = GarveNo.Graphics.LoadAnimImage("logo/fontc1", 18, 20, 0, gunmount);
+            font_im[1, 3] = GarveNo.Graphics.LoadAnimImage("logo/fontc1", 18, 20, 0, 52);
 
             img_buttonA = Graphics.LoadImage("gfx/button_A");
             img_buttonB = Graphics.LoadImage("gfx/button_B");
