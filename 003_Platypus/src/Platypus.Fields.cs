@@ -55,8 +55,8 @@ namespace Platypus
 		const int titleSafeX =	10;
 		const int titleSafeY =	20;
 
-		public static int xRes = titleSafeX;
-		public static int yRes = titleSafeY;
+		public static int xRes = 10;
+		public static int yRes = 20;
 
 		int buyMeScreens = GameSettings.gi_INTERNAL_RESOLUTION_HEIGHT;
 
@@ -183,7 +183,7 @@ namespace Platypus
 		//Big explostion effect, used for now on radar collapse.
 		RumbleStyle rumbleStyle_bigExplosion = new RumbleStyle();
 
-		int xde = titleSafeX + 24;
+		int xde = 34;
 		int[] highScoreEnter_player = new int[GameSettings.gi_MAX_PLAYERS];   //current player when entering highscores.
 		int bonusPoints = 0;
 
