@@ -244,15 +244,15 @@ namespace Platypus
                     ramp = blim.x - 24;
 					if (ramp>0) 
 					{
-                        string muh = Localisation.msMess[blim.mess] + Localisation.msMess[blim.mess];
-                        string muh2 = GarveNo.BliXNA.Mid(muh, blim.posInMsg, 7);
-                        GarveNo.Graphics.Text(blim.x-30 - blim.messx, (int)(blim.y - 9 + vertscroll * layeryoff[t11])-1, muh2);
-                        int bbb= GarveNo.BliXNA.StringWidth(GarveNo.BliXNA.Left(muh2,1));
-                        if (blim.messx>bbb) 
+                        string message = Localisation.msMess[blim.mess] + Localisation.msMess[blim.mess];
+                        string shownText = GarveNo.BliXNA.Mid(message, blim.posInMsg, 7);
+                        GarveNo.Graphics.Text(blim.x-30 - blim.messx, (int)(blim.y - 9 + vertscroll * layeryoff[t11])-1, shownText);
+                        int firstLetterWidth= GarveNo.BliXNA.StringWidth(GarveNo.BliXNA.Left(shownText,1));
+                        if (blim.messx>firstLetterWidth) 
 						{
 							blim.messx=0;
 							blim.posInMsg=blim.posInMsg+1;
-							if (blim.posInMsg>muh.Length/2) 
+							if (blim.posInMsg>message.Length/2) 
 							{
 								blim.posInMsg=1;
 							}
@@ -494,15 +494,15 @@ if (wire_slam==0)
         }
         public void updateentername(int playah)
         {
-            int jo = 0;
+            int buttonHit = 0;
             int inputIndex = this.highscorePlayerIndex[playah - 1];
             MenuInput.GetMenuInput(inputIndex);
             scoreCharX += MenuInput.JoyXOffset;
             scoreCharY += MenuInput.JoyYOffset;
             if ( MenuInput.JoyXOffset != 0 || MenuInput.JoyYOffset != 0)
             {
-                int selectori = Sound.Play(soundClick);
-                Sound.ChannelVolume(selectori, (float)(this.soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier));                           
+                int channel = Sound.Play(soundClick);
+                Sound.ChannelVolume(channel, this.soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);                           
             }
             // wrap cursor around at the edges of the keyboard
             if (scoreCharX < 0) scoreCharX = 10;
@@ -516,30 +516,30 @@ if (wire_slam==0)
                             selax = (selx + Graphics.ImageWidth(selector_box_im) / 2 - (xRes / 2 - 207)) / 36;
                             selay = (sely + Graphics.ImageHeight(selector_box_im) / 2 - 171) / 36;
 
-            bool[] butts = getAllButtonHits();
-            if (butts[inputIndex+1])
+            bool[] buttonHits = getAllButtonHits();
+            if (buttonHits[inputIndex+1])
             {
-                jo = 1;
+                buttonHit = 1;
             }
-					if ((jo==1 && wait_for_no_button==0) || mbNamePrefilled)
+					if ((buttonHit==1 && wait_for_no_button==0) || mbNamePrefilled)
 					{
-                        int selectori = Sound.Play(sfx_sd[10]);
-                        Sound.ChannelVolume(selectori, (float)(this.soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier));                           
+                        int channel = Sound.Play(sfx_sd[10]);
+                        Sound.ChannelVolume(channel, this.soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);                           
 
-						int qz=selax+selay*11+1;
-							if ((uptoletter<kiMaxHighscoreLength && qz<54) || mbNamePrefilled) 
+						int keyNumber=selax+selay*11+1;
+							if ((uptoletter<kiMaxHighscoreLength && keyNumber<54) || mbNamePrefilled) 
 							{
 								if (mbNamePrefilled)
 								{
-									qz = 0;
+									keyNumber = 0;
 									mbNamePrefilled = false;
 								}
-								if (qz<53 && qz!=0)
+								if (keyNumber<53 && keyNumber!=0)
 								{
-									nameentered=nameentered+typein[qz];
+									nameentered=nameentered+typein[keyNumber];
 									uptoletter=uptoletter+1;
 								}
-								if (qz==53) 
+								if (keyNumber==53) 
 								{
 									nameentered=nameentered+" ";
 									uptoletter=uptoletter+1;
@@ -559,7 +559,7 @@ if (wire_slam==0)
 							printLine(ref et2, xRes / 2 - 250, 430, 2, -1, 6, 0);
 
 							}
-								if (qz==54 && uptoletter>0) 
+								if (keyNumber==54 && uptoletter>0) 
 								{
 									 trigger[6]=2;
 								trigger[7]=2;
@@ -578,14 +578,14 @@ if (wire_slam==0)
 								nameentered=GarveNo.BliXNA.Left(nameentered ,uptoletter);
 								trigger[8]=3;
 								}
-						if (qz==55 || GarveNo.Joy.Hit(Buttons.Start, inputIndex))
+						if (keyNumber==55 || GarveNo.Joy.Hit(Buttons.Start, inputIndex))
 						{
                             // pass in the player number (playah, not inputIndex) because that way I don't have to retool the scores to use the input index instead of player numbers!
                             highScoreEntered(playah);
 						}
 					}
 
-					wait_for_no_button=jo;
+					wait_for_no_button=buttonHit;
                 updateBalloons();
                     updateletters();
         }

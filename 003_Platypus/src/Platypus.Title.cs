@@ -183,13 +183,13 @@ namespace Platypus
 				int chan = GarveNo.Sound.Play(soundClick);
 				GarveNo.Sound.ChannelVolume(chan, soundFXMasterVolume * 0.1f * soundFXVolumeMultiplier);
 			}
-			int jo = getStartingPlayerButtonHit(1) ? 1 : 0;
-			if (jo == 1 && wait_for_no_button == 0)
+			int buttonHit = getStartingPlayerButtonHit(1) ? 1 : 0;
+			if (buttonHit == 1 && wait_for_no_button == 0)
 			{
 				playMenuSelectSound();
 				gameState = gameStates.playInit;
 			}
-			wait_for_no_button = jo;
+			wait_for_no_button = buttonHit;
 
 			GarveNo.Graphics.SetColor(0, 0, 0);
 			GarveNo.Graphics.Rect(0, 0, xRes, yRes, true);
