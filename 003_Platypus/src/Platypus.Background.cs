@@ -358,7 +358,7 @@ if (wire_slam==0)
             musicfile = music_highScore;
             GarveNo.Sound.Loop(musicfile);
             musicchannel = GarveNo.Sound.Play(musicfile);
-            GarveNo.Sound.ChannelVolume(musicchannel, (float)((float)musicvol / 100.0f * (float)(musicMasterVolume * 0.1f) * (float)musicVolumeMultiplier));
+            GarveNo.Sound.ChannelVolume(musicchannel, musicvol / 100.0f * (musicMasterVolume * 0.1f) * musicVolumeMultiplier);
             
             recording = 0;
             moon_im[4] = renvevikLoadImage("gfx/big planet");

@@ -61,7 +61,7 @@ namespace Platypus
 
                 if (musicMasterVolume != oldValue)
                 {
-                    Sound.ChannelVolume(musicchannel, ((float)musicMasterVolume * 0.1f) * musicVolumeMultiplier);
+                    Sound.ChannelVolume(musicchannel, (musicMasterVolume * 0.1f) * musicVolumeMultiplier);
 
                     if (musicMasterVolume == 0)
                     {
@@ -256,8 +256,8 @@ namespace Platypus
                 drawTV(displayX + displayWidth / 2 + 60, settingsVerticalYOffset + 10, false, false);
             }
 
-            drawBar(musicX + (musicWidth / 2), musicVerticalYOffset + 6, (float)musicMasterVolume / 10f, menuItem == 1);
-            drawBar(soundFXX + (soundFXWidth / 2), fxVerticalYOffset + 6, (float)soundFXMasterVolume / 10f, menuItem == 2);
+            drawBar(musicX + (musicWidth / 2), musicVerticalYOffset + 6, musicMasterVolume / 10f, menuItem == 1);
+            drawBar(soundFXX + (soundFXWidth / 2), fxVerticalYOffset + 6, soundFXMasterVolume / 10f, menuItem == 2);
             //  Display the button labels centred at the bottom of the screen.
             int x = 30;
             int buttonBaseWidth = DrawTextWidth(ref Localisation.msSelect);
@@ -281,7 +281,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {
@@ -318,7 +318,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {
@@ -371,7 +371,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {

@@ -237,7 +237,7 @@ namespace Platypus
                 {
                     for (int lp = 0; lp <= 60; lp++)
                     {
-                        Sound.ChannelVolume(musicchannel, musicvol / 100 / 60 * (60 - lp) * ((float)this.musicMasterVolume * 0.1f) * Platypus.musicVolumeMultiplier);
+                        Sound.ChannelVolume(musicchannel, musicvol / 100 / 60 * (60 - lp) * (this.musicMasterVolume * 0.1f) * Platypus.musicVolumeMultiplier);
                         BliXNA.Delay(25);
                     }
 
