@@ -418,19 +418,19 @@ namespace Platypus
             int sayLength = say.Length;
             float pos_x = 0;
             char character;
-            int xx = 0;
-            int ixx = 0;
-            int ixy = 0;
-            float ixs = 0;     // width of char
+            int fontFrame = 0;
+            int specialChar = 0;
+            int yOffset = 0;
+            float xScale = 0;     // width of char
             float rot = 0;
-            int comp = 0;
+            int compression = 0;
             if (compressed)
             {
-                comp = 1;
+                compression = 1;
             }
             else
             {
-                comp = 0;
+                compression = 0;
             }
             if (centered == 1)
             {
@@ -445,27 +445,27 @@ namespace Platypus
                 character = say[i];
                 if (character != ksSpace)
                 {
-                    Localisation.GetCharacter(character, out xx, out ixx, out ixy, out rot, out ixs);
-                    if (xx > (4 + 7 + 40))
+                    Localisation.GetCharacter(character, out fontFrame, out specialChar, out yOffset, out rot, out xScale);
+                    if (fontFrame > (4 + 7 + 40))
                     {
-                        xx = -1;
+                        fontFrame = -1;
                     }
-                    if (xx != -1)
+                    if (fontFrame != -1)
                     {
                         Graphics.DrawImage(font_im[1, 3],
-                            (int)pos_x, y, xx, new Vector2(ixs * scale, scale), rot);
+                            (int)pos_x, y, fontFrame, new Vector2(xScale * scale, scale), rot);
                     }
-                    if (ixx > -1)
+                    if (specialChar > -1)
                     {
                         Graphics.DrawImage(img_specialCharsSmall,
-                            (int)pos_x, y + ixy * scale, ixx, new Vector2(ixs * scale, scale), 0);
+                            (int)pos_x, y + yOffset * scale, specialChar, new Vector2(xScale * scale, scale), 0);
                     }
                 }
                 else
                 {
-                    xx = -1;
+                    fontFrame = -1;
                 }
-                pos_x = pos_x + (16 - 1) * scale - comp;
+                pos_x = pos_x + (16 - 1) * scale - compression;
             }
         }
 
