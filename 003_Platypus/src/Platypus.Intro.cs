@@ -226,7 +226,7 @@ namespace Platypus
 				if (displaySetting == 0 && roll_state == 0)
 				{
 
-					menuItem += (int)MenuInput.JoyYOffset;
+					menuItem += MenuInput.JoyYOffset;
 				}
 				if (menuItem > menuItemsTotal) menuItem = menuItemsTotal;
 				if (menuItem < 1) menuItem = 1;
@@ -358,24 +358,24 @@ namespace Platypus
 					}
 					for (int i = 1; i <= 12; i++)
 					{
-						Platypus.title_cloud tit = new Platypus.title_cloud(title_cloud_List,false);
-						tit.x = GarveNo.BliXNA.Rand(0, xRes);
-						tit.y = GarveNo.BliXNA.Rand(0, yRes);
-						tit.mx = GarveNo.BliXNA.Rnd(-0.2f, 0.2f);
-						tit.sprite = 3;
+						Platypus.title_cloud cloud = new Platypus.title_cloud(title_cloud_List,false);
+						cloud.x = GarveNo.BliXNA.Rand(0, xRes);
+						cloud.y = GarveNo.BliXNA.Rand(0, yRes);
+						cloud.mx = GarveNo.BliXNA.Rnd(-0.2f, 0.2f);
+						cloud.sprite = 3;
 					}
 					if (roll_state == 1 || roll_state == 99)
 					{
 						for (int i = 1; i <= 25; i++)
 						{
-							Platypus.title_cloud tit = new Platypus.title_cloud(title_cloud_List,false);
-							tit.x = GarveNo.BliXNA.Rand(0, xRes);
-							tit.y = GarveNo.BliXNA.Rand(0, yRes);
-							if (i < 18) tit.sprite = 2;
-							else if (i < 24) tit.sprite = 1;
-							else tit.sprite = 0;
-							tit.mx = GarveNo.BliXNA.Rnd(-1f, 1f) / (tit.sprite + 1);
-							tit.my = GarveNo.BliXNA.Rnd(-6f, -2f) / (tit.sprite + 1);
+							Platypus.title_cloud cloud = new Platypus.title_cloud(title_cloud_List,false);
+							cloud.x = GarveNo.BliXNA.Rand(0, xRes);
+							cloud.y = GarveNo.BliXNA.Rand(0, yRes);
+							if (i < 18) cloud.sprite = 2;
+							else if (i < 24) cloud.sprite = 1;
+							else cloud.sprite = 0;
+							cloud.mx = GarveNo.BliXNA.Rnd(-1f, 1f) / (cloud.sprite + 1);
+							cloud.my = GarveNo.BliXNA.Rnd(-6f, -2f) / (cloud.sprite + 1);
 						}
 					}
 				}

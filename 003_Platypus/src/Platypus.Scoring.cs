@@ -534,14 +534,14 @@ namespace Platypus
                     case 9:
                         h.y = h.y + h.my;
                         h.x = h.x + h.mx;
-                        if ((h.y >= (int)layery[h.layer]) && (h.var1 == 0))
+                        if ((h.y >= layery[h.layer]) && (h.var1 == 0))
                         {
                             h.var1 = 1;
                             for (n = 1; n <= 20; n++)
                             {
                                 a = new back_element(back_element_List, true);
                                 a.x = h.x;
-                                a.y = (int)layery[h.layer];
+                                a.y = layery[h.layer];
                                 a.layer = h.layer;
                                 a.sprite = 35 + h.layer;
                                 a.@typeof = 12;
@@ -550,7 +550,7 @@ namespace Platypus
                             }
                             a = new back_element(back_element_List, true);
                             a.x = h.x;
-                            a.y = (int)layery[h.layer];
+                            a.y = layery[h.layer];
                             a.layer = h.layer;
                             a.sprite = 27 + h.layer;
                             a.@typeof = 10;

@@ -100,15 +100,15 @@ namespace Platypus
 					}
 				}
 				mikeDrawImage(moon_im[4], 400, 150);
-				foreach (title_cloud tit in title_cloud_List.list)
+				foreach (title_cloud cloud in title_cloud_List.list)
 				{
-					if (tit.sprite == 3)
+					if (cloud.sprite == 3)
 					{
-						mikeDrawImage(moon_im[tit.sprite], (int)tit.x, (int)tit.y);
+						mikeDrawImage(moon_im[cloud.sprite], (int)cloud.x, (int)cloud.y);
 					}
 					else
 					{
-						mikeDrawImage(title_balloon_im[1], (int)tit.x, (int)tit.y, tit.sprite);
+						mikeDrawImage(title_balloon_im[1], (int)cloud.x, (int)cloud.y, cloud.sprite);
 					}
 				}
 				//COLLECT THESE!: the star of each weapon and the pod, the bonus of each score and the doubler, left of their names
