@@ -1,6 +1,6 @@
 namespace Platypus
 {
-	// Sizes and start-up settings used by the field declarations in Platypus.cs.
+	// Sizes and start-up settings used by the field declarations in Platypus.Fields.cs.
 	public static class GameSettings
 	{
 		public const int gi_MAX_PLAYERS = 4;
