@@ -61,7 +61,7 @@ namespace Platypus
 
                 if (musicMasterVolume != oldValue)
                 {
-                    Sound.ChannelVolume(musicchannel, ((float)musicMasterVolume * 0.1f) * musicVolumeMultiplier);
+                    Sound.ChannelVolume(musicchannel, (musicMasterVolume * 0.1f) * musicVolumeMultiplier);
 
                     if (musicMasterVolume == 0)
                     {
@@ -220,7 +220,7 @@ namespace Platypus
                 loSoundFXString = Localisation.msSoundFXOff;
             }
 
-            int gap = set_ray;
+            int gap = 64;
             int musicWidth = DrawTextWidth(ref loMusicString) + 24;
 
             int musicTotal = musicWidth + gap;
@@ -256,17 +256,17 @@ namespace Platypus
                 drawTV(displayX + displayWidth / 2 + 60, settingsVerticalYOffset + 10, false, false);
             }
 
-            drawBar(musicX + (musicWidth / 2), musicVerticalYOffset + 6, (float)musicMasterVolume / 10f, menuItem == 1);
-            drawBar(soundFXX + (soundFXWidth / 2), fxVerticalYOffset + 6, (float)soundFXMasterVolume / 10f, menuItem == 2);
+            drawBar(musicX + (musicWidth / 2), musicVerticalYOffset + 6, musicMasterVolume / 10f, menuItem == 1);
+            drawBar(soundFXX + (soundFXWidth / 2), fxVerticalYOffset + 6, soundFXMasterVolume / 10f, menuItem == 2);
             //  Display the button labels centred at the bottom of the screen.
-            int x = saucer;
+            int x = 30;
             int buttonBaseWidth = DrawTextWidth(ref Localisation.msSelect);
             int buttonASize = (int)(buttonBaseWidth * 0.66f) + x;
             int buttonBSize = (int)(DrawTextWidth(ref Localisation.msBack) * 0.66f) + x;
             int nudge = (xRes / 2) - ((buttonASize + buttonBSize) / 2);
 
-            drawButton(ref Localisation.msSelect, img_buttonA, nudge, yRes - unblock_layer);
-            drawButton(ref Localisation.msBack, img_buttonB, nudge + buttonASize + saucer, yRes - unblock_layer);
+            drawButton(ref Localisation.msSelect, img_buttonA, nudge, yRes - 66);
+            drawButton(ref Localisation.msBack, img_buttonB, nudge + buttonASize + 30, yRes - 66);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {
@@ -318,7 +318,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {
@@ -358,7 +358,7 @@ namespace Platypus
         /// <param name="selected">If set then use the highlighted colour.</param>
         private void drawBar(int x, int y, float mu, bool selected)
         {
-            int width = set_ray;
+            int width = 64;
             int height = 8;
             //  Set colour to black to erase behind the text
             //  so nothing will overlap it.
@@ -371,7 +371,7 @@ namespace Platypus
             //  Set the colour.
             if (selected)
             {
-                Graphics.SetColor((byte)255, (byte)180, (byte)0);
+                Graphics.SetColor(255, 180, 0);
             }
             else
             {
@@ -418,19 +418,19 @@ namespace Platypus
             int sayLength = say.Length;
             float pos_x = 0;
             char character;
-            int xx = 0;
-            int ixx = 0;
-            int ixy = 0;
-            float ixs = 0;     // width of char
+            int fontFrame = 0;
+            int specialChar = 0;
+            int yOffset = 0;
+            float xScale = 0;     // width of char
             float rot = 0;
-            int comp = 0;
+            int compression = 0;
             if (compressed)
             {
-                comp = 1;
+                compression = 1;
             }
             else
             {
-                comp = 0;
+                compression = 0;
             }
             if (centered == 1)
             {
@@ -445,27 +445,27 @@ namespace Platypus
                 character = say[i];
                 if (character != ksSpace)
                 {
-                    Localisation.GetCharacter(character, out xx, out ixx, out ixy, out rot, out ixs);
-                    if (xx > (4 + 7 + 40))
+                    Localisation.GetCharacter(character, out fontFrame, out specialChar, out yOffset, out rot, out xScale);
+                    if (fontFrame > (4 + 7 + 40))
                     {
-                        xx = -1;
+                        fontFrame = -1;
                     }
-                    if (xx != -1)
+                    if (fontFrame != -1)
                     {
                         Graphics.DrawImage(font_im[1, 3],
-                            (int)pos_x, y, xx, new Vector2(ixs * scale, scale), rot);
+                            (int)pos_x, y, fontFrame, new Vector2(xScale * scale, scale), rot);
                     }
-                    if (ixx > -1)
+                    if (specialChar > -1)
                     {
                         Graphics.DrawImage(img_specialCharsSmall,
-                            (int)pos_x, y + ixy * scale, ixx, new Vector2(ixs * scale, scale), 0);
+                            (int)pos_x, y + yOffset * scale, specialChar, new Vector2(xScale * scale, scale), 0);
                     }
                 }
                 else
                 {
-                    xx = -1;
+                    fontFrame = -1;
                 }
-                pos_x = pos_x + (16 - 1) * scale - comp;
+                pos_x = pos_x + (16 - 1) * scale - compression;
             }
         }
 
@@ -660,7 +660,7 @@ namespace Platypus
             rander = BliXNA.Rand(0, 3);
             for (int i = 1; i <= 10; i++)
             {
-                rands[i] = BliXNA.Rand(1, saucer);
+                rands[i] = BliXNA.Rand(1, 30);
             }
 
             if (recording != 2 || nuffz == 0)

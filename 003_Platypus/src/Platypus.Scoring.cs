@@ -56,9 +56,9 @@ namespace Platypus
 
 
             if ((weapon_count[1] != 0) && (players[0].IsActive == true) && (counteractive[4] == 0))
-                makecounter(4, 27, saucer, weapon_count[1] / 60, 2, 1);
+                makecounter(4, 27, 30, weapon_count[1] / 60, 2, 1);
             if ((weapon_count[2] != 0) && (players[1].IsActive == true) && (counteractive[5] == 0))
-                makecounter(5, xRes - 58, saucer, weapon_count[2] / 60, 2, 0);
+                makecounter(5, xRes - 58, 30, weapon_count[2] / 60, 2, 0);
 
             if (players[0].IsActive == false)
                 counteractive[2] = 0;
@@ -66,9 +66,9 @@ namespace Platypus
                 if (counteractive[2] == 0)
                 {
                     if (players[0].Lives < 10)
-                        makecounter(2, parrots, yRes - 20 - 9, players[0].Lives, 1, 0);
+                        makecounter(2, 75, yRes - 20 - 9, players[0].Lives, 1, 0);
                     else
-                        makecounter(2, parrots, yRes - 20 - 9, players[0].Lives, 2, 0);
+                        makecounter(2, 75, yRes - 20 - 9, players[0].Lives, 2, 0);
                 }
             if (players[1].IsActive == false)
                 counteractive[3] = 0;
@@ -237,7 +237,7 @@ namespace Platypus
                 {
                     for (int lp = 0; lp <= 60; lp++)
                     {
-                        Sound.ChannelVolume(musicchannel, musicvol / 100 / 60 * (60 - lp) * ((float)this.musicMasterVolume * 0.1f) * Platypus.musicVolumeMultiplier);
+                        Sound.ChannelVolume(musicchannel, musicvol / 100 / 60 * (60 - lp) * (this.musicMasterVolume * 0.1f) * Platypus.musicVolumeMultiplier);
                         BliXNA.Delay(25);
                     }
 
@@ -534,14 +534,14 @@ namespace Platypus
                     case 9:
                         h.y = h.y + h.my;
                         h.x = h.x + h.mx;
-                        if ((h.y >= (int)layery[h.layer]) && (h.var1 == 0))
+                        if ((h.y >= layery[h.layer]) && (h.var1 == 0))
                         {
                             h.var1 = 1;
                             for (n = 1; n <= 20; n++)
                             {
                                 a = new back_element(back_element_List, true);
                                 a.x = h.x;
-                                a.y = (int)layery[h.layer];
+                                a.y = layery[h.layer];
                                 a.layer = h.layer;
                                 a.sprite = 35 + h.layer;
                                 a.@typeof = 12;
@@ -550,7 +550,7 @@ namespace Platypus
                             }
                             a = new back_element(back_element_List, true);
                             a.x = h.x;
-                            a.y = (int)layery[h.layer];
+                            a.y = layery[h.layer];
                             a.layer = h.layer;
                             a.sprite = 27 + h.layer;
                             a.@typeof = 10;
