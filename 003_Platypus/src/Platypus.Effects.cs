@@ -446,11 +446,11 @@ namespace Platypus
 				
 				Localisation.GetCharacter(character,out cha, out spe, out col1, out rot, out z);
 				
-				if (cha>make_waterfall)
+				if (cha>51)
 				{
 					cha=-1;
 				}
-				if (character>make_waterfall)
+				if (character>51)
 				{
 					character=0;
 				}

@@ -91,7 +91,7 @@ namespace Platypus
 		   int q;
 		   int hits;
 		   int[] bossprite = { 26, 31, 32, 37, 42, 47 };
-		   int[] bosshits = { 2000, 400, 400, 400, 400, timerMax };
+		   int[] bosshits = { 2000, 400, 400, 400, 400, 3000 };
 		   bool bossheld = false;
 
 		   // The player homing enemies follow
@@ -550,7 +550,7 @@ namespace Platypus
 				   break;
 
 			   case 35:
-				   // Last boss: comes down to 200 and in to 600, shoots every shotwait (var2), its hatch (var6) opens and lets out a homing rocket; var1 counts the hits to timerMax (sprites 67..71)
+				   // Last boss: comes down to 200 and in to 600, shoots every shotwait (var2), its hatch (var6) opens and lets out a homing rocket; var1 counts the hits to 3000 (sprites 67..71)
 				   if (a.y < 200)
 					   a.y += 2;
 				   if (a.x > 600)
@@ -563,8 +563,8 @@ namespace Platypus
 					   make_enemy(a.x - 28, a.y - 68, 14, 0, 0, true);
 				   }
 				   a.var1 += enemyDamage(a, im);
-				   a.sprite = 67 + Math.Min(4, a.var1 * 5 / timerMax);
-				   if (a.var1 >= timerMax)
+				   a.sprite = 67 + Math.Min(4, a.var1 * 5 / 3000);
+				   if (a.var1 >= 3000)
 				   {
 					   enemyKill(a, 2500, 41, 50, 0, 0);
 					   continue;

@@ -322,7 +322,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     hill1.x = (int)lzz;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
-                    if (e == 7 && lzz > gunshippoints)
+                    if (e == 7 && lzz > 500)
                     {
                         hill1.sprite = 2;
                     }
@@ -402,7 +402,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                 musicfile = music_level4;
             }
 
-            firewait = bigsquid;
+            firewait = 40;
             counta = 6000;
 
             lowrand = 1;
@@ -441,7 +441,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             load_hill(1, 8);
 
             // throw in some hill objects to kick off this level's scroll with a highrand hill already on screen
-            for (int e = 0; e <= xRes; e += nufzenuf)
+            for (int e = 0; e <= xRes; e += 100)
             {
                 var hill1 = new hill(hill_List, false);
                 hill1.x = (int)e;

@@ -17,37 +17,37 @@ namespace Platypus
         /// </summary>
         public void load_enemyAll()
         {
-            enemy_im[1] = renvevikLoadAnimImage("gfx/saucer", 60, pylons, 0, 5);
+            enemy_im[1] = renvevikLoadAnimImage("gfx/saucer", 60, 35, 0, 5);
             GarveNo.Graphics.MidHandle(enemy_im[1]);
             enemy_im[2] = renvevikLoadAnimImage("gfx/red big uns", 190, 206, 0, 6);
             GarveNo.Graphics.MaskImage(enemy_im[2], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[2]);
-            enemy_im[3] = renvevikLoadAnimImage("gfx/green big uns", nufzenuf, 109, 0, 6);
+            enemy_im[3] = renvevikLoadAnimImage("gfx/green big uns", 100, 109, 0, 6);
             GarveNo.Graphics.MaskImage(enemy_im[3], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[3]);
-            enemy_im[4] = renvevikLoadAnimImage("gfx/red saucer", 60, pylons, 0, 5);
+            enemy_im[4] = renvevikLoadAnimImage("gfx/red saucer", 60, 35, 0, 5);
             GarveNo.Graphics.MidHandle(enemy_im[4]);
-            enemy_im[5] = renvevikLoadAnimImage("gfx/fish fighter orange", unblock_layer, fast_ship, 0, 16);
+            enemy_im[5] = renvevikLoadAnimImage("gfx/fish fighter orange", 66, 76, 0, 16);
             GarveNo.Graphics.MaskImage(enemy_im[5], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[5]);
-            enemy_im[6] = renvevikLoadAnimImage("gfx/fish fighter black", unblock_layer, fast_ship, 0, 16);
+            enemy_im[6] = renvevikLoadAnimImage("gfx/fish fighter black", 66, 76, 0, 16);
             GarveNo.Graphics.MaskImage(enemy_im[6], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[6]);
-            enemy_im[7] = renvevikLoadAnimImage("gfx/squid top", balloon, 47, 0, 6);
+            enemy_im[7] = renvevikLoadAnimImage("gfx/squid top", 46, 47, 0, 6);
             GarveNo.Graphics.MidHandle(enemy_im[7]);
-            squidbottom_im = renvevikLoadAnimImage("gfx/squid bottom", gunmount, saucer, 0, 4);
+            squidbottom_im = renvevikLoadAnimImage("gfx/squid bottom", 52, 30, 0, 4);
             GarveNo.Graphics.MidHandle(squidbottom_im);
             GarveNo.Graphics.MaskImage(squidbottom_im, 248, 248, 248);
             enemy_im[8] = renvevikLoadAnimImage("gfx/gunship", 106, 103, 0, 6);
             GarveNo.Graphics.MaskImage(enemy_im[8], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[8]);
-            enemy_im[9] = renvevikLoadAnimImage("gfx/big squid top", convert_counter, the_end, 0, 6);
+            enemy_im[9] = renvevikLoadAnimImage("gfx/big squid top", 88, 92, 0, 6);
             GarveNo.Graphics.MaskImage(enemy_im[9], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[9]);
             big_squidbottom_im = renvevikLoadAnimImage("gfx/big squid bottom", 104, 60, 0, 4);
             GarveNo.Graphics.MidHandle(big_squidbottom_im);
             GarveNo.Graphics.MaskImage(big_squidbottom_im, 248, 248, 248);
-            enemy_im[10] = renvevikLoadAnimImage("gfx/ray", bigplane, 101, 0, 18);
+            enemy_im[10] = renvevikLoadAnimImage("gfx/ray", 72, 101, 0, 18);
             GarveNo.Graphics.MidHandle(enemy_im[10]);
             GarveNo.Graphics.MaskImage(enemy_im[10], 248, 0, 0);
             enemy_im[11] = renvevikLoadImage("gfx/tankblock");
@@ -62,13 +62,13 @@ namespace Platypus
             enemy_im[14] = renvevikLoadAnimImage("gfx/building", 244, 152, 0, 4);
             GarveNo.Graphics.MidHandle(enemy_im[14]);
             GarveNo.Graphics.MaskImage(enemy_im[14], 248, 248, 248);
-            enemy_im[15] = renvevikLoadAnimImage("gfx/goldfish", wait_hillpop, bonus_credits, 0, 3);
+            enemy_im[15] = renvevikLoadAnimImage("gfx/goldfish", 55, 86, 0, 3);
             GarveNo.Graphics.MidHandle(enemy_im[15]);
             GarveNo.Graphics.MaskImage(enemy_im[15], 248, 248, 248);
-            enemy_im[16] = renvevikLoadAnimImage("gfx/gunmount", 60, make_train, 0, 2);
+            enemy_im[16] = renvevikLoadAnimImage("gfx/gunmount", 60, 56, 0, 2);
             GarveNo.Graphics.MaskImage(enemy_im[16], 248, 0, 0);
             GarveNo.Graphics.MidHandle(enemy_im[16]);
-            enemy_im[17] = renvevikLoadAnimImage("gfx/missile", special_for_no_explode, blimp, 0, sayenjoy);
+            enemy_im[17] = renvevikLoadAnimImage("gfx/missile", 44, 43, 0, 32);
             GarveNo.Graphics.MaskImage(enemy_im[17], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[17]);
             enemy_im[18] = renvevikLoadImage("gfx/bomb");
@@ -82,16 +82,16 @@ namespace Platypus
             GarveNo.Graphics.MidHandle(enemy_im[21]);
             enemy_im[22] = renvevikLoadImage("gfx/flip plane 2");
             GarveNo.Graphics.MaskImage(enemy_im[22], 248, 248, 248);
-            GarveNo.Graphics.HandleImage(enemy_im[22], set_ray, 33);
+            GarveNo.Graphics.HandleImage(enemy_im[22], 64, 33);
             enemy_im[23] = renvevikLoadImage("gfx/flip plane 3");
             GarveNo.Graphics.MaskImage(enemy_im[23], 248, 248, 248);
-            GarveNo.Graphics.HandleImage(enemy_im[23], set_ray, say_bonus_credit);
+            GarveNo.Graphics.HandleImage(enemy_im[23], 64, 61);
             enemy_im[24] = renvevikLoadImage("gfx/flip plane 4");
             GarveNo.Graphics.MaskImage(enemy_im[24], 248, 248, 248);
-            GarveNo.Graphics.HandleImage(enemy_im[24], set_ray, returncounter3);
+            GarveNo.Graphics.HandleImage(enemy_im[24], 64, 90);
             enemy_im[25] = renvevikLoadAnimImage("gfx/flip plane 5", 128, 212, 0, 5);
             GarveNo.Graphics.MaskImage(enemy_im[25], 248, 248, 248);
-            GarveNo.Graphics.HandleImage(enemy_im[25], set_ray, nufzenuf);
+            GarveNo.Graphics.HandleImage(enemy_im[25], 64, 100);
             enemy_im[26] = renvevikLoadImage("gfx/2 boss body 1");
             GarveNo.Graphics.MaskImage(enemy_im[26], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[26]);
@@ -104,24 +104,24 @@ namespace Platypus
             enemy_im[29] = renvevikLoadImage("gfx/2 boss body 4");
             GarveNo.Graphics.MaskImage(enemy_im[29], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[29]);
-            enemy_im[saucer] = renvevikLoadImage("gfx/2 boss body 5");
-            GarveNo.Graphics.MaskImage(enemy_im[saucer], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[saucer]);
-            enemy_im[saythatsall] = renvevikLoadAnimImage("gfx/top engine", 102, 130, 0, 6);
-            GarveNo.Graphics.MaskImage(enemy_im[saythatsall], 248, 248, 248);
-            GarveNo.Graphics.HandleImage(enemy_im[saythatsall], GarveNo.Graphics.ImageWidth(enemy_im[saythatsall]) / 2 - 1, GarveNo.Graphics.ImageHeight(enemy_im[saythatsall]) / 2);
-            enemy_im[sayenjoy] = renvevikLoadImage("gfx/top fin 1");
-            GarveNo.Graphics.MaskImage(enemy_im[sayenjoy], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[sayenjoy]);
+            enemy_im[30] = renvevikLoadImage("gfx/2 boss body 5");
+            GarveNo.Graphics.MaskImage(enemy_im[30], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[30]);
+            enemy_im[31] = renvevikLoadAnimImage("gfx/top engine", 102, 130, 0, 6);
+            GarveNo.Graphics.MaskImage(enemy_im[31], 248, 248, 248);
+            GarveNo.Graphics.HandleImage(enemy_im[31], GarveNo.Graphics.ImageWidth(enemy_im[31]) / 2 - 1, GarveNo.Graphics.ImageHeight(enemy_im[31]) / 2);
+            enemy_im[32] = renvevikLoadImage("gfx/top fin 1");
+            GarveNo.Graphics.MaskImage(enemy_im[32], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[32]);
             enemy_im[33] = renvevikLoadImage("gfx/top fin 2");
             GarveNo.Graphics.MaskImage(enemy_im[33], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[33]);
-            enemy_im[back_redbigun] = renvevikLoadImage("gfx/top fin 3");
-            GarveNo.Graphics.MaskImage(enemy_im[back_redbigun], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[back_redbigun]);
-            enemy_im[pylons] = renvevikLoadImage("gfx/top fin 4");
-            GarveNo.Graphics.MaskImage(enemy_im[pylons], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[pylons]);
+            enemy_im[34] = renvevikLoadImage("gfx/top fin 3");
+            GarveNo.Graphics.MaskImage(enemy_im[34], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[34]);
+            enemy_im[35] = renvevikLoadImage("gfx/top fin 4");
+            GarveNo.Graphics.MaskImage(enemy_im[35], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[35]);
             enemy_im[36] = renvevikLoadImage("gfx/top fin 5");
             GarveNo.Graphics.MaskImage(enemy_im[36], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[36]);
@@ -134,102 +134,102 @@ namespace Platypus
             enemy_im[39] = renvevikLoadImage("gfx/bottom fin 3");
             GarveNo.Graphics.MaskImage(enemy_im[39], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[39]);
-            enemy_im[bigsquid] = renvevikLoadImage("gfx/bottom fin 4");
-            GarveNo.Graphics.MaskImage(enemy_im[bigsquid], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[bigsquid]);
-            enemy_im[ray] = renvevikLoadImage("gfx/bottom fin 5");
-            GarveNo.Graphics.MaskImage(enemy_im[ray], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[ray]);
-            enemy_im[setfishfire] = renvevikLoadImage("gfx/thruster 1");
-            GarveNo.Graphics.MaskImage(enemy_im[setfishfire], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[setfishfire]);
-            enemy_im[blimp] = renvevikLoadImage("gfx/thruster 2");
-            GarveNo.Graphics.MaskImage(enemy_im[blimp], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[blimp]);
-            enemy_im[special_for_no_explode] = renvevikLoadImage("gfx/thruster 3");
-            GarveNo.Graphics.MaskImage(enemy_im[special_for_no_explode], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[special_for_no_explode]);
-            enemy_im[skip_if_no_special] = renvevikLoadImage("gfx/thruster 4");
-            GarveNo.Graphics.MaskImage(enemy_im[skip_if_no_special], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[skip_if_no_special]);
-            enemy_im[balloon] = renvevikLoadImage("gfx/thruster 5");
-            GarveNo.Graphics.MaskImage(enemy_im[balloon], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[balloon]);
+            enemy_im[40] = renvevikLoadImage("gfx/bottom fin 4");
+            GarveNo.Graphics.MaskImage(enemy_im[40], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[40]);
+            enemy_im[41] = renvevikLoadImage("gfx/bottom fin 5");
+            GarveNo.Graphics.MaskImage(enemy_im[41], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[41]);
+            enemy_im[42] = renvevikLoadImage("gfx/thruster 1");
+            GarveNo.Graphics.MaskImage(enemy_im[42], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[42]);
+            enemy_im[43] = renvevikLoadImage("gfx/thruster 2");
+            GarveNo.Graphics.MaskImage(enemy_im[43], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[43]);
+            enemy_im[44] = renvevikLoadImage("gfx/thruster 3");
+            GarveNo.Graphics.MaskImage(enemy_im[44], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[44]);
+            enemy_im[45] = renvevikLoadImage("gfx/thruster 4");
+            GarveNo.Graphics.MaskImage(enemy_im[45], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[45]);
+            enemy_im[46] = renvevikLoadImage("gfx/thruster 5");
+            GarveNo.Graphics.MaskImage(enemy_im[46], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[46]);
             enemy_im[47] = renvevikLoadImage("gfx/head 1");
             GarveNo.Graphics.MaskImage(enemy_im[47], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[47]);
-            enemy_im[tanks_n_building] = renvevikLoadImage("gfx/head 2");
-            GarveNo.Graphics.MaskImage(enemy_im[tanks_n_building], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[tanks_n_building]);
-            enemy_im[goldfish] = renvevikLoadImage("gfx/head 3");
-            GarveNo.Graphics.MaskImage(enemy_im[goldfish], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[goldfish]);
-            enemy_im[wait_for_no_enemies] = renvevikLoadImage("gfx/head 4");
-            GarveNo.Graphics.MaskImage(enemy_im[wait_for_no_enemies], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[wait_for_no_enemies]);
-            enemy_im[make_waterfall] = renvevikLoadImage("gfx/head 5");
-            GarveNo.Graphics.MaskImage(enemy_im[make_waterfall], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[make_waterfall]);
-            enemy_im[gunmount] = renvevikLoadImage("gfx/rock 1-1");
-            GarveNo.Graphics.MaskImage(enemy_im[gunmount], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[gunmount]);
-            enemy_im[make_mounted_guns] = renvevikLoadImage("gfx/rock 2-1");
-            GarveNo.Graphics.MaskImage(enemy_im[make_mounted_guns], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[make_mounted_guns]);
-            enemy_im[set_hillpop] = renvevikLoadImage("gfx/rock 3-1");
-            GarveNo.Graphics.MaskImage(enemy_im[set_hillpop], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[set_hillpop]);
-            enemy_im[wait_hillpop] = renvevikLoadAnimImage("gfx/fast ship", special_for_no_explode, sayenjoy, 0, 16);
-            GarveNo.Graphics.MaskImage(enemy_im[wait_hillpop], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[wait_hillpop]);
-            enemy_im[make_train] = renvevikLoadAnimImage("gfx/missile boat", 156, make_waterfall, 0, 4);
-            GarveNo.Graphics.MaskImage(enemy_im[make_train], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[make_train]);
-            enemy_im[load_cars] = renvevikLoadAnimImage("gfx/cannon boat", 285, 113, 0, 4);
-            GarveNo.Graphics.MaskImage(enemy_im[load_cars], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[load_cars]);
-            enemy_im[unload_cars] = renvevikLoadImage("gfx/level 3 boss 1");
-            GarveNo.Graphics.MaskImage(enemy_im[unload_cars], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[unload_cars]);
+            enemy_im[48] = renvevikLoadImage("gfx/head 2");
+            GarveNo.Graphics.MaskImage(enemy_im[48], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[48]);
+            enemy_im[49] = renvevikLoadImage("gfx/head 3");
+            GarveNo.Graphics.MaskImage(enemy_im[49], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[49]);
+            enemy_im[50] = renvevikLoadImage("gfx/head 4");
+            GarveNo.Graphics.MaskImage(enemy_im[50], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[50]);
+            enemy_im[51] = renvevikLoadImage("gfx/head 5");
+            GarveNo.Graphics.MaskImage(enemy_im[51], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[51]);
+            enemy_im[52] = renvevikLoadImage("gfx/rock 1-1");
+            GarveNo.Graphics.MaskImage(enemy_im[52], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[52]);
+            enemy_im[53] = renvevikLoadImage("gfx/rock 2-1");
+            GarveNo.Graphics.MaskImage(enemy_im[53], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[53]);
+            enemy_im[54] = renvevikLoadImage("gfx/rock 3-1");
+            GarveNo.Graphics.MaskImage(enemy_im[54], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[54]);
+            enemy_im[55] = renvevikLoadAnimImage("gfx/fast ship", 44, 32, 0, 16);
+            GarveNo.Graphics.MaskImage(enemy_im[55], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[55]);
+            enemy_im[56] = renvevikLoadAnimImage("gfx/missile boat", 156, 51, 0, 4);
+            GarveNo.Graphics.MaskImage(enemy_im[56], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[56]);
+            enemy_im[57] = renvevikLoadAnimImage("gfx/cannon boat", 285, 113, 0, 4);
+            GarveNo.Graphics.MaskImage(enemy_im[57], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[57]);
+            enemy_im[58] = renvevikLoadImage("gfx/level 3 boss 1");
+            GarveNo.Graphics.MaskImage(enemy_im[58], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[58]);
             enemy_im[59] = renvevikLoadImage("gfx/level 3 boss 2");
             GarveNo.Graphics.MaskImage(enemy_im[59], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[59]);
             enemy_im[60] = renvevikLoadImage("gfx/level 3 boss 3");
             GarveNo.Graphics.MaskImage(enemy_im[60], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[60]);
-            enemy_im[say_bonus_credit] = renvevikLoadImage("gfx/level 3 boss 4");
-            GarveNo.Graphics.MaskImage(enemy_im[say_bonus_credit], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[say_bonus_credit]);
-            enemy_im[give_bonus_credit] = renvevikLoadImage("gfx/sub 1");
-            GarveNo.Graphics.MaskImage(enemy_im[give_bonus_credit], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[give_bonus_credit]);
-            enemy_im[bomb] = renvevikLoadImage("gfx/sub 2");
-            GarveNo.Graphics.MaskImage(enemy_im[bomb], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[bomb]);
-            enemy_im[set_ray] = renvevikLoadImage("gfx/sub 3");
-            GarveNo.Graphics.MaskImage(enemy_im[set_ray], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[set_ray]);
-            enemy_im[block_layer] = renvevikLoadImage("gfx/sub 4");
-            GarveNo.Graphics.MaskImage(enemy_im[block_layer], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[block_layer]);
-            enemy_im[unblock_layer] = renvevikLoadAnimImage("gfx/laser squid", convert_counter, 112, 0, 5);
-            GarveNo.Graphics.MaskImage(enemy_im[unblock_layer], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[unblock_layer]);
+            enemy_im[61] = renvevikLoadImage("gfx/level 3 boss 4");
+            GarveNo.Graphics.MaskImage(enemy_im[61], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[61]);
+            enemy_im[62] = renvevikLoadImage("gfx/sub 1");
+            GarveNo.Graphics.MaskImage(enemy_im[62], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[62]);
+            enemy_im[63] = renvevikLoadImage("gfx/sub 2");
+            GarveNo.Graphics.MaskImage(enemy_im[63], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[63]);
+            enemy_im[64] = renvevikLoadImage("gfx/sub 3");
+            GarveNo.Graphics.MaskImage(enemy_im[64], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[64]);
+            enemy_im[65] = renvevikLoadImage("gfx/sub 4");
+            GarveNo.Graphics.MaskImage(enemy_im[65], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[65]);
+            enemy_im[66] = renvevikLoadAnimImage("gfx/laser squid", 88, 112, 0, 5);
+            GarveNo.Graphics.MaskImage(enemy_im[66], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[66]);
             laser_squidbottom_im = renvevikLoadAnimImage("gfx/laser squid bottom", 104, 60, 0, 4);
             GarveNo.Graphics.MidHandle(laser_squidbottom_im);
             GarveNo.Graphics.MaskImage(laser_squidbottom_im, 248, 248, 248);
-            enemy_im[distant_boat] = renvevikLoadImage("gfx/last boss 1");
-            GarveNo.Graphics.MaskImage(enemy_im[distant_boat], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[distant_boat]);
-            enemy_im[distant_island] = renvevikLoadImage("gfx/last boss 2");
-            GarveNo.Graphics.MaskImage(enemy_im[distant_island], 248, 248, 248);
-            GarveNo.Graphics.MidHandle(enemy_im[distant_island]);
+            enemy_im[67] = renvevikLoadImage("gfx/last boss 1");
+            GarveNo.Graphics.MaskImage(enemy_im[67], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[67]);
+            enemy_im[68] = renvevikLoadImage("gfx/last boss 2");
+            GarveNo.Graphics.MaskImage(enemy_im[68], 248, 248, 248);
+            GarveNo.Graphics.MidHandle(enemy_im[68]);
             enemy_im[69] = renvevikLoadImage("gfx/last boss 3");
             GarveNo.Graphics.MaskImage(enemy_im[69], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[69]);
-            enemy_im[back_bomb] = renvevikLoadImage("gfx/last boss 4");
-            GarveNo.Graphics.MaskImage(enemy_im[back_bomb], 0, 0, 0);
-            GarveNo.Graphics.MidHandle(enemy_im[back_bomb]);
+            enemy_im[70] = renvevikLoadImage("gfx/last boss 4");
+            GarveNo.Graphics.MaskImage(enemy_im[70], 0, 0, 0);
+            GarveNo.Graphics.MidHandle(enemy_im[70]);
             enemy_im[71] = renvevikLoadImage("gfx/last boss 5");
             GarveNo.Graphics.MaskImage(enemy_im[71], 248, 248, 248);
             GarveNo.Graphics.MidHandle(enemy_im[71]);
@@ -244,7 +244,7 @@ namespace Platypus
             for (int i = 1; i < 10; i++)
             {
                 string name = "gfx/font" + (10 - i).ToString();
-                font_im[(10 - i), 1] = renvevikLoadAnimImage(name, sayenjoy, 36, 0, gunmount);
+                font_im[(10 - i), 1] = renvevikLoadAnimImage(name, 32, 36, 0, 52);
                 GarveNo.Graphics.MaskImage(font_im[(10 - i), 1], 248, 248, 248);
                 if (font_im[(10 - i), 1] == 0)
                 {
@@ -254,7 +254,7 @@ namespace Platypus
             for (int i = 1; i < 10; i++)
             {
                 string name = "gfx/fontb" + (10 - i).ToString();
-                font_im[(10 - i), 2] = renvevikLoadAnimImage(name, sayenjoy, 36, 0, gunmount);
+                font_im[(10 - i), 2] = renvevikLoadAnimImage(name, 32, 36, 0, 52);
                 GarveNo.Graphics.MaskImage(font_im[(10 - i), 2], 248, 248, 248);
                 if (font_im[(10 - i), 2] == 0)
                 {
@@ -264,7 +264,7 @@ namespace Platypus
             for (int i = 1; i < 10; i++)
             {
                 string name = "gfx/fontc" + (10 - i).ToString();
-                font_im[(10 - i), 3] = renvevikLoadAnimImage(name, 18, 20, 0, gunmount);
+                font_im[(10 - i), 3] = renvevikLoadAnimImage(name, 18, 20, 0, 52);
                 GarveNo.Graphics.MaskImage(font_im[(10 - i), 3], 248, 0, 0);
                 if (font_im[(10 - i), 3] == 0)
                 {
@@ -385,7 +385,7 @@ namespace Platypus
                 default:
                     if (Variables.Level < 5 || Variables.Level == 20)
                     {
-                        if (nummer != returncounter3)
+                        if (nummer != 90)
                         {
                             name = "gfx/hill " + nummer.ToString() + "-" + lay.ToString();
                             hill_im[nummer, lay] = renvevikLoadImage(name);
@@ -395,7 +395,7 @@ namespace Platypus
                     }
                     else if (Variables.Level < 10)
                     {
-                        if (nummer != make_waterfall)
+                        if (nummer != 51)
                         {
                             name = "gfx/cloud " + nummer.ToString()
                                   + "-" + (lay / 2 + 1).ToString();
@@ -497,7 +497,7 @@ namespace Platypus
         {
             if (base_loaded != 1) // -1 (the field's start) or 0: not loaded yet
             {
-                base_im = renvevikLoadAnimImage("gfx/dishes", unblock_layer, fast_ship, 0, 4);
+                base_im = renvevikLoadAnimImage("gfx/dishes", 66, 76, 0, 4);
                 GarveNo.Graphics.MaskImage(base_im, 248, 248, 248);
                 GarveNo.Graphics.MidHandle(base_im);
                 base_loaded = 1;
@@ -513,11 +513,11 @@ namespace Platypus
         /// <param name="hei">height of square</param>
         public void explosion_square(int xx, int yy, int wid, int hei)
         {
-            for (int i = xx; i <= xx + wid - wait_for_no_enemies; i += 80)
+            for (int i = xx; i <= xx + wid - 50; i += 80)
             {
-                for (int j = yy; j <= yy + hei - wait_for_no_enemies; j += 80)
+                for (int j = yy; j <= yy + hei - 50; j += 80)
                 {
-                    make_explosion(i + GarveNo.BliXNA.Rand(0, wait_for_no_enemies), j + GarveNo.BliXNA.Rand(0, wait_for_no_enemies), 21);
+                    make_explosion(i + GarveNo.BliXNA.Rand(0, 50), j + GarveNo.BliXNA.Rand(0, 50), 21);
                 }
             }
             rumbleFromEnvironment(rumbleStyle_medExplosion);

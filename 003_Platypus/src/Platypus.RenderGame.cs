@@ -16,7 +16,7 @@ namespace Platypus
 			for (linkedListNode = waterfall_List.list.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
 			{
 				Platypus.waterfall fall = (Platypus.waterfall)linkedListNode.Value;
-                Graphics.Viewport((int)fall.x, fall.y + vertscroll, wait_hillpop, 480 - (fall.y + vertscroll));
+                Graphics.Viewport((int)fall.x, fall.y + vertscroll, 55, 480 - (fall.y + vertscroll));
                 for (var row = fall.y + vertscroll - 158 + fall.offs; row <= 490; row += 158)
 				{
 					mikeDrawImage(waterfall_im, (int)fall.x, row);
@@ -39,16 +39,16 @@ namespace Platypus
 				}
 				if (vehicle.cartype != 4)
 				{
-					mikeDrawImage(tray_im, (int)vehicle.x, vehicle.y + bigsquid + vertscroll);
+					mikeDrawImage(tray_im, (int)vehicle.x, vehicle.y + 40 + vertscroll);
 				}
 				else
 				{
 					GarveNo.Graphics.SetColor(0, 0, 0);
 					GarveNo.Graphics.Rect((float)((int)vehicle.x - 103), (float)(vehicle.y + vertscroll + 15), 247f, 50f, true);
 				}
-				mikeDrawImage(suspension_im, (int)vehicle.x - wait_for_no_enemies, vehicle.y + wait_hillpop + vertscroll,
+				mikeDrawImage(suspension_im, (int)vehicle.x - 50, vehicle.y + 55 + vertscroll,
 					vehicle.sus1);
-				mikeDrawImage(suspension_im, (int)vehicle.x + wait_for_no_enemies, vehicle.y + wait_hillpop + vertscroll,
+				mikeDrawImage(suspension_im, (int)vehicle.x + 50, vehicle.y + 55 + vertscroll,
 					vehicle.sus2);
 				if (vehicle.cartype == 1)
 				{
@@ -56,7 +56,7 @@ namespace Platypus
 				}
 				if (vehicle.cartype == 1)
 				{
-					mikeDrawImage(big_gun_im, (int)vehicle.x, vehicle.y - eruption + vertscroll, vehicle.sprite);
+					mikeDrawImage(big_gun_im, (int)vehicle.x, vehicle.y - 74 + vertscroll, vehicle.sprite);
 				}
 				if (vehicle.cartype != 3)
 				{
@@ -64,10 +64,10 @@ namespace Platypus
 				}
 				if (vehicle.cartype == 4)
 				{
-					mikeDrawImage(miss_im, (int)vehicle.x + make_mounted_guns, vehicle.y - give_end_bonus + vertscroll, vehicle.missp);
+					mikeDrawImage(miss_im, (int)vehicle.x + 53, vehicle.y - 87 + vertscroll, vehicle.missp);
 				}
-				mikeDrawImage(wheel_im, (int)vehicle.x - wait_for_no_enemies, 560 - vehicle.wh1 + vertscroll, (int)vehicle.wheelsprite / 5);
-				mikeDrawImage(wheel_im, (int)vehicle.x + wait_for_no_enemies, 560 - vehicle.wh2 + vertscroll, (int)vehicle.wheelsprite / 5);
+				mikeDrawImage(wheel_im, (int)vehicle.x - 50, 560 - vehicle.wh1 + vertscroll, (int)vehicle.wheelsprite / 5);
+				mikeDrawImage(wheel_im, (int)vehicle.x + 50, 560 - vehicle.wh2 + vertscroll, (int)vehicle.wheelsprite / 5);
 			}
 			if (Variables.Level >= 10 && Variables.Level < 15)
 			{
@@ -78,22 +78,22 @@ namespace Platypus
 				Platypus.enemy backEnemy = (Platypus.enemy)linkedListNode.Value;
 				if (backEnemy.drawatback == 1)
 				{
-					if ((int)backEnemy.sprite == make_train)
+					if ((int)backEnemy.sprite == 56)
 					{
-						mikeDrawImage(launcher_im, (int)backEnemy.x + bigsquid, (int)backEnemy.y + vertscroll - backEnemy.var2 + 10, backEnemy.var3);
+						mikeDrawImage(launcher_im, (int)backEnemy.x + 40, (int)backEnemy.y + vertscroll - backEnemy.var2 + 10, backEnemy.var3);
 					}
-					if ((int)backEnemy.sprite > say_bonus_credit && (int)backEnemy.sprite < unblock_layer)
+					if ((int)backEnemy.sprite > 61 && (int)backEnemy.sprite < 66)
 					{
 						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - 124, (int)backEnemy.y + 10 + vertscroll + backEnemy.var4);
 					}
-					if ((int)backEnemy.sprite == load_cars)
+					if ((int)backEnemy.sprite == 57)
 					{
-						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - block_layer, (int)backEnemy.y - saucer + vertscroll + backEnemy.var4);
+						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - 65, (int)backEnemy.y - 30 + vertscroll + backEnemy.var4);
 					}
 					if (backEnemy.var3 == 4 && (int)backEnemy.enemytype == 22)
 					{
-						mikeDrawImage(arm1_im, (int)backEnemy.x - bigsquid, (int)backEnemy.y - 184 + vertscroll);
-						mikeDrawImage(arm2_im, (int)backEnemy.x - bigsquid, (int)backEnemy.y + 188 + vertscroll);
+						mikeDrawImage(arm1_im, (int)backEnemy.x - 40, (int)backEnemy.y - 184 + vertscroll);
+						mikeDrawImage(arm2_im, (int)backEnemy.x - 40, (int)backEnemy.y + 188 + vertscroll);
 					}
 					mikeDrawImage(enemy_im[(int)backEnemy.sprite], (int)backEnemy.x, (int)backEnemy.y + vertscroll, backEnemy.frame);
 					if (backEnemy.var3 != 1 && (int)backEnemy.enemytype == 22 && backEnemy.var4 == 1)
@@ -108,24 +108,24 @@ namespace Platypus
 					{
 						if ((int)backEnemy.enemytype == 22)
 						{
-							mikeDrawImage(homer1_im, (int)backEnemy.x, (int)backEnemy.y - skip_if_no_special + vertscroll);
+							mikeDrawImage(homer1_im, (int)backEnemy.x, (int)backEnemy.y - 45 + vertscroll);
 							mikeDrawImage(homer2_im, (int)backEnemy.x, (int)backEnemy.y + 60 + vertscroll);
 						}
 					}
 					if ((int)backEnemy.enemytype == 27)
 					{
-						mikeDrawImage(big_squid_gun_im, (int)backEnemy.x - 136, (int)backEnemy.y - balloon + vertscroll, backEnemy.var7);
+						mikeDrawImage(big_squid_gun_im, (int)backEnemy.x - 136, (int)backEnemy.y - 46 + vertscroll, backEnemy.var7);
 						mikeDrawImage(big_squid_gun_im, (int)backEnemy.x - 136, (int)backEnemy.y + 36 + vertscroll, backEnemy.var7);
 					}
-					if ((int)backEnemy.sprite == make_train)
+					if ((int)backEnemy.sprite == 56)
 					{
 						mikeDrawImage(wake_im, (int)backEnemy.x - 21, (int)backEnemy.y + vertscroll + 20, rander);
 					}
-					if ((int)backEnemy.sprite == load_cars)
+					if ((int)backEnemy.sprite == 57)
 					{
-						mikeDrawImage(big_wake_im, (int)backEnemy.x - back_bomb, (int)backEnemy.y + vertscroll + tanks_n_building, rander);
+						mikeDrawImage(big_wake_im, (int)backEnemy.x - 70, (int)backEnemy.y + vertscroll + 48, rander);
 					}
-					if ((int)backEnemy.sprite > say_bonus_credit && (int)backEnemy.sprite < unblock_layer && (double)backEnemy.y <= 700.0)
+					if ((int)backEnemy.sprite > 61 && (int)backEnemy.sprite < 66 && (double)backEnemy.y <= 700.0)
 					{
 						if ((double)backEnemy.y > 676.0)
 						{
@@ -133,15 +133,15 @@ namespace Platypus
 						}
 						else if ((double)backEnemy.y > 650.0)
 						{
-							mikeDrawImage(water_spray_im, (int)backEnemy.x - saucer, 570 + vertscroll, rander);
+							mikeDrawImage(water_spray_im, (int)backEnemy.x - 30, 570 + vertscroll, rander);
 						}
 						else if ((double)backEnemy.y > 578.0)
 						{
-							mikeDrawImage(wake_im, (int)backEnemy.x - saucer, 570 + vertscroll, rander);
+							mikeDrawImage(wake_im, (int)backEnemy.x - 30, 570 + vertscroll, rander);
 						}
 						else if ((double)backEnemy.y > 556.0)
 						{
-							mikeDrawImage(big_wake_im, (int)backEnemy.x - wait_for_no_enemies, 570 + vertscroll, rander);
+							mikeDrawImage(big_wake_im, (int)backEnemy.x - 50, 570 + vertscroll, rander);
 						}
 						else if ((double)backEnemy.y > 520.0)
 						{
@@ -153,16 +153,16 @@ namespace Platypus
 						}
 						else
 						{
-							mikeDrawImage(bigger_wake_im, (int)backEnemy.x - bigsquid, 570 + vertscroll, rander);
+							mikeDrawImage(bigger_wake_im, (int)backEnemy.x - 40, 570 + vertscroll, rander);
 						}
 					}
-					if ((int)backEnemy.sprite == wait_hillpop && Variables.Level >= 10 && Variables.Level < 15 && (double)backEnemy.y > 555.0)
+					if ((int)backEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)backEnemy.y > 555.0)
 					{
 						mikeDrawImage(water_spray_im, (int)backEnemy.x - 15, 570 + vertscroll, rander);
 					}
-					if ((int)backEnemy.sprite > unblock_layer)
+					if ((int)backEnemy.sprite > 66)
 					{
-						mikeDrawImage(last_boss_hatch_im, (int)backEnemy.x - 28, (int)backEnemy.y - distant_island + vertscroll, backEnemy.var6);
+						mikeDrawImage(last_boss_hatch_im, (int)backEnemy.x - 28, (int)backEnemy.y - 68 + vertscroll, backEnemy.var6);
 					}
 				}
 			}
@@ -194,7 +194,7 @@ namespace Platypus
 				Platypus.enemy frontEnemy = (Platypus.enemy)linkedListNode.Value;
 				if (frontEnemy.drawatback == 0)
 				{
-					if ((int)frontEnemy.sprite < unload_cars || (int)frontEnemy.sprite > say_bonus_credit)
+					if ((int)frontEnemy.sprite < 58 || (int)frontEnemy.sprite > 61)
 					{
 						mikeDrawImage(enemy_im[(int)frontEnemy.sprite], (int)frontEnemy.x, (int)frontEnemy.y + vertscroll, frontEnemy.frame);
 						if ((int)frontEnemy.sprite == 7)
@@ -202,7 +202,7 @@ namespace Platypus
 							mikeDrawImage(squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 39 + vertscroll, frontEnemy.var4 / 8);
 							mikeDrawImage(squid_gun_im, (int)frontEnemy.x - 33, (int)frontEnemy.y - 3 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.enemytype == s_laser)
+						if ((int)frontEnemy.enemytype == 19)
 						{
 							if (frontEnemy.var5 == 0)
 							{
@@ -219,31 +219,31 @@ namespace Platypus
 								mikeDrawImage(bomb_tye_im, (int)frontEnemy.x, (int)frontEnemy.y - frontEnemy.var6 + vertscroll + 22);
 							}
 							GarveNo.Graphics.SetColor(0, 0, 0);
-							GarveNo.Graphics.Line((float)(int)frontEnemy.x, (float)((int)frontEnemy.y + saucer + vertscroll - frontEnemy.var6), (float)(int)frontEnemy.x, (float)((int)frontEnemy.y + vertscroll - saucer));
-							GarveNo.Graphics.Line((float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + saucer + vertscroll - frontEnemy.var6), (float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + vertscroll - saucer));
+							GarveNo.Graphics.Line((float)(int)frontEnemy.x, (float)((int)frontEnemy.y + 30 + vertscroll - frontEnemy.var6), (float)(int)frontEnemy.x, (float)((int)frontEnemy.y + vertscroll - 30));
+							GarveNo.Graphics.Line((float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + 30 + vertscroll - frontEnemy.var6), (float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + vertscroll - 30));
 						}
 						if ((int)frontEnemy.enemytype == 26)
 						{
-							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - pylons, (int)frontEnemy.y - 16 + vertscroll, frontEnemy.var3);
+							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - 35, (int)frontEnemy.y - 16 + vertscroll, frontEnemy.var3);
 						}
 						if ((int)frontEnemy.sprite == 9)
 						{
-							mikeDrawImage(big_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + fast_ship + vertscroll, frontEnemy.var4 / 8);
-							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - unblock_layer, (int)frontEnemy.y - 7 + vertscroll, frontEnemy.var6);
+							mikeDrawImage(big_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 76 + vertscroll, frontEnemy.var4 / 8);
+							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - 66, (int)frontEnemy.y - 7 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.sprite == unblock_layer)
+						if ((int)frontEnemy.sprite == 66)
 						{
-							mikeDrawImage(laser_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + bonus_credits + vertscroll, frontEnemy.var4 / 8);
-							mikeDrawImage(laser_squid_gun_im, (int)frontEnemy.x - unblock_layer, (int)frontEnemy.y + 8 + vertscroll, frontEnemy.var6);
+							mikeDrawImage(laser_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 86 + vertscroll, frontEnemy.var4 / 8);
+							mikeDrawImage(laser_squid_gun_im, (int)frontEnemy.x - 66, (int)frontEnemy.y + 8 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.sprite == wait_hillpop && Variables.Level >= 10 && Variables.Level < 15 && (double)frontEnemy.y > 555.0)
+						if ((int)frontEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)frontEnemy.y > 555.0)
 						{
 							mikeDrawImage(water_spray_im, (int)frontEnemy.x - 15, 570 + vertscroll, rander);
 						}
 					}
 					else
 					{
-						mikeDrawImage(sub_back_im, (int)frontEnemy.x - 121, (int)frontEnemy.y + vertscroll - setfishfire);
+						mikeDrawImage(sub_back_im, (int)frontEnemy.x - 121, (int)frontEnemy.y + vertscroll - 42);
 						subX = (int)frontEnemy.x;
 						subY = (int)frontEnemy.y;
 						subSprite = (int)frontEnemy.sprite;
@@ -264,17 +264,17 @@ namespace Platypus
 			{
 				if (lightning[p] > 0 && (int)light_on_off == 1)
 				{
-					mikeDrawImage(lightning_im, x[p] + unload_cars, y[p] + 5 + vertscroll, lightning[p] - 1);
+					mikeDrawImage(lightning_im, x[p] + 58, y[p] + 5 + vertscroll, lightning[p] - 1);
 				}
 				if (lightning[p] > 0 && (int)light_on_off == 0)
 				{
 					if (pod[p, 1] == 1)
 					{
-						mikeDrawImage(lightning_im, x[p] + make_train, (int)y[p] + podoffset + vertscroll, lightning[p + 2] - 1);
+						mikeDrawImage(lightning_im, x[p] + 56, (int)y[p] + podoffset + vertscroll, lightning[p + 2] - 1);
 					}
 					if (pod[p, 2] == 1)
 					{
-						mikeDrawImage(lightning_im, x[p] + make_train, (int)y[p] - podoffset + vertscroll, lightning[p + 4] - 1);
+						mikeDrawImage(lightning_im, x[p] + 56, (int)y[p] - podoffset + vertscroll, lightning[p + 4] - 1);
 					}
 				}
 				if (lightning[p] == 0 && lightch[p] != 0)
@@ -313,14 +313,14 @@ namespace Platypus
 						if (Variables.Level >= 10 && Variables.Level < 15 && (int)y[p] > 536)
 						{
                             Graphics.Viewport(0, 0, xRes, yRes);
-                            mikeDrawImage(water_spray_im, x[p] + saucer, 570 + vertscroll, rander);
+                            mikeDrawImage(water_spray_im, x[p] + 30, 570 + vertscroll, rander);
                             Graphics.Viewport(0, 0, xRes, 480 + 95 + vertscroll);
 						}
 					}
 				}
 				if (flsh[p] > 0)
 				{
-					mikeDrawImage(flash_im[0], x[p] + say_bonus_credit, (int)y[p] + saucer + vertscroll, flsh[p] - 1);
+					mikeDrawImage(flash_im[0], x[p] + 61, (int)y[p] + 30 + vertscroll, flsh[p] - 1);
 				}
 				if (pod[p, 1] == 1 && ((double)podcounter + 15.0) % 60.0 >= 30.0)
 				{
@@ -349,9 +349,9 @@ namespace Platypus
 				mikeDrawImage(star_im, starItem.x, (int)starItem.y + vertscroll, starItem.frame);
 				if ((int)nocollect == 1 && ((double)podcounter < 20.0 || (double)podcounter > 30.0 && (double)podcounter < 51.0))
 				{
-					DrawText(ref Localisation.msCollect, starItem.x + balloon, starItem.y - 60 + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)cannon_boat), true);
-					DrawText(ref Localisation.msThese, starItem.x + balloon, starItem.y - special_for_no_explode + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)cannon_boat), true);
-					mikeDrawImage(collect_these_im, starItem.x + saucer, (int)starItem.y - 26 + vertscroll);
+					DrawText(ref Localisation.msCollect, starItem.x + 46, starItem.y - 60 + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)79), true);
+					DrawText(ref Localisation.msThese, starItem.x + 46, starItem.y - 44 + vertscroll, 1, 1f, new Microsoft.Xna.Framework.Color((byte)80, (byte)167, (byte)79), true);
+					mikeDrawImage(collect_these_im, starItem.x + 30, (int)starItem.y - 26 + vertscroll);
 				}
 			}
 			for (linkedListNode = bonus_List.list.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
@@ -369,7 +369,7 @@ namespace Platypus
 				mikeDrawImage(string_im, (int)balloonItem.x - 6, (int)balloonItem.y + 27 + vertscroll);
 				if (balloonItem.boxtype != 0)
 				{
-					mikeDrawImage(crate_im, (int)balloonItem.x - 8, (int)balloonItem.y + make_mounted_guns + vertscroll);
+					mikeDrawImage(crate_im, (int)balloonItem.x - 8, (int)balloonItem.y + 53 + vertscroll);
 				}
 			}
 			for (linkedListNode = parachuter_List.list.First; linkedListNode != null; linkedListNode = linkedListNode.Next)
@@ -377,7 +377,7 @@ namespace Platypus
 				Platypus.parachuter chuter = (Platypus.parachuter)linkedListNode.Value;
 				if (chuter.chute != 1000)
 				{
-					mikeDrawImage(chute_im, (int)chuter.x + 2, (int)chuter.y - sayenjoy + vertscroll, chuter.chute);
+					mikeDrawImage(chute_im, (int)chuter.x + 2, (int)chuter.y - 32 + vertscroll, chuter.chute);
 				}
 				mikeDrawImage(parachute_man_im, (int)chuter.x, (int)chuter.y + vertscroll, chuter.frame);
 			}
@@ -466,9 +466,9 @@ namespace Platypus
 								GarveNo.Graphics.SetColor(47, 60, 122);
 							}
 							GarveNo.Graphics.Line((float)pyx, (float)pyy, (float)(int)element.x, (float)(int)((double)element.y - 460.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
-							GarveNo.Graphics.Line((float)pyx, (float)(pyy + sayenjoy), (float)(int)element.x, (float)(int)((double)element.y - 420.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
+							GarveNo.Graphics.Line((float)pyx, (float)(pyy + 32), (float)(int)element.x, (float)(int)((double)element.y - 420.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
 							GarveNo.Graphics.Line((float)pyx, (float)(pyy - 1), (float)(int)element.x, (float)(int)((double)element.y - 461.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
-							GarveNo.Graphics.Line((float)pyx, (float)(pyy + saythatsall), (float)(int)element.x, (float)(int)((double)element.y - 421.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
+							GarveNo.Graphics.Line((float)pyx, (float)(pyy + 31), (float)(int)element.x, (float)(int)((double)element.y - 421.0 + (double)vertscroll * (double)layeryoff[0] * 1.2));
 							mikeDrawImage(back_im[element.sprite], (int)element.x, (int)((double)element.y + (double)vertscroll * (double)layeryoff[0] * 1.2), element.frame);
 							mikeDrawImage(back_im[6], (int)element.x, (int)((double)element.y + (double)vertscroll * (double)layeryoff[0] * 1.2 - 20.0));
 						}
@@ -476,7 +476,7 @@ namespace Platypus
 						{
 							if (wire_slam == 0)
 							{
-								GarveNo.Graphics.SetColor((byte)37, (byte)bigsquid, (byte)the_end);
+								GarveNo.Graphics.SetColor((byte)37, (byte)40, (byte)92);
 							}
 							GarveNo.Graphics.Line((float)(int)element.x, (float)(int)(element.y - 460f + vertscroll * layeryoff[0] * 1.2f), (float)((int)(element.x - 320f) * 6 + 320), (float)((int)(element.y - 460f + vertscroll * layeryoff[0] * 1.2f - 270f) * 6 + 270));
 							GarveNo.Graphics.Line((float)(int)element.x, (float)(int)(element.y - 420f + vertscroll * layeryoff[0] * 1.2f), (float)((int)(element.x - 320f) * 6 + 320), (float)((int)(element.y - 420f + vertscroll * layeryoff[0] * 1.2f - 270f) * 6 + 270));
@@ -507,7 +507,7 @@ namespace Platypus
 			}
 			if (players[0].IsActive && weapon[1] > 1)
 			{
-				mikeDrawImage(star_im, bigsquid, saucer, weaponFrame * 4 + spinster / 7);
+				mikeDrawImage(star_im, 40, 30, weaponFrame * 4 + spinster / 7);
 			}
 			weaponFrame = weapon[2] - 2;
 			if (weaponFrame != 0)
@@ -516,26 +516,26 @@ namespace Platypus
 			}
 			if (players[1].IsActive && weapon[2] > 1)
 			{
-				mikeDrawImage(star_im, xRes - special_for_no_explode, saucer, weaponFrame * 4 + spinster / 7);
+				mikeDrawImage(star_im, xRes - 44, 30, weaponFrame * 4 + spinster / 7);
 			}
 			if (doubler[1])
 			{
-				mikeDrawImage(bonus_im, xRes / 2 - bigsquid, saucer, 17);
+				mikeDrawImage(bonus_im, xRes / 2 - 40, 30, 17);
 			}
 			if (doubler[2])
 			{
-				mikeDrawImage(bonus_im, xRes / 2 + 36, saucer, 17);
+				mikeDrawImage(bonus_im, xRes / 2 + 36, 30, 17);
 			}
 			if (!Microsoft.Xna.Framework.GamerServices.Guide.IsTrialMode)
 			{
 				int width = DrawTextWidth(ref Localisation.msCredits);
-				DrawText(ref Localisation.msCredits, xRes / 2 - (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)returncounter3), false);
+				DrawText(ref Localisation.msCredits, xRes / 2 - (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)90), false);
 				if ((int)credits > 9)
 				{
 					credits = 9;
 				}
 				string str = credits.ToString();
-				DrawText(ref str, xRes / 2 + (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)returncounter3), false);
+				DrawText(ref str, xRes / 2 + (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)90), false);
 			}
 			else
 			{
@@ -571,7 +571,7 @@ namespace Platypus
 			}
 			if (players[0].IsActive)
 			{
-				mikeDrawImage(littleships_im, pylons, yRes - 33, 0);
+				mikeDrawImage(littleships_im, 35, yRes - 33, 0);
 			}
 			else if ((int)credits > 0 && Variables.NoFire == 0)
 			{
@@ -582,8 +582,8 @@ namespace Platypus
 					textWidth = width;
 				}
 				int cx = 10 + textWidth / 2;
-				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
-				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)73), true);
+				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)73), true);
 			}
 			if (players[1].IsActive)
 			{
@@ -593,7 +593,7 @@ namespace Platypus
 				}
 				else
 				{
-					mikeDrawImage(littleships_im, xRes - last_boss - 10, yRes - 33, 1);
+					mikeDrawImage(littleships_im, xRes - 84 - 10, yRes - 33, 1);
 				}
 			}
 			else if ((int)credits > 0 && Variables.NoFire == 0)
@@ -605,8 +605,8 @@ namespace Platypus
 					textWidth = width;
 				}
 				int cx = xRes - 10 - textWidth / 2;
-				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
-				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)back_boss2), true);
+				DrawText(ref Localisation.msPressFire, cx, yRes - 20 - 18, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)73), true);
+				DrawText(ref Localisation.msToJoin, cx, yRes - 20, 1, 1f, new Microsoft.Xna.Framework.Color((byte)243, (byte)147, (byte)73), true);
 			}
 			drawletters();
 			drawdigits();

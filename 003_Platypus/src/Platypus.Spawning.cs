@@ -17,15 +17,15 @@ namespace Platypus
 
                 // Single 50/50 way shot
                 // Make bullets frame 15
-                makebullet(1, set_ray, saythatsall, 15, 1);
-                makebullet(1, set_ray, saythatsall, 15, -1);
+                makebullet(1, 64, 31, 15, 1);
+                makebullet(1, 64, 31, 15, -1);
                 if ((pod[player, 1]) == 1)
                 {
-                    makebullet(1, set_ray, (podoffset + 22), 15, 0);
+                    makebullet(1, 64, (podoffset + 22), 15, 0);
                 }
                 if ((pod[player, 2]) == 1)
                 {
-                    makebullet(1, set_ray, (-podoffset + 22), 15, 0);
+                    makebullet(1, 64, (-podoffset + 22), 15, 0);
                 }
                 // Flash = 1
                 flsh[player] = 1;
@@ -44,18 +44,18 @@ namespace Platypus
 
                 // Way bonus and double shot bullets
                 // Make bullets way bonus
-                makebullet(3, say_bonus_credit, saythatsall, 14, -4);
-                makebullet(4, say_bonus_credit, saythatsall, 14, 4);
+                makebullet(3, 61, 31, 14, -4);
+                makebullet(4, 61, 31, 14, 4);
                 // Double shot bullets frame 15
-                makebullet(2, set_ray, saythatsall, 15, 1);
-                makebullet(2, set_ray, saythatsall, 15, -1);
+                makebullet(2, 64, 31, 15, 1);
+                makebullet(2, 64, 31, 15, -1);
                 if ((pod[player, 1]) == 1)
                 {
-                    makebullet(2, set_ray, (podoffset + 22), 15, 0);
+                    makebullet(2, 64, (podoffset + 22), 15, 0);
                 }
                 if ((pod[player, 2]) == 1)
                 {
-                    makebullet(2, set_ray, (-podoffset + 22), 15, 0);
+                    makebullet(2, 64, (-podoffset + 22), 15, 0);
                 }
                 playsounds(5);
                 flsh[player] = 7;
@@ -71,14 +71,14 @@ namespace Platypus
             case 6:
                 
                 // Bazooka bullets & play  sound
-                makebullet(5, 28, bigsquid, 0, 4);
+                makebullet(5, 28, 40, 0, 4);
                 if ((pod[player, 1]) == 1)
                 {
-                    makebullet(5, set_ray, (podoffset + 22), 0, 4);
+                    makebullet(5, 64, (podoffset + 22), 0, 4);
                 }
                 if ((pod[player, 2]) == 1)
                 {
-                    makebullet(5, set_ray, (-podoffset + 22), 0, 4);
+                    makebullet(5, 64, (-podoffset + 22), 0, 4);
                 }
                 playsounds(7);
                 break;
@@ -162,9 +162,9 @@ namespace Platypus
             a.frame = (sType - 1) * 4;
             a.state = 0;
             a.invultime = 20;
-            if ((a.x < big_green_un_hits))
+            if ((a.x < 150))
             {
-                a.state = skip_if_no_special;
+                a.state = 45;
             }
         }
         // ========== BONUSES ==========
@@ -185,7 +185,7 @@ namespace Platypus
             a.frame = bType;
             a.mx = mxx;
             a.my = myy;
-            a.invultime = saucer;
+            a.invultime = 30;
             a.waittime = BliXNA.Rand(2, 10);
             a.fall = fl;
         }
@@ -545,7 +545,7 @@ namespace Platypus
                 a.sprite = 16;
                 a.frame = 0;
                 a.drawatback = 1;
-                make_turret(5, 1, a, (int)((firewait * BliXNA.Rnd(1, 2))), returncounter3);
+                make_turret(5, 1, a, (int)((firewait * BliXNA.Rnd(1, 2))), 90);
                 prims++;
                 break;
 
@@ -577,7 +577,7 @@ namespace Platypus
                     a.drawatback = 0;
                     a.var5 = BliXNA.Rand(0, 360);
                     a.var2 = xtra;
-                    a.var6 = saucer;
+                    a.var6 = 30;
                 }
                 break;
 
@@ -587,7 +587,7 @@ namespace Platypus
                 a = new enemy(enemy_List, deferred);
                 a.x = xx;
                 a.y = yy;
-                a.enemytype = s_laser;
+                a.enemytype = 19;
                 a.sprite = 18;
                 a.frame = 0;
                 a.drawatback = 0;
@@ -695,13 +695,13 @@ namespace Platypus
                 if (planecounter == 6) {
                     a.enemytype = 27;
                     a.sprite = 47;
-                    a.var5 = (int)a.x + back_redbigun;
+                    a.var5 = (int)a.x + 34;
                     a.var6 = (int)a.y + 5;
                     a.x = a.var5;
                     a.y = a.var6;
-                    a.var1 = timerMax;
+                    a.var1 = 3000;
                     make_turret(-30, -70, a, firewait / 2);
-                    make_turret(-30, parrots, a, (int)(firewait / 1.6f));
+                    make_turret(-30, 75, a, (int)(firewait / 1.6f));
                 }
 
                 if (planecounter == 4) {
@@ -714,7 +714,7 @@ namespace Platypus
                 a.x = xx;
                 a.y = yy;
                 a.enemytype = 23;
-                a.sprite = saythatsall;
+                a.sprite = 31;
                 a.frame = 0;
                 a.drawatback = 1;
 
@@ -728,7 +728,7 @@ namespace Platypus
                 a.x = xx;
                 a.y = yy;
                 a.enemytype = 24;
-                a.sprite = sayenjoy;
+                a.sprite = 32;
                 a.frame = 0;
                 a.drawatback = 1;
 
@@ -756,7 +756,7 @@ namespace Platypus
                 a.x = xx;
                 a.y = yy;
                 a.enemytype = 26;
-                a.sprite = setfishfire;
+                a.sprite = 42;
                 a.frame = 0;
                 a.drawatback = 0;
 
@@ -779,7 +779,7 @@ namespace Platypus
                     a.y = BliXNA.Rand(-2800, -2000);
                     a.rvar1 = (-10 + BliXNA.Rnd(0, 2)) / 8; // left speed
                     a.rvar2 = 8 + BliXNA.Rnd(0, 2); // downwards speed
-                    a.sprite = gunmount + xtra;
+                    a.sprite = 52 + xtra;
                     a.frame = 0;
                     a.drawatback = 0;
                     a.enemytype = 28;
@@ -803,7 +803,7 @@ namespace Platypus
                         a.y = -(a.y);
                     }
                     a.y = 280 + a.y;
-                    a.sprite = wait_hillpop;
+                    a.sprite = 55;
                     a.drawatback = 0;
                     a.enemytype = 29;
                     a.rvar1 = -8;
@@ -820,10 +820,10 @@ namespace Platypus
                 a = new enemy(enemy_List, deferred);
                 a.x = -80;
                 a.y = 546;
-                a.sprite = make_train;
+                a.sprite = 56;
                 a.frame = 0;
                 a.drawatback = 1;
-                a.enemytype = saucer;
+                a.enemytype = 30;
                 prims += 2;
                 break;
 
@@ -833,10 +833,10 @@ namespace Platypus
                 a = new enemy(enemy_List, deferred);
                 a.x = (0 - 150);
                 a.y = 520;
-                a.sprite = load_cars;
+                a.sprite = 57;
                 a.frame = 0;
                 a.drawatback = 1;
-                a.enemytype = saythatsall;
+                a.enemytype = 31;
                 prims += 5;
                 break;
 
@@ -847,8 +847,8 @@ namespace Platypus
                 a.y = yy;
                 a.var1 = xtra;
                 a.var2 = xtra2;
-                a.sprite = unload_cars;
-                a.enemytype = sayenjoy;
+                a.sprite = 58;
+                a.enemytype = 32;
                 a.frame = 0;
                 prims++;
                 break;
@@ -861,7 +861,7 @@ namespace Platypus
 
                 a.rvar2 = 800;
                 a.rvar1 = 1;
-                a.sprite = give_bonus_credit;
+                a.sprite = 62;
                 a.enemytype = 33;
                 a.frame = 0;
                 a.drawatback = 1;
@@ -877,8 +877,8 @@ namespace Platypus
                 a.y = yy;
                 a.var1 = xtra;
                 a.var2 = xtra2;
-                a.sprite = unblock_layer;
-                a.enemytype = back_redbigun;
+                a.sprite = 66;
+                a.enemytype = 34;
                 a.frame = 0;
                 prims += 5;
                 break;
@@ -889,10 +889,10 @@ namespace Platypus
                 a.x = 900;
                 a.y = -500;
                 a.drawatback = 1;
-                a.sprite = distant_boat;
-                a.enemytype = pylons;
+                a.sprite = 67;
+                a.enemytype = 35;
                 a.frame = 0;
-                prims += wait_for_no_enemies;
+                prims += 50;
                 break;
             }
         }
@@ -1018,7 +1018,7 @@ namespace Platypus
                 a.x = xx;
                 a.y = 586;
                 a.layer = -1;
-                a.sprite = blimp;
+                a.sprite = 43;
                 a.@typeof = 12;
                 a.mx = BliXNA.Rnd(-4, 2);
                 a.my = BliXNA.Rnd(-12, -5);
@@ -1028,7 +1028,7 @@ namespace Platypus
             a.x = xx;
             a.y = 556;
             a.layer = -1;
-            a.sprite = special_for_no_explode;
+            a.sprite = 44;
             a.@typeof = 10;
         }
 
@@ -1071,11 +1071,11 @@ namespace Platypus
                         this.pod[(int)i, 1] = 0;
                         this.pod[(int)i, 2] = 0;
                         this.doubler[(int)i] = false;
-                        this.make_explosion((this.x[i] + bigsquid), (this.y[i] + 20), 21);
+                        this.make_explosion((this.x[i] + 40), (this.y[i] + 20), 21);
                         for (int j = 0; (j <= 5); j++)
                         {
                             // Random creation of player shards
-                            this.make_shard((this.x[i] + bigsquid),
+                            this.make_shard((this.x[i] + 40),
                                     (this.y[i] + 20), ((int)BliXNA.Rnd(-6, 0)),
                                     ((int)BliXNA.Rnd(-15, 5)), (int)i, 0);
                         }
@@ -1087,7 +1087,7 @@ namespace Platypus
                             {
                                 int dx = ((int)BliXNA.Rnd(-6, 0));
                                 int dy = ((int)BliXNA.Rnd(-15, 5));
-                                this.make_big_shard((this.x[i] + bigsquid),
+                                this.make_big_shard((this.x[i] + 40),
                                         (this.y[i] + 20), dx, dy,
                                         ((int)BliXNA.Rnd(0, 7)), 8,
                                         BliXNA.Rand(1, 2));
@@ -1102,13 +1102,13 @@ namespace Platypus
                             {
                                 int dx = ((int)BliXNA.Rnd(-6, 0));
                                 int dy = ((int)BliXNA.Rnd(-15, 5));
-                                this.make_big_shard((this.x[i] + bigsquid),
+                                this.make_big_shard((this.x[i] + 40),
                                         (this.y[i] + 20), dx, dy,
                                         ((int)BliXNA.Rnd(0, 7)), 9,
                                         BliXNA.Rand(1, 2));
                                 dx = ((int)BliXNA.Rnd(-6, 0));
                                 dy = ((int)BliXNA.Rnd(-15, 5));
-                                this.make_big_shard((this.x[i] + bigsquid),
+                                this.make_big_shard((this.x[i] + 40),
                                         (this.y[i] + 20), dx, dy,
                                         ((int)BliXNA.Rnd(0, 7)), 10,
                                         BliXNA.Rand(1, 2));

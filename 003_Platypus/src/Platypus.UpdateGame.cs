@@ -99,7 +99,7 @@ namespace Platypus
                                 trigger[10] = 0;
                                 printLine(ref Localisation.msContinue, xRes / 2 - printLineWidth(ref Localisation.msContinue) / 2, 220, 1, 3, 10);
                                 trigger[8] = 0;
-                                printLine(ref ksTen, xRes / 2 - 27, 255, 2, 3, 8, wait_for_no_enemies);
+                                printLine(ref ksTen, xRes / 2 - 27, 255, 2, 3, 8, 50);
                                 break;
                             case 110:
                                 makecounter(8, (xRes / 2) - 27, 255, 10, 2, 0);
@@ -204,7 +204,7 @@ namespace Platypus
                                 case 93:
                                     if (mfader == 0)
                                     {
-                                        mfader = nufzenuf;
+                                        mfader = 100;
                                         dataevent++;
                                     }
                                     else
@@ -418,7 +418,7 @@ namespace Platypus
                                 // SMALL GUNPORT
                                 case 69:
                                     dataevent++;
-                                    make_enemy(xRes + 60, (int)leveldata[(int)Variables.Level, dataevent], s_laser, 0, 0);
+                                    make_enemy(xRes + 60, (int)leveldata[(int)Variables.Level, dataevent], 19, 0, 0);
                                     dataevent++;
                                     break;
                                 // MAKE BLOCKER SHIP
@@ -446,13 +446,13 @@ namespace Platypus
                                     if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
-                                                   BliXNA.Rand(big_green_un_hits, 450),
+                                                   BliXNA.Rand(150, 450),
                                                    8, 1, 0);
                                     }
                                     else
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
-                                                   BliXNA.Rand(big_green_un_hits, 450),
+                                                   BliXNA.Rand(150, 450),
                                                    8, 0, 0);
                                     }
                                     dataevent = dataevent + 2;
@@ -488,7 +488,7 @@ namespace Platypus
                                 // ENEMY LORRY
                                 case 41:
                                     make_enemy(BliXNA.Rand(xRes + 60, xRes + 160),
-                                               BliXNA.Rand(big_green_un_hits, 450),
+                                               BliXNA.Rand(150, 450),
                                                12, 0, 0);
                                     dataevent++;
                                     break;
@@ -543,7 +543,7 @@ namespace Platypus
                                     break;
                                 // Nuclear Missile
                                 case 72:
-                                    make_enemy(xRes + nufzenuf + wideScreenOffset(), 0, 21, 0, 0);
+                                    make_enemy(xRes + 100 + wideScreenOffset(), 0, 21, 0, 0);
                                     dataevent++;
                                     break;
                                 // UFO
@@ -566,12 +566,12 @@ namespace Platypus
                                     // make ufo
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                               saucer, (int)leveldata[(int)Variables.Level, dataevent + 2],
+                                               30, (int)leveldata[(int)Variables.Level, dataevent + 2],
                                                (int)leveldata[(int)Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 case 82:
-                                    make_enemy(0, 0, saythatsall, 0, 0);
+                                    make_enemy(0, 0, 31, 0, 0);
                                     dataevent++;
                                     break;
                                 // fish
@@ -579,7 +579,7 @@ namespace Platypus
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                 (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                                 sayenjoy,
+                                                 32,
                                                  (int)leveldata[(int)Variables.Level, dataevent + 2],
                                                  (int)leveldata[(int)Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
@@ -668,7 +668,7 @@ namespace Platypus
                                     }
                                     if (car.cartype == 4)
                                     {
-                                        make_turret2(make_waterfall, -20, car, (int)(firewait / 1.5f));
+                                        make_turret2(51, -20, car, (int)(firewait / 1.5f));
                                     }
                                     dataevent++;
 
@@ -837,7 +837,7 @@ namespace Platypus
                                         be.mx = BliXNA.Rand(-9, -6);
                                         be.y = BliXNA.Rand(300, 400);
                                         be.my = BliXNA.Rnd(-2, 0);
-                                        be.sprite = pylons;
+                                        be.sprite = 35;
                                         be.frame = BliXNA.Rand(0, 4);
                                         be.var1 = BliXNA.Rand(0, 16); // to stop ganged pylons 
                                         be.layer = BliXNA.Rand(2, 3);
@@ -865,7 +865,7 @@ namespace Platypus
                                     be.mx = be.mx / 10;
                                     be.x = xRes + 260;
                                     be.y = 370;
-                                    be.sprite = skip_if_no_special;
+                                    be.sprite = 45;
                                     be.frame = 0;
                                     be.layer = 4;
                                     be.@typeof = 13;
@@ -986,7 +986,7 @@ namespace Platypus
                                         {
                                             trigger[1] = 0;
                                             w = printLineWidth(ref Localisation.msEvaluation);
-                                            printLine(ref Localisation.msEvaluation, (xRes / 2) - w / 2, big_green_un_hits, 1, 3, 1);
+                                            printLine(ref Localisation.msEvaluation, (xRes / 2) - w / 2, 150, 1, 3, 1);
                                             dataevent++;
                                         }
                                         else
@@ -1011,9 +1011,9 @@ namespace Platypus
 
                                 // Prim targets
                                 case 16:
-                                    k = (prims_hit * nufzenuf) / prims;
+                                    k = (prims_hit * 100) / prims;
                                     tstr = Localisation.msPrimaryTargets;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr += " ";
                                     }
@@ -1032,9 +1032,9 @@ namespace Platypus
 
                                 // Secondary ships
                                 case 17:
-                                    k = (secs_hit * nufzenuf) / secs;
+                                    k = (secs_hit * 100) / secs;
                                     tstr = Localisation.msSecondaryCraft;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr = tstr + " ";
                                     }
@@ -1052,9 +1052,9 @@ namespace Platypus
 
                                 // Overall success
                                 case 18:
-                                    k = (prims_hit * nufzenuf / prims + secs_hit * nufzenuf / secs) / 2;
+                                    k = (prims_hit * 100 / prims + secs_hit * 100 / secs) / 2;
                                     tstr = Localisation.msOverallSuccess;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr = tstr + " ";
                                     }
@@ -1071,8 +1071,8 @@ namespace Platypus
                                     break;
 
                                 case 21:
-                                    k = (prims_hit * nufzenuf / prims + secs_hit * nufzenuf / secs
-                                    * (prims_hit * nufzenuf) / prims / nufzenuf) / 2;
+                                    k = (prims_hit * 100 / prims + secs_hit * 100 / secs
+                                    * (prims_hit * 100) / prims / 100) / 2;
                                     bonusPoints = 20 - k / 5;
                                     if (bonusPoints < 0)
                                     {
@@ -1088,13 +1088,13 @@ namespace Platypus
                                     {
                                         bonusPoints = -9999;
                                     }
-                                    if (k < nufzenuf && k >= 97)
+                                    if (k < 100 && k >= 97)
                                     {
                                         bonusPoints += 2000;
                                     }
                                     if (k == 99)
                                     {
-                                        bonusPoints = bonusPoints + timerMax;
+                                        bonusPoints = bonusPoints + 3000;
                                     }
                                     if (players[0].IsActive && players[1].IsActive)
                                     {
@@ -1111,7 +1111,7 @@ namespace Platypus
                                         if (bonusPoints > 0)
                                         {
 
-                                            if (k < nufzenuf)
+                                            if (k < 100)
                                             {
                                                 twidth = printLineWidth(ref Localisation.msBonus);
                                                 tstr2 = bonusPoints.ToString();
@@ -1121,7 +1121,7 @@ namespace Platypus
                                                 xde = bonusPointsX;
                                                 printLine(ref Localisation.msBonus, centrex, 330, 1, 3, 1);
                                                 trigger[9] = 0;
-                                                printLine(ref tstr2, bonusPointsX, 330, 1, 3, 9, saucer);
+                                                printLine(ref tstr2, bonusPointsX, 330, 1, 3, 9, 30);
                                             }
                                             else
                                             {
@@ -1163,7 +1163,7 @@ namespace Platypus
                                     trigger[9] = 0;
 
                                     tstr = end_bonus.ToString();
-                                    printLine(ref tstr, (xRes / 2) - 170 + k + 5, 260, 1, 3, 9, saucer);
+                                    printLine(ref tstr, (xRes / 2) - 170 + k + 5, 260, 1, 3, 9, 30);
 
                                     dataevent++;
                                     break;
@@ -1188,7 +1188,7 @@ namespace Platypus
 
                                         countervalue[9] = end_bonus;
                                         dataevent--;
-                                        counter = counter - saucer;
+                                        counter = counter - 30;
                                         credits--;
                                     }
                                     else
@@ -1235,7 +1235,7 @@ namespace Platypus
                                     lives_off = 1;
                                     if (end_bonus > 0)
                                     {
-                                        percentage = BliXNA.Rand(gunshippoints, 530);
+                                        percentage = BliXNA.Rand(500, 530);
                                         if (percentage > end_bonus)
                                         {
                                             percentage = end_bonus;
@@ -1263,7 +1263,7 @@ namespace Platypus
                                 case 25:
                                     if (bonusPoints > 0)
                                     {
-                                        percentage = BliXNA.Rand(25, saucer);
+                                        percentage = BliXNA.Rand(25, 30);
                                         if (percentage > bonusPoints)
                                         {
                                             percentage = bonusPoints;
@@ -1346,7 +1346,7 @@ namespace Platypus
                                 case 62:
                                     credits++;
                                     playsounds(25);
-                                    starburst((xRes / 2) + pylons, gunshippoints, 9);
+                                    starburst((xRes / 2) + 35, 500, 9);
                                     dataevent++;
                                     break;
 
@@ -1414,7 +1414,7 @@ namespace Platypus
                                         bi = new bird(bird_List, false);
 
                                         bi.x = BliXNA.Rand((int)bird_focus_x - 100, (int)bird_focus_x + 100);
-                                        bi.y = BliXNA.Rand((int)bird_focus_y - nufzenuf, (int)bird_focus_y + nufzenuf);
+                                        bi.y = BliXNA.Rand((int)bird_focus_y - 100, (int)bird_focus_y + 100);
 
                                         bi.xdir = BliXNA.Rnd(-1, 1);
                                         bi.ydir = BliXNA.Rnd(-0.5f, 0.5f);
@@ -1463,10 +1463,10 @@ namespace Platypus
                                     car_List.DeleteEach();
                                     bouncywheel_List.DeleteEach();
 
-                                    x[1] = nufzenuf;
+                                    x[1] = 100;
                                     y[1] = 229;
                                     frame[1] = 8;
-                                    x[2] = nufzenuf;
+                                    x[2] = 100;
                                     y[2] = 277;
                                     frame[2] = 8;
 
@@ -1567,7 +1567,7 @@ namespace Platypus
 
                             if (car2.firewait == 0)
                             {
-                                car2.firewait = big_green_un_hits;
+                                car2.firewait = 150;
                                 car2.barreloff = 20;
 
                                 for (baddy = 60; baddy <= 120; baddy = baddy + 15)
@@ -1590,24 +1590,24 @@ namespace Platypus
 
                             car2.missp = 3;
                             if (car2.firewait < 20 ||
-                               car2.firewait > returncounter3)
+                               car2.firewait > 90)
                             {
                                 car2.missp = 4;
                             }
 
-                            if (car2.firewait > 24 && car2.firewait < bonus_credits ||
+                            if (car2.firewait > 24 && car2.firewait < 86 ||
                                car2.firewait > 124)
                             {
                                 car2.missp = 2;
                             }
 
-                            if (car2.firewait > 27 && car2.firewait < laser_squid ||
+                            if (car2.firewait > 27 && car2.firewait < 83 ||
                                car2.firewait > 127)
                             {
                                 car2.missp = 1;
                             }
 
-                            if (car2.firewait > saucer && car2.firewait < 80 ||
+                            if (car2.firewait > 30 && car2.firewait < 80 ||
                                car2.firewait > 130)
                             {
                                 car2.missp = 0;
@@ -1617,7 +1617,7 @@ namespace Platypus
                             {
                                 car2.firewait = 120;
                                 make_enemy(car2.x + 60,
-                                                car2.y - fast_ship,
+                                                car2.y - 76,
                                                 17, (int)(40 + car2.xoff * 5), 0);
                             }
                         }
@@ -1627,7 +1627,7 @@ namespace Platypus
                             car2.oktofire = 1;
                         }
 
-                        if (car2.x == xRes - nufzenuf && car2.nextcar == null && car2.cartype != 4)
+                        if (car2.x == xRes - 100 && car2.nextcar == null && car2.cartype != 4)
                         {
                             car2.nextcar = new car(car_List, true);
                             car2.nextcar.sprite = 0;
@@ -1644,7 +1644,7 @@ namespace Platypus
                                 make_turret2(36, -25, car2.nextcar, firewait);
                             }
                             car2.nextcar.damage = 0;
-                            car2.nextcar.firewait = gunshippoints;
+                            car2.nextcar.firewait = 500;
                             car2.nextcar.x = xRes + 120;
                             car2.nextcar.y = 480;
                             car2.nextcar.carsp = 1;
@@ -1661,7 +1661,7 @@ namespace Platypus
                             {
                                 car2.nextcar.carsp = 2;
 
-                                make_turret2(make_waterfall, -20, car2.nextcar, (int)(firewait / 1.5f));
+                                make_turret2(51, -20, car2.nextcar, (int)(firewait / 1.5f));
                             }
                         }
 
@@ -1671,10 +1671,10 @@ namespace Platypus
                             car2.wheelsprite = 0;
                         }
 
-                        car2.wh1 = hill_offset((int)car2.x - wait_for_no_enemies);
-                        if (car2.wh1 > s_laser)
+                        car2.wh1 = hill_offset((int)car2.x - 50);
+                        if (car2.wh1 > 19)
                         {
-                            car2.wh1 = s_laser;
+                            car2.wh1 = 19;
                         }
 
                         if (car2.wh1 < -20)
@@ -1682,10 +1682,10 @@ namespace Platypus
                             car2.wh1 = -20;
                         }
 
-                        car2.wh2 = hill_offset((int)car2.x + wait_for_no_enemies);
-                        if (car2.wh2 > s_laser)
+                        car2.wh2 = hill_offset((int)car2.x + 50);
+                        if (car2.wh2 > 19)
                         {
-                            car2.wh2 = s_laser;
+                            car2.wh2 = 19;
                         }
 
                         if (car2.wh2 < -20)
@@ -1784,7 +1784,7 @@ namespace Platypus
 
                         if (car2.cartype != 4)
                         {
-                            damage = collision_enemy_bullet((int)car2.x, car2.y + bigsquid, tray_im, 0, -car2.xoff);
+                            damage = collision_enemy_bullet((int)car2.x, car2.y + 40, tray_im, 0, -car2.xoff);
                         }
 
                         if (car2.cartype == 1)
@@ -1794,7 +1794,7 @@ namespace Platypus
 
                         if (car2.cartype == 1)
                         {
-                            damage = damage + collision_enemy_bullet((int)car2.x, car2.y - eruption, big_gun_im, car2.sprite, -car2.xoff);
+                            damage = damage + collision_enemy_bullet((int)car2.x, car2.y - 74, big_gun_im, car2.sprite, -car2.xoff);
                         }
 
                         if (car2.cartype != 3)
@@ -1805,16 +1805,16 @@ namespace Platypus
 
                         if (car2.cartype == 4)
                         {
-                            damage = damage + collision_enemy_bullet((int)car2.x + make_mounted_guns,
-                                                             car2.y - give_end_bonus,
+                            damage = damage + collision_enemy_bullet((int)car2.x + 53,
+                                                             car2.y - 87,
                                                              miss_im, car2.missp, -car2.xoff);
                         }
 
-                        damage = damage + collision_enemy_bullet((int)car2.x - wait_for_no_enemies, 560 - car2.wh1, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // left
-                        damage = damage + collision_enemy_bullet((int)car2.x + wait_for_no_enemies, 560 - car2.wh2, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // right
+                        damage = damage + collision_enemy_bullet((int)car2.x - 50, 560 - car2.wh1, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // left
+                        damage = damage + collision_enemy_bullet((int)car2.x + 50, 560 - car2.wh2, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // right
 
-                        if (collide_player(wheel_im, (int)car2.x - wait_for_no_enemies, 560 - car2.wh1, (int)(car2.wheelsprite / 5)) ||
-                           collide_player(wheel_im, (int)car2.x + wait_for_no_enemies, 560 - car2.wh2, (int)(car2.wheelsprite / 5)))
+                        if (collide_player(wheel_im, (int)car2.x - 50, 560 - car2.wh1, (int)(car2.wheelsprite / 5)) ||
+                           collide_player(wheel_im, (int)car2.x + 50, 560 - car2.wh2, (int)(car2.wheelsprite / 5)))
                         {
                             damage = damage + 250;
                         }
@@ -1833,14 +1833,14 @@ namespace Platypus
                                 damage = damage + 250;
                             }
 
-                            if (collide_player(big_gun_im, (int)car2.x, car2.y - eruption, car2.sprite))
+                            if (collide_player(big_gun_im, (int)car2.x, car2.y - 74, car2.sprite))
                             {
                                 damage = damage + 250;
                             }
                         }
 
-                        if (car2.cartype == 4 && collide_player(miss_im, (int)car2.x + make_mounted_guns,
-                                                 car2.y - give_end_bonus, car2.missp))
+                        if (car2.cartype == 4 && collide_player(miss_im, (int)car2.x + 53,
+                                                 car2.y - 87, car2.missp))
                         {
                             damage = damage + 250;
                         }
@@ -1892,7 +1892,7 @@ namespace Platypus
                                     make_turret2(36, -25, car2.nextcar, firewait);
                                 }
                                 car2.nextcar.damage = 0;
-                                car2.nextcar.firewait = gunshippoints;
+                                car2.nextcar.firewait = 500;
                                 car2.nextcar.x = car2.x + 220;
                                 car2.nextcar.y = 480;
                                 car2.nextcar.carsp = 1;
@@ -1909,7 +1909,7 @@ namespace Platypus
                                 {
                                     car2.nextcar.carsp = 2;
 
-                                    make_turret2(make_waterfall, -20, car2.nextcar, (int)(firewait / 1.5f));
+                                    make_turret2(51, -20, car2.nextcar, (int)(firewait / 1.5f));
                                 }
                             }
 
@@ -1937,65 +1937,65 @@ namespace Platypus
 
                                 cc = 0; dd = 0;
 
-                                make_explosion((int)car2.x - wait_for_no_enemies, car2.y - 20, ray);
-                                make_explosion((int)car2.x + wait_for_no_enemies, car2.y - 20, ray);
+                                make_explosion((int)car2.x - 50, car2.y - 20, 41);
+                                make_explosion((int)car2.x + 50, car2.y - 20, 41);
 
                                 for (ee = 0; ee <= 80; ee++)
                                 {
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-22, 5);
                                     make_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                               car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                               car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                cc, dd, ee / 16, 0);
                                 }
 
-                                for (ff = 1; ff <= bigsquid; ff++)
+                                for (ff = 1; ff <= 40; ff++)
                                 {
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-32, 5);
                                     make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                    cc, dd, (int)BliXNA.Rnd(0, 7), 5,
                                                    BliXNA.Rand(1, 2));
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-32, 5);
                                     make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                    cc, dd, (int)BliXNA.Rnd(0, 7), 6,
                                                    BliXNA.Rand(1, 2));
                                 }
 
                                 if (car2.cartype == 0)
                                 {
-                                    for (ggg = 1; ggg <= bigsquid; ggg++)
+                                    for (ggg = 1; ggg <= 40; ggg++)
                                     {
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 17,
                                                        BliXNA.Rand(1, 2));
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 18,
                                                        BliXNA.Rand(1, 2));
                                     }
                                 }
                                 else
                                 {
-                                    for (hh = 1; hh <= bigsquid; hh++)
+                                    for (hh = 1; hh <= 40; hh++)
                                     {
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 5, BliXNA.Rand(1, 2));
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 6,
                                                        BliXNA.Rand(1, 2));
                                     }
@@ -2019,7 +2019,7 @@ namespace Platypus
 
                                 if (car2.bonus != 0)
                                 {
-                                    make_bonuses((int)car2.x - wait_for_no_enemies, car2.y, car2.bonus);
+                                    make_bonuses((int)car2.x - 50, car2.y, car2.bonus);
                                 }
 
                                 rumbleFromEnvironment(rumbleStyle_medExplosion);
@@ -2040,7 +2040,7 @@ namespace Platypus
                     {
                         bouncywheel.x = bouncywheel.x + bouncywheel.mx;
                         bouncywheel.y = bouncywheel.y + bouncywheel.my;
-                        bouncywheel.my = bouncywheel.my + musicVolumeMultiplier;
+                        bouncywheel.my = bouncywheel.my + 0.4f;
 
                         if (bouncywheel.y > 570 - hill_offset((int)bouncywheel.x) && bouncywheel.my > 0)
                         {
@@ -2137,11 +2137,11 @@ namespace Platypus
                             parachuter.frame = 3;
                         }
 
-                        if (parachuter.count == skip_if_no_special)
+                        if (parachuter.count == 45)
                         {
                             parachuter.chute = 0;
                         }
-                        if (parachuter.count == wait_for_no_enemies)
+                        if (parachuter.count == 50)
                         {
                             parachuter.mx = BliXNA.Rnd(-2, -1);
                         }
@@ -2171,7 +2171,7 @@ namespace Platypus
                                 parachuter.frame = 2;
                             }
                         }
-                        if (parachuter.count < wait_for_no_enemies)
+                        if (parachuter.count < 50)
                         {
                             parachuter.my = parachuter.my + 0.2f;
                         }
@@ -2179,7 +2179,7 @@ namespace Platypus
                         {
                             if (parachuter.my > 2)
                             {
-                                parachuter.my = parachuter.my - musicVolumeMultiplier;
+                                parachuter.my = parachuter.my - 0.4f;
                             }
                         }
                         if (parachuter.x < -50 || parachuter.y > 700)
@@ -2362,13 +2362,13 @@ namespace Platypus
                                     x[player] = x[player] - Convert.ToInt32(press_left[player]);
 
 
-                                if (press_right[player] > 0 && x[player] < xRes - back_bomb)
+                                if (press_right[player] > 0 && x[player] < xRes - 70)
                                     x[player] = x[player] + Convert.ToInt32(press_right[player]);
 
 
                                 // shoot
 
-                                if (shooting[player] == saythatsall)
+                                if (shooting[player] == 31)
                                 {
                                     if (weapon[player] == 5 || weapon[player] == 9)
                                     {
@@ -2386,7 +2386,7 @@ namespace Platypus
                                         tofire[player] = false;
                                         if (weapon[player] == 5 || weapon[player] == 9)
                                         {
-                                            shooting[player] = sayenjoy;
+                                            shooting[player] = 32;
                                         }
                                         if (weapon[player] == 6)
                                         {
@@ -2591,7 +2591,7 @@ namespace Platypus
                                                      bullet_im[playershot.shottype],
                                                      playershot.x, playershot.y + vertscroll,
                                                      playershot.frame) ||
-                                    Graphics.ImagesCollide(dot_im, pyx, pyy + sayenjoy, 0,
+                                    Graphics.ImagesCollide(dot_im, pyx, pyy + 32, 0,
                                                      bullet_im[playershot.shottype],
                                                      playershot.x, playershot.y + vertscroll,
                                                      playershot.frame))
@@ -2667,7 +2667,7 @@ namespace Platypus
 
                             if (enemyshot2.shottype == 1)
                             {
-                                enemyshot2.frame = (enemyshot2.frame + 1) % bigsquid;
+                                enemyshot2.frame = (enemyshot2.frame + 1) % 40;
                             }
 
                             if (enemyshot2.x > 860 + wideScreenOffset() ||
@@ -2798,7 +2798,7 @@ namespace Platypus
                         foreach (waterfall2 waterfall3 in waterfall2_List.list)
                         {
                             waterfall3.x = waterfall3.x - layerxoff[3];
-                            waterfall3.offs = (waterfall3.offs + 2) % say_mission_over;
+                            waterfall3.offs = (waterfall3.offs + 2) % 89;
                             if (waterfall3.x < -50)
                             {
                                 waterfall3.Delete(true);
@@ -2831,7 +2831,7 @@ namespace Platypus
                             scores.x = scores.x - 2.85f;
                             scores.life = scores.life + 1;
 
-                            if (scores.life >= wait_for_no_enemies)
+                            if (scores.life >= 50)
                             {
                                 scores.Delete(true);
                             }
@@ -3142,20 +3142,20 @@ namespace Platypus
                                 star.x < xRes)
                             {
                                 star.state = 6;
-                                star.invultime = saucer;
+                                star.invultime = 30;
                             }
 
-                            if (star.state > saucer)
+                            if (star.state > 30)
                             {
                                 star.x = star.x + 6;
                                 star.state = star.state - 1;
-                                if (star.state == saucer)
+                                if (star.state == 30)
                                 {
                                     star.state = 0;
                                 }
                             }
 
-                            if (star.state >= 1 && star.state < saucer)
+                            if (star.state >= 1 && star.state < 30)
                             {
                                 star.x = star.x + 2;
                                 if (star.x < 600)
@@ -3199,7 +3199,7 @@ namespace Platypus
                                     Graphics.ImagesCollide(star_im, star.x, star.y, star.frame,
                                                       ship_im[cw], x[cw], y[cw], frame[cw] / 8) &&
 
-                                    star.state < saucer)
+                                    star.state < 30)
                                 {
                                     nocollect = 0;
                                     if (star.startype > 7)
@@ -3258,7 +3258,7 @@ namespace Platypus
                         {
                             exples.x = exples.x - 3;
                             exples.counter = exples.counter + 1;
-                            if (exples.frame < bigsquid)
+                            if (exples.frame < 40)
                             {
                                 if (exples.counter == 3)
                                 {
@@ -3275,7 +3275,7 @@ namespace Platypus
                                 }
                             }
 
-                            if (exples.frame == 13 || exples.frame == 33 || exples.frame == make_mounted_guns)
+                            if (exples.frame == 13 || exples.frame == 33 || exples.frame == 53)
                             {
                                 exples.Delete(true);
                             }
@@ -3366,7 +3366,7 @@ namespace Platypus
                                                     for (dy = 1; dy <= 2; dy++)
                                                     {
                                                         make_bonus((int)bonus.x - 15 + dy * 10,
-                                                                (int)bonus.y - saucer + dx * 10,
+                                                                (int)bonus.y - 30 + dx * 10,
                                                                 BliXNA.Rnd(0, 2), BliXNA.Rnd(-1, -2), 7, 0,
                                                                 true);
                                                     }
@@ -3396,10 +3396,10 @@ namespace Platypus
                                         if (bonus.frame < 17)
                                         {
                                             playsounds(10);
-                                            points = nufzenuf;
+                                            points = 100;
                                             if (bonus.frame == 0)
                                             {
-                                                points = big_green_un_hits;
+                                                points = 150;
                                             }
                                             if (bonus.frame == 3)
                                             {
@@ -3407,11 +3407,11 @@ namespace Platypus
                                             }
                                             if (bonus.frame == 6)
                                             {
-                                                points = gunshippoints;
+                                                points = 500;
                                             }
                                             if (bonus.frame > 8)
                                             {
-                                                points = gunshippoints;
+                                                points = 500;
                                             }
 
                                             score[dd] = score[dd] + points;
@@ -3496,12 +3496,12 @@ namespace Platypus
                             if (balloon.boxtype != 0 && balloon.invultime == 0)
                             {
                                 dd = collision_enemy_bullet((int)balloon.x - 8,
-                                                (int)balloon.y + make_mounted_guns,
+                                                (int)balloon.y + 53,
                                                 crate_im, 0, 0);
                                 if (dd != 0)
                                 {
                                     balloon.hits = balloon.hits + dd;
-                                    if (balloon.hits > saucer)
+                                    if (balloon.hits > 30)
                                     {
                                         switch (balloon.boxtype)
                                         {
@@ -3509,7 +3509,7 @@ namespace Platypus
                                                 for (ee = 1; ee <= 5; ee++)
                                                 {
                                                     make_bonus((int)balloon.x - 8,
-                                                                (int)balloon.y + make_mounted_guns,
+                                                                (int)balloon.y + 53,
                                                                 (ee - 3) / 1.5f, BliXNA.Rnd(-4, -2),
                                                                 BliXNA.Rand(9, 16));
                                                 }
@@ -3517,13 +3517,13 @@ namespace Platypus
 
                                             case 2:
                                                 make_bonus((int)balloon.x - 8,
-                                                            (int)balloon.y + make_mounted_guns,
+                                                            (int)balloon.y + 53,
                                                             -0.5f, BliXNA.Rnd(-4, -2), 17);
                                                 break;
 
                                             case 3:
                                                 make_bonus((int)balloon.x - 8,
-                                                            (int)balloon.y + make_mounted_guns,
+                                                            (int)balloon.y + 53,
                                                             -0.5f, BliXNA.Rnd(-4, -2), 18);
                                                 break;
                                         }
@@ -3533,7 +3533,7 @@ namespace Platypus
                                         playsounds(17);
                                         for (ee = 12; ee <= 15; ee++)
                                         {
-                                            make_shard((int)balloon.x - 15, (int)balloon.y + pylons,
+                                            make_shard((int)balloon.x - 15, (int)balloon.y + 35,
                                                        (ee - 14) * 2, (int)(BliXNA.Rnd(-8, -4)), ee, 0);
                                         }
                                     }
@@ -3569,11 +3569,11 @@ namespace Platypus
                             {
                                 bird.xdir = bird.xdir - 0.01f;
                             }
-                            if (bird.y < bird_focus_y - nufzenuf)
+                            if (bird.y < bird_focus_y - 100)
                             {
                                 bird.ydir = bird.ydir + 0.01f;
                             }
-                            if (bird.y > bird_focus_y + nufzenuf)
+                            if (bird.y > bird_focus_y + 100)
                             {
                                 bird.ydir = bird.ydir - 0.01f;
                             }
@@ -3623,7 +3623,7 @@ namespace Platypus
                             }
                             else
                             {
-                                layerwidth = nufzenuf;
+                                layerwidth = 100;
                             }
 
                             bxoff = xRes - layerwidth - layerxoff[hill2.layer];
@@ -3659,11 +3659,11 @@ namespace Platypus
                                 else
                                 {
                                     hill.sprite = sethill[hill2.layer];
-                                    if (sethill[hill2.layer] < wait_for_no_enemies ||
+                                    if (sethill[hill2.layer] < 50 ||
                                        sethill[hill2.layer] >= 60)
                                     {
-                                        if (sethill[hill2.layer] != returncounter3 &&
-                                           sethill[hill2.layer] != kill_game &&
+                                        if (sethill[hill2.layer] != 90 &&
+                                           sethill[hill2.layer] != 91 &&
                                            Variables.Level != 13 && Variables.Level != 14)
                                         {
                                             sethill[hill2.layer] = 0;
@@ -3673,7 +3673,7 @@ namespace Platypus
 
 
                                     if (hill2.layer == 1 && mountedguns != 0 &&
-                                       sethill[hill2.layer] == make_waterfall)
+                                       sethill[hill2.layer] == 51)
                                     {
                                         mountguns(mountedguns, hill2.x + layerwidth);
                                         mountedguns = 0;
@@ -3683,7 +3683,7 @@ namespace Platypus
                                         }
                                     }
 
-                                    if (waterfaller[hill2.layer] == 1 && sethill[hill2.layer] == make_waterfall)
+                                    if (waterfaller[hill2.layer] == 1 && sethill[hill2.layer] == 51)
                                     {
                                         waterfaller[hill2.layer] = 0;
                                         if (hill2.layer == 1)
@@ -3702,35 +3702,35 @@ namespace Platypus
 
                                     if (Variables.Level < 13 || Variables.Level > 14)
                                     {
-                                        if (sethill[hill2.layer] == wait_for_no_enemies)
+                                        if (sethill[hill2.layer] == 50)
                                         {
-                                            sethill[hill2.layer] = make_waterfall;
+                                            sethill[hill2.layer] = 51;
                                         }
 
-                                        if (sethill[hill2.layer] == set_hillpop)
+                                        if (sethill[hill2.layer] == 54)
                                         {
-                                            sethill[hill2.layer] = make_waterfall;
+                                            sethill[hill2.layer] = 51;
                                         }
 
-                                        if (sethill[hill2.layer] == kill_game)
+                                        if (sethill[hill2.layer] == 91)
                                         {
-                                            sethill[hill2.layer] = returncounter3;
+                                            sethill[hill2.layer] = 90;
                                         }
                                     }
 
                                     if (Variables.Level > 12 && Variables.Level < 15)
-                                        if (sethill[hill2.layer] >= wait_for_no_enemies)
+                                        if (sethill[hill2.layer] >= 50)
                                         {
-                                            sethill[hill2.layer] = BliXNA.Rand(make_waterfall, load_cars);
+                                            sethill[hill2.layer] = BliXNA.Rand(51, 57);
                                             if (hill2.layer == 4)
                                             {
-                                                sethill[hill2.layer] = wait_for_no_enemies;
+                                                sethill[hill2.layer] = 50;
                                             }
                                         }
 
                                     if (Variables.Level < 10)
                                     {
-                                        if (sethill[hill2.layer] == gunmount)
+                                        if (sethill[hill2.layer] == 52)
                                         {
                                             sethill[hill2.layer] = 0;
                                         }
