@@ -201,7 +201,7 @@ namespace Platypus
                             {
 
                                 // FADE LEVEL MUSIC
-                                case 93:
+                                case music_fade:
                                     if (mfader == 0)
                                     {
                                         mfader = 100;
@@ -220,7 +220,7 @@ namespace Platypus
                                     }
                                     break;
                                 // END LEVEL MUSIC
-                                case 94:
+                                case baddie_tune:
                                     dataevent++;
                                     if (recording != 2)
                                     {
@@ -241,38 +241,38 @@ namespace Platypus
                                     }
                                     dataevent++;
                                     break;
-                                case 2:
+                                case setbonuscounter:
                                     dataevent++;
                                     bonuscounter[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
-                                case 3:
+                                case setbonusstar:
                                     dataevent++;
                                     bonustype[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
-                                case 23:
+                                case sethighrand:
                                     dataevent++;
                                     highrand = leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
-                                case 24:
+                                case setlowrand:
                                     dataevent++;
                                     lowrand = leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
-                                case 28:
+                                case setlowfront:
                                     dataevent++;
                                     lowfront = leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
-                                case 29:
+                                case sethighfront:
                                     dataevent++;
                                     highfront = leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // special stage flag
-                                case 44:
+                                case special_for_no_explode:
                                     if (explod == 0)
                                     {
                                         special = 1;
@@ -280,7 +280,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // skip so many events if not special
-                                case 45:
+                                case skip_if_no_special:
                                     if (special == 0)
                                     {
                                         dataevent = dataevent + leveldata[(int)Variables.Level, dataevent + 1] + 2;
@@ -292,13 +292,13 @@ namespace Platypus
                                     }
                                     break;
                                 // block layer
-                                case 65:
+                                case block_layer:
                                     dataevent++;
                                     layer_block[leveldata[(int)Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // unblock layer
-                                case 66:
+                                case unblock_layer:
                                     dataevent++;
                                     layer_block[leveldata[(int)Variables.Level, dataevent]] = 0;
                                     dataevent++;
@@ -317,19 +317,19 @@ namespace Platypus
                                     explod = 0;
                                     break;
                                 // mounted guns
-                                case 53:
+                                case make_mounted_guns:
                                     dataevent++;
                                     mountedguns = leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // set hill pop
-                                case 54:
+                                case set_hillpop:
                                     dataevent++;
                                     hillpop[leveldata[(int)Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // wait for hill pop
-                                case 55:
+                                case wait_hillpop:
                                     if (hillpop[leveldata[(int)Variables.Level, dataevent + 1]] == 0)
                                     {
                                         dataevent = dataevent + 2;
@@ -341,16 +341,16 @@ namespace Platypus
                                         stopEvents = true;
                                     }
                                     break;
-                                case 57:
+                                case load_cars:
                                     carload = 1;
                                     dataevent++;
                                     break;
-                                case 58:
+                                case unload_cars:
                                     carload = 10;
                                     dataevent++;
                                     break;
                                 // MAKE SPEEDER
-                                case 1:
+                                case randsaucers:
                                     dataevent++;
 
                                     for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
@@ -367,7 +367,7 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE A FIXED SPEEDER
-                                case 30:
+                                case saucer:
                                     dataevent++;
 
                                     if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 2])
@@ -388,7 +388,7 @@ namespace Platypus
                                     dataevent = dataevent + 3;
                                     break;
                                 // STRIPE SPEEDER
-                                case 4:
+                                case redsaucer1:
                                     dataevent++;
                                     make_enemy((float)(xRes + 20 + leveldata[(int)Variables.Level, dataevent + 2]),
                                            (float)leveldata[(int)Variables.Level, dataevent + 1],
@@ -396,7 +396,7 @@ namespace Platypus
                                     dataevent = dataevent + 3;
                                     break;
                                 //  MAKE HUNTER
-                                case 5:
+                                case redbigun:
                                     dataevent++;
                                     make_enemy(-100,
                                                (int)leveldata[(int)Variables.Level, dataevent],
@@ -406,7 +406,7 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE BOMBER
-                                case 6:
+                                case greenbigun:
                                     dataevent++;
                                     make_enemy(-100,
                                                (int)leveldata[(int)Variables.Level, dataevent],
@@ -416,13 +416,13 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // SMALL GUNPORT
-                                case 69:
+                                case homing_ship:
                                     dataevent++;
                                     make_enemy(xRes + 60, (int)leveldata[(int)Variables.Level, dataevent], 19, 0, 0);
                                     dataevent++;
                                     break;
                                 // MAKE BLOCKER SHIP
-                                case 10:
+                                case blackfish:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 2],
@@ -432,7 +432,7 @@ namespace Platypus
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE WHIPPER SHIP
-                                case 11:
+                                case orangefish:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 2],
@@ -442,7 +442,7 @@ namespace Platypus
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE TANK
-                                case 37:
+                                case randfish:
                                     if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
@@ -458,7 +458,7 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE ENEMY LORRY
-                                case 38:
+                                case squid:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
@@ -468,7 +468,7 @@ namespace Platypus
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE ARMOURED LORRY
-                                case 40:
+                                case bigsquid:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
@@ -478,7 +478,7 @@ namespace Platypus
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE BIG GREEN THINGUMMYJIG
-                                case 39:
+                                case gunship:
                                     dataevent++;
                                     make_enemy(-100,
                                                (int)leveldata[(int)Variables.Level, dataevent],
@@ -486,14 +486,14 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // ENEMY LORRY
-                                case 41:
+                                case ray:
                                     make_enemy(BliXNA.Rand(xRes + 60, xRes + 160),
                                                BliXNA.Rand(150, 450),
                                                12, 0, 0);
                                     dataevent++;
                                     break;
                                 // ARMOURED LORRY
-                                case 64:
+                                case set_ray:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
@@ -502,7 +502,7 @@ namespace Platypus
                                     dataevent = dataevent + 4;
                                     break;
                                 // bonus balloon
-                                case 46:
+                                case balloon:
                                     dataevent++;
                                     make_balloon(leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                    leveldata[(int)Variables.Level, dataevent + 1],
@@ -510,7 +510,7 @@ namespace Platypus
                                     dataevent = dataevent + 3;
                                     break;
                                 // gun mount
-                                case 48:
+                                case tanks_n_building:
                                     dataevent++;
                                     make_enemy(0, 0, 13,
                                                    (int)leveldata[(int)Variables.Level, dataevent],
@@ -518,7 +518,7 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // trailer boss
-                                case 49:
+                                case goldfish:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1], 14,
@@ -526,7 +526,7 @@ namespace Platypus
                                     dataevent = dataevent + 3;
                                     break;
                                 // completo boss
-                                case 52:
+                                case gunmount:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
@@ -534,7 +534,7 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // bomber airship
-                                case 71:
+                                case flip_plane:
                                     dataevent++;
                                     make_enemy(-100,
                                                (int)leveldata[(int)Variables.Level, dataevent],
@@ -542,26 +542,26 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // Nuclear Missile
-                                case 72:
+                                case bigplane:
                                     make_enemy(xRes + 100 + wideScreenOffset(), 0, 21, 0, 0);
                                     dataevent++;
                                     break;
                                 // UFO
-                                case 76:
+                                case fast_ship:
                                     dataevent++;
                                     make_enemy(0, 0, 27, (int)leveldata[(int)Variables.Level, dataevent], 0);
                                     dataevent++;
                                     break;
-                                case 78:
+                                case missile_boat:
                                     make_enemy(0, 0, 28, 0, 0);
                                     dataevent++;
                                     break;
                                 // Pattern generator
-                                case 79:
+                                case cannon_boat:
                                     make_enemy(0, 0, 29, 0, 0);
                                     dataevent++;
                                     break;
-                                case 81:
+                                case sub_ship:
                                     dataevent++;
                                     // make ufo
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
@@ -570,12 +570,12 @@ namespace Platypus
                                                (int)leveldata[(int)Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
-                                case 82:
+                                case sub:
                                     make_enemy(0, 0, 31, 0, 0);
                                     dataevent++;
                                     break;
                                 // fish
-                                case 83:
+                                case laser_squid:
                                     dataevent++;
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
                                                 (int)leveldata[(int)Variables.Level, dataevent + 1],
@@ -586,13 +586,13 @@ namespace Platypus
                                     break;
 
                                 // firehydrant
-                                case 84:
+                                case last_boss:
                                     dataevent++;
                                     make_enemy(0, 0, 33, 0, 0);
                                     break;
 
                                 // Volcanic eruption for level 14
-                                case 74:
+                                case eruption:
                                     rumbleFromEnvironment(rumbleStyle_volcanoErupt);
                                     playsounds(26);
                                     erupt = 60;
@@ -629,7 +629,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // Make a train
-                                case 56:
+                                case make_train:
                                     dataevent++;
                                     traincounter = (int)leveldata[(int)Variables.Level, dataevent];
 
@@ -674,7 +674,7 @@ namespace Platypus
 
                                     break;
 
-                                case 63:
+                                case bomb:
                                     dataevent++;
                                     // 18 is fast enemy ship
                                     make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
@@ -689,14 +689,14 @@ namespace Platypus
 
                                     break;
 
-                                case 51:
+                                case make_waterfall:
                                     dataevent++;
                                     waterfaller[(int)leveldata[(int)Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
 
                                 // Moons
-                                case 47:
+                                case moon:
                                     dataevent++;
                                     mooned = new mMoon(moon_List, false);
                                     mooned.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
@@ -718,7 +718,7 @@ namespace Platypus
                                     break;
 
                                 // Hanging Tree
-                                case 67:
+                                case distant_boat:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 60;
@@ -733,7 +733,7 @@ namespace Platypus
                                     break;
 
                                 // Cola machine
-                                case 68:
+                                case distant_island:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 110;
@@ -747,7 +747,7 @@ namespace Platypus
                                     break;
 
                                 // Object
-                                case 70:
+                                case back_bomb:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
@@ -771,7 +771,7 @@ namespace Platypus
                                     break;
 
                                 // Turtle
-                                case 73:
+                                case back_boss2:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -360;
@@ -785,7 +785,7 @@ namespace Platypus
                                     break;
 
                                 // Kid with popgun
-                                case 34:
+                                case back_redbigun:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
@@ -800,7 +800,7 @@ namespace Platypus
 
 
                                 // Frog Fondle
-                                case 36:
+                                case back_greenbigun:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
@@ -815,7 +815,7 @@ namespace Platypus
                                     break;
 
                                 // Blimp
-                                case 43:
+                                case blimp:
                                     dataevent++;
                                     bl = new mBlimp(blimp_List, false);
                                     bl.x = xRes + 60;
@@ -827,7 +827,7 @@ namespace Platypus
                                     break;
 
                                 // Pylons
-                                case 75:
+                                case parrots:
                                     dataevent++;
 
                                     for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
@@ -858,7 +858,7 @@ namespace Platypus
                                     break;
 
                                 // special speeders
-                                case 80:
+                                case cargo_boat:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.mx = leveldata[(int)Variables.Level, dataevent];
@@ -874,7 +874,7 @@ namespace Platypus
                                     break;
 
                                 // Start backgrounds
-                                case 35:
+                                case pylons:
                                     oldxres = xRes;
                                     xRes = 640;
 
@@ -922,7 +922,7 @@ namespace Platypus
                                     break;
 
                                 // Congratulations
-                                case 92:
+                                case the_end:
                                     trigger[1] = 0;
                                     w = printLineWidth(ref Localisation.msTheEnd);
                                     printLine(ref Localisation.msTheEnd, (xRes / 2) - w / 2, 240, 1, 3, 1);
@@ -930,7 +930,7 @@ namespace Platypus
                                     break;
 
                                 // Level complete (real level now)
-                                case 7:
+                                case saylevel:
                                     o = (int)Variables.Level / 5;
                                     s = Localisation.msLevel + (o + 1);
                                     w = printLineWidth(ref s);
@@ -948,7 +948,7 @@ namespace Platypus
                                     break;
 
                                 // Area complete
-                                case 8:
+                                case sayarea:
                                     o = (int)Variables.Level / 5;
                                     s = Localisation.msArea + ((int)Variables.Level - o * 5 + 1);
                                     w = printLineWidth(ref s);
@@ -960,7 +960,7 @@ namespace Platypus
                                     break;
 
                                 // Wait for all enemy ships to finish
-                                case 50:
+                                case wait_for_no_enemies:
                                     if (enemy_List.First() == null)
                                     {
                                         dataevent++;
@@ -974,7 +974,7 @@ namespace Platypus
                                     break;
 
                                 // Evaluation time
-                                case 20:
+                                case sayevaluation:
                                     if (bonus_List.First() == null &&
                                        enemyshot_List.First() == null &&
                                        ground_target_List.First() == null &&
@@ -1010,7 +1010,7 @@ namespace Platypus
                                     break;
 
                                 // Prim targets
-                                case 16:
+                                case sayprims:
                                     k = (prims_hit * 100) / prims;
                                     tstr = Localisation.msPrimaryTargets;
                                     if (k < 100)
@@ -1031,7 +1031,7 @@ namespace Platypus
                                     break;
 
                                 // Secondary ships
-                                case 17:
+                                case saysecs:
                                     k = (secs_hit * 100) / secs;
                                     tstr = Localisation.msSecondaryCraft;
                                     if (k < 100)
@@ -1051,7 +1051,7 @@ namespace Platypus
                                     break;
 
                                 // Overall success
-                                case 18:
+                                case saytotal:
                                     k = (prims_hit * 100 / prims + secs_hit * 100 / secs) / 2;
                                     tstr = Localisation.msOverallSuccess;
                                     if (k < 100)
@@ -1070,7 +1070,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 21:
+                                case saybonus:
                                     k = (prims_hit * 100 / prims + secs_hit * 100 / secs
                                     * (prims_hit * 100) / prims / 100) / 2;
                                     bonusPoints = 20 - k / 5;
@@ -1150,7 +1150,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 85:
+                                case say_bonus_250000:
                                     end_bonus = 250000;
                                     if (players[0].IsActive && players[1].IsActive)
                                     {
@@ -1168,13 +1168,13 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 88:
+                                case convert_counter:
                                     trigger[9] = 2;
                                     makecounter(9, (xRes / 2) + 5, 260, end_bonus, 6, 1);
                                     dataevent++;
                                     break;
 
-                                case 86:
+                                case bonus_credits:
                                     if (credits > 0)
                                     {
                                         if (players[0].IsActive && players[1].IsActive)
@@ -1198,7 +1198,7 @@ namespace Platypus
                                     }
                                     break;
 
-                                case 22:
+                                case givebonus:
                                     press_fire[1] = false;
                                     press_fire[2] = false;
                                     tofire[1] = false;
@@ -1231,7 +1231,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 87:
+                                case give_end_bonus:
                                     lives_off = 1;
                                     if (end_bonus > 0)
                                     {
@@ -1260,7 +1260,7 @@ namespace Platypus
                                     }
                                     break;
 
-                                case 25:
+                                case countbonus:
                                     if (bonusPoints > 0)
                                     {
                                         percentage = BliXNA.Rand(25, 30);
@@ -1289,14 +1289,14 @@ namespace Platypus
                                     break;
 
                                 // Change last 6 counters into 0's for level 15 bonus
-                                case 90:
+                                case returncounter3:
                                     printLine(ref ks6Zeros, (xRes / 2) + 5, 260, 1, -1, 1);
                                     dataevent++;
                                     break;
 
 
                                 // Change round counter into a single 0
-                                case 26:
+                                case returncounter1:
                                     if (bonusPoints != (-9999))
                                     {
                                         s = "0000";
@@ -1314,7 +1314,7 @@ namespace Platypus
                                     break;
 
                                 // Level complete
-                                case 60:
+                                case say_level_over:
 
                                     trigger[1] = 0;
                                     if (Guide.IsTrialMode)
@@ -1328,7 +1328,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 89:
+                                case say_mission_over:
 
                                     trigger[1] = 0;
                                     printLine(ref Localisation.msMissionComplete, xRes / 2 - printLineWidth(ref Localisation.msMissionComplete) / 2, 210, 1, 3, 1);
@@ -1343,36 +1343,36 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 62:
+                                case give_bonus_credit:
                                     credits++;
                                     playsounds(25);
                                     starburst((xRes / 2) + 35, 500, 9);
                                     dataevent++;
                                     break;
 
-                                case 91:
+                                case kill_game:
                                     recording = 9999;
                                     dataevent++;
                                     break;
 
                                 // turn off the counter for bonus credit display
-                                case 27:
+                                case returncounter2:
                                     counteractive[9] = 0;
                                     dataevent++;
                                     break;
 
-                                case 9:
+                                case destroytext:
                                     trigger[1] = 1;// remove counter for bonus credit display
                                     dataevent++;
                                     break;
 
-                                case 100:
+                                case nufzenuf:
                                     nuffz = 0;
                                     dataevent++;
                                     break;
 
                                 // skip so many events if only one player
-                                case 12:
+                                case skipifone:
                                     if (players[0].IsActive && !players[1].IsActive ||
                                         players[1].IsActive && !players[0].IsActive)
                                     {
@@ -1385,28 +1385,28 @@ namespace Platypus
                                     break;
 
                                 // Set hill sprite
-                                case 13:
+                                case forcebackground:
                                     dataevent++;
                                     sethill[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
 
                                 // no fire
-                                case 15:
+                                case toggle_firing:
                                     dataevent++;
                                     Variables.NoFire = (int)leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
                                 // add fish shooting biter
-                                case 42:
+                                case setfishfire:
                                     dataevent++;
                                     fishfire = (int)leveldata[(int)Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
                                 // Bird Flockz
-                                case 33:
+                                case make_birds:
                                     dataevent++;
                                     bird_focus_x = 740 + wideScreenOffset(); bird_focus_y = 240;
                                     for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
