@@ -178,15 +178,15 @@ namespace Platypus
 		
 		if (frem==1) 
 		{
-			playsounds(1);
+			playsounds(s_small_Exp);
 		}
 		if (frem == 21) 
 		{
-			playsounds(2);
+			playsounds(s_med_exp);
 		}
 		if (frem == 41) 
 		{
-			playsounds(3);
+			playsounds(s_big_exp);
 		}
 	}
 	
@@ -253,7 +253,7 @@ namespace Platypus
 			{
 				ang=BliXNA.ATan(deltay/deltax);
 				var jsut=new enemyshot(enemyshot_List,false);
-				playsounds(20);
+				playsounds(s_laser2);
 				jsut.x=xx;
 				jsut.y=yy;
 				jsut.mx=cost[(int)ang]*shotspeed;
@@ -294,7 +294,7 @@ namespace Platypus
 			jsut.my=ydir;
 			jsut.shottype=shttype;
 			jsut.frame=frm;
-			playsounds(19);
+			playsounds(s_laser);
 		}
 	}
 	

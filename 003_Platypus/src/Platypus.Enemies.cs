@@ -226,7 +226,7 @@ namespace Platypus
 					   else if (BliXNA.Rand(1, (difficulty == 3) ? 6 : difficulty) == 1)
 					   {
 						   a.var7 = 20;
-						   playsounds(19);
+						   playsounds(s_laser);
 					   }
 				   }
 				   if (a.var7 > 0)
@@ -338,7 +338,7 @@ namespace Platypus
 				   // Bomb on a balloon (var5 0 or 2, var6 the rope) drifting by rvar1/rvar2: a shot balloon pops (var5 1) and the bomb falls; shot or down, the bomb blows (var4 bonuses)
 				   if (a.var5 != 1 && collision_enemy_bullet((int)a.x - 1, (int)a.y - a.var6 - 8, (a.var5 == 0) ? bomb_balloon_im : balloon_bomb_im, 0, a.rvar1) > 0)
 				   {
-					   playsounds(9);
+					   playsounds(s_pop);
 					   a.var5 = 1;
 					   a.rvar2 = 0;
 				   }
@@ -586,7 +586,7 @@ namespace Platypus
 		   if (collide_player(im, (int)a.x, (int)a.y, a.frame))
 			   damage += 250;
 		   if (damage > 0)
-			   playsounds(16);
+			   playsounds(s_dink);
 		   return damage;
 	   }
 

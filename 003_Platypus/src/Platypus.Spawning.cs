@@ -32,11 +32,11 @@ namespace Platypus
                 if ((weapon[player] == 1))
                 {
                     // Play players fire sound
-                    playsounds(4);
+                    playsounds(s_shot1);
                 }
                 else
                 {
-                    playsounds(6);
+                    playsounds(s_shot3);
                 }
                 break;
 
@@ -57,7 +57,7 @@ namespace Platypus
                 {
                     makebullet(2, 64, (-podoffset + 22), 15, 0);
                 }
-                playsounds(5);
+                playsounds(s_shot2);
                 flsh[player] = 7;
                 break;
 
@@ -65,7 +65,7 @@ namespace Platypus
 
                 // Send forward bullet and play sound
                 makebullet(6, 60, 28, 8, 0);
-                playsounds(8);
+                playsounds(s_shot5);
                 break;
 
             case 6:
@@ -80,7 +80,7 @@ namespace Platypus
                 {
                     makebullet(5, 64, (-podoffset + 22), 0, 4);
                 }
-                playsounds(7);
+                playsounds(s_shot4);
                 break;
 
             case 7:
@@ -567,7 +567,7 @@ namespace Platypus
                 d = (int)BliXNA.Rnd(1, difficulty);
                 if ((d == 1))
                 {
-                    playsounds(27);
+                    playsounds(s_woosh);
                     a = new enemy(enemy_List, deferred);
                     a.x = xx;
                     a.y = yy;
@@ -1009,7 +1009,7 @@ namespace Platypus
 
         public void make_little_splash(int xx)
         {
-            playsounds(28);
+            playsounds(s_little_splash);
             back_element a = null;// handle for back elements
             // Water drops up
             for (int i = 1; (i <= 4); i++)

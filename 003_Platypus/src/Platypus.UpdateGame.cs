@@ -594,7 +594,7 @@ namespace Platypus
                                 // Volcanic eruption for level 14
                                 case eruption:
                                     rumbleFromEnvironment(rumbleStyle_volcanoErupt);
-                                    playsounds(26);
+                                    playsounds(s_eruption);
                                     erupt = 60;
 
                                     // stumps
@@ -1145,7 +1145,7 @@ namespace Platypus
                                     else
                                     {
                                         printLine(ref Localisation.msSpecialBonus, (xRes / 2) - printLineWidth(ref Localisation.msSpecialBonus) / 2, 330, 1, 3, 1);
-                                        playsounds(25);
+                                        playsounds(s_special_bonus);
                                     }
                                     dataevent++;
                                     break;
@@ -1345,7 +1345,7 @@ namespace Platypus
 
                                 case give_bonus_credit:
                                     credits++;
-                                    playsounds(25);
+                                    playsounds(s_special_bonus);
                                     starburst((xRes / 2) + 35, 500, 9);
                                     dataevent++;
                                     break;
@@ -1847,7 +1847,7 @@ namespace Platypus
 
                         if (damage > 0)
                         {
-                            playsounds(16);
+                            playsounds(s_dink);
                         }
 
                         car2.damage += damage;
@@ -2944,7 +2944,7 @@ namespace Platypus
                                                 turret.chosen = 0;
 
                                                 newshot = new enemyshot(enemyshot_List,false);
-                                                playsounds(20);
+                                                playsounds(s_laser2);
                                                 newshot.x = turret.x + cost[(int)turret.angle] * 35;
                                                 newshot.y = turret.y - sint[(int)turret.angle] * 35;
                                                 newshot.mx = cost[(int)turret.angle] * shotspeed * 1.5f;
@@ -3088,7 +3088,7 @@ namespace Platypus
                                         turret2.chosen = 0;
 
                                         newshot = new enemyshot(enemyshot_List,false);
-                                        playsounds(20);
+                                        playsounds(s_laser2);
                                         newshot.x = turret2.x + cost[(int)turret2.angle] * 35;
                                         newshot.y = turret2.y - sint[(int)turret2.angle] * 35;
                                         newshot.mx = cost[(int)turret2.angle] * shotspeed * 1.5f;
@@ -3395,7 +3395,7 @@ namespace Platypus
 
                                         if (bonus.frame < 17)
                                         {
-                                            playsounds(10);
+                                            playsounds(s_fruit);
                                             points = 100;
                                             if (bonus.frame == 0)
                                             {
@@ -3422,13 +3422,13 @@ namespace Platypus
                                             if (bonus.frame == 17)
                                             {
                                                 starburst((int)bonus.x, (int)bonus.y, 6);
-                                                playsounds(21);
+                                                playsounds(s_points_doubler);
                                                 doubler[dd] = true;
                                             }
                                             if (bonus.frame == 18)
                                             {
                                                 starburst((int)bonus.x, (int)bonus.y, 11);
-                                                playsounds(22);
+                                                playsounds(s_pod);
                                                 pod[dd, 1] = 1;
                                                 pod[dd, 2] = 1;
                                             }
@@ -3479,7 +3479,7 @@ namespace Platypus
                                 collision_enemy_bullet((int)balloon.x, (int)balloon.y,
                                                        balloon_im, balloon.bframe, 0) > 0)
                             {
-                                playsounds(9);
+                                playsounds(s_pop);
                                 f = new flash(flash_List, false);
                                 f.x = balloon.x;
                                 f.y = (int)balloon.y;
@@ -3530,7 +3530,7 @@ namespace Platypus
 
                                         balloon.boxtype = 0;
 
-                                        playsounds(17);
+                                        playsounds(s_chest);
                                         for (ee = 12; ee <= 15; ee++)
                                         {
                                             make_shard((int)balloon.x - 15, (int)balloon.y + 35,
