@@ -119,12 +119,12 @@ namespace Platypus
 		
 		for (var i=1;i<=2;i++)
 		{
-			var ploner=0;
+			var lightningDamage=0;
 			if ((lightning[i] > 0) && (light_on_off==1))
 			{
 				if (Graphics.ImagesCollide(im,xx,yy,frm,lightning_im,x[i]+58,y[i]+5,lightning[i]-1))
 				{
-					ploner += 5;
+					lightningDamage += 5;
 					hitfirst=i;
 					for (var j=0;j<=3;j++)
 					{
@@ -136,7 +136,7 @@ namespace Platypus
 				{
 					if (Graphics.ImagesCollide(im,xx,yy,frm,lightning_im,x[i]+56,y[i]+podoffset,lightning[i+2]-1))
 					{
-						ploner += 3;
+						lightningDamage += 3;
 						hitfirst=i;
 						for (var j=0;j<=3;j++)
 						{
@@ -148,7 +148,7 @@ namespace Platypus
 				{
 					if (Graphics.ImagesCollide(im,xx,yy,frm,lightning_im,x[i]+56,y[i]-podoffset,lightning[i+4]-1))
 					{
-						ploner += 3;
+						lightningDamage += 3;
 						hitfirst=i;
 						for (var j=0;j<=3;j++)
 						{
@@ -157,7 +157,7 @@ namespace Platypus
 					}
 				}
 			}
-			ret+=ploner;
+			ret+=lightningDamage;
 		}
 		
 		if (players[0].IsActive && players[1].IsActive) 
@@ -168,23 +168,23 @@ namespace Platypus
 		return (int)ret;
 	}
 	
-	public void make_explosion(int xx, int yy, int frem)
+	public void make_explosion(int xx, int yy, int frame)
 	{
 		var make_explosion=new explosion(explosion_List,false);
 		explod=1;
 		make_explosion.x=xx;
 		make_explosion.y=yy;
-		make_explosion.frame=frem;
+		make_explosion.frame=frame;
 		
-		if (frem==1) 
+		if (frame==1) 
 		{
 			playsounds(s_small_Exp);
 		}
-		if (frem == 21) 
+		if (frame == 21) 
 		{
 			playsounds(s_med_exp);
 		}
-		if (frem == 41) 
+		if (frame == 41) 
 		{
 			playsounds(s_big_exp);
 		}
@@ -252,23 +252,23 @@ namespace Platypus
 			if (deltax!=0.0f)
 			{
 				ang=BliXNA.ATan(deltay/deltax);
-				var jsut=new enemyshot(enemyshot_List,false);
+				var shot=new enemyshot(enemyshot_List,false);
 				playsounds(s_laser2);
-				jsut.x=xx;
-				jsut.y=yy;
-				jsut.mx=cost[(int)ang]*shotspeed;
-				jsut.my=sint[(int)ang]*shotspeed;
-				jsut.shottype=1;
-				jsut.frame=0;
+				shot.x=xx;
+				shot.y=yy;
+				shot.mx=cost[(int)ang]*shotspeed;
+				shot.my=sint[(int)ang]*shotspeed;
+				shot.shottype=1;
+				shot.frame=0;
 				if (signy)
 				{
-					jsut.my=-jsut.my;
+					shot.my=-shot.my;
 				}
 				if (signx)
 				{
-					jsut.mx=-jsut.mx;
+					shot.mx=-shot.mx;
 				}
-				jsut.mx-=1.5f;
+				shot.mx-=1.5f;
 			}
 		}
 	}
@@ -287,13 +287,13 @@ namespace Platypus
 		}
 		if (BliXNA.Rand(1,rate)==1)
 		{
-			var jsut=new enemyshot(enemyshot_List,false);
-			jsut.x=xx;
-			jsut.y=yy;
-			jsut.mx=xdir;
-			jsut.my=ydir;
-			jsut.shottype=shttype;
-			jsut.frame=frm;
+			var shot=new enemyshot(enemyshot_List,false);
+			shot.x=xx;
+			shot.y=yy;
+			shot.mx=xdir;
+			shot.my=ydir;
+			shot.shottype=shttype;
+			shot.frame=frm;
 			playsounds(s_laser);
 		}
 	}
@@ -435,8 +435,7 @@ namespace Platypus
 			if (c!=" ")
 			{
 				c=c.ToUpper();
-				string text_to_write=c;
-				int character = BliXNA.StringToChar(text_to_write);
+				int character = BliXNA.StringToChar(c);
 				float rot;
 				
 				int cha;
@@ -720,7 +719,7 @@ namespace Platypus
 		}
 	}
 	
-	public void makecounter(int num, int xval, int yval, int val, int digs, int culuh)
+	public void makecounter(int num, int xval, int yval, int val, int digs, int colour)
 	{
 		var holdval=0;
 		counteractive[num]=1;
@@ -747,7 +746,7 @@ namespace Platypus
 			digid[num,j]=new digit(digit_List,false);
 			digid[num,j].x=xval+j*27-27;
 			digid[num,j].y=yval;
-			digid[num,j].colour=culuh;
+			digid[num,j].colour=colour;
 			digid[num,j].oldno=holdval;
 			digid[num,j].newno=digid[num,j].oldno;
 			digid[num,j].frame=digid[num,j].oldno;
