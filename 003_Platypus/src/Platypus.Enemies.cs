@@ -67,13 +67,13 @@ namespace Platypus
 						   int qx;
 						   for (qx = 1; qx <= 3; qx++)
 						   {
-							   int start3i = (int)BliXNA.Rnd(-8,2);
-							   int start3j = (int)BliXNA.Rnd(-20,2);
-							   make_big_shard((int)a.x + start3i * BliXNA.Rand(1,3), (int)a.y + start3j * BliXNA.Rand(1,3), start3i, start3j, (int)BliXNA.Rnd(0,7), 5, BliXNA.Rand(1,2));
+							   int shardMx = (int)BliXNA.Rnd(-8,2);
+							   int shardMy = (int)BliXNA.Rnd(-20,2);
+							   make_big_shard((int)a.x + shardMx * BliXNA.Rand(1,3), (int)a.y + shardMy * BliXNA.Rand(1,3), shardMx, shardMy, (int)BliXNA.Rnd(0,7), 5, BliXNA.Rand(1,2));
 
-							   start3i = (int)BliXNA.Rnd(-8,2);
-							   start3j = (int)BliXNA.Rnd(-20,2);
-							   make_big_shard((int)a.x + start3i * BliXNA.Rand(1,3), (int)a.y + start3j * BliXNA.Rand(1,3), start3i, start3j, (int)BliXNA.Rnd(0,7), 6, BliXNA.Rand(1,2));
+							   shardMx = (int)BliXNA.Rnd(-8,2);
+							   shardMy = (int)BliXNA.Rnd(-20,2);
+							   make_big_shard((int)a.x + shardMx * BliXNA.Rand(1,3), (int)a.y + shardMy * BliXNA.Rand(1,3), shardMx, shardMy, (int)BliXNA.Rnd(0,7), 6, BliXNA.Rand(1,2));
 						   }
 						   a.Delete(true);
 					   }

@@ -105,19 +105,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
 
             hill1 = new hill(hill_List, false);
@@ -204,19 +204,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
                 // ReSharper disable once AssignmentIsFullyDiscarded
                 load_hill(1, 8);
                 // ReSharper disable once AssignmentIsFullyDiscarded
@@ -315,14 +315,14 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
-                    if (e == 7 && lzz > 500)
+                    if (e == 7 && hillX > 500)
                     {
                         hill1.sprite = 2;
                     }
@@ -330,8 +330,8 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
 
             // ReSharper disable once AssignmentIsFullyDiscarded
@@ -450,19 +450,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     var hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
         }
 
@@ -479,7 +479,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
     public void init_title()
     {
         hill hill1;
-        int wee = 0;
+        int lowestHill = 0;
         Variables.Level = 1;
         mMoon moon1;
         var sethill = new int[10];
@@ -513,12 +513,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                 lowrand = 5;
             }
 
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -528,19 +528,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
             if (BliXNA.Rand(1, 3) == 1)
             {
@@ -617,12 +617,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             lowfront = 1;
             highfront = 1;
             shotspeed = 3;
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -632,19 +632,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
                 // ReSharper disable once AssignmentIsFullyDiscarded
                 load_hill(1, 8);
                 // ReSharper disable once AssignmentIsFullyDiscarded
@@ -749,12 +749,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             highfront = 1;
             shotspeed = 3 + (3 - difficulty);
             skyrise = -0.03f;
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -778,19 +778,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
             for (int a = 1; a <= 15; a++)
             {

@@ -933,10 +933,10 @@ namespace Platypus
             a.firewait = waiter;
             par.hasTurrets = true;
         }
-        public void mountguns(int typeuv, float xx)
+        public void mountguns(int mountType, float xx)
         {
             // New set gun creating function (mountguns)
-            switch(typeuv)
+            switch(mountType)
             {
 
             case 1:
@@ -1032,21 +1032,21 @@ namespace Platypus
             a.@typeof = 10;
         }
 
-        public bool collide_player(int a, int b, int c, int d)
+        public bool collide_player(int im, int xx, int yy, int frm)
         {
             if ((this.cheating_nocollide))
             {
                 return false;
             }
             
-            bool flag=false;
+            bool hit=false;
 
             for (int i=1; i<=2; i++)
             {
                 // 2x = both players
                 // Only if current player actually in play and alive is it possible to be collided with
                 if ((this.players[i - 1].IsActive && (this.dead[i] == 0)
-                            && Graphics.ImagesCollide(a, b, c, d,
+                            && Graphics.ImagesCollide(im, xx, yy, frm,
                                     this.ship_im[i], this.x[i], this.y[i],
                                     (this.frame[i] / 8))
                             // Ok did they?
@@ -1056,7 +1056,7 @@ namespace Platypus
                     // Force a rumble for the player that has been hit
                     Joy.Rumble(this.rumbleStyle_playerDeath, playerIndex[i - 1]);
 
-                        this.hitfirst = (int)i;
+                        this.hitfirst = i;
                         this.dead[i] = 300;
                         this.lightning[i] = 0;
 
@@ -1068,8 +1068,8 @@ namespace Platypus
                         }
 
                         
-                        this.pod[(int)i, 1] = 0;
-                        this.pod[(int)i, 2] = 0;
+                        this.pod[i, 1] = 0;
+                        this.pod[i, 2] = 0;
                         this.doubler[(int)i] = false;
                         this.make_explosion((this.x[i] + 40), (this.y[i] + 20), 21);
                         for (int j = 0; (j <= 5); j++)
@@ -1077,7 +1077,7 @@ namespace Platypus
                             // Random creation of player shards
                             this.make_shard((this.x[i] + 40),
                                     (this.y[i] + 20), ((int)BliXNA.Rnd(-6, 0)),
-                                    ((int)BliXNA.Rnd(-15, 5)), (int)i, 0);
+                                    ((int)BliXNA.Rnd(-15, 5)), i, 0);
                         }
 
                         // Make additional shards for player 1
@@ -1115,10 +1115,10 @@ namespace Platypus
                             }
 
                         }
-                        flag=true;
+                        hit=true;
                 }
             }
-            return flag;
+            return hit;
         }
     }
 }

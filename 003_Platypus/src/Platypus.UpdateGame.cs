@@ -33,7 +33,7 @@ namespace Platypus
                     int me;
                     car car;
                     mBlimp bl;
-                    int baddy;
+                    int shotAngle;
                     int k;
                     string tstr;
                     int w;
@@ -49,7 +49,7 @@ namespace Platypus
                     bool gotone = false;
                     int chosen;
                     int p;
-                    int pi;
+                    int padIndex;
                     int sprite_skip;
                     flash flash;
                     float xcalc;
@@ -70,8 +70,8 @@ namespace Platypus
                     flash f;
                     int dx;
                     int dy;
-                    float bxoff;
-                    float bww2;
+                    float layerLeftEdge;
+                    float layerRightEdge;
                     hill hill;
                     waterfall waterfall;
                     waterfall2 waterfall2;
@@ -1570,12 +1570,12 @@ namespace Platypus
                                 car2.firewait = 150;
                                 car2.barreloff = 20;
 
-                                for (baddy = 60; baddy <= 120; baddy = baddy + 15)
+                                for (shotAngle = 60; shotAngle <= 120; shotAngle = shotAngle + 15)
                                 {
                                     fire_enemy_bullet_2((int)car2.x - 5,
                                                                 car2.y - 115,
-                                                                cost[baddy] * 4 - 0.5f,
-                                                                -sint[baddy] * 9,
+                                                                cost[shotAngle] * 4 - 0.5f,
+                                                                -sint[shotAngle] * 9,
                                                                 0, 3);
                                 }
                             }
@@ -2220,18 +2220,18 @@ namespace Platypus
                                 {
                                     if (!players[p - 1].IsActive && players[p - 1].AbleToJoin)
                                     {
-                                        for (pi = 0; pi < 4; pi++)
+                                        for (padIndex = 0; padIndex < 4; padIndex++)
                                         {
-                                            if (Joy.Hit(Buttons.A, pi) ||
-                                               Joy.Hit(Buttons.B, pi) ||
-                                               Joy.Hit(Buttons.X, pi) ||
-                                               Joy.Hit(Buttons.Y, pi) ||
-                                               Joy.Hit(Buttons.Start, pi))
+                                            if (Joy.Hit(Buttons.A, padIndex) ||
+                                               Joy.Hit(Buttons.B, padIndex) ||
+                                               Joy.Hit(Buttons.X, padIndex) ||
+                                               Joy.Hit(Buttons.Y, padIndex) ||
+                                               Joy.Hit(Buttons.Start, padIndex))
                                             {
-                                                if (!playerIndex.Contains(pi))
+                                                if (!playerIndex.Contains(padIndex))
                                                 {
                                                     press_fire[p] = true;
-                                                    chosen = pi;
+                                                    chosen = padIndex;
                                                     gotone = true;
                                                     break;
                                                 }
@@ -3626,14 +3626,14 @@ namespace Platypus
                                 layerwidth = 100;
                             }
 
-                            bxoff = xRes - layerwidth - layerxoff[hill2.layer];
-                            bww2 = xRes - layerwidth;
+                            layerLeftEdge = xRes - layerwidth - layerxoff[hill2.layer];
+                            layerRightEdge = xRes - layerwidth;
                             if (hill2.layer == 8 && sethill[hill2.layer] == 1 && xRes == 854)
                             {
                                 hill2.x = 753.91f;
                             }
                             /// ASKING FOR NEW BACKGROUND PIECE ///
-                            if (hill2.layer != 0 && hill2.x > bxoff && hill2.x <= bww2)
+                            if (hill2.layer != 0 && hill2.x > layerLeftEdge && hill2.x <= layerRightEdge)
                             {
                                 hillpop[hill2.layer] = 0;
 
