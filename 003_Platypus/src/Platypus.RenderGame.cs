@@ -78,54 +78,54 @@ namespace Platypus
 				Platypus.enemy backEnemy = (Platypus.enemy)linkedListNode.Value;
 				if (backEnemy.drawatback == 1)
 				{
-					if ((int)backEnemy.sprite == 56)
+					if (backEnemy.sprite == 56)
 					{
 						mikeDrawImage(launcher_im, (int)backEnemy.x + 40, (int)backEnemy.y + vertscroll - backEnemy.var2 + 10, backEnemy.var3);
 					}
-					if ((int)backEnemy.sprite > 61 && (int)backEnemy.sprite < 66)
+					if (backEnemy.sprite > 61 && backEnemy.sprite < 66)
 					{
 						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - 124, (int)backEnemy.y + 10 + vertscroll + backEnemy.var4);
 					}
-					if ((int)backEnemy.sprite == 57)
+					if (backEnemy.sprite == 57)
 					{
 						renvevikDrawBlock(bigbarrel_im, (int)backEnemy.x - 65, (int)backEnemy.y - 30 + vertscroll + backEnemy.var4);
 					}
-					if (backEnemy.var3 == 4 && (int)backEnemy.enemytype == 22)
+					if (backEnemy.var3 == 4 && backEnemy.enemytype == 22)
 					{
 						mikeDrawImage(arm1_im, (int)backEnemy.x - 40, (int)backEnemy.y - 184 + vertscroll);
 						mikeDrawImage(arm2_im, (int)backEnemy.x - 40, (int)backEnemy.y + 188 + vertscroll);
 					}
-					mikeDrawImage(enemy_im[(int)backEnemy.sprite], (int)backEnemy.x, (int)backEnemy.y + vertscroll, backEnemy.frame);
-					if (backEnemy.var3 != 1 && (int)backEnemy.enemytype == 22 && backEnemy.var4 == 1)
+					mikeDrawImage(enemy_im[backEnemy.sprite], (int)backEnemy.x, (int)backEnemy.y + vertscroll, backEnemy.frame);
+					if (backEnemy.var3 != 1 && backEnemy.enemytype == 22 && backEnemy.var4 == 1)
 					{
 						mikeDrawImage(frayed_body_im, (int)backEnemy.x - 126, (int)backEnemy.y + vertscroll + 5);
 					}
-					if (backEnemy.var3 != 1 && (int)backEnemy.enemytype == 27 && backEnemy.var4 == 1)
+					if (backEnemy.var3 != 1 && backEnemy.enemytype == 27 && backEnemy.var4 == 1)
 					{
 						mikeDrawImage(frayed_body2_im, (int)backEnemy.x - 160, (int)backEnemy.y + vertscroll);
 					}
 					if (backEnemy.var3 == 2 || backEnemy.var3 == 4)
 					{
-						if ((int)backEnemy.enemytype == 22)
+						if (backEnemy.enemytype == 22)
 						{
 							mikeDrawImage(homer1_im, (int)backEnemy.x, (int)backEnemy.y - 45 + vertscroll);
 							mikeDrawImage(homer2_im, (int)backEnemy.x, (int)backEnemy.y + 60 + vertscroll);
 						}
 					}
-					if ((int)backEnemy.enemytype == 27)
+					if (backEnemy.enemytype == 27)
 					{
 						mikeDrawImage(big_squid_gun_im, (int)backEnemy.x - 136, (int)backEnemy.y - 46 + vertscroll, backEnemy.var7);
 						mikeDrawImage(big_squid_gun_im, (int)backEnemy.x - 136, (int)backEnemy.y + 36 + vertscroll, backEnemy.var7);
 					}
-					if ((int)backEnemy.sprite == 56)
+					if (backEnemy.sprite == 56)
 					{
 						mikeDrawImage(wake_im, (int)backEnemy.x - 21, (int)backEnemy.y + vertscroll + 20, rander);
 					}
-					if ((int)backEnemy.sprite == 57)
+					if (backEnemy.sprite == 57)
 					{
 						mikeDrawImage(big_wake_im, (int)backEnemy.x - 70, (int)backEnemy.y + vertscroll + 48, rander);
 					}
-					if ((int)backEnemy.sprite > 61 && (int)backEnemy.sprite < 66 && (double)backEnemy.y <= 700.0)
+					if (backEnemy.sprite > 61 && backEnemy.sprite < 66 && (double)backEnemy.y <= 700.0)
 					{
 						if ((double)backEnemy.y > 676.0)
 						{
@@ -156,11 +156,11 @@ namespace Platypus
 							mikeDrawImage(bigger_wake_im, (int)backEnemy.x - 40, 570 + vertscroll, rander);
 						}
 					}
-					if ((int)backEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)backEnemy.y > 555.0)
+					if (backEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)backEnemy.y > 555.0)
 					{
 						mikeDrawImage(water_spray_im, (int)backEnemy.x - 15, 570 + vertscroll, rander);
 					}
-					if ((int)backEnemy.sprite > 66)
+					if (backEnemy.sprite > 66)
 					{
 						mikeDrawImage(last_boss_hatch_im, (int)backEnemy.x - 28, (int)backEnemy.y - 68 + vertscroll, backEnemy.var6);
 					}
@@ -194,15 +194,15 @@ namespace Platypus
 				Platypus.enemy frontEnemy = (Platypus.enemy)linkedListNode.Value;
 				if (frontEnemy.drawatback == 0)
 				{
-					if ((int)frontEnemy.sprite < 58 || (int)frontEnemy.sprite > 61)
+					if (frontEnemy.sprite < 58 || frontEnemy.sprite > 61)
 					{
-						mikeDrawImage(enemy_im[(int)frontEnemy.sprite], (int)frontEnemy.x, (int)frontEnemy.y + vertscroll, frontEnemy.frame);
-						if ((int)frontEnemy.sprite == 7)
+						mikeDrawImage(enemy_im[frontEnemy.sprite], (int)frontEnemy.x, (int)frontEnemy.y + vertscroll, frontEnemy.frame);
+						if (frontEnemy.sprite == 7)
 						{
 							mikeDrawImage(squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 39 + vertscroll, frontEnemy.var4 / 8);
 							mikeDrawImage(squid_gun_im, (int)frontEnemy.x - 33, (int)frontEnemy.y - 3 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.enemytype == 19)
+						if (frontEnemy.enemytype == 19)
 						{
 							if (frontEnemy.var5 == 0)
 							{
@@ -222,21 +222,21 @@ namespace Platypus
 							GarveNo.Graphics.Line((float)(int)frontEnemy.x, (float)((int)frontEnemy.y + 30 + vertscroll - frontEnemy.var6), (float)(int)frontEnemy.x, (float)((int)frontEnemy.y + vertscroll - 30));
 							GarveNo.Graphics.Line((float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + 30 + vertscroll - frontEnemy.var6), (float)((int)frontEnemy.x - 1), (float)((int)frontEnemy.y + vertscroll - 30));
 						}
-						if ((int)frontEnemy.enemytype == 26)
+						if (frontEnemy.enemytype == 26)
 						{
 							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - 35, (int)frontEnemy.y - 16 + vertscroll, frontEnemy.var3);
 						}
-						if ((int)frontEnemy.sprite == 9)
+						if (frontEnemy.sprite == 9)
 						{
 							mikeDrawImage(big_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 76 + vertscroll, frontEnemy.var4 / 8);
 							mikeDrawImage(big_squid_gun_im, (int)frontEnemy.x - 66, (int)frontEnemy.y - 7 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.sprite == 66)
+						if (frontEnemy.sprite == 66)
 						{
 							mikeDrawImage(laser_squidbottom_im, (int)frontEnemy.x, (int)frontEnemy.y + 86 + vertscroll, frontEnemy.var4 / 8);
 							mikeDrawImage(laser_squid_gun_im, (int)frontEnemy.x - 66, (int)frontEnemy.y + 8 + vertscroll, frontEnemy.var6);
 						}
-						if ((int)frontEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)frontEnemy.y > 555.0)
+						if (frontEnemy.sprite == 55 && Variables.Level >= 10 && Variables.Level < 15 && (double)frontEnemy.y > 555.0)
 						{
 							mikeDrawImage(water_spray_im, (int)frontEnemy.x - 15, 570 + vertscroll, rander);
 						}
@@ -246,7 +246,7 @@ namespace Platypus
 						mikeDrawImage(sub_back_im, (int)frontEnemy.x - 121, (int)frontEnemy.y + vertscroll - 42);
 						subX = (int)frontEnemy.x;
 						subY = (int)frontEnemy.y;
-						subSprite = (int)frontEnemy.sprite;
+						subSprite = frontEnemy.sprite;
 					}
 				}
 			}
@@ -262,11 +262,11 @@ namespace Platypus
 			light_on_off = (light_on_off + 1) % 2;
 			for (int p = 1; p <= 2; ++p)
 			{
-				if (lightning[p] > 0 && (int)light_on_off == 1)
+				if (lightning[p] > 0 && light_on_off == 1)
 				{
 					mikeDrawImage(lightning_im, x[p] + 58, y[p] + 5 + vertscroll, lightning[p] - 1);
 				}
-				if (lightning[p] > 0 && (int)light_on_off == 0)
+				if (lightning[p] > 0 && light_on_off == 0)
 				{
 					if (pod[p, 1] == 1)
 					{
@@ -307,7 +307,7 @@ namespace Platypus
 				}
 				if (players[p - 1].IsActive)
 				{
-					if ((int)dead[p] == 0 || ((int)dead[p] < 200 && (int)light_on_off == 1))
+					if (dead[p] == 0 || (dead[p] < 200 && light_on_off == 1))
 					{
 						mikeDrawImage(ship_im[p], x[p], y[p] + vertscroll, (int)frame[p] / 8);
 						if (Variables.Level >= 10 && Variables.Level < 15 && (int)y[p] > 536)
@@ -530,7 +530,7 @@ namespace Platypus
 			{
 				int width = DrawTextWidth(ref Localisation.msCredits);
 				DrawText(ref Localisation.msCredits, xRes / 2 - (width + 15) / 2, yRes - 20, 0, 1f, new Microsoft.Xna.Framework.Color((byte)248, (byte)110, (byte)90), false);
-				if ((int)credits > 9)
+				if (credits > 9)
 				{
 					credits = 9;
 				}
@@ -573,7 +573,7 @@ namespace Platypus
 			{
 				mikeDrawImage(littleships_im, 35, yRes - 33, 0);
 			}
-			else if ((int)credits > 0 && Variables.NoFire == 0)
+			else if (credits > 0 && Variables.NoFire == 0)
 			{
 				int textWidth = DrawTextWidth(ref Localisation.msPressFire);
 				int width = DrawTextWidth(ref Localisation.msToJoin);
@@ -596,7 +596,7 @@ namespace Platypus
 					mikeDrawImage(littleships_im, xRes - 84 - 10, yRes - 33, 1);
 				}
 			}
-			else if ((int)credits > 0 && Variables.NoFire == 0)
+			else if (credits > 0 && Variables.NoFire == 0)
 			{
 				int textWidth = DrawTextWidth(ref Localisation.msPressFire);
 				int width = DrawTextWidth(ref Localisation.msToJoin);

@@ -192,12 +192,12 @@ namespace Platypus
                         // ie wait until the player is ready to play
                         counter++;
 
-                        while (counter == leveldata[(int)Variables.Level, dataevent] + oldcounter)
+                        while (counter == leveldata[Variables.Level, dataevent] + oldcounter)
                         {
                             dataevent++;
                             oldcounter = counter;
 
-                            switch (leveldata[(int)Variables.Level, dataevent])
+                            switch (leveldata[Variables.Level, dataevent])
                             {
 
                                 // FADE LEVEL MUSIC
@@ -226,7 +226,7 @@ namespace Platypus
                                     {
                                         Sound.StopChannel(musicchannel);
                                         mikeFreeSound(musicfile);
-                                        if (leveldata[(int)Variables.Level, dataevent] == 1)
+                                        if (leveldata[Variables.Level, dataevent] == 1)
                                         {
                                             musicfile = music_baddieTune;
                                         }
@@ -243,32 +243,32 @@ namespace Platypus
                                     break;
                                 case setbonuscounter:
                                     dataevent++;
-                                    bonuscounter[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bonuscounter[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
                                 case setbonusstar:
                                     dataevent++;
-                                    bonustype[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bonustype[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
                                 case sethighrand:
                                     dataevent++;
-                                    highrand = leveldata[(int)Variables.Level, dataevent];
+                                    highrand = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 case setlowrand:
                                     dataevent++;
-                                    lowrand = leveldata[(int)Variables.Level, dataevent];
+                                    lowrand = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 case setlowfront:
                                     dataevent++;
-                                    lowfront = leveldata[(int)Variables.Level, dataevent];
+                                    lowfront = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 case sethighfront:
                                     dataevent++;
-                                    highfront = leveldata[(int)Variables.Level, dataevent];
+                                    highfront = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // special stage flag
@@ -283,7 +283,7 @@ namespace Platypus
                                 case skip_if_no_special:
                                     if (special == 0)
                                     {
-                                        dataevent = dataevent + leveldata[(int)Variables.Level, dataevent + 1] + 2;
+                                        dataevent = dataevent + leveldata[Variables.Level, dataevent + 1] + 2;
                                     }
                                     else
                                     {
@@ -294,13 +294,13 @@ namespace Platypus
                                 // block layer
                                 case block_layer:
                                     dataevent++;
-                                    layer_block[leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    layer_block[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // unblock layer
                                 case unblock_layer:
                                     dataevent++;
-                                    layer_block[leveldata[(int)Variables.Level, dataevent]] = 0;
+                                    layer_block[leveldata[Variables.Level, dataevent]] = 0;
                                     dataevent++;
                                     break;
                                 // next level
@@ -319,18 +319,18 @@ namespace Platypus
                                 // mounted guns
                                 case make_mounted_guns:
                                     dataevent++;
-                                    mountedguns = leveldata[(int)Variables.Level, dataevent];
+                                    mountedguns = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // set hill pop
                                 case set_hillpop:
                                     dataevent++;
-                                    hillpop[leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    hillpop[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // wait for hill pop
                                 case wait_hillpop:
-                                    if (hillpop[leveldata[(int)Variables.Level, dataevent + 1]] == 0)
+                                    if (hillpop[leveldata[Variables.Level, dataevent + 1]] == 0)
                                     {
                                         dataevent = dataevent + 2;
                                     }
@@ -353,9 +353,9 @@ namespace Platypus
                                 case randsaucers:
                                     dataevent++;
 
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
-                                        if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
+                                        if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 1])
                                         {
                                             make_enemy(BliXNA.Rnd((float)(xRes + 20), 1000f), BliXNA.Rnd(180, 450), 1, 0, 0);
                                         }
@@ -370,18 +370,18 @@ namespace Platypus
                                 case saucer:
                                     dataevent++;
 
-                                    if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 2])
+                                    if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 2])
                                     {
-                                        make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                        make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
                                                    1,
                                                    0,
                                                    0);
                                     }
                                     else
                                     {
-                                        make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                        make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
                                                    5,
                                                    0, 0);
                                     }
@@ -390,18 +390,18 @@ namespace Platypus
                                 // STRIPE SPEEDER
                                 case redsaucer1:
                                     dataevent++;
-                                    make_enemy((float)(xRes + 20 + leveldata[(int)Variables.Level, dataevent + 2]),
-                                           (float)leveldata[(int)Variables.Level, dataevent + 1],
-                                           4, 0, leveldata[(int)Variables.Level, dataevent]);
+                                    make_enemy((float)(xRes + 20 + leveldata[Variables.Level, dataevent + 2]),
+                                           (float)leveldata[Variables.Level, dataevent + 1],
+                                           4, 0, leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 3;
                                     break;
                                 //  MAKE HUNTER
                                 case redbigun:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                2, 0,
-                                               leveldata[(int)Variables.Level, dataevent + 1]);
+                                               leveldata[Variables.Level, dataevent + 1]);
 
                                     dataevent = dataevent + 2;
                                     break;
@@ -409,41 +409,41 @@ namespace Platypus
                                 case greenbigun:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                3, 0,
-                                               leveldata[(int)Variables.Level, dataevent + 1]);
+                                               leveldata[Variables.Level, dataevent + 1]);
 
                                     dataevent = dataevent + 2;
                                     break;
                                 // SMALL GUNPORT
                                 case homing_ship:
                                     dataevent++;
-                                    make_enemy(xRes + 60, (int)leveldata[(int)Variables.Level, dataevent], 19, 0, 0);
+                                    make_enemy(xRes + 60, leveldata[Variables.Level, dataevent], 19, 0, 0);
                                     dataevent++;
                                     break;
                                 // MAKE BLOCKER SHIP
                                 case blackfish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
+                                    make_enemy(leveldata[Variables.Level, dataevent + 1] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 2],
                                                6,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                               (int)leveldata[(int)Variables.Level, dataevent]);
+                                               leveldata[Variables.Level, dataevent + 3],
+                                               leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE WHIPPER SHIP
                                 case orangefish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
+                                    make_enemy(leveldata[Variables.Level, dataevent + 1] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 2],
                                                7,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                               (int)leveldata[(int)Variables.Level, dataevent]);
+                                               leveldata[Variables.Level, dataevent + 3],
+                                               leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE TANK
                                 case randfish:
-                                    if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
+                                    if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 1])
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
                                                    BliXNA.Rand(150, 450),
@@ -460,28 +460,28 @@ namespace Platypus
                                 // MAKE ENEMY LORRY
                                 case squid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                9,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                               leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE ARMOURED LORRY
                                 case bigsquid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                11,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                               leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE BIG GREEN THINGUMMYJIG
                                 case gunship:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                10, 0, 0);
                                     dataevent++;
                                     break;
@@ -495,41 +495,41 @@ namespace Platypus
                                 // ARMOURED LORRY
                                 case set_ray:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                               12, leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
+                                               12, leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // bonus balloon
                                 case balloon:
                                     dataevent++;
-                                    make_balloon(leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   leveldata[(int)Variables.Level, dataevent + 1],
-                                                   leveldata[(int)Variables.Level, dataevent + 2]);
+                                    make_balloon(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
+                                                   leveldata[Variables.Level, dataevent + 2]);
                                     dataevent = dataevent + 3;
                                     break;
                                 // gun mount
                                 case tanks_n_building:
                                     dataevent++;
                                     make_enemy(0, 0, 13,
-                                                   (int)leveldata[(int)Variables.Level, dataevent],
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1]);
+                                                   leveldata[Variables.Level, dataevent],
+                                                   leveldata[Variables.Level, dataevent + 1]);
                                     dataevent = dataevent + 2;
                                     break;
                                 // trailer boss
                                 case goldfish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1], 14,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2], 0);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1], 14,
+                                               leveldata[Variables.Level, dataevent + 2], 0);
                                     dataevent = dataevent + 3;
                                     break;
                                 // completo boss
                                 case gunmount:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                15, 0, 0);
                                     dataevent = dataevent + 2;
                                     break;
@@ -537,7 +537,7 @@ namespace Platypus
                                 case flip_plane:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                20, 0, 0);
                                     dataevent++;
                                     break;
@@ -549,7 +549,7 @@ namespace Platypus
                                 // UFO
                                 case fast_ship:
                                     dataevent++;
-                                    make_enemy(0, 0, 27, (int)leveldata[(int)Variables.Level, dataevent], 0);
+                                    make_enemy(0, 0, 27, leveldata[Variables.Level, dataevent], 0);
                                     dataevent++;
                                     break;
                                 case missile_boat:
@@ -564,10 +564,10 @@ namespace Platypus
                                 case sub_ship:
                                     dataevent++;
                                     // make ufo
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                               30, (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
+                                               30, leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 case sub:
@@ -577,11 +577,11 @@ namespace Platypus
                                 // fish
                                 case laser_squid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                leveldata[Variables.Level, dataevent + 1],
                                                  32,
-                                                 (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                                 (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                                 leveldata[Variables.Level, dataevent + 2],
+                                                 leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
 
@@ -631,7 +631,7 @@ namespace Platypus
                                 // Make a train
                                 case make_train:
                                     dataevent++;
-                                    traincounter = (int)leveldata[(int)Variables.Level, dataevent];
+                                    traincounter = leveldata[Variables.Level, dataevent];
 
                                     // Make the engine
 
@@ -677,13 +677,13 @@ namespace Platypus
                                 case bomb:
                                     dataevent++;
                                     // 18 is fast enemy ship
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1], 18,
-                                                (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 4],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 5],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 6]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1], 18,
+                                                leveldata[Variables.Level, dataevent + 2],
+                                                leveldata[Variables.Level, dataevent + 3],
+                                                leveldata[Variables.Level, dataevent + 4],
+                                                leveldata[Variables.Level, dataevent + 5],
+                                                leveldata[Variables.Level, dataevent + 6]);
 
                                     dataevent = dataevent + 7;
 
@@ -691,7 +691,7 @@ namespace Platypus
 
                                 case make_waterfall:
                                     dataevent++;
-                                    waterfaller[(int)leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    waterfaller[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
 
@@ -699,19 +699,19 @@ namespace Platypus
                                 case moon:
                                     dataevent++;
                                     mooned = new mMoon(moon_List, false);
-                                    mooned.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
+                                    mooned.x = leveldata[Variables.Level, dataevent] + wideScreenOffset();
                                     // the .5f makes sure that the float is never a multiple 
                                     // of 6 (or layerxoff and any other layer rates), 
                                     // which would mean that every time it came round,
                                     // the float would have exactly the same rounding.
                                     mooned.x = (int)mooned.x + 0.51f;
-                                    mooned.y = leveldata[(int)Variables.Level, dataevent + 1];
-                                    mooned.mx = leveldata[(int)Variables.Level, dataevent + 2];
-                                    mooned.my = leveldata[(int)Variables.Level, dataevent + 3];
+                                    mooned.y = leveldata[Variables.Level, dataevent + 1];
+                                    mooned.mx = leveldata[Variables.Level, dataevent + 2];
+                                    mooned.my = leveldata[Variables.Level, dataevent + 3];
                                     mooned.mx = mooned.mx / 100;
                                     mooned.my = mooned.my / 100;
-                                    mooned.sprite = leveldata[(int)Variables.Level, dataevent + 4];
-                                    mooned.infront = leveldata[(int)Variables.Level, dataevent + 5];
+                                    mooned.sprite = leveldata[Variables.Level, dataevent + 4];
+                                    mooned.infront = leveldata[Variables.Level, dataevent + 5];
 
                                     dataevent = dataevent + 6;
 
@@ -723,7 +723,7 @@ namespace Platypus
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 60;
                                     be.mx = BliXNA.Rnd(-0.2f, -0.1f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 7;
                                     be.frame = 0;
                                     be.layer = 8;
@@ -738,7 +738,7 @@ namespace Platypus
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 110;
                                     be.mx = -0.25f;
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 8;
                                     be.frame = 0;
                                     be.layer = 8;
@@ -750,13 +750,13 @@ namespace Platypus
                                 case back_bomb:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
-                                    be.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
-                                    be.y = leveldata[(int)Variables.Level, dataevent + 1];
-                                    be.mx = leveldata[(int)Variables.Level, dataevent + 2];
-                                    be.my = leveldata[(int)Variables.Level, dataevent + 3];
+                                    be.x = leveldata[Variables.Level, dataevent] + wideScreenOffset();
+                                    be.y = leveldata[Variables.Level, dataevent + 1];
+                                    be.mx = leveldata[Variables.Level, dataevent + 2];
+                                    be.my = leveldata[Variables.Level, dataevent + 3];
                                     be.mx = be.mx / 10;
                                     be.my = be.my / 10;
-                                    be.layer = leveldata[(int)Variables.Level, dataevent + 4];
+                                    be.layer = leveldata[Variables.Level, dataevent + 4];
 
                                     be.sprite = be.layer + 7;
                                     if (be.layer == 0)
@@ -790,7 +790,7 @@ namespace Platypus
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
                                     be.mx = BliXNA.Rnd(0.45f, 0.55f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 0;
                                     be.frame = 0;
                                     be.layer = 6;
@@ -805,7 +805,7 @@ namespace Platypus
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
                                     be.mx = BliXNA.Rnd(0.25f, 0.35f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 5;
                                     be.frame = 0;
                                     be.layer = 7;
@@ -819,8 +819,8 @@ namespace Platypus
                                     dataevent++;
                                     bl = new mBlimp(blimp_List, false);
                                     bl.x = xRes + 60;
-                                    bl.y = leveldata[(int)Variables.Level, dataevent];
-                                    bl.mess = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bl.y = leveldata[Variables.Level, dataevent];
+                                    bl.mess = leveldata[Variables.Level, dataevent + 1];
                                     bl.messx = 0;
 
                                     dataevent = dataevent + 2;
@@ -830,7 +830,7 @@ namespace Platypus
                                 case parrots:
                                     dataevent++;
 
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
                                         be = new back_element(back_element_List, false);
                                         be.x = xRes + 320 + BliXNA.Rand(0, 200);
@@ -861,7 +861,7 @@ namespace Platypus
                                 case cargo_boat:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
-                                    be.mx = leveldata[(int)Variables.Level, dataevent];
+                                    be.mx = leveldata[Variables.Level, dataevent];
                                     be.mx = be.mx / 10;
                                     be.x = xRes + 260;
                                     be.y = 370;
@@ -931,7 +931,7 @@ namespace Platypus
 
                                 // Level complete (real level now)
                                 case saylevel:
-                                    o = (int)Variables.Level / 5;
+                                    o = Variables.Level / 5;
                                     s = Localisation.msLevel + (o + 1);
                                     w = printLineWidth(ref s);
 
@@ -939,7 +939,7 @@ namespace Platypus
                                     trigger[1] = 0;
                                     printLine(ref s, (xRes / 2) - w / 2, 200, 1, 3, 1);
 
-                                    s = Localisation.msArea + ((int)Variables.Level - o * 5 + 1);
+                                    s = Localisation.msArea + (Variables.Level - o * 5 + 1);
                                     w = printLineWidth(ref s);
 
                                     printLine(ref s, (xRes / 2) - w / 2, 233, 1, 3, 1);
@@ -949,8 +949,8 @@ namespace Platypus
 
                                 // Area complete
                                 case sayarea:
-                                    o = (int)Variables.Level / 5;
-                                    s = Localisation.msArea + ((int)Variables.Level - o * 5 + 1);
+                                    o = Variables.Level / 5;
+                                    s = Localisation.msArea + (Variables.Level - o * 5 + 1);
                                     w = printLineWidth(ref s);
 
                                     trigger[1] = 0;
@@ -1376,7 +1376,7 @@ namespace Platypus
                                     if (players[0].IsActive && !players[1].IsActive ||
                                         players[1].IsActive && !players[0].IsActive)
                                     {
-                                        dataevent = dataevent + leveldata[(int)Variables.Level, dataevent + 1] + 2;
+                                        dataevent = dataevent + leveldata[Variables.Level, dataevent + 1] + 2;
                                     }
                                     else
                                     {
@@ -1387,21 +1387,21 @@ namespace Platypus
                                 // Set hill sprite
                                 case forcebackground:
                                     dataevent++;
-                                    sethill[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    sethill[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
 
                                 // no fire
                                 case toggle_firing:
                                     dataevent++;
-                                    Variables.NoFire = (int)leveldata[(int)Variables.Level, dataevent];
+                                    Variables.NoFire = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
                                 // add fish shooting biter
                                 case setfishfire:
                                     dataevent++;
-                                    fishfire = (int)leveldata[(int)Variables.Level, dataevent];
+                                    fishfire = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
@@ -1409,7 +1409,7 @@ namespace Platypus
                                 case make_birds:
                                     dataevent++;
                                     bird_focus_x = 740 + wideScreenOffset(); bird_focus_y = 240;
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
                                         bi = new bird(bird_List, false);
 
