@@ -134,28 +134,28 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
 
@@ -243,27 +243,27 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
 
@@ -363,28 +363,28 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();
@@ -585,24 +585,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();
@@ -664,24 +664,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete();
+                        hillPiece.Delete();
                     }
                 }
                 hill_List.Update();
@@ -811,24 +811,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();

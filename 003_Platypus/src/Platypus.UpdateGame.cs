@@ -3254,30 +3254,30 @@ namespace Platypus
 
                         /// EXPLOSION ///
 
-                        foreach (explosion exples in explosion_List.list)
+                        foreach (explosion explosion in explosion_List.list)
                         {
-                            exples.x = exples.x - 3;
-                            exples.counter = exples.counter + 1;
-                            if (exples.frame < 40)
+                            explosion.x = explosion.x - 3;
+                            explosion.counter = explosion.counter + 1;
+                            if (explosion.frame < 40)
                             {
-                                if (exples.counter == 3)
+                                if (explosion.counter == 3)
                                 {
-                                    exples.counter = 0;
-                                    exples.frame = exples.frame + 1;
+                                    explosion.counter = 0;
+                                    explosion.frame = explosion.frame + 1;
                                 }
                             }
                             else
                             {
-                                if (exples.frame < 60 && exples.counter == 4)
+                                if (explosion.frame < 60 && explosion.counter == 4)
                                 {
-                                    exples.counter = 0;
-                                    exples.frame = exples.frame + 1;
+                                    explosion.counter = 0;
+                                    explosion.frame = explosion.frame + 1;
                                 }
                             }
 
-                            if (exples.frame == 13 || exples.frame == 33 || exples.frame == 53)
+                            if (explosion.frame == 13 || explosion.frame == 33 || explosion.frame == 53)
                             {
-                                exples.Delete(true);
+                                explosion.Delete(true);
                             }
                         }
                         explosion_List.Update();
