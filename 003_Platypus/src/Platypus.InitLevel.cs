@@ -725,7 +725,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             if (BliXNA.Rand(1, 5) == 1)
             {
-                for (int wee2 = 0; wee2 <= 15; wee2++)
+                for (int elementNo = 0; elementNo <= 15; elementNo++)
                 {
                     back_element element1 = new back_element(back_element_List, false);
                     element1.x = BliXNA.Rand(0, xRes);

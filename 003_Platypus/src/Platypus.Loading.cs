@@ -530,11 +530,10 @@ namespace Platypus
         /// <returns>horizontal offset of background</returns>
         public int hill_offset(int xx)
         {
-            int dx = (int)((cost[(int)((counter * 2.7f + xx) / 1.5f % 360f)] * 15.0f
+            return (int)((cost[(int)((counter * 2.7f + xx) / 1.5f % 360f)] * 15.0f
                           + cost[(int)((counter * 2.7f + xx) * 1.6f % 360f)] * 8.0f
                           + cost[(int)((counter * 2.7f + xx) * 1.2f % 360f)] * 5.0f
                           + cost[(int)((counter * 2.7f + xx) * 5.0f % 360f)] * 2.0f));
-            return dx;
         }
     }
 }

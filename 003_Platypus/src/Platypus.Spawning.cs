@@ -172,11 +172,11 @@ namespace Platypus
         {
             make_bonus(xx, yy, mxx, myy, bType, 0, false);
         }
-        public void make_bonus(int xx, int yy, float mxx, float myy, int bType, int fl)
+        public void make_bonus(int xx, int yy, float mxx, float myy, int bType, int fall)
         {
-            make_bonus(xx, yy, mxx, myy, bType, fl, false);
+            make_bonus(xx, yy, mxx, myy, bType, fall, false);
         }
-        public void make_bonus(int xx, int yy, float mxx, float myy, int bType, int fl, bool deferred)
+        public void make_bonus(int xx, int yy, float mxx, float myy, int bType, int fall, bool deferred)
         {
             // Creates a bonus item to get/score etc...
             bonus a = new bonus(bonus_List, deferred);
@@ -187,7 +187,7 @@ namespace Platypus
             a.my = myy;
             a.invultime = 30;
             a.waittime = BliXNA.Rand(2, 10);
-            a.fall = fl;
+            a.fall = fall;
         }
         // ========== BALLOONS ==========
         public void make_balloon(int xx, int yy, int btype)
