@@ -67,13 +67,13 @@ namespace Platypus
 						   int qx;
 						   for (qx = 1; qx <= 3; qx++)
 						   {
-							   int start3i = (int)BliXNA.Rnd(-8,2);
-							   int start3j = (int)BliXNA.Rnd(-20,2);
-							   make_big_shard((int)a.x + start3i * BliXNA.Rand(1,3), (int)a.y + start3j * BliXNA.Rand(1,3), start3i, start3j, (int)BliXNA.Rnd(0,7), 5, BliXNA.Rand(1,2));
+							   int shardMx = (int)BliXNA.Rnd(-8,2);
+							   int shardMy = (int)BliXNA.Rnd(-20,2);
+							   make_big_shard((int)a.x + shardMx * BliXNA.Rand(1,3), (int)a.y + shardMy * BliXNA.Rand(1,3), shardMx, shardMy, (int)BliXNA.Rnd(0,7), 5, BliXNA.Rand(1,2));
 
-							   start3i = (int)BliXNA.Rnd(-8,2);
-							   start3j = (int)BliXNA.Rnd(-20,2);
-							   make_big_shard((int)a.x + start3i * BliXNA.Rand(1,3), (int)a.y + start3j * BliXNA.Rand(1,3), start3i, start3j, (int)BliXNA.Rnd(0,7), 6, BliXNA.Rand(1,2));
+							   shardMx = (int)BliXNA.Rnd(-8,2);
+							   shardMy = (int)BliXNA.Rnd(-20,2);
+							   make_big_shard((int)a.x + shardMx * BliXNA.Rand(1,3), (int)a.y + shardMy * BliXNA.Rand(1,3), shardMx, shardMy, (int)BliXNA.Rnd(0,7), 6, BliXNA.Rand(1,2));
 						   }
 						   a.Delete(true);
 					   }
@@ -91,7 +91,7 @@ namespace Platypus
 		   int q;
 		   int hits;
 		   int[] bossprite = { 26, 31, 32, 37, 42, 47 };
-		   int[] bosshits = { 2000, 400, 400, 400, 400, timerMax };
+		   int[] bosshits = { 2000, 400, 400, 400, 400, 3000 };
 		   bool bossheld = false;
 
 		   // The player homing enemies follow
@@ -226,7 +226,7 @@ namespace Platypus
 					   else if (BliXNA.Rand(1, (difficulty == 3) ? 6 : difficulty) == 1)
 					   {
 						   a.var7 = 20;
-						   playsounds(19);
+						   playsounds(s_laser);
 					   }
 				   }
 				   if (a.var7 > 0)
@@ -338,7 +338,7 @@ namespace Platypus
 				   // Bomb on a balloon (var5 0 or 2, var6 the rope) drifting by rvar1/rvar2: a shot balloon pops (var5 1) and the bomb falls; shot or down, the bomb blows (var4 bonuses)
 				   if (a.var5 != 1 && collision_enemy_bullet((int)a.x - 1, (int)a.y - a.var6 - 8, (a.var5 == 0) ? bomb_balloon_im : balloon_bomb_im, 0, a.rvar1) > 0)
 				   {
-					   playsounds(9);
+					   playsounds(s_pop);
 					   a.var5 = 1;
 					   a.rvar2 = 0;
 				   }
@@ -550,7 +550,7 @@ namespace Platypus
 				   break;
 
 			   case 35:
-				   // Last boss: comes down to 200 and in to 600, shoots every shotwait (var2), its hatch (var6) opens and lets out a homing rocket; var1 counts the hits to timerMax (sprites 67..71)
+				   // Last boss: comes down to 200 and in to 600, shoots every shotwait (var2), its hatch (var6) opens and lets out a homing rocket; var1 counts the hits to 3000 (sprites 67..71)
 				   if (a.y < 200)
 					   a.y += 2;
 				   if (a.x > 600)
@@ -563,8 +563,8 @@ namespace Platypus
 					   make_enemy(a.x - 28, a.y - 68, 14, 0, 0, true);
 				   }
 				   a.var1 += enemyDamage(a, im);
-				   a.sprite = 67 + Math.Min(4, a.var1 * 5 / timerMax);
-				   if (a.var1 >= timerMax)
+				   a.sprite = 67 + Math.Min(4, a.var1 * 5 / 3000);
+				   if (a.var1 >= 3000)
 				   {
 					   enemyKill(a, 2500, 41, 50, 0, 0);
 					   continue;
@@ -586,7 +586,7 @@ namespace Platypus
 		   if (collide_player(im, (int)a.x, (int)a.y, a.frame))
 			   damage += 250;
 		   if (damage > 0)
-			   playsounds(16);
+			   playsounds(s_dink);
 		   return damage;
 	   }
 

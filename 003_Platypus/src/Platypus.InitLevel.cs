@@ -105,19 +105,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
 
             hill1 = new hill(hill_List, false);
@@ -134,28 +134,28 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
 
@@ -204,19 +204,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
                 // ReSharper disable once AssignmentIsFullyDiscarded
                 load_hill(1, 8);
                 // ReSharper disable once AssignmentIsFullyDiscarded
@@ -243,27 +243,27 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
 
@@ -315,14 +315,14 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill hill1;
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
-                    if (e == 7 && lzz > gunshippoints)
+                    if (e == 7 && hillX > 500)
                     {
                         hill1.sprite = 2;
                     }
@@ -330,8 +330,8 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
 
             // ReSharper disable once AssignmentIsFullyDiscarded
@@ -363,28 +363,28 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             // so new major landmarks are appended at exactly the right pixel location.
             for (int c = 1; c <= 200; c++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
                     // deduct layer's x speed from current x
-                    firstFrame.x -= layerxoff[firstFrame.layer];
+                    hillPiece.x -= layerxoff[hillPiece.layer];
                     // add new complete hill to right side if frame passed furthest left of screen
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
-                        hill1.sprite = firstFrame.layer != 8 ? BliXNA.Rand(lowrand, highrand) : firstFrame.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
+                        hill1.sprite = hillPiece.layer != 8 ? BliXNA.Rand(lowrand, highrand) : hillPiece.sprite == 3 ? 3 : 1; // layer 8 as updategame: only its loaded mountains
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
 
                     // delete top frame if passed offscreen
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();
@@ -402,7 +402,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                 musicfile = music_level4;
             }
 
-            firewait = bigsquid;
+            firewait = 40;
             counta = 6000;
 
             lowrand = 1;
@@ -441,7 +441,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             load_hill(1, 8);
 
             // throw in some hill objects to kick off this level's scroll with a highrand hill already on screen
-            for (int e = 0; e <= xRes; e += nufzenuf)
+            for (int e = 0; e <= xRes; e += 100)
             {
                 var hill1 = new hill(hill_List, false);
                 hill1.x = (int)e;
@@ -450,19 +450,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int e = 1; e <= 7; e++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                     var hill1 = new hill(hill_List, false);
-                    hill1.x = (int)lzz;
+                    hill1.x = hillX;
                     hill1.layer = e;
                     hill1.sprite = BliXNA.Rand(lowrand, highrand);
                     if (hill1.sprite < 1)
                     {
                         hill1.sprite = 1;
                     }
-                    lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                    hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
         }
 
@@ -479,7 +479,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
     public void init_title()
     {
         hill hill1;
-        int wee = 0;
+        int lowestHill = 0;
         Variables.Level = 1;
         mMoon moon1;
         var sethill = new int[10];
@@ -513,12 +513,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
                 lowrand = 5;
             }
 
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -528,19 +528,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
             if (BliXNA.Rand(1, 3) == 1)
             {
@@ -585,24 +585,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();
@@ -617,12 +617,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             lowfront = 1;
             highfront = 1;
             shotspeed = 3;
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -632,19 +632,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
                 // ReSharper disable once AssignmentIsFullyDiscarded
                 load_hill(1, 8);
                 // ReSharper disable once AssignmentIsFullyDiscarded
@@ -664,24 +664,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete();
+                        hillPiece.Delete();
                     }
                 }
                 hill_List.Update();
@@ -725,7 +725,7 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             if (BliXNA.Rand(1, 5) == 1)
             {
-                for (int wee2 = 0; wee2 <= 15; wee2++)
+                for (int elementNo = 0; elementNo <= 15; elementNo++)
                 {
                     back_element element1 = new back_element(back_element_List, false);
                     element1.x = BliXNA.Rand(0, xRes);
@@ -749,12 +749,12 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             highfront = 1;
             shotspeed = 3 + (3 - difficulty);
             skyrise = -0.03f;
-            wee = lowrand;
-            if (wee < 1)
+            lowestHill = lowrand;
+            if (lowestHill < 1)
             {
-                wee = 1;
+                lowestHill = 1;
             }
-            for (int a = wee; a <= highrand; a++)
+            for (int a = lowestHill; a <= highrand; a++)
             {
                 for (int c = 1; c <= 7; c++)
                 {
@@ -778,19 +778,19 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             hill1.sprite = 2;
             for (int a = 1; a <= 7; a++)
             {
-                int lzz = 0;
+                int hillX = 0;
                 do
                 {
                 hill1 = new hill(hill_List, false);
-                hill1.x = lzz;
+                hill1.x = hillX;
                 hill1.layer = a;
                 hill1.sprite = BliXNA.Rand(lowrand, highrand);
                 if (hill1.sprite < 1)
                 {
                     hill1.sprite = 1;
                 }
-                lzz += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
-                } while (lzz < xRes);
+                hillX += Graphics.ImageWidth(hill_im[hill1.sprite, hill1.layer]) - 1;
+                } while (hillX < xRes);
             }
             for (int a = 1; a <= 15; a++)
             {
@@ -811,24 +811,24 @@ public partial class Platypus : Microsoft.Xna.Framework.Game
             }
             for (int a = 1; a <= 200; a++)
             {
-                foreach (hill firstFrame in hill_List.list)
+                foreach (hill hillPiece in hill_List.list)
                 {
-                    firstFrame.x -= layerxoff[firstFrame.layer];
-                    if (firstFrame.x <= xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer])
-                        && firstFrame.x > xRes - Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]) - layerxoff[firstFrame.layer])
+                    hillPiece.x -= layerxoff[hillPiece.layer];
+                    if (hillPiece.x <= xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer])
+                        && hillPiece.x > xRes - Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]) - layerxoff[hillPiece.layer])
                     {
                         hill1 = new hill(hill_List, true);
-                        hill1.x = firstFrame.x + Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]);
+                        hill1.x = hillPiece.x + Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]);
                         hill1.sprite = BliXNA.Rand(lowrand, highrand);
                         if (hill1.sprite < 1)
                         {
                             hill1.sprite = 1;
                         }
-                        hill1.layer = firstFrame.layer;
+                        hill1.layer = hillPiece.layer;
                     }
-                    if (firstFrame.x < -Graphics.ImageWidth(hill_im[firstFrame.sprite, firstFrame.layer]))
+                    if (hillPiece.x < -Graphics.ImageWidth(hill_im[hillPiece.sprite, hillPiece.layer]))
                     {
-                        firstFrame.Delete(true);
+                        hillPiece.Delete(true);
                     }
                 }
                 hill_List.Update();

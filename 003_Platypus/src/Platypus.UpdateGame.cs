@@ -33,7 +33,7 @@ namespace Platypus
                     int me;
                     car car;
                     mBlimp bl;
-                    int baddy;
+                    int shotAngle;
                     int k;
                     string tstr;
                     int w;
@@ -49,7 +49,7 @@ namespace Platypus
                     bool gotone = false;
                     int chosen;
                     int p;
-                    int pi;
+                    int padIndex;
                     int sprite_skip;
                     flash flash;
                     float xcalc;
@@ -70,8 +70,8 @@ namespace Platypus
                     flash f;
                     int dx;
                     int dy;
-                    float bxoff;
-                    float bww2;
+                    float layerLeftEdge;
+                    float layerRightEdge;
                     hill hill;
                     waterfall waterfall;
                     waterfall2 waterfall2;
@@ -99,7 +99,7 @@ namespace Platypus
                                 trigger[10] = 0;
                                 printLine(ref Localisation.msContinue, xRes / 2 - printLineWidth(ref Localisation.msContinue) / 2, 220, 1, 3, 10);
                                 trigger[8] = 0;
-                                printLine(ref ksTen, xRes / 2 - 27, 255, 2, 3, 8, wait_for_no_enemies);
+                                printLine(ref ksTen, xRes / 2 - 27, 255, 2, 3, 8, 50);
                                 break;
                             case 110:
                                 makecounter(8, (xRes / 2) - 27, 255, 10, 2, 0);
@@ -192,19 +192,19 @@ namespace Platypus
                         // ie wait until the player is ready to play
                         counter++;
 
-                        while (counter == leveldata[(int)Variables.Level, dataevent] + oldcounter)
+                        while (counter == leveldata[Variables.Level, dataevent] + oldcounter)
                         {
                             dataevent++;
                             oldcounter = counter;
 
-                            switch (leveldata[(int)Variables.Level, dataevent])
+                            switch (leveldata[Variables.Level, dataevent])
                             {
 
                                 // FADE LEVEL MUSIC
-                                case 93:
+                                case music_fade:
                                     if (mfader == 0)
                                     {
-                                        mfader = nufzenuf;
+                                        mfader = 100;
                                         dataevent++;
                                     }
                                     else
@@ -220,13 +220,13 @@ namespace Platypus
                                     }
                                     break;
                                 // END LEVEL MUSIC
-                                case 94:
+                                case baddie_tune:
                                     dataevent++;
                                     if (recording != 2)
                                     {
                                         Sound.StopChannel(musicchannel);
                                         mikeFreeSound(musicfile);
-                                        if (leveldata[(int)Variables.Level, dataevent] == 1)
+                                        if (leveldata[Variables.Level, dataevent] == 1)
                                         {
                                             musicfile = music_baddieTune;
                                         }
@@ -241,38 +241,38 @@ namespace Platypus
                                     }
                                     dataevent++;
                                     break;
-                                case 2:
+                                case setbonuscounter:
                                     dataevent++;
-                                    bonuscounter[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bonuscounter[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
-                                case 3:
+                                case setbonusstar:
                                     dataevent++;
-                                    bonustype[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bonustype[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
-                                case 23:
+                                case sethighrand:
                                     dataevent++;
-                                    highrand = leveldata[(int)Variables.Level, dataevent];
-                                    dataevent++;
-                                    break;
-                                case 24:
-                                    dataevent++;
-                                    lowrand = leveldata[(int)Variables.Level, dataevent];
+                                    highrand = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
-                                case 28:
+                                case setlowrand:
                                     dataevent++;
-                                    lowfront = leveldata[(int)Variables.Level, dataevent];
+                                    lowrand = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
-                                case 29:
+                                case setlowfront:
                                     dataevent++;
-                                    highfront = leveldata[(int)Variables.Level, dataevent];
+                                    lowfront = leveldata[Variables.Level, dataevent];
+                                    dataevent++;
+                                    break;
+                                case sethighfront:
+                                    dataevent++;
+                                    highfront = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // special stage flag
-                                case 44:
+                                case special_for_no_explode:
                                     if (explod == 0)
                                     {
                                         special = 1;
@@ -280,10 +280,10 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // skip so many events if not special
-                                case 45:
+                                case skip_if_no_special:
                                     if (special == 0)
                                     {
-                                        dataevent = dataevent + leveldata[(int)Variables.Level, dataevent + 1] + 2;
+                                        dataevent = dataevent + leveldata[Variables.Level, dataevent + 1] + 2;
                                     }
                                     else
                                     {
@@ -292,15 +292,15 @@ namespace Platypus
                                     }
                                     break;
                                 // block layer
-                                case 65:
+                                case block_layer:
                                     dataevent++;
-                                    layer_block[leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    layer_block[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // unblock layer
-                                case 66:
+                                case unblock_layer:
                                     dataevent++;
-                                    layer_block[leveldata[(int)Variables.Level, dataevent]] = 0;
+                                    layer_block[leveldata[Variables.Level, dataevent]] = 0;
                                     dataevent++;
                                     break;
                                 // next level
@@ -317,20 +317,20 @@ namespace Platypus
                                     explod = 0;
                                     break;
                                 // mounted guns
-                                case 53:
+                                case make_mounted_guns:
                                     dataevent++;
-                                    mountedguns = leveldata[(int)Variables.Level, dataevent];
+                                    mountedguns = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
                                 // set hill pop
-                                case 54:
+                                case set_hillpop:
                                     dataevent++;
-                                    hillpop[leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    hillpop[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
                                 // wait for hill pop
-                                case 55:
-                                    if (hillpop[leveldata[(int)Variables.Level, dataevent + 1]] == 0)
+                                case wait_hillpop:
+                                    if (hillpop[leveldata[Variables.Level, dataevent + 1]] == 0)
                                     {
                                         dataevent = dataevent + 2;
                                     }
@@ -341,21 +341,21 @@ namespace Platypus
                                         stopEvents = true;
                                     }
                                     break;
-                                case 57:
+                                case load_cars:
                                     carload = 1;
                                     dataevent++;
                                     break;
-                                case 58:
+                                case unload_cars:
                                     carload = 10;
                                     dataevent++;
                                     break;
                                 // MAKE SPEEDER
-                                case 1:
+                                case randsaucers:
                                     dataevent++;
 
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
-                                        if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
+                                        if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 1])
                                         {
                                             make_enemy(BliXNA.Rnd((float)(xRes + 20), 1000f), BliXNA.Rnd(180, 450), 1, 0, 0);
                                         }
@@ -367,234 +367,234 @@ namespace Platypus
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE A FIXED SPEEDER
-                                case 30:
+                                case saucer:
                                     dataevent++;
 
-                                    if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 2])
+                                    if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 2])
                                     {
-                                        make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                        make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
                                                    1,
                                                    0,
                                                    0);
                                     }
                                     else
                                     {
-                                        make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                        make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
                                                    5,
                                                    0, 0);
                                     }
                                     dataevent = dataevent + 3;
                                     break;
                                 // STRIPE SPEEDER
-                                case 4:
+                                case redsaucer1:
                                     dataevent++;
-                                    make_enemy((float)(xRes + 20 + leveldata[(int)Variables.Level, dataevent + 2]),
-                                           (float)leveldata[(int)Variables.Level, dataevent + 1],
-                                           4, 0, leveldata[(int)Variables.Level, dataevent]);
+                                    make_enemy((float)(xRes + 20 + leveldata[Variables.Level, dataevent + 2]),
+                                           (float)leveldata[Variables.Level, dataevent + 1],
+                                           4, 0, leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 3;
                                     break;
                                 //  MAKE HUNTER
-                                case 5:
+                                case redbigun:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                2, 0,
-                                               leveldata[(int)Variables.Level, dataevent + 1]);
+                                               leveldata[Variables.Level, dataevent + 1]);
 
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE BOMBER
-                                case 6:
+                                case greenbigun:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                3, 0,
-                                               leveldata[(int)Variables.Level, dataevent + 1]);
+                                               leveldata[Variables.Level, dataevent + 1]);
 
                                     dataevent = dataevent + 2;
                                     break;
                                 // SMALL GUNPORT
-                                case 69:
+                                case homing_ship:
                                     dataevent++;
-                                    make_enemy(xRes + 60, (int)leveldata[(int)Variables.Level, dataevent], s_laser, 0, 0);
+                                    make_enemy(xRes + 60, leveldata[Variables.Level, dataevent], 19, 0, 0);
                                     dataevent++;
                                     break;
                                 // MAKE BLOCKER SHIP
-                                case 10:
+                                case blackfish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
+                                    make_enemy(leveldata[Variables.Level, dataevent + 1] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 2],
                                                6,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                               (int)leveldata[(int)Variables.Level, dataevent]);
+                                               leveldata[Variables.Level, dataevent + 3],
+                                               leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE WHIPPER SHIP
-                                case 11:
+                                case orangefish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent + 1] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
+                                    make_enemy(leveldata[Variables.Level, dataevent + 1] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 2],
                                                7,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                               (int)leveldata[(int)Variables.Level, dataevent]);
+                                               leveldata[Variables.Level, dataevent + 3],
+                                               leveldata[Variables.Level, dataevent]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE TANK
-                                case 37:
-                                    if (BliXNA.Rand(1, 99) <= leveldata[(int)Variables.Level, dataevent + 1])
+                                case randfish:
+                                    if (BliXNA.Rand(1, 99) <= leveldata[Variables.Level, dataevent + 1])
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
-                                                   BliXNA.Rand(big_green_un_hits, 450),
+                                                   BliXNA.Rand(150, 450),
                                                    8, 1, 0);
                                     }
                                     else
                                     {
                                         make_enemy(BliXNA.Rand(xRes + 10, xRes + 110),
-                                                   BliXNA.Rand(big_green_un_hits, 450),
+                                                   BliXNA.Rand(150, 450),
                                                    8, 0, 0);
                                     }
                                     dataevent = dataevent + 2;
                                     break;
                                 // MAKE ENEMY LORRY
-                                case 38:
+                                case squid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                9,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                               leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE ARMOURED LORRY
-                                case 40:
+                                case bigsquid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                11,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                               leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // MAKE BIG GREEN THINGUMMYJIG
-                                case 39:
+                                case gunship:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                10, 0, 0);
                                     dataevent++;
                                     break;
                                 // ENEMY LORRY
-                                case 41:
+                                case ray:
                                     make_enemy(BliXNA.Rand(xRes + 60, xRes + 160),
-                                               BliXNA.Rand(big_green_un_hits, 450),
+                                               BliXNA.Rand(150, 450),
                                                12, 0, 0);
                                     dataevent++;
                                     break;
                                 // ARMOURED LORRY
-                                case 64:
+                                case set_ray:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                               12, leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
+                                               12, leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
                                 // bonus balloon
-                                case 46:
+                                case balloon:
                                     dataevent++;
-                                    make_balloon(leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                   leveldata[(int)Variables.Level, dataevent + 1],
-                                                   leveldata[(int)Variables.Level, dataevent + 2]);
+                                    make_balloon(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                   leveldata[Variables.Level, dataevent + 1],
+                                                   leveldata[Variables.Level, dataevent + 2]);
                                     dataevent = dataevent + 3;
                                     break;
                                 // gun mount
-                                case 48:
+                                case tanks_n_building:
                                     dataevent++;
                                     make_enemy(0, 0, 13,
-                                                   (int)leveldata[(int)Variables.Level, dataevent],
-                                                   (int)leveldata[(int)Variables.Level, dataevent + 1]);
+                                                   leveldata[Variables.Level, dataevent],
+                                                   leveldata[Variables.Level, dataevent + 1]);
                                     dataevent = dataevent + 2;
                                     break;
                                 // trailer boss
-                                case 49:
+                                case goldfish:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1], 14,
-                                               (int)leveldata[(int)Variables.Level, dataevent + 2], 0);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1], 14,
+                                               leveldata[Variables.Level, dataevent + 2], 0);
                                     dataevent = dataevent + 3;
                                     break;
                                 // completo boss
-                                case 52:
+                                case gunmount:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
                                                15, 0, 0);
                                     dataevent = dataevent + 2;
                                     break;
                                 // bomber airship
-                                case 71:
+                                case flip_plane:
                                     dataevent++;
                                     make_enemy(-100,
-                                               (int)leveldata[(int)Variables.Level, dataevent],
+                                               leveldata[Variables.Level, dataevent],
                                                20, 0, 0);
                                     dataevent++;
                                     break;
                                 // Nuclear Missile
-                                case 72:
-                                    make_enemy(xRes + nufzenuf + wideScreenOffset(), 0, 21, 0, 0);
+                                case bigplane:
+                                    make_enemy(xRes + 100 + wideScreenOffset(), 0, 21, 0, 0);
                                     dataevent++;
                                     break;
                                 // UFO
-                                case 76:
+                                case fast_ship:
                                     dataevent++;
-                                    make_enemy(0, 0, 27, (int)leveldata[(int)Variables.Level, dataevent], 0);
+                                    make_enemy(0, 0, 27, leveldata[Variables.Level, dataevent], 0);
                                     dataevent++;
                                     break;
-                                case 78:
+                                case missile_boat:
                                     make_enemy(0, 0, 28, 0, 0);
                                     dataevent++;
                                     break;
                                 // Pattern generator
-                                case 79:
+                                case cannon_boat:
                                     make_enemy(0, 0, 29, 0, 0);
                                     dataevent++;
                                     break;
-                                case 81:
+                                case sub_ship:
                                     dataevent++;
                                     // make ufo
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                               saucer, (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                               (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1],
+                                               30, leveldata[Variables.Level, dataevent + 2],
+                                               leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
-                                case 82:
-                                    make_enemy(0, 0, saythatsall, 0, 0);
+                                case sub:
+                                    make_enemy(0, 0, 31, 0, 0);
                                     dataevent++;
                                     break;
                                 // fish
-                                case 83:
+                                case laser_squid:
                                     dataevent++;
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                                (int)leveldata[(int)Variables.Level, dataevent + 1],
-                                                 sayenjoy,
-                                                 (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                                 (int)leveldata[(int)Variables.Level, dataevent + 3]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                                leveldata[Variables.Level, dataevent + 1],
+                                                 32,
+                                                 leveldata[Variables.Level, dataevent + 2],
+                                                 leveldata[Variables.Level, dataevent + 3]);
                                     dataevent = dataevent + 4;
                                     break;
 
                                 // firehydrant
-                                case 84:
+                                case last_boss:
                                     dataevent++;
                                     make_enemy(0, 0, 33, 0, 0);
                                     break;
 
                                 // Volcanic eruption for level 14
-                                case 74:
+                                case eruption:
                                     rumbleFromEnvironment(rumbleStyle_volcanoErupt);
-                                    playsounds(26);
+                                    playsounds(s_eruption);
                                     erupt = 60;
 
                                     // stumps
@@ -629,9 +629,9 @@ namespace Platypus
                                     dataevent++;
                                     break;
                                 // Make a train
-                                case 56:
+                                case make_train:
                                     dataevent++;
-                                    traincounter = (int)leveldata[(int)Variables.Level, dataevent];
+                                    traincounter = leveldata[Variables.Level, dataevent];
 
                                     // Make the engine
 
@@ -668,62 +668,62 @@ namespace Platypus
                                     }
                                     if (car.cartype == 4)
                                     {
-                                        make_turret2(make_waterfall, -20, car, (int)(firewait / 1.5f));
+                                        make_turret2(51, -20, car, (int)(firewait / 1.5f));
                                     }
                                     dataevent++;
 
                                     break;
 
-                                case 63:
+                                case bomb:
                                     dataevent++;
                                     // 18 is fast enemy ship
-                                    make_enemy((int)leveldata[(int)Variables.Level, dataevent] + wideScreenOffset(),
-                                               (int)leveldata[(int)Variables.Level, dataevent + 1], 18,
-                                                (int)leveldata[(int)Variables.Level, dataevent + 2],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 3],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 4],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 5],
-                                                (int)leveldata[(int)Variables.Level, dataevent + 6]);
+                                    make_enemy(leveldata[Variables.Level, dataevent] + wideScreenOffset(),
+                                               leveldata[Variables.Level, dataevent + 1], 18,
+                                                leveldata[Variables.Level, dataevent + 2],
+                                                leveldata[Variables.Level, dataevent + 3],
+                                                leveldata[Variables.Level, dataevent + 4],
+                                                leveldata[Variables.Level, dataevent + 5],
+                                                leveldata[Variables.Level, dataevent + 6]);
 
                                     dataevent = dataevent + 7;
 
                                     break;
 
-                                case 51:
+                                case make_waterfall:
                                     dataevent++;
-                                    waterfaller[(int)leveldata[(int)Variables.Level, dataevent]] = 1;
+                                    waterfaller[leveldata[Variables.Level, dataevent]] = 1;
                                     dataevent++;
                                     break;
 
                                 // Moons
-                                case 47:
+                                case moon:
                                     dataevent++;
                                     mooned = new mMoon(moon_List, false);
-                                    mooned.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
+                                    mooned.x = leveldata[Variables.Level, dataevent] + wideScreenOffset();
                                     // the .5f makes sure that the float is never a multiple 
                                     // of 6 (or layerxoff and any other layer rates), 
                                     // which would mean that every time it came round,
                                     // the float would have exactly the same rounding.
                                     mooned.x = (int)mooned.x + 0.51f;
-                                    mooned.y = leveldata[(int)Variables.Level, dataevent + 1];
-                                    mooned.mx = leveldata[(int)Variables.Level, dataevent + 2];
-                                    mooned.my = leveldata[(int)Variables.Level, dataevent + 3];
+                                    mooned.y = leveldata[Variables.Level, dataevent + 1];
+                                    mooned.mx = leveldata[Variables.Level, dataevent + 2];
+                                    mooned.my = leveldata[Variables.Level, dataevent + 3];
                                     mooned.mx = mooned.mx / 100;
                                     mooned.my = mooned.my / 100;
-                                    mooned.sprite = leveldata[(int)Variables.Level, dataevent + 4];
-                                    mooned.infront = leveldata[(int)Variables.Level, dataevent + 5];
+                                    mooned.sprite = leveldata[Variables.Level, dataevent + 4];
+                                    mooned.infront = leveldata[Variables.Level, dataevent + 5];
 
                                     dataevent = dataevent + 6;
 
                                     break;
 
                                 // Hanging Tree
-                                case 67:
+                                case distant_boat:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 60;
                                     be.mx = BliXNA.Rnd(-0.2f, -0.1f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 7;
                                     be.frame = 0;
                                     be.layer = 8;
@@ -733,12 +733,12 @@ namespace Platypus
                                     break;
 
                                 // Cola machine
-                                case 68:
+                                case distant_island:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = xRes + 110;
                                     be.mx = -0.25f;
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 8;
                                     be.frame = 0;
                                     be.layer = 8;
@@ -747,16 +747,16 @@ namespace Platypus
                                     break;
 
                                 // Object
-                                case 70:
+                                case back_bomb:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
-                                    be.x = leveldata[(int)Variables.Level, dataevent] + wideScreenOffset();
-                                    be.y = leveldata[(int)Variables.Level, dataevent + 1];
-                                    be.mx = leveldata[(int)Variables.Level, dataevent + 2];
-                                    be.my = leveldata[(int)Variables.Level, dataevent + 3];
+                                    be.x = leveldata[Variables.Level, dataevent] + wideScreenOffset();
+                                    be.y = leveldata[Variables.Level, dataevent + 1];
+                                    be.mx = leveldata[Variables.Level, dataevent + 2];
+                                    be.my = leveldata[Variables.Level, dataevent + 3];
                                     be.mx = be.mx / 10;
                                     be.my = be.my / 10;
-                                    be.layer = leveldata[(int)Variables.Level, dataevent + 4];
+                                    be.layer = leveldata[Variables.Level, dataevent + 4];
 
                                     be.sprite = be.layer + 7;
                                     if (be.layer == 0)
@@ -771,7 +771,7 @@ namespace Platypus
                                     break;
 
                                 // Turtle
-                                case 73:
+                                case back_boss2:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -360;
@@ -785,12 +785,12 @@ namespace Platypus
                                     break;
 
                                 // Kid with popgun
-                                case 34:
+                                case back_redbigun:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
                                     be.mx = BliXNA.Rnd(0.45f, 0.55f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 0;
                                     be.frame = 0;
                                     be.layer = 6;
@@ -800,12 +800,12 @@ namespace Platypus
 
 
                                 // Frog Fondle
-                                case 36:
+                                case back_greenbigun:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
                                     be.x = -40;
                                     be.mx = BliXNA.Rnd(0.25f, 0.35f);
-                                    be.y = leveldata[(int)Variables.Level, dataevent];
+                                    be.y = leveldata[Variables.Level, dataevent];
                                     be.sprite = 5;
                                     be.frame = 0;
                                     be.layer = 7;
@@ -815,29 +815,29 @@ namespace Platypus
                                     break;
 
                                 // Blimp
-                                case 43:
+                                case blimp:
                                     dataevent++;
                                     bl = new mBlimp(blimp_List, false);
                                     bl.x = xRes + 60;
-                                    bl.y = leveldata[(int)Variables.Level, dataevent];
-                                    bl.mess = leveldata[(int)Variables.Level, dataevent + 1];
+                                    bl.y = leveldata[Variables.Level, dataevent];
+                                    bl.mess = leveldata[Variables.Level, dataevent + 1];
                                     bl.messx = 0;
 
                                     dataevent = dataevent + 2;
                                     break;
 
                                 // Pylons
-                                case 75:
+                                case parrots:
                                     dataevent++;
 
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
                                         be = new back_element(back_element_List, false);
                                         be.x = xRes + 320 + BliXNA.Rand(0, 200);
                                         be.mx = BliXNA.Rand(-9, -6);
                                         be.y = BliXNA.Rand(300, 400);
                                         be.my = BliXNA.Rnd(-2, 0);
-                                        be.sprite = pylons;
+                                        be.sprite = 35;
                                         be.frame = BliXNA.Rand(0, 4);
                                         be.var1 = BliXNA.Rand(0, 16); // to stop ganged pylons 
                                         be.layer = BliXNA.Rand(2, 3);
@@ -858,14 +858,14 @@ namespace Platypus
                                     break;
 
                                 // special speeders
-                                case 80:
+                                case cargo_boat:
                                     dataevent++;
                                     be = new back_element(back_element_List, false);
-                                    be.mx = leveldata[(int)Variables.Level, dataevent];
+                                    be.mx = leveldata[Variables.Level, dataevent];
                                     be.mx = be.mx / 10;
                                     be.x = xRes + 260;
                                     be.y = 370;
-                                    be.sprite = skip_if_no_special;
+                                    be.sprite = 45;
                                     be.frame = 0;
                                     be.layer = 4;
                                     be.@typeof = 13;
@@ -874,7 +874,7 @@ namespace Platypus
                                     break;
 
                                 // Start backgrounds
-                                case 35:
+                                case pylons:
                                     oldxres = xRes;
                                     xRes = 640;
 
@@ -922,7 +922,7 @@ namespace Platypus
                                     break;
 
                                 // Congratulations
-                                case 92:
+                                case the_end:
                                     trigger[1] = 0;
                                     w = printLineWidth(ref Localisation.msTheEnd);
                                     printLine(ref Localisation.msTheEnd, (xRes / 2) - w / 2, 240, 1, 3, 1);
@@ -930,8 +930,8 @@ namespace Platypus
                                     break;
 
                                 // Level complete (real level now)
-                                case 7:
-                                    o = (int)Variables.Level / 5;
+                                case saylevel:
+                                    o = Variables.Level / 5;
                                     s = Localisation.msLevel + (o + 1);
                                     w = printLineWidth(ref s);
 
@@ -939,7 +939,7 @@ namespace Platypus
                                     trigger[1] = 0;
                                     printLine(ref s, (xRes / 2) - w / 2, 200, 1, 3, 1);
 
-                                    s = Localisation.msArea + ((int)Variables.Level - o * 5 + 1);
+                                    s = Localisation.msArea + (Variables.Level - o * 5 + 1);
                                     w = printLineWidth(ref s);
 
                                     printLine(ref s, (xRes / 2) - w / 2, 233, 1, 3, 1);
@@ -948,9 +948,9 @@ namespace Platypus
                                     break;
 
                                 // Area complete
-                                case 8:
-                                    o = (int)Variables.Level / 5;
-                                    s = Localisation.msArea + ((int)Variables.Level - o * 5 + 1);
+                                case sayarea:
+                                    o = Variables.Level / 5;
+                                    s = Localisation.msArea + (Variables.Level - o * 5 + 1);
                                     w = printLineWidth(ref s);
 
                                     trigger[1] = 0;
@@ -960,7 +960,7 @@ namespace Platypus
                                     break;
 
                                 // Wait for all enemy ships to finish
-                                case 50:
+                                case wait_for_no_enemies:
                                     if (enemy_List.First() == null)
                                     {
                                         dataevent++;
@@ -974,7 +974,7 @@ namespace Platypus
                                     break;
 
                                 // Evaluation time
-                                case 20:
+                                case sayevaluation:
                                     if (bonus_List.First() == null &&
                                        enemyshot_List.First() == null &&
                                        ground_target_List.First() == null &&
@@ -986,7 +986,7 @@ namespace Platypus
                                         {
                                             trigger[1] = 0;
                                             w = printLineWidth(ref Localisation.msEvaluation);
-                                            printLine(ref Localisation.msEvaluation, (xRes / 2) - w / 2, big_green_un_hits, 1, 3, 1);
+                                            printLine(ref Localisation.msEvaluation, (xRes / 2) - w / 2, 150, 1, 3, 1);
                                             dataevent++;
                                         }
                                         else
@@ -1010,10 +1010,10 @@ namespace Platypus
                                     break;
 
                                 // Prim targets
-                                case 16:
-                                    k = (prims_hit * nufzenuf) / prims;
+                                case sayprims:
+                                    k = (prims_hit * 100) / prims;
                                     tstr = Localisation.msPrimaryTargets;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr += " ";
                                     }
@@ -1031,10 +1031,10 @@ namespace Platypus
                                     break;
 
                                 // Secondary ships
-                                case 17:
-                                    k = (secs_hit * nufzenuf) / secs;
+                                case saysecs:
+                                    k = (secs_hit * 100) / secs;
                                     tstr = Localisation.msSecondaryCraft;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr = tstr + " ";
                                     }
@@ -1051,10 +1051,10 @@ namespace Platypus
                                     break;
 
                                 // Overall success
-                                case 18:
-                                    k = (prims_hit * nufzenuf / prims + secs_hit * nufzenuf / secs) / 2;
+                                case saytotal:
+                                    k = (prims_hit * 100 / prims + secs_hit * 100 / secs) / 2;
                                     tstr = Localisation.msOverallSuccess;
-                                    if (k < nufzenuf)
+                                    if (k < 100)
                                     {
                                         tstr = tstr + " ";
                                     }
@@ -1070,9 +1070,9 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 21:
-                                    k = (prims_hit * nufzenuf / prims + secs_hit * nufzenuf / secs
-                                    * (prims_hit * nufzenuf) / prims / nufzenuf) / 2;
+                                case saybonus:
+                                    k = (prims_hit * 100 / prims + secs_hit * 100 / secs
+                                    * (prims_hit * 100) / prims / 100) / 2;
                                     bonusPoints = 20 - k / 5;
                                     if (bonusPoints < 0)
                                     {
@@ -1088,13 +1088,13 @@ namespace Platypus
                                     {
                                         bonusPoints = -9999;
                                     }
-                                    if (k < nufzenuf && k >= 97)
+                                    if (k < 100 && k >= 97)
                                     {
                                         bonusPoints += 2000;
                                     }
                                     if (k == 99)
                                     {
-                                        bonusPoints = bonusPoints + timerMax;
+                                        bonusPoints = bonusPoints + 3000;
                                     }
                                     if (players[0].IsActive && players[1].IsActive)
                                     {
@@ -1111,7 +1111,7 @@ namespace Platypus
                                         if (bonusPoints > 0)
                                         {
 
-                                            if (k < nufzenuf)
+                                            if (k < 100)
                                             {
                                                 twidth = printLineWidth(ref Localisation.msBonus);
                                                 tstr2 = bonusPoints.ToString();
@@ -1121,7 +1121,7 @@ namespace Platypus
                                                 xde = bonusPointsX;
                                                 printLine(ref Localisation.msBonus, centrex, 330, 1, 3, 1);
                                                 trigger[9] = 0;
-                                                printLine(ref tstr2, bonusPointsX, 330, 1, 3, 9, saucer);
+                                                printLine(ref tstr2, bonusPointsX, 330, 1, 3, 9, 30);
                                             }
                                             else
                                             {
@@ -1145,12 +1145,12 @@ namespace Platypus
                                     else
                                     {
                                         printLine(ref Localisation.msSpecialBonus, (xRes / 2) - printLineWidth(ref Localisation.msSpecialBonus) / 2, 330, 1, 3, 1);
-                                        playsounds(25);
+                                        playsounds(s_special_bonus);
                                     }
                                     dataevent++;
                                     break;
 
-                                case 85:
+                                case say_bonus_250000:
                                     end_bonus = 250000;
                                     if (players[0].IsActive && players[1].IsActive)
                                     {
@@ -1163,18 +1163,18 @@ namespace Platypus
                                     trigger[9] = 0;
 
                                     tstr = end_bonus.ToString();
-                                    printLine(ref tstr, (xRes / 2) - 170 + k + 5, 260, 1, 3, 9, saucer);
+                                    printLine(ref tstr, (xRes / 2) - 170 + k + 5, 260, 1, 3, 9, 30);
 
                                     dataevent++;
                                     break;
 
-                                case 88:
+                                case convert_counter:
                                     trigger[9] = 2;
                                     makecounter(9, (xRes / 2) + 5, 260, end_bonus, 6, 1);
                                     dataevent++;
                                     break;
 
-                                case 86:
+                                case bonus_credits:
                                     if (credits > 0)
                                     {
                                         if (players[0].IsActive && players[1].IsActive)
@@ -1188,7 +1188,7 @@ namespace Platypus
 
                                         countervalue[9] = end_bonus;
                                         dataevent--;
-                                        counter = counter - saucer;
+                                        counter = counter - 30;
                                         credits--;
                                     }
                                     else
@@ -1198,7 +1198,7 @@ namespace Platypus
                                     }
                                     break;
 
-                                case 22:
+                                case givebonus:
                                     press_fire[1] = false;
                                     press_fire[2] = false;
                                     tofire[1] = false;
@@ -1231,11 +1231,11 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 87:
+                                case give_end_bonus:
                                     lives_off = 1;
                                     if (end_bonus > 0)
                                     {
-                                        percentage = BliXNA.Rand(gunshippoints, 530);
+                                        percentage = BliXNA.Rand(500, 530);
                                         if (percentage > end_bonus)
                                         {
                                             percentage = end_bonus;
@@ -1260,10 +1260,10 @@ namespace Platypus
                                     }
                                     break;
 
-                                case 25:
+                                case countbonus:
                                     if (bonusPoints > 0)
                                     {
-                                        percentage = BliXNA.Rand(25, saucer);
+                                        percentage = BliXNA.Rand(25, 30);
                                         if (percentage > bonusPoints)
                                         {
                                             percentage = bonusPoints;
@@ -1289,14 +1289,14 @@ namespace Platypus
                                     break;
 
                                 // Change last 6 counters into 0's for level 15 bonus
-                                case 90:
+                                case returncounter3:
                                     printLine(ref ks6Zeros, (xRes / 2) + 5, 260, 1, -1, 1);
                                     dataevent++;
                                     break;
 
 
                                 // Change round counter into a single 0
-                                case 26:
+                                case returncounter1:
                                     if (bonusPoints != (-9999))
                                     {
                                         s = "0000";
@@ -1314,7 +1314,7 @@ namespace Platypus
                                     break;
 
                                 // Level complete
-                                case 60:
+                                case say_level_over:
 
                                     trigger[1] = 0;
                                     if (Guide.IsTrialMode)
@@ -1328,7 +1328,7 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 89:
+                                case say_mission_over:
 
                                     trigger[1] = 0;
                                     printLine(ref Localisation.msMissionComplete, xRes / 2 - printLineWidth(ref Localisation.msMissionComplete) / 2, 210, 1, 3, 1);
@@ -1343,40 +1343,40 @@ namespace Platypus
                                     dataevent++;
                                     break;
 
-                                case 62:
+                                case give_bonus_credit:
                                     credits++;
-                                    playsounds(25);
-                                    starburst((xRes / 2) + pylons, gunshippoints, 9);
+                                    playsounds(s_special_bonus);
+                                    starburst((xRes / 2) + 35, 500, 9);
                                     dataevent++;
                                     break;
 
-                                case 91:
+                                case kill_game:
                                     recording = 9999;
                                     dataevent++;
                                     break;
 
                                 // turn off the counter for bonus credit display
-                                case 27:
+                                case returncounter2:
                                     counteractive[9] = 0;
                                     dataevent++;
                                     break;
 
-                                case 9:
+                                case destroytext:
                                     trigger[1] = 1;// remove counter for bonus credit display
                                     dataevent++;
                                     break;
 
-                                case 100:
+                                case nufzenuf:
                                     nuffz = 0;
                                     dataevent++;
                                     break;
 
                                 // skip so many events if only one player
-                                case 12:
+                                case skipifone:
                                     if (players[0].IsActive && !players[1].IsActive ||
                                         players[1].IsActive && !players[0].IsActive)
                                     {
-                                        dataevent = dataevent + leveldata[(int)Variables.Level, dataevent + 1] + 2;
+                                        dataevent = dataevent + leveldata[Variables.Level, dataevent + 1] + 2;
                                     }
                                     else
                                     {
@@ -1385,36 +1385,36 @@ namespace Platypus
                                     break;
 
                                 // Set hill sprite
-                                case 13:
+                                case forcebackground:
                                     dataevent++;
-                                    sethill[leveldata[(int)Variables.Level, dataevent]] = leveldata[(int)Variables.Level, dataevent + 1];
+                                    sethill[leveldata[Variables.Level, dataevent]] = leveldata[Variables.Level, dataevent + 1];
                                     dataevent = dataevent + 2;
                                     break;
 
                                 // no fire
-                                case 15:
+                                case toggle_firing:
                                     dataevent++;
-                                    Variables.NoFire = (int)leveldata[(int)Variables.Level, dataevent];
+                                    Variables.NoFire = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
                                 // add fish shooting biter
-                                case 42:
+                                case setfishfire:
                                     dataevent++;
-                                    fishfire = (int)leveldata[(int)Variables.Level, dataevent];
+                                    fishfire = leveldata[Variables.Level, dataevent];
                                     dataevent++;
                                     break;
 
                                 // Bird Flockz
-                                case 33:
+                                case make_birds:
                                     dataevent++;
                                     bird_focus_x = 740 + wideScreenOffset(); bird_focus_y = 240;
-                                    for (i = 1; i <= leveldata[(int)Variables.Level, dataevent]; i++)
+                                    for (i = 1; i <= leveldata[Variables.Level, dataevent]; i++)
                                     {
                                         bi = new bird(bird_List, false);
 
                                         bi.x = BliXNA.Rand((int)bird_focus_x - 100, (int)bird_focus_x + 100);
-                                        bi.y = BliXNA.Rand((int)bird_focus_y - nufzenuf, (int)bird_focus_y + nufzenuf);
+                                        bi.y = BliXNA.Rand((int)bird_focus_y - 100, (int)bird_focus_y + 100);
 
                                         bi.xdir = BliXNA.Rnd(-1, 1);
                                         bi.ydir = BliXNA.Rnd(-0.5f, 0.5f);
@@ -1463,10 +1463,10 @@ namespace Platypus
                                     car_List.DeleteEach();
                                     bouncywheel_List.DeleteEach();
 
-                                    x[1] = nufzenuf;
+                                    x[1] = 100;
                                     y[1] = 229;
                                     frame[1] = 8;
-                                    x[2] = nufzenuf;
+                                    x[2] = 100;
                                     y[2] = 277;
                                     frame[2] = 8;
 
@@ -1567,15 +1567,15 @@ namespace Platypus
 
                             if (car2.firewait == 0)
                             {
-                                car2.firewait = big_green_un_hits;
+                                car2.firewait = 150;
                                 car2.barreloff = 20;
 
-                                for (baddy = 60; baddy <= 120; baddy = baddy + 15)
+                                for (shotAngle = 60; shotAngle <= 120; shotAngle = shotAngle + 15)
                                 {
                                     fire_enemy_bullet_2((int)car2.x - 5,
                                                                 car2.y - 115,
-                                                                cost[baddy] * 4 - 0.5f,
-                                                                -sint[baddy] * 9,
+                                                                cost[shotAngle] * 4 - 0.5f,
+                                                                -sint[shotAngle] * 9,
                                                                 0, 3);
                                 }
                             }
@@ -1590,24 +1590,24 @@ namespace Platypus
 
                             car2.missp = 3;
                             if (car2.firewait < 20 ||
-                               car2.firewait > returncounter3)
+                               car2.firewait > 90)
                             {
                                 car2.missp = 4;
                             }
 
-                            if (car2.firewait > 24 && car2.firewait < bonus_credits ||
+                            if (car2.firewait > 24 && car2.firewait < 86 ||
                                car2.firewait > 124)
                             {
                                 car2.missp = 2;
                             }
 
-                            if (car2.firewait > 27 && car2.firewait < laser_squid ||
+                            if (car2.firewait > 27 && car2.firewait < 83 ||
                                car2.firewait > 127)
                             {
                                 car2.missp = 1;
                             }
 
-                            if (car2.firewait > saucer && car2.firewait < 80 ||
+                            if (car2.firewait > 30 && car2.firewait < 80 ||
                                car2.firewait > 130)
                             {
                                 car2.missp = 0;
@@ -1617,7 +1617,7 @@ namespace Platypus
                             {
                                 car2.firewait = 120;
                                 make_enemy(car2.x + 60,
-                                                car2.y - fast_ship,
+                                                car2.y - 76,
                                                 17, (int)(40 + car2.xoff * 5), 0);
                             }
                         }
@@ -1627,7 +1627,7 @@ namespace Platypus
                             car2.oktofire = 1;
                         }
 
-                        if (car2.x == xRes - nufzenuf && car2.nextcar == null && car2.cartype != 4)
+                        if (car2.x == xRes - 100 && car2.nextcar == null && car2.cartype != 4)
                         {
                             car2.nextcar = new car(car_List, true);
                             car2.nextcar.sprite = 0;
@@ -1644,7 +1644,7 @@ namespace Platypus
                                 make_turret2(36, -25, car2.nextcar, firewait);
                             }
                             car2.nextcar.damage = 0;
-                            car2.nextcar.firewait = gunshippoints;
+                            car2.nextcar.firewait = 500;
                             car2.nextcar.x = xRes + 120;
                             car2.nextcar.y = 480;
                             car2.nextcar.carsp = 1;
@@ -1661,7 +1661,7 @@ namespace Platypus
                             {
                                 car2.nextcar.carsp = 2;
 
-                                make_turret2(make_waterfall, -20, car2.nextcar, (int)(firewait / 1.5f));
+                                make_turret2(51, -20, car2.nextcar, (int)(firewait / 1.5f));
                             }
                         }
 
@@ -1671,10 +1671,10 @@ namespace Platypus
                             car2.wheelsprite = 0;
                         }
 
-                        car2.wh1 = hill_offset((int)car2.x - wait_for_no_enemies);
-                        if (car2.wh1 > s_laser)
+                        car2.wh1 = hill_offset((int)car2.x - 50);
+                        if (car2.wh1 > 19)
                         {
-                            car2.wh1 = s_laser;
+                            car2.wh1 = 19;
                         }
 
                         if (car2.wh1 < -20)
@@ -1682,10 +1682,10 @@ namespace Platypus
                             car2.wh1 = -20;
                         }
 
-                        car2.wh2 = hill_offset((int)car2.x + wait_for_no_enemies);
-                        if (car2.wh2 > s_laser)
+                        car2.wh2 = hill_offset((int)car2.x + 50);
+                        if (car2.wh2 > 19)
                         {
-                            car2.wh2 = s_laser;
+                            car2.wh2 = 19;
                         }
 
                         if (car2.wh2 < -20)
@@ -1784,7 +1784,7 @@ namespace Platypus
 
                         if (car2.cartype != 4)
                         {
-                            damage = collision_enemy_bullet((int)car2.x, car2.y + bigsquid, tray_im, 0, -car2.xoff);
+                            damage = collision_enemy_bullet((int)car2.x, car2.y + 40, tray_im, 0, -car2.xoff);
                         }
 
                         if (car2.cartype == 1)
@@ -1794,7 +1794,7 @@ namespace Platypus
 
                         if (car2.cartype == 1)
                         {
-                            damage = damage + collision_enemy_bullet((int)car2.x, car2.y - eruption, big_gun_im, car2.sprite, -car2.xoff);
+                            damage = damage + collision_enemy_bullet((int)car2.x, car2.y - 74, big_gun_im, car2.sprite, -car2.xoff);
                         }
 
                         if (car2.cartype != 3)
@@ -1805,16 +1805,16 @@ namespace Platypus
 
                         if (car2.cartype == 4)
                         {
-                            damage = damage + collision_enemy_bullet((int)car2.x + make_mounted_guns,
-                                                             car2.y - give_end_bonus,
+                            damage = damage + collision_enemy_bullet((int)car2.x + 53,
+                                                             car2.y - 87,
                                                              miss_im, car2.missp, -car2.xoff);
                         }
 
-                        damage = damage + collision_enemy_bullet((int)car2.x - wait_for_no_enemies, 560 - car2.wh1, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // left
-                        damage = damage + collision_enemy_bullet((int)car2.x + wait_for_no_enemies, 560 - car2.wh2, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // right
+                        damage = damage + collision_enemy_bullet((int)car2.x - 50, 560 - car2.wh1, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // left
+                        damage = damage + collision_enemy_bullet((int)car2.x + 50, 560 - car2.wh2, wheel_im, (int)(car2.wheelsprite / 5), -car2.xoff); // right
 
-                        if (collide_player(wheel_im, (int)car2.x - wait_for_no_enemies, 560 - car2.wh1, (int)(car2.wheelsprite / 5)) ||
-                           collide_player(wheel_im, (int)car2.x + wait_for_no_enemies, 560 - car2.wh2, (int)(car2.wheelsprite / 5)))
+                        if (collide_player(wheel_im, (int)car2.x - 50, 560 - car2.wh1, (int)(car2.wheelsprite / 5)) ||
+                           collide_player(wheel_im, (int)car2.x + 50, 560 - car2.wh2, (int)(car2.wheelsprite / 5)))
                         {
                             damage = damage + 250;
                         }
@@ -1833,21 +1833,21 @@ namespace Platypus
                                 damage = damage + 250;
                             }
 
-                            if (collide_player(big_gun_im, (int)car2.x, car2.y - eruption, car2.sprite))
+                            if (collide_player(big_gun_im, (int)car2.x, car2.y - 74, car2.sprite))
                             {
                                 damage = damage + 250;
                             }
                         }
 
-                        if (car2.cartype == 4 && collide_player(miss_im, (int)car2.x + make_mounted_guns,
-                                                 car2.y - give_end_bonus, car2.missp))
+                        if (car2.cartype == 4 && collide_player(miss_im, (int)car2.x + 53,
+                                                 car2.y - 87, car2.missp))
                         {
                             damage = damage + 250;
                         }
 
                         if (damage > 0)
                         {
-                            playsounds(16);
+                            playsounds(s_dink);
                         }
 
                         car2.damage += damage;
@@ -1892,7 +1892,7 @@ namespace Platypus
                                     make_turret2(36, -25, car2.nextcar, firewait);
                                 }
                                 car2.nextcar.damage = 0;
-                                car2.nextcar.firewait = gunshippoints;
+                                car2.nextcar.firewait = 500;
                                 car2.nextcar.x = car2.x + 220;
                                 car2.nextcar.y = 480;
                                 car2.nextcar.carsp = 1;
@@ -1909,7 +1909,7 @@ namespace Platypus
                                 {
                                     car2.nextcar.carsp = 2;
 
-                                    make_turret2(make_waterfall, -20, car2.nextcar, (int)(firewait / 1.5f));
+                                    make_turret2(51, -20, car2.nextcar, (int)(firewait / 1.5f));
                                 }
                             }
 
@@ -1937,65 +1937,65 @@ namespace Platypus
 
                                 cc = 0; dd = 0;
 
-                                make_explosion((int)car2.x - wait_for_no_enemies, car2.y - 20, ray);
-                                make_explosion((int)car2.x + wait_for_no_enemies, car2.y - 20, ray);
+                                make_explosion((int)car2.x - 50, car2.y - 20, 41);
+                                make_explosion((int)car2.x + 50, car2.y - 20, 41);
 
                                 for (ee = 0; ee <= 80; ee++)
                                 {
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-22, 5);
                                     make_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                               car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                               car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                cc, dd, ee / 16, 0);
                                 }
 
-                                for (ff = 1; ff <= bigsquid; ff++)
+                                for (ff = 1; ff <= 40; ff++)
                                 {
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-32, 5);
                                     make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                    cc, dd, (int)BliXNA.Rnd(0, 7), 5,
                                                    BliXNA.Rand(1, 2));
                                     cc = (int)BliXNA.Rnd(-14, 8);
                                     dd = (int)BliXNA.Rnd(-32, 5);
                                     make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                   car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                    cc, dd, (int)BliXNA.Rnd(0, 7), 6,
                                                    BliXNA.Rand(1, 2));
                                 }
 
                                 if (car2.cartype == 0)
                                 {
-                                    for (ggg = 1; ggg <= bigsquid; ggg++)
+                                    for (ggg = 1; ggg <= 40; ggg++)
                                     {
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 17,
                                                        BliXNA.Rand(1, 2));
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 18,
                                                        BliXNA.Rand(1, 2));
                                     }
                                 }
                                 else
                                 {
-                                    for (hh = 1; hh <= bigsquid; hh++)
+                                    for (hh = 1; hh <= 40; hh++)
                                     {
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 5, BliXNA.Rand(1, 2));
                                         cc = (int)BliXNA.Rnd(-14, 8);
                                         dd = (int)BliXNA.Rnd(-32, 5);
                                         make_big_shard((int)car2.x + cc * (BliXNA.Rand(2, 6)),
-                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + bigsquid,
+                                                       car2.y + dd * (BliXNA.Rand(2, 6)) + 40,
                                                        cc, dd, (int)BliXNA.Rnd(0, 7), 6,
                                                        BliXNA.Rand(1, 2));
                                     }
@@ -2019,7 +2019,7 @@ namespace Platypus
 
                                 if (car2.bonus != 0)
                                 {
-                                    make_bonuses((int)car2.x - wait_for_no_enemies, car2.y, car2.bonus);
+                                    make_bonuses((int)car2.x - 50, car2.y, car2.bonus);
                                 }
 
                                 rumbleFromEnvironment(rumbleStyle_medExplosion);
@@ -2040,7 +2040,7 @@ namespace Platypus
                     {
                         bouncywheel.x = bouncywheel.x + bouncywheel.mx;
                         bouncywheel.y = bouncywheel.y + bouncywheel.my;
-                        bouncywheel.my = bouncywheel.my + musicVolumeMultiplier;
+                        bouncywheel.my = bouncywheel.my + 0.4f;
 
                         if (bouncywheel.y > 570 - hill_offset((int)bouncywheel.x) && bouncywheel.my > 0)
                         {
@@ -2137,11 +2137,11 @@ namespace Platypus
                             parachuter.frame = 3;
                         }
 
-                        if (parachuter.count == skip_if_no_special)
+                        if (parachuter.count == 45)
                         {
                             parachuter.chute = 0;
                         }
-                        if (parachuter.count == wait_for_no_enemies)
+                        if (parachuter.count == 50)
                         {
                             parachuter.mx = BliXNA.Rnd(-2, -1);
                         }
@@ -2171,7 +2171,7 @@ namespace Platypus
                                 parachuter.frame = 2;
                             }
                         }
-                        if (parachuter.count < wait_for_no_enemies)
+                        if (parachuter.count < 50)
                         {
                             parachuter.my = parachuter.my + 0.2f;
                         }
@@ -2179,7 +2179,7 @@ namespace Platypus
                         {
                             if (parachuter.my > 2)
                             {
-                                parachuter.my = parachuter.my - musicVolumeMultiplier;
+                                parachuter.my = parachuter.my - 0.4f;
                             }
                         }
                         if (parachuter.x < -50 || parachuter.y > 700)
@@ -2220,18 +2220,18 @@ namespace Platypus
                                 {
                                     if (!players[p - 1].IsActive && players[p - 1].AbleToJoin)
                                     {
-                                        for (pi = 0; pi < 4; pi++)
+                                        for (padIndex = 0; padIndex < 4; padIndex++)
                                         {
-                                            if (Joy.Hit(Buttons.A, pi) ||
-                                               Joy.Hit(Buttons.B, pi) ||
-                                               Joy.Hit(Buttons.X, pi) ||
-                                               Joy.Hit(Buttons.Y, pi) ||
-                                               Joy.Hit(Buttons.Start, pi))
+                                            if (Joy.Hit(Buttons.A, padIndex) ||
+                                               Joy.Hit(Buttons.B, padIndex) ||
+                                               Joy.Hit(Buttons.X, padIndex) ||
+                                               Joy.Hit(Buttons.Y, padIndex) ||
+                                               Joy.Hit(Buttons.Start, padIndex))
                                             {
-                                                if (!playerIndex.Contains(pi))
+                                                if (!playerIndex.Contains(padIndex))
                                                 {
                                                     press_fire[p] = true;
-                                                    chosen = pi;
+                                                    chosen = padIndex;
                                                     gotone = true;
                                                     break;
                                                 }
@@ -2362,13 +2362,13 @@ namespace Platypus
                                     x[player] = x[player] - Convert.ToInt32(press_left[player]);
 
 
-                                if (press_right[player] > 0 && x[player] < xRes - back_bomb)
+                                if (press_right[player] > 0 && x[player] < xRes - 70)
                                     x[player] = x[player] + Convert.ToInt32(press_right[player]);
 
 
                                 // shoot
 
-                                if (shooting[player] == saythatsall)
+                                if (shooting[player] == 31)
                                 {
                                     if (weapon[player] == 5 || weapon[player] == 9)
                                     {
@@ -2386,7 +2386,7 @@ namespace Platypus
                                         tofire[player] = false;
                                         if (weapon[player] == 5 || weapon[player] == 9)
                                         {
-                                            shooting[player] = sayenjoy;
+                                            shooting[player] = 32;
                                         }
                                         if (weapon[player] == 6)
                                         {
@@ -2591,7 +2591,7 @@ namespace Platypus
                                                      bullet_im[playershot.shottype],
                                                      playershot.x, playershot.y + vertscroll,
                                                      playershot.frame) ||
-                                    Graphics.ImagesCollide(dot_im, pyx, pyy + sayenjoy, 0,
+                                    Graphics.ImagesCollide(dot_im, pyx, pyy + 32, 0,
                                                      bullet_im[playershot.shottype],
                                                      playershot.x, playershot.y + vertscroll,
                                                      playershot.frame))
@@ -2667,7 +2667,7 @@ namespace Platypus
 
                             if (enemyshot2.shottype == 1)
                             {
-                                enemyshot2.frame = (enemyshot2.frame + 1) % bigsquid;
+                                enemyshot2.frame = (enemyshot2.frame + 1) % 40;
                             }
 
                             if (enemyshot2.x > 860 + wideScreenOffset() ||
@@ -2798,7 +2798,7 @@ namespace Platypus
                         foreach (waterfall2 waterfall3 in waterfall2_List.list)
                         {
                             waterfall3.x = waterfall3.x - layerxoff[3];
-                            waterfall3.offs = (waterfall3.offs + 2) % say_mission_over;
+                            waterfall3.offs = (waterfall3.offs + 2) % 89;
                             if (waterfall3.x < -50)
                             {
                                 waterfall3.Delete(true);
@@ -2831,7 +2831,7 @@ namespace Platypus
                             scores.x = scores.x - 2.85f;
                             scores.life = scores.life + 1;
 
-                            if (scores.life >= wait_for_no_enemies)
+                            if (scores.life >= 50)
                             {
                                 scores.Delete(true);
                             }
@@ -2944,7 +2944,7 @@ namespace Platypus
                                                 turret.chosen = 0;
 
                                                 newshot = new enemyshot(enemyshot_List,false);
-                                                playsounds(20);
+                                                playsounds(s_laser2);
                                                 newshot.x = turret.x + cost[(int)turret.angle] * 35;
                                                 newshot.y = turret.y - sint[(int)turret.angle] * 35;
                                                 newshot.mx = cost[(int)turret.angle] * shotspeed * 1.5f;
@@ -3088,7 +3088,7 @@ namespace Platypus
                                         turret2.chosen = 0;
 
                                         newshot = new enemyshot(enemyshot_List,false);
-                                        playsounds(20);
+                                        playsounds(s_laser2);
                                         newshot.x = turret2.x + cost[(int)turret2.angle] * 35;
                                         newshot.y = turret2.y - sint[(int)turret2.angle] * 35;
                                         newshot.mx = cost[(int)turret2.angle] * shotspeed * 1.5f;
@@ -3142,20 +3142,20 @@ namespace Platypus
                                 star.x < xRes)
                             {
                                 star.state = 6;
-                                star.invultime = saucer;
+                                star.invultime = 30;
                             }
 
-                            if (star.state > saucer)
+                            if (star.state > 30)
                             {
                                 star.x = star.x + 6;
                                 star.state = star.state - 1;
-                                if (star.state == saucer)
+                                if (star.state == 30)
                                 {
                                     star.state = 0;
                                 }
                             }
 
-                            if (star.state >= 1 && star.state < saucer)
+                            if (star.state >= 1 && star.state < 30)
                             {
                                 star.x = star.x + 2;
                                 if (star.x < 600)
@@ -3199,7 +3199,7 @@ namespace Platypus
                                     Graphics.ImagesCollide(star_im, star.x, star.y, star.frame,
                                                       ship_im[cw], x[cw], y[cw], frame[cw] / 8) &&
 
-                                    star.state < saucer)
+                                    star.state < 30)
                                 {
                                     nocollect = 0;
                                     if (star.startype > 7)
@@ -3254,30 +3254,30 @@ namespace Platypus
 
                         /// EXPLOSION ///
 
-                        foreach (explosion exples in explosion_List.list)
+                        foreach (explosion explosion in explosion_List.list)
                         {
-                            exples.x = exples.x - 3;
-                            exples.counter = exples.counter + 1;
-                            if (exples.frame < bigsquid)
+                            explosion.x = explosion.x - 3;
+                            explosion.counter = explosion.counter + 1;
+                            if (explosion.frame < 40)
                             {
-                                if (exples.counter == 3)
+                                if (explosion.counter == 3)
                                 {
-                                    exples.counter = 0;
-                                    exples.frame = exples.frame + 1;
+                                    explosion.counter = 0;
+                                    explosion.frame = explosion.frame + 1;
                                 }
                             }
                             else
                             {
-                                if (exples.frame < 60 && exples.counter == 4)
+                                if (explosion.frame < 60 && explosion.counter == 4)
                                 {
-                                    exples.counter = 0;
-                                    exples.frame = exples.frame + 1;
+                                    explosion.counter = 0;
+                                    explosion.frame = explosion.frame + 1;
                                 }
                             }
 
-                            if (exples.frame == 13 || exples.frame == 33 || exples.frame == make_mounted_guns)
+                            if (explosion.frame == 13 || explosion.frame == 33 || explosion.frame == 53)
                             {
-                                exples.Delete(true);
+                                explosion.Delete(true);
                             }
                         }
                         explosion_List.Update();
@@ -3366,7 +3366,7 @@ namespace Platypus
                                                     for (dy = 1; dy <= 2; dy++)
                                                     {
                                                         make_bonus((int)bonus.x - 15 + dy * 10,
-                                                                (int)bonus.y - saucer + dx * 10,
+                                                                (int)bonus.y - 30 + dx * 10,
                                                                 BliXNA.Rnd(0, 2), BliXNA.Rnd(-1, -2), 7, 0,
                                                                 true);
                                                     }
@@ -3395,11 +3395,11 @@ namespace Platypus
 
                                         if (bonus.frame < 17)
                                         {
-                                            playsounds(10);
-                                            points = nufzenuf;
+                                            playsounds(s_fruit);
+                                            points = 100;
                                             if (bonus.frame == 0)
                                             {
-                                                points = big_green_un_hits;
+                                                points = 150;
                                             }
                                             if (bonus.frame == 3)
                                             {
@@ -3407,11 +3407,11 @@ namespace Platypus
                                             }
                                             if (bonus.frame == 6)
                                             {
-                                                points = gunshippoints;
+                                                points = 500;
                                             }
                                             if (bonus.frame > 8)
                                             {
-                                                points = gunshippoints;
+                                                points = 500;
                                             }
 
                                             score[dd] = score[dd] + points;
@@ -3422,13 +3422,13 @@ namespace Platypus
                                             if (bonus.frame == 17)
                                             {
                                                 starburst((int)bonus.x, (int)bonus.y, 6);
-                                                playsounds(21);
+                                                playsounds(s_points_doubler);
                                                 doubler[dd] = true;
                                             }
                                             if (bonus.frame == 18)
                                             {
                                                 starburst((int)bonus.x, (int)bonus.y, 11);
-                                                playsounds(22);
+                                                playsounds(s_pod);
                                                 pod[dd, 1] = 1;
                                                 pod[dd, 2] = 1;
                                             }
@@ -3479,7 +3479,7 @@ namespace Platypus
                                 collision_enemy_bullet((int)balloon.x, (int)balloon.y,
                                                        balloon_im, balloon.bframe, 0) > 0)
                             {
-                                playsounds(9);
+                                playsounds(s_pop);
                                 f = new flash(flash_List, false);
                                 f.x = balloon.x;
                                 f.y = (int)balloon.y;
@@ -3496,12 +3496,12 @@ namespace Platypus
                             if (balloon.boxtype != 0 && balloon.invultime == 0)
                             {
                                 dd = collision_enemy_bullet((int)balloon.x - 8,
-                                                (int)balloon.y + make_mounted_guns,
+                                                (int)balloon.y + 53,
                                                 crate_im, 0, 0);
                                 if (dd != 0)
                                 {
                                     balloon.hits = balloon.hits + dd;
-                                    if (balloon.hits > saucer)
+                                    if (balloon.hits > 30)
                                     {
                                         switch (balloon.boxtype)
                                         {
@@ -3509,7 +3509,7 @@ namespace Platypus
                                                 for (ee = 1; ee <= 5; ee++)
                                                 {
                                                     make_bonus((int)balloon.x - 8,
-                                                                (int)balloon.y + make_mounted_guns,
+                                                                (int)balloon.y + 53,
                                                                 (ee - 3) / 1.5f, BliXNA.Rnd(-4, -2),
                                                                 BliXNA.Rand(9, 16));
                                                 }
@@ -3517,23 +3517,23 @@ namespace Platypus
 
                                             case 2:
                                                 make_bonus((int)balloon.x - 8,
-                                                            (int)balloon.y + make_mounted_guns,
+                                                            (int)balloon.y + 53,
                                                             -0.5f, BliXNA.Rnd(-4, -2), 17);
                                                 break;
 
                                             case 3:
                                                 make_bonus((int)balloon.x - 8,
-                                                            (int)balloon.y + make_mounted_guns,
+                                                            (int)balloon.y + 53,
                                                             -0.5f, BliXNA.Rnd(-4, -2), 18);
                                                 break;
                                         }
 
                                         balloon.boxtype = 0;
 
-                                        playsounds(17);
+                                        playsounds(s_chest);
                                         for (ee = 12; ee <= 15; ee++)
                                         {
-                                            make_shard((int)balloon.x - 15, (int)balloon.y + pylons,
+                                            make_shard((int)balloon.x - 15, (int)balloon.y + 35,
                                                        (ee - 14) * 2, (int)(BliXNA.Rnd(-8, -4)), ee, 0);
                                         }
                                     }
@@ -3569,11 +3569,11 @@ namespace Platypus
                             {
                                 bird.xdir = bird.xdir - 0.01f;
                             }
-                            if (bird.y < bird_focus_y - nufzenuf)
+                            if (bird.y < bird_focus_y - 100)
                             {
                                 bird.ydir = bird.ydir + 0.01f;
                             }
-                            if (bird.y > bird_focus_y + nufzenuf)
+                            if (bird.y > bird_focus_y + 100)
                             {
                                 bird.ydir = bird.ydir - 0.01f;
                             }
@@ -3623,17 +3623,17 @@ namespace Platypus
                             }
                             else
                             {
-                                layerwidth = nufzenuf;
+                                layerwidth = 100;
                             }
 
-                            bxoff = xRes - layerwidth - layerxoff[hill2.layer];
-                            bww2 = xRes - layerwidth;
+                            layerLeftEdge = xRes - layerwidth - layerxoff[hill2.layer];
+                            layerRightEdge = xRes - layerwidth;
                             if (hill2.layer == 8 && sethill[hill2.layer] == 1 && xRes == 854)
                             {
                                 hill2.x = 753.91f;
                             }
                             /// ASKING FOR NEW BACKGROUND PIECE ///
-                            if (hill2.layer != 0 && hill2.x > bxoff && hill2.x <= bww2)
+                            if (hill2.layer != 0 && hill2.x > layerLeftEdge && hill2.x <= layerRightEdge)
                             {
                                 hillpop[hill2.layer] = 0;
 
@@ -3659,11 +3659,11 @@ namespace Platypus
                                 else
                                 {
                                     hill.sprite = sethill[hill2.layer];
-                                    if (sethill[hill2.layer] < wait_for_no_enemies ||
+                                    if (sethill[hill2.layer] < 50 ||
                                        sethill[hill2.layer] >= 60)
                                     {
-                                        if (sethill[hill2.layer] != returncounter3 &&
-                                           sethill[hill2.layer] != kill_game &&
+                                        if (sethill[hill2.layer] != 90 &&
+                                           sethill[hill2.layer] != 91 &&
                                            Variables.Level != 13 && Variables.Level != 14)
                                         {
                                             sethill[hill2.layer] = 0;
@@ -3673,7 +3673,7 @@ namespace Platypus
 
 
                                     if (hill2.layer == 1 && mountedguns != 0 &&
-                                       sethill[hill2.layer] == make_waterfall)
+                                       sethill[hill2.layer] == 51)
                                     {
                                         mountguns(mountedguns, hill2.x + layerwidth);
                                         mountedguns = 0;
@@ -3683,7 +3683,7 @@ namespace Platypus
                                         }
                                     }
 
-                                    if (waterfaller[hill2.layer] == 1 && sethill[hill2.layer] == make_waterfall)
+                                    if (waterfaller[hill2.layer] == 1 && sethill[hill2.layer] == 51)
                                     {
                                         waterfaller[hill2.layer] = 0;
                                         if (hill2.layer == 1)
@@ -3702,35 +3702,35 @@ namespace Platypus
 
                                     if (Variables.Level < 13 || Variables.Level > 14)
                                     {
-                                        if (sethill[hill2.layer] == wait_for_no_enemies)
+                                        if (sethill[hill2.layer] == 50)
                                         {
-                                            sethill[hill2.layer] = make_waterfall;
+                                            sethill[hill2.layer] = 51;
                                         }
 
-                                        if (sethill[hill2.layer] == set_hillpop)
+                                        if (sethill[hill2.layer] == 54)
                                         {
-                                            sethill[hill2.layer] = make_waterfall;
+                                            sethill[hill2.layer] = 51;
                                         }
 
-                                        if (sethill[hill2.layer] == kill_game)
+                                        if (sethill[hill2.layer] == 91)
                                         {
-                                            sethill[hill2.layer] = returncounter3;
+                                            sethill[hill2.layer] = 90;
                                         }
                                     }
 
                                     if (Variables.Level > 12 && Variables.Level < 15)
-                                        if (sethill[hill2.layer] >= wait_for_no_enemies)
+                                        if (sethill[hill2.layer] >= 50)
                                         {
-                                            sethill[hill2.layer] = BliXNA.Rand(make_waterfall, load_cars);
+                                            sethill[hill2.layer] = BliXNA.Rand(51, 57);
                                             if (hill2.layer == 4)
                                             {
-                                                sethill[hill2.layer] = wait_for_no_enemies;
+                                                sethill[hill2.layer] = 50;
                                             }
                                         }
 
                                     if (Variables.Level < 10)
                                     {
-                                        if (sethill[hill2.layer] == gunmount)
+                                        if (sethill[hill2.layer] == 52)
                                         {
                                             sethill[hill2.layer] = 0;
                                         }
