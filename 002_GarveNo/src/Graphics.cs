@@ -921,7 +921,7 @@ namespace GarveNo
         }
 
         // *****************
-        // Retrieves a named image from a packed image block and loads it into a BlixNA Image Object with a new ID.
+        // Retrieves a named image from a packed image block and loads it into a BliXNA Image object with a new ID.
         // 
         public static int RetrievePackedImage(string filename)
         {
